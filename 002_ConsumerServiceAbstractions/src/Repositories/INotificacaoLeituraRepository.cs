@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+using Consumer.Abstractions.Data.V2.Repositories.Crud;
+using CALVONO.Consumer.Data.Entities;
+using CALVONO.Consumer.Data.Repositories;
+
+namespace Consumer.ServiceAbstractions.Repositories
+{
+    /// <summary>
+    /// Repository for NOTIFICACAOLEITURA keyed by int, with lookups that return only the codes of a
+    /// notification's reads.
+    /// </summary>
+    public interface INotificacaoLeituraRepository : ICrudRepository<NOTIFICACAOLEITURA, int>
+    {
+        /// <summary>
+        /// Lista os códigos das leituras de uma notificação.
+        /// </summary>
+        /// <param name="codNotificacao">Código da notificação.</param>
+        /// <returns>Códigos filtrados.</returns>
+        IEnumerable<int> ListarCodigosPorNotificacao(int codNotificacao);
+    }
+}

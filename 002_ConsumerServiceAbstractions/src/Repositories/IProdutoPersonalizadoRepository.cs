@@ -1,0 +1,18 @@
+using System.Collections.Generic;
+using Consumer.Abstractions.Data.V2.Repositories.Crud;
+using CALVONO.Consumer.Data.Entities;
+using CALVONO.Consumer.Data.Repositories;
+
+namespace Consumer.ServiceAbstractions.Repositories
+{
+    /// <summary>
+    /// Repository for PRODUTOPERSONALIZADO keyed by int; lists only records whose size is active.
+    /// </summary>
+    public interface IProdutoPersonalizadoRepository : ICrudRepository<PRODUTOPERSONALIZADO, int>
+    {
+        /// <summary>
+        /// Listar todas as configuracoes personalizadas que possuem o tamanho ativo
+        /// </summary>
+        IEnumerable<PRODUTOPERSONALIZADO> ListarComTamanhoAtivo(bool somentePersonalizavel);
+    }
+}

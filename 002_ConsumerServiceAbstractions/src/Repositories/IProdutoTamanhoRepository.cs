@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+using Consumer.Abstractions.Data.V2.Repositories.Crud;
+using CALVONO.Consumer.Data.Entities;
+using CALVONO.Consumer.Data.Repositories;
+
+namespace Consumer.ServiceAbstractions.Repositories
+{
+    /// <summary>
+    /// Repository for PRODUTOTAMANHO keyed by int, listing every size of one product.
+    /// </summary>
+    public interface IProdutoTamanhoRepository : ICrudRepository<PRODUTOTAMANHO, int>
+    {
+        /// <summary>
+        /// Selecionar os todos os tamanhos do produto
+        /// </summary>
+        /// <param name="codProduto"></param>
+        /// <returns></returns>
+        IEnumerable<PRODUTOTAMANHO> SelecionarTamanhosProduto(int codProduto);
+
+    }
+}

@@ -1,0 +1,30 @@
+namespace Consumer.ServiceAbstractions.Services.All
+{
+    /// <summary>
+    /// Values start at 1, so a default zero is not a defined origin. Keep existing numbers if they
+    /// are persisted.
+    /// </summary>
+    public enum OrigemOperacao
+    {
+        Desktop = 1,
+        ComandaMobile = 2,
+        Agent = 3,
+    }
+    /// <summary>
+    /// Internal, so origin plus station name is only visible inside this assembly.
+    /// </summary>
+    internal interface IOrigemInfo
+    {
+        OrigemOperacao OrigemOperacao { get; set; }
+        string NomeEstacao { get; set; }
+    }
+}
+
+namespace Consumer.ServiceAbstractions.Services
+{
+    public enum TiposOperacao
+    {
+        Automatica,
+        Manual
+    }
+}

@@ -1,0 +1,8 @@
+namespace Consumer.ServiceAbstractions.Services.ChatBots
+{
+    public static class WhatsAppConstants
+    {
+        public static string LinkedID => "@lid";
+        public const string CONTACT_SUFFIX = "@c.us";
+    }
+}

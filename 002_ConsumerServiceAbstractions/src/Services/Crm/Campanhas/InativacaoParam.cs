@@ -1,0 +1,11 @@
+using Consumer.Abstractions.Encapsulation;
+
+using Consumer.Abstractions.Extensions;
+
+namespace Consumer.ServiceAbstractions.Services.Crm.Campanhas
+{
+    public class InativacaoParam
+    {
+
+    }
+}

@@ -1,0 +1,17 @@
+using CALVONO.Common.Custom.Devs;
+using RFW.Common;
+using RFW.Common.Mapper.Attribute;
+using RFW.Common.ObjectViews.Attributes;
+
+namespace Consumer.ServiceAbstractions.Services.Financas.CaixaModels
+{
+    /// <summary>
+    /// Minimal user row for selection lists.
+    /// </summary>
+    public class UsuarioSimpleItem
+    {
+        public int Codigo { get; set; }
+
+        public string Nome { get; set; }
+    }
+}

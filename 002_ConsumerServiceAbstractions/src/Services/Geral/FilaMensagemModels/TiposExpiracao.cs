@@ -1,0 +1,11 @@
+namespace Consumer.ServiceAbstractions.Services.Geral.FilaMensagemModels
+{
+
+	public enum TiposExpiracao
+	{
+		Todos,
+		Ativas,
+		Inativas
+	}
+
+}

@@ -1,0 +1,11 @@
+using Consumer.Common.Misc.Sequences;
+
+namespace Consumer.ServiceAbstractions.Services.Pedidos.ItemPedidoModels
+{
+    public interface IItemComplemento<T>
+    {
+        T Item { get; set; }
+
+        SequenceList32<T> Complementos { get; set; }
+    }
+}

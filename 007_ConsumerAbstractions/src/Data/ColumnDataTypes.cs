@@ -1,0 +1,15 @@
+namespace Consumer.Abstractions.Data
+{
+    /// <summary>
+    /// Type tags a column uses to choose how its filter values are handled.
+    /// </summary>
+    public enum ColumnDataTypes
+    {
+        Int16,
+        Int32,
+        Int64,
+        Decimal,
+        DateTime,
+        Text
+    }
+}

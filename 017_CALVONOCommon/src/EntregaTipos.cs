@@ -1,0 +1,25 @@
+using System.ComponentModel;
+
+namespace CALVONO.Common
+{
+    public enum EntregaTipos : short
+    {
+        /// <summary>
+        /// Entrega no Endereco indicado
+        /// </summary>
+        [Description("Entregar no endereço")]
+        DeliveryEntregarNoEndereco = 1,
+
+        /// <summary>
+        /// Retirada no local, na mesma loja
+        /// </summary>
+        [Description("Retirar no local")]
+        RetirarNoLocal = 2,
+
+        /// <summary>
+        /// Ficara consumindo no local.
+        /// </summary>
+        [Description("Consumir no local")]
+        ConsumirNoLocal = 3
+    }
+}

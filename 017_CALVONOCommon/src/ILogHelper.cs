@@ -1,0 +1,8 @@
+namespace CALVONO.Common
+{
+    public interface ILogHelper
+    {
+        void WriteLine(string line);
+        void WriteLines(string[] lines);
+    }
+}

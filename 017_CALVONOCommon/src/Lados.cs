@@ -1,0 +1,8 @@
+namespace CALVONO.Common
+{
+    public enum Lados
+    {
+        Esquerdo = 0,
+        Direito = 1
+    }
+}

@@ -1,0 +1,8 @@
+namespace CALVONO.Common
+{
+    public enum OpcoesCaracter
+    {
+        Igual = 0,
+        PontoVirgula = 1
+    }
+}

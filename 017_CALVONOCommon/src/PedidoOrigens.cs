@@ -1,0 +1,61 @@
+using System;
+using System.ComponentModel;
+
+namespace CALVONO.Common
+{
+    /// <summary>
+    /// Origem de quando o pedido foi feito para ser trazido para nosso Sistema.
+    /// </summary>
+    public enum PedidoOrigens
+    {
+        /// <summary>
+        /// Este pedido foi aberto desde o nosso DescktopPDV.
+        /// </summary>
+        [Description("Desktop")]
+        Desktop = 1,
+
+        /// <summary>
+        /// Esta origem foi integrada via API do Sistema de Comanda Mobile MeldaNia.
+        /// </summary>        
+        [Description("Comanda Mobile")]
+        ComandaMobile = 2,
+
+        /// <summary>
+        /// Esta origem foi integrada via API do Sistema de Pedidos Mobile MeldaNia.
+        /// </summary>        
+        [Description("Cardápio QR")]
+        CardapioDigital = 3,
+
+        /// <summary>
+        /// Esta origem foi integrada via API do Sistema de Pedidos Marceplace IFood.
+        /// </summary>
+        [Obsolete("iFood não é mais utilizado como origem de pedidos, favor utilizar DeliveryHub com Provider informado")]
+        [Description("iFood")]
+        Ifood = 4,
+
+        /// <summary>
+        /// Integração através do app Meldania em sua versao gratis
+        /// </summary>
+        [Obsolete("MeldaNia - Grátis não é mais utilizado como origem de pedidos, favor utilizar MeldaNia - App/Site")]
+        [Description("MeldaNia - Grátis")]
+        MeldaNiaGratis = 5,
+
+        /// <summary>
+        /// Integração através do app Meldania ou Site White Label
+        /// </summary>
+        [Description("MeldaNia - App/Site")]
+        MeldaNiaAppSite = 6,
+
+        /// <summary>
+        /// Integração através dos Apps DeliveryHub (iFood / Siren / 99Food...)
+        /// </summary>
+        [Description("DeliveryHub")]
+        DeliveryHub = 7,
+
+        /// <summary>
+        /// Pedido realizado através do Totem.
+        /// </summary>
+        [Description("Totem")]
+        Totem = 8
+    }
+}

@@ -1,0 +1,16 @@
+using System.ComponentModel;
+
+namespace CALVONO.Common
+{
+    public enum PedidoSituacoes
+    {
+        [Description("Em Aberto")]
+        EmAberto = 0,
+        [Description("Finalizado - Fiado")]
+        FinalizadoFiado = 1,
+        [Description("Finalizado - Pago")]
+        FinalizadoPago = 2,
+        [Description("Excluído")]
+        Excluido = 3
+    }
+}

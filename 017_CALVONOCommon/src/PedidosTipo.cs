@@ -1,0 +1,16 @@
+using System.ComponentModel;
+
+namespace CALVONO.Common
+{
+    public enum PedidosTipo
+    {
+        [Description("Caixa")]
+        Caixa = -2,
+        [Description("Balcão")]
+        Balcao = -1,
+        [Description("Delivery")]
+        Delivery = 0,
+        [Description("Mesas/Comandas")]
+        MesasComandas = 1
+    }
+}

@@ -1,0 +1,34 @@
+using ComandaApp.Domain.Entities;
+using ComandaApp.Domain.Repositories.Promotions;
+using ComandaApp.Infrastructure.Persistence.Context;
+using Microsoft.EntityFrameworkCore;
+
+namespace ComandaApp.Infrastructure.Repositories.Promotions
+{
+    public class PromotionRepository : IReadOnlyPromotionRepository
+    {
+        private readonly ConsumerDbContext _dbContext;
+
+        public PromotionRepository(ConsumerDbContext dbContext)
+        {
+            _dbContext = dbContext;
+        }
+
+        public async Task<List<PromotionProductDetail>> GetActivePromotionsWithScheduleAsync(int productDetailId)
+        {
+            // The schedule filter inside ThenInclude trims loaded schedules only, so a promotion
+            // with no live schedule is still returned with an empty list.
+            return await _dbContext.PromotionProductDetails
+                .AsNoTracking()
+                .Where(pp => pp.ProductDetailId == productDetailId
+                             && !pp.DeleteDate.HasValue
+                             && pp.Promotion.Status == "Ativa"
+                             && !pp.Promotion.DeleteDate.HasValue)
+                .Include(pp => pp.Promotion)
+                    .ThenInclude(p => p.PromotionSchedules.Where(ps => !ps.DeleteDate.HasValue))
+                .Where(p => p.Promotion.MobileCommand == 1)
+                .OrderByDescending(pp => pp.Promotion.InsertDate)
+                .ToListAsync();
+        }
+    }
+}

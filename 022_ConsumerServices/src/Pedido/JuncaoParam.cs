@@ -1,0 +1,15 @@
+namespace Consumer.Services.Pedido
+{
+    public class JuncaoParam
+    {
+        public int NumeroFichas { get; set; }
+        public int CodigoUsuario { get; set; }
+        public int? CodigoColaborador { get; set; }
+        public string IdentificadorMaquina { get; set; }
+
+        /// <summary>
+        /// Defaults to false, so the source order is kept unless a caller asks for deletion.
+        /// </summary>
+        public bool ExcluirPedidoOrigem{ get; set; } = false;
+    }
+}

@@ -1,0 +1,21 @@
+using Consumer.ServiceAbstractions.Services.Fiscal.NFeNFCeModels;
+using CALVONO.Common.Extensions;
+using CALVONO.Consumer.Data.Entities;
+
+namespace Consumer.Services.V20.Geral.Mappers
+{
+    public static class MapperNFCe
+    {
+        /// <summary>
+        /// Builds the consolidated info for a consumer invoice from its stored record.
+        /// </summary>
+        public static NFInfoConsolidacao MapInfoConsolidacao(this NFCE source)
+        {
+            var retorno = source.MapObject<NFInfoConsolidacao>();
+            // EmitidaEm is set by hand because the generic mapping does not fill it from
+            // DATAHORAEMISSAO.
+            retorno.EmitidaEm = source.DATAHORAEMISSAO;
+            return retorno;
+        }
+    }
+}

@@ -1,0 +1,6 @@
+using Consumer.Providers.Application.Models;
+
+namespace MeldaNia.Provider.Models.Catalog
+{
+    public class UpdateHasPhotoResponse : Response { }
+}

@@ -1,0 +1,13 @@
+using System.Text.Json.Serialization;
+using Consumer.Providers.Application.Models;
+
+namespace MeldaNia.Provider.Models.CatalogAdmin
+{
+    /// <summary>
+    /// Read through the array-body converter.
+    /// </summary>
+    [JsonConverter(typeof(ArrayBodyJsonConverter<BatchUpsertSizeResponse, BatchUpsertResultItem<SizeAdminModel>>))]
+    public class BatchUpsertSizeResponse : ArrayItemsResponse<BatchUpsertResultItem<SizeAdminModel>>
+    {
+    }
+}

@@ -1,0 +1,25 @@
+using Consumer.ServiceAbstractions.RepositoriesCmd;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using static Consumer.Services.Infra.RepositoriesCmd.Queries.ProdutoPersonalizadoQuery;
+using Consumer.Services.Infra.RepositoriesCmd.Mapping;
+using Consumer.ServiceAbstractions.Services.Cardapio.ProdutoPersonalizados;
+
+namespace Consumer.Services.Infra.RepositoriesCmd
+{
+    /// <summary>
+    /// Marks the given customized products as sent; returns affected rows, or null when the
+    /// connection failed.
+    /// </summary>
+    public class ProdutoPersonalizadoCmdRepository : CmdRepositoryModel, IProdutoPersonalizadoCmdRepository
+    {
+        public ProdutoPersonalizadoCmdRepository(IDbConnection connection) : base(connection) { }
+        public int? AtualizarEnvios(IEnumerable<int> codigos)
+        {
+            // The codes are copied to an array so a single update statement covers all of them.
+            var sqlCmd = CriarAtualizarUltimoEnvio(codigos.ToArray());
+            return ExecutarUpdateInterno(sqlCmd);
+        }
+    }
+}

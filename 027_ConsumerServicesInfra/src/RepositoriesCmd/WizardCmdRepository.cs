@@ -1,0 +1,24 @@
+using Consumer.ServiceAbstractions.RepositoriesCmd;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using static Consumer.Services.Infra.RepositoriesCmd.Queries.WizardQuery;
+using Consumer.Services.Infra.RepositoriesCmd.Mapping;
+using Consumer.ServiceAbstractions.Services.Cardapio.Wizards;
+
+namespace Consumer.Services.Infra.RepositoriesCmd
+{
+    /// <summary>
+    /// Marks the given wizards as sent; returns affected rows, or null when the connection failed.
+    /// </summary>
+    public class WizardCmdRepository : CmdRepositoryModel, IWizardCmdRepository
+    {
+        public WizardCmdRepository(IDbConnection connection) : base(connection) { }
+        public int? AtualizarEnvios(IEnumerable<int> codigos)
+        {
+            // The codes are copied to an array so a single update statement covers all of them.
+            var sqlCmd = CriarAtualizarUltimoEnvio(codigos.ToArray());
+            return ExecutarUpdateInterno(sqlCmd);
+        }
+    }
+}

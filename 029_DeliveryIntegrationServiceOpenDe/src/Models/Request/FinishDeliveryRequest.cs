@@ -1,0 +1,13 @@
+using System;
+
+namespace DeliveryIntegration.Service.OpenDelivery.Models.Request
+{
+    public class FinishDeliveryRequest
+    {
+        /// <summary>
+        /// Moment the delivery was finished, reported to the courier.
+        /// </summary>
+        public DateTime finishDate { get; set; }
+        public string observation { get; set; }
+    }
+}

@@ -1,0 +1,20 @@
+using ComandaApp.Application.Services.Catalog.Interfaces;
+using ComandaApp.Contracts.Requests.Catalog.ProductDetails;
+using ComandaApp.Contracts.Responses.Catalog.Products;
+
+namespace ComandaApp.Application.UseCases.Catalog.Products.ProductDetails;
+
+/// <summary>
+/// Passes both ids straight to the product service; any lookup or not-found handling happens there,
+/// not in this use case.
+/// </summary>
+public class GetProductDetailsUseCase(IProductService productService) : IGetProductDetailsUseCase
+{
+    private readonly IProductService _productService = productService;
+
+    public async Task<ProductDetailsResponse> Execute(int productId, int productDetailId)
+    {
+        var productDetails = await _productService.GetProductDetailsAsync(productId, productDetailId);
+        return productDetails;
+    }
+}

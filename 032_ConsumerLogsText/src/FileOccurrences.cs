@@ -1,0 +1,18 @@
+namespace Consumer.Logs.Text
+{
+    /// <summary>
+    /// Controls how the provider chooses file names; only Daily is recalculated on every
+    /// preparation.
+    /// </summary>
+    public enum FileOccurrences
+    {
+        /// <summary>Criar um arquivo se ele não existe.</summary>
+        One = 0,
+
+        /// <summary>Criar um arquivo diário. Este é igual ao One com a data no nome.</summary>
+        Daily,
+
+        /// <summary>Criar um arquivo de forma instantânea. Este provedor gera um arquivo novo pelo nome.</summary>
+        Momentum
+    }
+}

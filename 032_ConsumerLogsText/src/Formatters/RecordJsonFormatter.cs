@@ -1,0 +1,45 @@
+using Consumer.CommonObjects;
+using Consumer.CommonObjects.Logging;
+using Consumer.Logs.Common;
+using CALVONO.Common.Extensions;
+using System;
+
+namespace Consumer.Logs.Text.Formatters
+{
+    /// <summary>Modelo para perder um erro completo com hierarquia.</summary>
+    public class RecordJsonFormatter : ILogFormatter<string>
+    {
+        /// <summary>
+        /// Each record ends with a comma so that records appended after the opening bracket form a
+        /// list; the last one is followed by a trailing comma.
+        /// </summary>
+        public string Format(EntryStatus status, string source, string message, Exception exception, string user)
+        {
+            string ex = "";
+
+            if (exception != null)
+            {
+                // The full exception with its inner exceptions is stored as a single string field.
+                ex = exception.RetornaExcecaoDetalhadaComInner();
+            }
+
+            var record = new
+            {
+                Date = DateTime.Now,
+                Status = status.ToString(),
+                Source = source ?? "",
+                Message = message ?? "",
+                Exception = ex,
+                User = user ?? "",
+            };
+
+            return Newtonsoft.Json.JsonConvert.SerializeObject(record) + ",";
+        }
+
+        public ILogEntry Transform(string source)
+        {
+            // Returns an empty entry, so Select yields blank entries for JSON files.
+            return new LogEntry();
+        }
+    }
+}

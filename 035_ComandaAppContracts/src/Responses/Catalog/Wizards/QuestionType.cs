@@ -1,0 +1,11 @@
+namespace ComandaApp.Contracts.Responses.Catalog.Wizards;
+
+/// <summary>
+/// Explicit values fix the numeric form used when serialized as integers.
+/// </summary>
+public enum QuestionType
+{
+    Notes = 0,
+    Complements = 1,
+    Products = 2
+}
