@@ -1,0 +1,94 @@
+namespace Consumer.Resources.Services {
+    /// <summary>
+    ///   A strongly-typed resource class, for looking up localized strings, etc.
+    /// </summary>
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "17.0.0.0")]
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+    [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
+    public class PadraoRes {
+        
+        private static global::System.Resources.ResourceManager resourceMan;
+        
+        private static global::System.Globalization.CultureInfo resourceCulture;
+        
+        [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
+        internal PadraoRes() {
+        }
+        
+        /// <summary>
+        ///   Returns the cached ResourceManager instance used by this class.
+        /// </summary>
+        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+        public static global::System.Resources.ResourceManager ResourceManager {
+            get {
+                if (object.ReferenceEquals(resourceMan, null)) {
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("Consumer.Resources.Services.PadraoRes", typeof(PadraoRes).Assembly);
+                    resourceMan = temp;
+                }
+                return resourceMan;
+            }
+        }
+        
+        /// <summary>
+        ///   Overrides the current thread's CurrentUICulture property for all
+        ///   resource lookups using this strongly typed resource class.
+        /// </summary>
+        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+        public static global::System.Globalization.CultureInfo Culture {
+            get {
+                return resourceCulture;
+            }
+            set {
+                resourceCulture = value;
+            }
+        }
+        
+        public static string ErroAoExcluir {
+            get {
+                return ResourceManager.GetString("ErroAoExcluir", resourceCulture);
+            }
+        }
+        
+        public static string ErroAoPesquisar {
+            get {
+                return ResourceManager.GetString("ErroAoPesquisar", resourceCulture);
+            }
+        }
+        
+        public static string ErroAoSalvar {
+            get {
+                return ResourceManager.GetString("ErroAoSalvar", resourceCulture);
+            }
+        }
+        
+        public static string ErroAoSelecionar {
+            get {
+                return ResourceManager.GetString("ErroAoSelecionar", resourceCulture);
+            }
+        }
+        
+        public static string ExcluidoComSucesso {
+            get {
+                return ResourceManager.GetString("ExcluidoComSucesso", resourceCulture);
+            }
+        }
+        
+        public static string NaoLocalizado {
+            get {
+                return ResourceManager.GetString("NaoLocalizado", resourceCulture);
+            }
+        }
+        
+        public static string OperacaoRealizadaSucesso {
+            get {
+                return ResourceManager.GetString("OperacaoRealizadaSucesso", resourceCulture);
+            }
+        }
+        
+        public static string SalvoComSucesso {
+            get {
+                return ResourceManager.GetString("SalvoComSucesso", resourceCulture);
+            }
+        }
+    }
+}
