@@ -99,6 +99,9 @@ namespace Consumer.PaymentHub.Provider.Services
             // it must use the same name.
             var httpClientName = System.Reflection.Assembly.GetExecutingAssembly().GetName().Name;
             var httpClient = _clientFactory.CreateClient(httpClientName);
+            // CustomHttpClientFactory hands back the same client per name, so headers left by the
+            // previous call (another user's token included) are dropped first.
+            httpClient.DefaultRequestHeaders.Clear();
             httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue(request.ContentType.ToDescription()));
 
             if (request.HasAcceptLanguage())

@@ -21,6 +21,15 @@ namespace Consumer.Providers.Application.Models
         FormUrlEncoded,
 
         [Description("multipart/form-data")]
-        MultipartFormData
+        MultipartFormData,
+
+        /// <summary>
+        /// Campos enviados na query string (GET); a resposta é JSON.
+        /// </summary>
+        [Description("application/json")]
+        QueryString,
+
+        [Description("text/plain")]
+        Text
     }
 }

@@ -137,6 +137,12 @@ namespace Consumer.Providers.Application.Services
                     case ContentType.MultipartFormData:
                         content = BuildMultipartContent(request);
                         break;
+                    case ContentType.QueryString:
+                        content = new StringContent(request.GetQueryString());
+                        break;
+                    case ContentType.Text:
+                        content = new StringContent(jsonRequest, System.Text.Encoding.UTF8, request.ContentType.ToDescription());
+                        break;
                     default:
                         break;
                 }

@@ -60,7 +60,7 @@ namespace MeldaNia.Provider.Models.Benefits
         public GetCouponRequest()
         {
             ContentType = ContentType.FormUrlEncoded;
-            Method = RequestMethod.Get;
+            Method = RequestMethod.GET;
         }
     }
 }

@@ -38,7 +38,7 @@ namespace MeldaNia.Provider.Models.Benefits
         public GetLoyaltyCampaignCustomerExtractsRequest()
         {
             ContentType = ContentType.FormUrlEncoded;
-            Method = RequestMethod.Get;
+            Method = RequestMethod.GET;
         }
     }
 }

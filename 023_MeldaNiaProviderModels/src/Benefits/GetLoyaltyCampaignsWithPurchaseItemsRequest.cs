@@ -35,7 +35,7 @@ namespace MeldaNia.Provider.Models.Benefits
         public GetLoyaltyCampaignsWithPurchaseItemsRequest(string accessToken)
         {
             ContentType = ContentType.FormUrlEncoded;
-            Method = RequestMethod.Get;
+            Method = RequestMethod.GET;
 
             AddBearerAuthentication(accessToken);
         }

@@ -29,7 +29,7 @@ namespace MeldaNia.Provider.Models.Benefits
         public GetMerchantRequest(string accessToken)
         {
             ContentType = ContentType.FormUrlEncoded;
-            Method = RequestMethod.Get;
+            Method = RequestMethod.GET;
 
             AddBearerAuthentication(accessToken);
         }

@@ -54,7 +54,7 @@ namespace MeldaNia.Provider.Models.Benefits
         public GetPromotionRequest()
         {
             ContentType = ContentType.FormUrlEncoded;
-            Method = RequestMethod.Get;
+            Method = RequestMethod.GET;
         }
     }
 }

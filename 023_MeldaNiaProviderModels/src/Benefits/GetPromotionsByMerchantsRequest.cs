@@ -18,7 +18,7 @@ namespace MeldaNia.Provider.Models.Benefits
         public GetPromotionsByMerchantsRequest(string accessToken, TimeSpan? timeOfDay, IEnumerable<string> merchantIds)
         {
             ContentType = ContentType.Json;
-            Method = RequestMethod.Post;
+            Method = RequestMethod.POST;
 
             AddBearerAuthentication(accessToken);
 

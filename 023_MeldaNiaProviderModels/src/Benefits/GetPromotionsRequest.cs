@@ -64,7 +64,7 @@ namespace MeldaNia.Provider.Models.Benefits
         public GetPromotionsRequest()
         {
             ContentType = ContentType.FormUrlEncoded;
-            Method = RequestMethod.Get;
+            Method = RequestMethod.GET;
         }
     }
 }

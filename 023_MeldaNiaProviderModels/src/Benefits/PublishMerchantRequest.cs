@@ -19,7 +19,7 @@ namespace MeldaNia.Provider.Models.Benefits
         public PublishMerchantRequest()
         {
             ContentType = ContentType.Json;
-            Method = RequestMethod.Post;
+            Method = RequestMethod.POST;
         }
 
         public string SubscriptionCustomerId { get; set; }

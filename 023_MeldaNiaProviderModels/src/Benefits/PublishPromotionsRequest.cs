@@ -19,7 +19,7 @@ namespace MeldaNia.Provider.Models.Benefits
         public PublishPromotionsRequest()
         {
             ContentType = ContentType.Json;
-            Method = RequestMethod.Post;
+            Method = RequestMethod.POST;
         }
 
         public IEnumerable<Promotion> Promotions { get; set; }

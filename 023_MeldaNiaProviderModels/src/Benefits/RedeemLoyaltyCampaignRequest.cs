@@ -38,7 +38,7 @@ namespace MeldaNia.Provider.Models.Benefits
         public RedeemLoyaltyCampaignRequest()
         {
             ContentType = ContentType.Json;
-            Method = RequestMethod.Post;
+            Method = RequestMethod.POST;
         }
     }
 }

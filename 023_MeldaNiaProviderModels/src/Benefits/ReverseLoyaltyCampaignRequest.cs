@@ -37,7 +37,7 @@ namespace MeldaNia.Provider.Models.Benefits
         public ReverseLoyaltyCampaignRequest()
         {
             ContentType = ContentType.Json;
-            Method = RequestMethod.Post;
+            Method = RequestMethod.POST;
         }
     }
 }

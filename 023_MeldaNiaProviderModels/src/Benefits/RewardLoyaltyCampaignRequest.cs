@@ -35,7 +35,7 @@ namespace MeldaNia.Provider.Models.Benefits
         public RewardLoyaltyCampaignRequest()
         {
             ContentType = ContentType.Json;
-            Method = RequestMethod.Post;
+            Method = RequestMethod.POST;
         }
     }
 }

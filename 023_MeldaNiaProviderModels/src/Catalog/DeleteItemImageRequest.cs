@@ -26,7 +26,7 @@ namespace MeldaNia.Provider.Models.Catalog
         public DeleteItemImageRequest(string accessToken, string merchantId, string itemId, CatalogChangeOrigin origin = CatalogChangeOrigin.Pdv)
         {
             ContentType = ContentType.Json;
-            Method = RequestMethod.Delete;
+            Method = RequestMethod.DELETE;
             AddBearerAuthentication(accessToken);
             // Marked idempotent because deleting an image that is already gone leaves the same
             // state.

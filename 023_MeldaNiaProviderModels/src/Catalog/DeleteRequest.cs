@@ -15,7 +15,7 @@ namespace MeldaNia.Provider.Models.Catalog
         public DeleteRequest(string accessToken, string id)
         {
             ContentType = ContentType.Json;
-            Method = RequestMethod.Delete;
+            Method = RequestMethod.DELETE;
             AddBearerAuthentication(accessToken);
 
             this.Id = id;

@@ -16,7 +16,7 @@ namespace MeldaNia.Provider.Models.Catalog
         public GetAllMerchantItemsRequest(string accessToken, string merchantId)
         {
             ContentType = ContentType.Json;
-            Method = RequestMethod.Get;
+            Method = RequestMethod.GET;
 
             AddBearerAuthentication(accessToken);
 

@@ -17,7 +17,7 @@ namespace MeldaNia.Provider.Models.Catalog
         public GetFeaturedItemsByMerchantsRequest(string accessToken, IEnumerable<string> merchantIds)
         {
             ContentType = ContentType.Json;
-            Method = RequestMethod.Post;
+            Method = RequestMethod.POST;
             AddBearerAuthentication(accessToken);
 
             MerchantIds = merchantIds;

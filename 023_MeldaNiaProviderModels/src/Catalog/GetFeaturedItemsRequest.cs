@@ -19,7 +19,7 @@ namespace MeldaNia.Provider.Models.Catalog
         public GetFeaturedItemsRequest(string accessToken, string merchantId)
         {
             ContentType = ContentType.Json;
-            Method = RequestMethod.Get;
+            Method = RequestMethod.GET;
             AddBearerAuthentication(accessToken);
 
             MerchantId = merchantId;

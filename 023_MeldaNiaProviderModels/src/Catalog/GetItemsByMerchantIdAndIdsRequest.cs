@@ -23,7 +23,7 @@ namespace MeldaNia.Provider.Models.Catalog
             // Text content type with GET, unlike the summary request, which sends the ids with
             // POST and JSON.
             ContentType = ContentType.Text;
-            Method = RequestMethod.Get;
+            Method = RequestMethod.GET;
             AddBearerAuthentication(accessToken);
             MerchantId = merchantId;
             Ids = ids;

@@ -17,7 +17,7 @@ namespace MeldaNia.Provider.Models.Catalog
         public GetMerchantItemImageRequest(string accessToken, string id, string merchantId)
         {
             ContentType = ContentType.Json;
-            Method = RequestMethod.Get;
+            Method = RequestMethod.GET;
             AddBearerAuthentication(accessToken);
 
             this.ItemId = id;

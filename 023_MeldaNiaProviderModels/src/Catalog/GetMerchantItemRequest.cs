@@ -13,7 +13,7 @@ namespace MeldaNia.Provider.Models.Catalog
         public GetMerchantItemRequest(string accessToken, string id, string merchantId)
         {
             ContentType = ContentType.Json;
-            Method = RequestMethod.Get;
+            Method = RequestMethod.GET;
             AddBearerAuthentication(accessToken);
 
             Id = id;

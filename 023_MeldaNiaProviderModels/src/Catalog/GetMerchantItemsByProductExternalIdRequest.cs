@@ -17,7 +17,7 @@ namespace MeldaNia.Provider.Models.Catalog
         public GetMerchantItemsByProductExternalIdRequest(string accessToken, string merchantId, int productExternalId)
         {
             ContentType = ContentType.Json;
-            Method = RequestMethod.Get;
+            Method = RequestMethod.GET;
             AddBearerAuthentication(accessToken);
 
             MerchantId = merchantId;

@@ -14,7 +14,7 @@ namespace MeldaNia.Provider.Models.Catalog
         public GetMerchantItemsBySizeIdRequest(string accessToken, string merchantId, string sizeId)
         {
             ContentType = ContentType.Json;
-            Method = RequestMethod.Get;
+            Method = RequestMethod.GET;
             AddBearerAuthentication(accessToken);
 
             MerchantId = merchantId;

@@ -12,7 +12,7 @@ namespace MeldaNia.Provider.Models.Catalog
         public GetMerchantItemsImagesRequest(string accessToken, string merchantId)
         {
             ContentType = ContentType.Json;
-            Method = RequestMethod.Get;
+            Method = RequestMethod.GET;
             AddBearerAuthentication(accessToken);
 
             MerchantId = merchantId;

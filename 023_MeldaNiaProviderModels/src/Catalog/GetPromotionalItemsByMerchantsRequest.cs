@@ -14,7 +14,7 @@ namespace MeldaNia.Provider.Models.Catalog
         public GetPromotionalItemsByMerchantsRequest(string accessToken, IEnumerable<string> merchantIds, IEnumerable<string> itemIds)
         {
             ContentType = ContentType.Json;
-            Method = RequestMethod.Post;
+            Method = RequestMethod.POST;
             AddBearerAuthentication(accessToken);
 
             MerchantIds = merchantIds;

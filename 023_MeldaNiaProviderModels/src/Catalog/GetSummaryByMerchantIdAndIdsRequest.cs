@@ -18,7 +18,7 @@ namespace MeldaNia.Provider.Models.Catalog
         {
             ContentType = ContentType.Json;
             // POST with a JSON body carrying Ids and OnlyActive.
-            Method = RequestMethod.Post;
+            Method = RequestMethod.POST;
             AddBearerAuthentication(accessToken);
             MerchantId = merchantId;
             Ids = ids;

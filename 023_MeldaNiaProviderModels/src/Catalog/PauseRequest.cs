@@ -12,7 +12,7 @@ namespace MeldaNia.Provider.Models.Catalog
         public PauseRequest(string accessToken, string id)
         {
             ContentType = ContentType.Json;
-            Method = RequestMethod.Post;
+            Method = RequestMethod.POST;
 
             AddBearerAuthentication(accessToken);
 

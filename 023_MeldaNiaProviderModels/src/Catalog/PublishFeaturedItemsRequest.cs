@@ -13,7 +13,7 @@ namespace MeldaNia.Provider.Models.Catalog
         public PublishFeaturedItemsRequest(string accessToken, IEnumerable<MerchantFeaturedCategory> categories)
         {
             ContentType = ContentType.Json;
-            Method = RequestMethod.Post;
+            Method = RequestMethod.POST;
 
             AddBearerAuthentication(accessToken);
 

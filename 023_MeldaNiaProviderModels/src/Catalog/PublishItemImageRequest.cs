@@ -40,7 +40,7 @@ namespace MeldaNia.Provider.Models.Catalog
         public PublishItemImageRequest(string accessToken, string itemId, ImageOperation operation, string base64Image, string fileType = null, long? sizeInBytes = null, int? widthInPixels = null, int? heightInPixels = null)
         {
             ContentType = ContentType.Json;
-            Method = RequestMethod.Post;
+            Method = RequestMethod.POST;
 
             AddBearerAuthentication(accessToken);
 

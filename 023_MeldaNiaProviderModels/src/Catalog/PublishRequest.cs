@@ -20,7 +20,7 @@ namespace MeldaNia.Provider.Models.Catalog
         public PublishRequest(string accessToken, IEnumerable<MerchantItem> items, bool deleteAll, bool isLastRequest, int totalItems)
         {
             ContentType = ContentType.Json;
-            Method = RequestMethod.Post;
+            Method = RequestMethod.POST;
 
             AddBearerAuthentication(accessToken);
 

@@ -18,7 +18,7 @@ namespace MeldaNia.Provider.Models.Catalog
         public UpdateHasPhotoRequest(string accessToken, string merchantId, IEnumerable<string> itemIds, bool deactivate)
         {
             ContentType = ContentType.Json;
-            Method = RequestMethod.Put;
+            Method = RequestMethod.PUT;
 
             AddBearerAuthentication(accessToken);
 

@@ -68,7 +68,7 @@ namespace MeldaNia.Provider.Models.Catalog
             Validate(merchantId, itemId, fileContent, fileName);
 
             ContentType = ContentType.MultipartFormData;
-            Method = RequestMethod.Post;
+            Method = RequestMethod.POST;
 
             AddBearerAuthentication(accessToken);
 

@@ -18,7 +18,7 @@ namespace MeldaNia.Provider.Models.CatalogAdmin
         public SetItemPausedRequest(string accessToken, Guid merchantId, Guid id, bool paused)
         {
             ContentType = ContentType.Json;
-            Method = RequestMethod.Post;
+            Method = RequestMethod.POST;
             AddBearerAuthentication(accessToken);
             MerchantId = merchantId;
             Id = id;

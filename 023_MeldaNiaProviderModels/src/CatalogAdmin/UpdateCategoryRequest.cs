@@ -23,7 +23,7 @@ namespace MeldaNia.Provider.Models.CatalogAdmin
         public UpdateCategoryRequest(string accessToken, Guid merchantId, Guid id)
         {
             ContentType = ContentType.Json;
-            Method = RequestMethod.Patch;
+            Method = RequestMethod.PATCH;
             AddBearerAuthentication(accessToken);
             MerchantId = merchantId;
             Id = id;

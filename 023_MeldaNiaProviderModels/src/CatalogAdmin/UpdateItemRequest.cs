@@ -46,7 +46,7 @@ namespace MeldaNia.Provider.Models.CatalogAdmin
         public UpdateItemRequest(string accessToken, Guid merchantId, Guid id)
         {
             ContentType = ContentType.Json;
-            Method = RequestMethod.Patch;
+            Method = RequestMethod.PATCH;
             AddBearerAuthentication(accessToken);
             MerchantId = merchantId;
             Id = id;

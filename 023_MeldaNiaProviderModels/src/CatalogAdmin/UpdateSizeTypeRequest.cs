@@ -21,7 +21,7 @@ namespace MeldaNia.Provider.Models.CatalogAdmin
         public UpdateSizeTypeRequest(string accessToken, Guid merchantId, Guid id)
         {
             ContentType = ContentType.Json;
-            Method = RequestMethod.Patch;
+            Method = RequestMethod.PATCH;
             AddBearerAuthentication(accessToken);
             MerchantId = merchantId;
             Id = id;

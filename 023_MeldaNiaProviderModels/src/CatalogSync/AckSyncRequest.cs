@@ -17,8 +17,8 @@ namespace MeldaNia.Provider.Models.CatalogSync
         /// </summary>
         public AckSyncRequest(string accessToken, long lastSequence)
         {
-            ContentType = ContentType.ApplicationJson;
-            Method = RequestMethod.Post;
+            ContentType = ContentType.Json;
+            Method = RequestMethod.POST;
             AddBearerAuthentication(accessToken);
             LastSequence = lastSequence;
             IsIdempotent = true;

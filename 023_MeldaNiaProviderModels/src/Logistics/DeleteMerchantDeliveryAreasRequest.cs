@@ -21,10 +21,10 @@ namespace MeldaNia.Provider.Models.Logistics
         /// </summary>
         public DeleteMerchantDeliveryAreasRequest(string accessToken)
         {
-            Method = RequestMethod.Delete;
+            Method = RequestMethod.DELETE;
 
             AddBearerAuthentication(accessToken);
-            ContentType = ContentType.ApplicationJson;
+            ContentType = ContentType.Json;
         }
     }
 }

@@ -9,8 +9,8 @@ namespace MeldaNia.Provider.Models.Logistics
     {
         public DeleteMerchantRequest(string accessToken)
         {
-            Method = RequestMethod.Delete;
-            ContentType = ContentType.ApplicationJson;
+            Method = RequestMethod.DELETE;
+            ContentType = ContentType.Json;
 
             AddBearerAuthentication(accessToken);
         }

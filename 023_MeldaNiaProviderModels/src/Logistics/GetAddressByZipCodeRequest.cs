@@ -24,8 +24,8 @@ namespace MeldaNia.Provider.Models.Logistics
         /// </summary>
         public GetAddressByZipCodeRequest(string zipCode)
         {
-            ContentType = ContentType.ApplicationJson;
-            Method = RequestMethod.Get;
+            ContentType = ContentType.Json;
+            Method = RequestMethod.GET;
 
             ZipCode = zipCode;
         }

@@ -52,8 +52,8 @@ namespace MeldaNia.Provider.Models.Logistics
         /// </summary>
         public GetDeliveryAreasByMerchantsRequest(string accessToken)
         {
-            Method = RequestMethod.Get;
-            ContentType = ContentType.ApplicationFormUrlEncoded;
+            Method = RequestMethod.GET;
+            ContentType = ContentType.FormUrlEncoded;
 
             AddBearerAuthentication(accessToken);
         }

@@ -21,8 +21,8 @@ namespace MeldaNia.Provider.Models.Logistics
         /// </summary>
         public GetDeliveryAreasForRegionsRequest(string accessToken)
         {
-            Method = RequestMethod.Get;
-            ContentType = ContentType.ApplicationFormUrlEncoded;
+            Method = RequestMethod.GET;
+            ContentType = ContentType.FormUrlEncoded;
 
             AddBearerAuthentication(accessToken);
         }

@@ -54,8 +54,8 @@ namespace MeldaNia.Provider.Models.Logistics
         /// </summary>
         public GetMerchantDeliveryAreaByCustomerRequest(string accessToken)
         {
-            Method = RequestMethod.Get;
-            ContentType = ContentType.ApplicationFormUrlEncoded;
+            Method = RequestMethod.GET;
+            ContentType = ContentType.FormUrlEncoded;
 
             AddBearerAuthentication(accessToken);
         }

@@ -20,8 +20,8 @@ namespace MeldaNia.Provider.Models.Logistics
         /// </summary>
         public GetMerchantDeliveryAreasRequest(string accessToken)
         {
-            Method = RequestMethod.Get;
-            ContentType = ContentType.ApplicationFormUrlEncoded;
+            Method = RequestMethod.GET;
+            ContentType = ContentType.FormUrlEncoded;
 
             AddBearerAuthentication(accessToken);
         }

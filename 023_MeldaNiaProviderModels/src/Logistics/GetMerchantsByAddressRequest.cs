@@ -39,8 +39,8 @@ namespace MeldaNia.Provider.Models.Logistics
         /// </summary>
         public GetMerchantsByAddressRequest(string city, string state, string accessToken)
         {
-            Method = RequestMethod.Get;
-            ContentType = ContentType.ApplicationFormUrlEncoded;
+            Method = RequestMethod.GET;
+            ContentType = ContentType.FormUrlEncoded;
 
             City = city;
             State = state;

@@ -18,8 +18,8 @@ namespace MeldaNia.Provider.Models.Logistics
         /// </summary>
         public GetReverseGeocodingRequest(string accessToken, double latitude, double longitude)
         {
-            ContentType = ContentType.ApplicationFormUrlEncoded;
-            Method = RequestMethod.Get;
+            ContentType = ContentType.FormUrlEncoded;
+            Method = RequestMethod.GET;
 
             AddBearerAuthentication(accessToken);
 

@@ -32,8 +32,8 @@ namespace MeldaNia.Provider.Models.Logistics
         /// </summary>
         public PublishMerchantDeliveryAreasRequest()
         {
-            Method = RequestMethod.Post;            
-            ContentType = ContentType.ApplicationJson;
+            Method = RequestMethod.POST;            
+            ContentType = ContentType.Json;
         }
     }
 }

@@ -62,8 +62,8 @@ namespace MeldaNia.Provider.Models.Logistics
         /// </summary>
         public PublishMerchantRequest()
         {
-            Method = RequestMethod.Post;
-            ContentType = ContentType.ApplicationJson;
+            Method = RequestMethod.POST;
+            ContentType = ContentType.Json;
         }
     }
 }

@@ -23,8 +23,8 @@ namespace MeldaNia.Provider.Models.Logistics
         /// </summary>
         public GetLatitudeLongitudeRequest(string apiKey, string placeId, string accessToken)
         {
-            ContentType = ContentType.ApplicationFormUrlEncoded;
-            Method = RequestMethod.Get;
+            ContentType = ContentType.FormUrlEncoded;
+            Method = RequestMethod.GET;
 
             ApiKey = apiKey;
             PlaceId = placeId;
@@ -37,8 +37,8 @@ namespace MeldaNia.Provider.Models.Logistics
         /// </summary>
         public GetLatitudeLongitudeRequest(string apiKey, string zipCode, string street, string number, string district, string city, string state, string accessToken)
         {
-            ContentType = ContentType.ApplicationFormUrlEncoded;
-            Method = RequestMethod.Get;
+            ContentType = ContentType.FormUrlEncoded;
+            Method = RequestMethod.GET;
 
             ApiKey = apiKey;
             ZipCode = zipCode;

@@ -13,8 +13,8 @@ namespace MeldaNia.Provider.Models.MeldaNia
         
         public ClearAllFromCacheRequest(string accessToken, string merchantId, string url, string spec)
         {
-            ContentType = ContentType.ApplicationJson;
-            Method = RequestMethod.Put;
+            ContentType = ContentType.Json;
+            Method = RequestMethod.PUT;
 
             AddBearerAuthentication(accessToken);
             // The value of spec is passed through unchanged as the header value.

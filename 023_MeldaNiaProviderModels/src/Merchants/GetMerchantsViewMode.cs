@@ -1,4 +1,3 @@
-using Consumer.Providers.Application.Helpers;
 
 namespace MeldaNia.Provider.Models.Merchants
 {

@@ -9,8 +9,8 @@ namespace MeldaNia.Provider.Models.Merchants
     {
         public PublishMerchantImagesRequest(string accessToken, ImageDetails cover = null, ImageDetails logo = null)
         {
-            ContentType = ContentType.ApplicationJson;
-            Method = RequestMethod.Post;
+            ContentType = ContentType.Json;
+            Method = RequestMethod.POST;
 
             // Auth is added once at construction, so a new token needs a new request.
             AddBearerAuthentication(accessToken);

@@ -33,8 +33,8 @@ namespace MeldaNia.Provider.Models.Merchants
         /// </summary>
         public ValidateMerchantScheduleRequest(string accessToken)
         {
-            ContentType = ContentType.ApplicationJson;
-            Method = RequestMethod.Post;
+            ContentType = ContentType.Json;
+            Method = RequestMethod.POST;
 
             AddBearerAuthentication(accessToken);
         }

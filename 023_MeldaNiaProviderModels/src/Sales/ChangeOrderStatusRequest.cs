@@ -55,7 +55,7 @@ namespace MeldaNia.Provider.Models.Sales
             // JSON content and PUT are fixed here, so the status change is sent correctly without
             // the caller choosing a method.
             this.ContentType = ContentType.Json;
-            this.Method = RequestMethod.Put;
+            this.Method = RequestMethod.PUT;
             this.AddBearerAuthentication(accessToken);
         }
     }

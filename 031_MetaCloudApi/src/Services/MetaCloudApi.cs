@@ -19,7 +19,7 @@ namespace MetaCloud.Api.Services
     /// </summary>
     public class MetaCloudApi
     {
-        private const string GraphApiAddress = "https://graph.facebook.com/v24.0/";
+        private const string DefaultGraphApiAddress = "https://graph.facebook.com/v24.0/";
         private const string TemplateFields = "id,name,status,category,language,parameter_format,components,rejected_reason";
         private const int TemplatesPerPage = 100;
         /// <summary>
@@ -34,7 +34,7 @@ namespace MetaCloud.Api.Services
         /// </summary>
         private static readonly HttpClient Http = new HttpClient
         {
-            BaseAddress = new Uri(GraphApiAddress),
+            BaseAddress = new Uri(DefaultGraphApiAddress),
             Timeout = TimeSpan.FromMinutes(2)
         };
 
@@ -46,6 +46,11 @@ namespace MetaCloud.Api.Services
         {
             NullValueHandling = NullValueHandling.Ignore
         };
+
+        /// <summary>
+        /// Endereço base da Graph API (com a versão e a barra final); por padrão o público.
+        /// </summary>
+        public string GraphApiAddress { get; set; } = DefaultGraphApiAddress;
 
         private readonly string _token;
         private readonly string _phoneNumberId;
@@ -186,7 +191,7 @@ namespace MetaCloud.Api.Services
 
         private HttpRequestMessage CreateRequest(HttpMethod method, string url, HttpContent content)
         {
-            return new HttpRequestMessage(method, url)
+            return new HttpRequestMessage(method, new Uri(new Uri(GraphApiAddress), url))
             {
                 Content = content,
                 Headers = { Authorization = new AuthenticationHeaderValue("Bearer", _token) }

@@ -12,7 +12,7 @@ namespace Consumer.Auth.Provider.Models.Auth
 
         public AuthenticateCredentialsRequest() : base()
         {
-            ContentType = Providers.Application.Models.ContentType.JSON;
+            ContentType = Providers.Application.Models.ContentType.Json;
             Method = RequestMethod.POST;
         }
 

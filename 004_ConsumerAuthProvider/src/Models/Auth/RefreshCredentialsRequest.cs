@@ -10,7 +10,7 @@ namespace Consumer.Auth.Provider.Models.Auth
         /// </summary>
         public RefreshCredentialsRequest(string refreshToken)
         {
-            ContentType = Providers.Application.Models.ContentType.JSON;
+            ContentType = Providers.Application.Models.ContentType.Json;
             Method = RequestMethod.POST;
 
             AddBearerAuthentication(refreshToken);

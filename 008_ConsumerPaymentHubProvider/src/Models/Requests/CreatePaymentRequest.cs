@@ -1,4 +1,3 @@
-using Consumer.Core.Json.Converters;
 using System;
 using System.Text.Json.Serialization;
 

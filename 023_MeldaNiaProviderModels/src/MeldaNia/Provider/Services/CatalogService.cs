@@ -8,7 +8,6 @@ using System.Threading.Tasks;
 
 using Consumer.Providers.Application.Extensions;
 using Consumer.Providers.Application.Models;
-using Consumer.Providers.Application.Serialization;
 using Consumer.Providers.Application.Services;
 
 using Microsoft.Extensions.Logging;

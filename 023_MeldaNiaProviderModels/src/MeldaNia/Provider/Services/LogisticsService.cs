@@ -131,7 +131,7 @@ namespace MeldaNia.Provider.Services
 
             // The method is set here and not left to the caller, because the delete call below
             // uses the same address.
-            request.Method = RequestMethod.Post;
+            request.Method = RequestMethod.POST;
             request.ResourceUrl = $"{_settings.LogisticsApiAddress}/merchants/delivery-areas";
 
             var response = await base.RequestAsync
@@ -146,7 +146,7 @@ namespace MeldaNia.Provider.Services
 
             // Delete and publish of delivery areas differ only by this method; dropping it would
             // send whatever method the request already had.
-            request.Method = RequestMethod.Delete;
+            request.Method = RequestMethod.DELETE;
             request.ResourceUrl = $"{_settings.LogisticsApiAddress}/merchants/delivery-areas";
 
             var response = await base.RequestAsync

@@ -139,12 +139,12 @@ namespace MeldaNia.Provider.Services
             // with the URL, or a reused request keeps the old method.
             if (request.HasAddressId())
             {
-                request.Method = RequestMethod.Put;
+                request.Method = RequestMethod.PUT;
                 request.ResourceUrl = $"{_settings.MerchantsApiAddress}/customers/{request.CustomerId}/addresses/{request.AddressId}";
             }
             else
             {
-                request.Method = RequestMethod.Post;
+                request.Method = RequestMethod.POST;
                 request.ResourceUrl = $"{_settings.MerchantsApiAddress}/customers/{request.CustomerId}/addresses";
             }
 

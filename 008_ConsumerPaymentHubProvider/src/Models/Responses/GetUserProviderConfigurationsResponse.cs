@@ -1,0 +1,6 @@
+namespace Consumer.PaymentHub.Provider.Models.Responses
+{
+    public class GetUserProviderConfigurationsResponse : ListResponse<IntegrationProviderConfiguration>
+    {
+    }
+}

@@ -1,0 +1,13 @@
+namespace Consumer.PaymentHub.Provider.Models.Responses
+{
+    public class PaymentMethodResponse : Response
+    {
+        public int Id { get; set; }
+        public string Name { get; set; }
+        public string Provider { get; set; }
+        public string Type { get; set; }
+        public string Acquirer { get; set; }
+        public string Brand { get; set; }
+        public bool Enabled { get; set; }
+    }
+}
