@@ -10,6 +10,11 @@ namespace Consumer.Abstractions.Data
         Int64,
         Decimal,
         DateTime,
-        Text
+        Text,
+        Char,
+        SmallInt = Int16,
+        Int = Int32,
+        Integer = Int32,
+        String = Text
     }
 }

@@ -6,6 +6,8 @@ namespace CALVONO.Common.Data
     public enum SortDirections
     {
         Asc,
-        Desc
+        Desc,
+        Ascending = Asc,
+        Descending = Desc
     }
 }

@@ -1,4 +1,3 @@
-using Consumer.Common.Data.Enumerators;
 
 
 namespace CALVONO.Common.Extensions

@@ -25,8 +25,8 @@ namespace Consumer.Common.Filters.Lists
             displayContains = new DisplayFilterOperator(FilterOperators.Contains, label.ContainsText);
             displayLessThan = new DisplayFilterOperator(FilterOperators.LessThan, label.LessThanText);
             displayLessThanOrEqualTo = new DisplayFilterOperator(FilterOperators.LessThanOrEqualTo, label.LessThanOrEqualToText);
-            displayGreaterThan = new DisplayFilterOperator(FilterOperators.GreatheThan, label.GreaterThanText);
-            displayGreaterThanOrEqualTo = new DisplayFilterOperator(FilterOperators.GreatheThanOrEqualTo, label.GreaterThanOrEqualToText);
+            displayGreaterThan = new DisplayFilterOperator(FilterOperators.GreaterThan, label.GreaterThanText);
+            displayGreaterThanOrEqualTo = new DisplayFilterOperator(FilterOperators.GreaterThanOrEqualTo, label.GreaterThanOrEqualToText);
         }
 
         public DisplayFilterOperatorList()

@@ -52,7 +52,7 @@ namespace Consumer.Common.Filters.Values
                     if (filterOperator == FilterOperators.Equals)
                     {
                         add = true;
-                        filterOperator = FilterOperators.GreatheThanOrEqualTo;
+                        filterOperator = FilterOperators.GreaterThanOrEqualTo;
                         itens.Add(new DateTimeFilterItem(filterColumn, filterOperator, valor));
 
                         valor = valor.Value.RetornarUltimoMinutoDoDia();

@@ -1,0 +1,21 @@
+using System;
+using System.ComponentModel;
+using System.Reflection;
+
+namespace CALVONO.Common
+{
+    public static class EnumHelper
+    {
+        /// <summary>Text of the member's [Description]; the member name when it has none.</summary>
+        public static string GetDescription(Enum valor)
+        {
+            if (valor == null)
+                return null;
+
+            var nome = valor.ToString();
+            var campo = valor.GetType().GetField(nome);
+            var atributo = campo?.GetCustomAttribute<DescriptionAttribute>(false);
+            return atributo?.Description ?? nome;
+        }
+    }
+}
