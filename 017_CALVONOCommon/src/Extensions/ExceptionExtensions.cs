@@ -1,0 +1,22 @@
+using System;
+
+namespace CALVONO.Common.Extensions
+{
+    public static class ExceptionExtensions
+    {
+        /// <summary>A exceção mais interna da cadeia (a que diz a causa); null para null.</summary>
+        public static Exception GetInnerMostException(this Exception self)
+        {
+            var inner = self;
+            while (inner?.InnerException != null)
+                inner = inner.InnerException;
+            return inner;
+        }
+
+        /// <summary>Mensagem da exceção mais interna; null para null.</summary>
+        public static string GetInnerMostExceptionMessage(this Exception self)
+        {
+            return self.GetInnerMostException()?.Message;
+        }
+    }
+}
