@@ -141,6 +141,12 @@ public class Order
     public string? MachineIdFull { get; set; }
 
     /// <summary>
+    /// Table the order is served at, apart from its number; null when no table applies.
+    /// </summary>
+    [Column("NUMEROMESA")]
+    public short? TableNumber { get; set; }
+
+    /// <summary>
     /// Three separate contact links: client, collaborator and credit customer, each optional.
     /// </summary>
     [ForeignKey("ClientContactId")]

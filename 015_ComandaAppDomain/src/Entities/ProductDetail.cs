@@ -112,6 +112,17 @@ public class ProductDetail
     /// </summary>
     public virtual ICollection<ProductSheet> ProductSheetsAsMain { get; set; }
     public virtual ICollection<ProductSheet> ProductSheetsAsItem { get; set; }
+    /// <summary>
+    /// Combo sections this variant owns, and the combo options in which it is offered.
+    /// </summary>
+    public virtual ICollection<ComboItem> ComboItems { get; set; }
+    public virtual ICollection<ComboItemOption> ComboItemOptions { get; set; }
+
+    /// <summary>
+    /// Filled by queries: whether a live wizard question hangs on this variant.
+    /// </summary>
+    [NotMapped]
+    public bool HasQuestions { get; set; }
     
     public ProductDetail()
     {
@@ -120,5 +131,7 @@ public class ProductDetail
         ProductSheetsAsMain = new HashSet<ProductSheet>();
         ProductSheetsAsItem = new HashSet<ProductSheet>();
         OrderItemSheets = new HashSet<OrderItemSheet>();
+        ComboItems = new HashSet<ComboItem>();
+        ComboItemOptions = new HashSet<ComboItemOption>();
     }
 }

@@ -24,6 +24,9 @@ public class PaymentOriginDescription
     /// Descrição informada ao atributo "ORIGEMIDENTIFICADOR" para pagamentos oriundos de pedidos do IFood
     /// </summary>
     public static string SmartPosIfood => "Smart POS iFood";
+    public static string SmartPosPagBank => "Smart POS PagBank";
+    public static string SmartPosGetnet => "Smart POS Getnet";
+    public static string SmartPosMercadoPago => "Smart POS Mercado Pago";
 
     /// <summary>
     /// Descrição informada ao atributo "ORIGEMIDENTIFICADOR" para pagamentos oriundos do PDV

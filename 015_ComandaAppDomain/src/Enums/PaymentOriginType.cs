@@ -24,5 +24,15 @@ public enum PaymentOriginType
     /// <summary>
     /// [DEPRECATED] Migrar pagamento para SmartPOS.
     /// </summary>
-    Mobile = 6
+    Mobile = 6,
+
+    /// <summary>
+    /// Smart POS providers added later; the numbers are those the payment log reads (5 PagBank,
+    /// 6 Getnet, 9 Mercado Pago), so they share 5 and 6 with the older PDV and Mobile origins.
+    /// </summary>
+    SmartPosPagBank = 5,
+
+    SmartPosGetnet = 6,
+
+    SmartPosMercadoPago = 9
 }

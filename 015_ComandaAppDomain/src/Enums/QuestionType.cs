@@ -1,11 +1,11 @@
 namespace ComandaApp.Domain.Enums;
 
 /// <summary>
-/// Values are implicit, starting at 0.
+/// Explicit values fix the numeric form used when serialized as integers.
 /// </summary>
 public enum QuestionType
 {
-    Notes,
-    Complements,
-    Products
+    Notes = 0,
+    Complements = 1,
+    Products = 2
 }

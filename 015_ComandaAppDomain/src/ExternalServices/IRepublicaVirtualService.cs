@@ -6,5 +6,5 @@ public interface IRepublicaVirtualService
     /// <summary>
     /// Looks up an address for a postal code (CEP) through the Republica Virtual service.
     /// </summary>
-    Task<AddressVirtualRepublic> GetAddressByCepAsync(string cep);
+    Task<AddressVirtualRepublic?> GetAddressByCepAsync(string cep);
 }

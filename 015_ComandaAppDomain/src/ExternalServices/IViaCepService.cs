@@ -6,5 +6,5 @@ public interface IViaCepService
     /// <summary>
     /// Looks up an address for a postal code (CEP) through the ViaCep service.
     /// </summary>
-    Task<AddressViaCep> GetAddressByCepAsync(string cep);
+    Task<AddressViaCep?> GetAddressByCepAsync(string cep);
 }

@@ -9,6 +9,11 @@ using ComandaApp.Contracts.Responses.Orders.Items;
 using ComandaApp.Contracts.Responses.Payments;
 using ComandaApp.Contracts.Responses.Tables;
 using ComandaApp.Domain.Models.Responses;
+using OrderDetailsResponse = ComandaApp.Contracts.Responses.Orders.OrderDetailsResponse;
+using ItemObservationResponse = ComandaApp.Contracts.Responses.Orders.ItemObservationResponse;
+using PaymentMethodResponse = ComandaApp.Contracts.Responses.Orders.PaymentMethodResponse;
+using OrderItemResponse = ComandaApp.Contracts.Responses.Orders.OrderItemResponse;
+using QuestionType = ComandaApp.Domain.Enums.QuestionType;
 
 namespace ComandaApp.Application.Mapper;
 
@@ -180,8 +185,8 @@ public static class MappingToResponse
     /// </summary>
     private static string MapQuestionName(QuestionType type) => type switch
     {
-        QuestionType.Complement => "Complementos",
-        QuestionType.Product => "Produtos",
+        QuestionType.Complements => "Complementos",
+        QuestionType.Products => "Produtos",
         _ => "Observações"
     };
 
@@ -357,9 +362,9 @@ public static class MappingToResponse
         };
     }
 
-    private static RecentComplementsResponse ToResponse(this RecentComplementsResponseDto dto)
+    private static RecentComplementResponse ToResponse(this RecentComplementsResponseDto dto)
     {
-        return new RecentComplementsResponse()
+        return new RecentComplementResponse()
         {
             ProductName = dto.ProductName,
             Quantity = dto.Quantity,

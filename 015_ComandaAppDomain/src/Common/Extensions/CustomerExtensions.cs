@@ -6,7 +6,7 @@ namespace ComandaApp.Domain.Common.Extensions
 {
     public static class CustomerExtensions
     {
-        public static void UpdateCustomerMainAddress(Contact customer, Address mainAddress)
+        public static void UpdateCustomerMainAddress(this Contact customer, Address mainAddress)
         {
             // Copies the address onto the contact's flat fields and also appends it to Addresses,
             // so calling this twice with the same object adds it twice.
@@ -19,7 +19,7 @@ namespace ComandaApp.Domain.Common.Extensions
             customer.Addresses.Add(mainAddress);
         }
 
-        public static Contact CreateNewCustomer(CreateCustomerShortRequestDto request)
+        public static Contact CreateNewCustomer(this CreateCustomerShortRequestDto request)
         {
             // Missing email, postal code and number become empty strings rather than null.
             return new Contact
@@ -41,7 +41,7 @@ namespace ComandaApp.Domain.Common.Extensions
         /// Normalizes address data for comparison
         /// </summary>
         public static (string street, string? number, string city, string state, string zipCode, string neighborhood)
-            NormalizeAddressData(NormalizedAddress? address, string number)
+            NormalizeAddressData(this NormalizedAddress? address, string number)
         {
             // Every field is trimmed and upper-cased so the match below can use an ordinal
             // comparison; a blank number becomes null so that it matches any number.
@@ -59,7 +59,7 @@ namespace ComandaApp.Domain.Common.Extensions
         /// Finds a matching address based on normalized address data
         /// </summary>
         public static Address? FindMatchingAddress(
-            List<Address> addressExisting, 
+            this List<Address> addressExisting, 
             int customerId,
             (string street, string? number, string city, string state, string zipCode, string neighborhood) normalizedData)
         {
@@ -89,7 +89,7 @@ namespace ComandaApp.Domain.Common.Extensions
         /// <summary>
         /// Updates existing address with new data
         /// </summary>
-        public static void UpdateExistingAddress(Address addressSelected, NormalizedAddress? addressCustomer, string number)
+        public static void UpdateExistingAddress(this Address addressSelected, NormalizedAddress? addressCustomer, string number)
         {
             // Overwrites every field, including with null when no normalized address is given.
             addressSelected.Street = addressCustomer?.Logradouro;

@@ -10,7 +10,7 @@ namespace ComandaApp.Domain.Common.Extensions
             return Math.Truncate(value * factor) / factor;
         }
 
-        public static decimal TruncateValue(decimal value)
+        public static decimal TruncateValue(this decimal value)
         {
             // Rounds toward zero to two places, so 12.349 becomes 12.34 and -12.349 becomes
             // -12.34.

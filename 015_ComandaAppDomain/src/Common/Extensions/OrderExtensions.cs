@@ -1,3 +1,4 @@
+using ComandaApp.Domain.Common.Mapper;
 using ComandaApp.Domain.Entities;
 using ComandaApp.Domain.Enums;
 using ComandaApp.Domain.Models.Auxiliary;
@@ -8,7 +9,7 @@ namespace ComandaApp.Domain.Common.Extensions
 {
     public static class OrderExtensions
     {
-        public static void ValidateItemComplements(OrderItem mainItem, List<OrderItem> allOrderItems)
+        public static void ValidateItemComplements(this OrderItem mainItem, List<OrderItem> allOrderItems)
         {
             var complements = allOrderItems
                 .Where(i => i.ParentId == mainItem.Id && !i.DeleteDate.HasValue && i.OrderItemTypeId == 2)
@@ -30,7 +31,7 @@ namespace ComandaApp.Domain.Common.Extensions
         /// Orders tagged "M-NV" or "M-P2" count as still being processed; a null tag counts as not
         /// pending.
         /// </summary>
-        public static bool HasPendingProcessing(Order order) => new[] { "M-NV", "M-P2" }.Contains(order.Tag ?? "");
+        public static bool HasPendingProcessing(this Order order) => new[] { "M-NV", "M-P2" }.Contains(order.Tag ?? "");
 
         public static DocumentTypes VerifyDocument(short? recipientDocumentTypeId, string taxId)
         {
@@ -88,7 +89,7 @@ namespace ComandaApp.Domain.Common.Extensions
             return result;
         }
 
-        public static void ValidatePaymentToClosed(Payment payment)
+        public static void ValidatePaymentToClosed(this Payment payment)
         {
             var paymentMethodsOnRequest = new List<int> { 3, 4, 10, 11, 18, 21 };
             // Card and Pix method ids require an authorization number before the order can be

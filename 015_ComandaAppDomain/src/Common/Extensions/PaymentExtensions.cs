@@ -9,7 +9,7 @@ namespace ComandaApp.Domain.Common.Extensions
         /// Only weekends are skipped; a Friday plus 1 gives Monday. Zero or negative days return
         /// the date unchanged, and the time of day is kept.
         /// </summary>
-        public static DateTime AddBusinessDays(DateTime date, int days)
+        public static DateTime AddBusinessDays(this DateTime date, int days)
         {
             DateTime result = date;
             int addedDays = 0;

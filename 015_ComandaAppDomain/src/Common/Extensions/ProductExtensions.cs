@@ -33,7 +33,7 @@ namespace ComandaApp.Domain.Common.Extensions
         {
             return platform switch
             {
-                SalesPlatform.All => true,
+                SalesPlatform.Any => true,
                 SalesPlatform.DesktopPdv => detail.Desktop == 1,
                 SalesPlatform.MobileCommand => detail.MobileCommand == 1,
                 SalesPlatform.DigitalMenu => detail.DigitalMenu == 1,
@@ -69,10 +69,10 @@ namespace ComandaApp.Domain.Common.Extensions
                 throw ConsumerException.BadRequest(ResourceErrorMessages.PRODUCT_DETAIL_ID_REQUIRED);
 
             if (quantity <= 0)
-                throw ConsumerException.BadRequest(ResourceErrorMessages.QUANTITY_BETWEEN_1_AND_99);
+                throw ConsumerException.BadRequest(ResourceErrorMessages.QUANTITY_BETWEEN_0_1_AND_99);
         }
 
-        public static ProductDetailResponseDto CreateBaseProductResponse(Product product, ProductDetail productDetail, PromotionValue? promotion)
+        public static ProductDetailResponseDto CreateBaseProductResponse(this Product product, ProductDetail productDetail, PromotionValue? promotion)
         {
             // The first detail with a customized name gives the prefix, e.g. "Grande" + "Pizza"
             // gives "Grande Pizza".
@@ -105,7 +105,7 @@ namespace ComandaApp.Domain.Common.Extensions
         /// detail-to-product map, then options and hints.
         /// </summary>
         public static List<QuestionResponseDto> ProcessWizardQuestions(
-            List<Wizard> wizardEntries,
+            this List<Wizard> wizardEntries,
             List<WizardOption> allOptions,
             Dictionary<int, ProductDetail> productDetailsMap)
         {

@@ -8,7 +8,7 @@ namespace ComandaApp.Domain.Common.Extensions
     /// </summary>
     public static class PromotionExtensions
     {
-        public static decimal CalculatePromotionalPrice(decimal originalPrice, PromotionValue? promotion)
+        public static decimal CalculatePromotionalPrice(this decimal originalPrice, PromotionValue? promotion)
         {
             if (promotion == null || !promotion.IsPromo)
                 return originalPrice;
@@ -21,7 +21,7 @@ namespace ComandaApp.Domain.Common.Extensions
             };
         }
 
-        public static PromotionValue? MapperPromotion(PromotionProductDetail promotionProductDetail)
+        public static PromotionValue? MapperPromotion(this PromotionProductDetail promotionProductDetail)
         {
             if (promotionProductDetail != null)
             {

@@ -9,11 +9,11 @@ namespace ComandaApp.Domain.Common.Extensions
         /// <summary>
         /// A null order yields an empty response with default values, not an Available status.
         /// </summary>
-        public static OpenTableResponseDto CreateOpenTableData(Order? order, int tableNumber, string userName)
+        public static OpenTableResponseDto CreateOpenTableData(this Order? order, int tableNumber, string userName)
         {
             if (order == null)
             {
-                return new OpenTableResponseDto();
+                return new OpenTableResponseDto { OpenedAt = default, Status = string.Empty };
             }
 
             return new OpenTableResponseDto

@@ -8,4 +8,5 @@ namespace ComandaApp.Domain.Repositories.Authentication;
 public interface IAuthenticationRepository
 {
     Task<User> GetByUsernameAsync(string username);
+    Task<bool> HasPermissionAsync(int collaboratorId, int permissionId);
 }

@@ -15,6 +15,7 @@ public interface ISystemRepository
     Task<DateTime> GetServerDateTime();
     Task<string> GetTableOrCommand();
     Task<CashRegister?> GetCashierByUserIdAsync(int userId);
+    Task<CashRegister?> GetCashierByIdAsync(int cashRegisterId);
     Task<ConfigNfce?> GetNfceConfigurationAsync();
     Task<Station?> GetStationAsync(string station);
     Task<bool> IsCashierOpenAsync(int cashierId);
@@ -34,5 +35,6 @@ public interface ISystemRepository
     /// Cria uma operação de caixa (SEM salvar - UnitOfWork faz o commit)
     /// </summary>
     Task CreateCashRegisterOperationAsync(CashRegisterOperation operation);
+    Task<List<CashRegisterOperation>> GetOperationsByCashRegisterIdAsync(int cashRegisterId);
 
 }

@@ -1,3 +1,4 @@
+using System.Data;
 using Microsoft.EntityFrameworkCore.Storage;
 
 namespace ComandaApp.Domain.Repositories.Base;
@@ -12,7 +13,7 @@ public interface IUnitOfWork : IDisposable
     /// <summary>
     /// Inicia uma nova transação, criando um savepoint implícito para UPDATE/DELETE.
     /// </summary>
-    Task<IDbContextTransaction> BeginTransactionAsync();
+    Task<IDbContextTransaction> BeginTransactionAsync(IsolationLevel isolationLevel = IsolationLevel.ReadCommitted);
 
     /// <summary>
     /// Confirma (commit) a transação atual.

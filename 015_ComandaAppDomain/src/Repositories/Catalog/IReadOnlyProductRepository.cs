@@ -1,5 +1,6 @@
 using ComandaApp.Domain.Entities;
 using ComandaApp.Domain.Enums;
+using OrderOrigin = ComandaApp.Domain.Enums.OrderOrigin;
  
 namespace ComandaApp.Domain.Repositories.Catalog;
 
@@ -31,4 +32,7 @@ public interface IReadOnlyProductRepository
     Task<List<PromotionProductDetail>> GetActivePromotionsForProductAsync(int productDetailId, OrderOrigin origin);
     Task<ProductDetail> GetProductDetailByProductIdAsync(int productId);
     Task<OrderItemSheet?> GetRemovedOrderItemSheet(int orderItemId, int productDetailItemId);
+    Task<List<ProductDetail>> GetFlavorOptionsByCustomizedProductAndSizeAsync(int customizedProductId, int productSizeId);
+    Task<Dictionary<int, PromotionProductDetail>> GetActivePromotionsForProductDetailsAsync(SalesPlatform platform = SalesPlatform.Any, int? categoryId = null);
+    Task<Dictionary<int, PromotionProductDetail>> GetActivePromotionsForProductDetailsAsync(List<int> productDetailIds);
 }

@@ -25,4 +25,9 @@ public interface IReadOnlyOrderRepository
     Task UpdateOrderTagAsync(int orderId, string newTag, bool validateCurrentTag = false);
     Task UpdateOrderCloseDateAsync(int orderId, DateTime closeDate);
     Task UpdateDeliveryStatusAsync(int orderId, string status);
+    Task<Order?> GetOpenOrderByTableNumberAsync(int tableNumber, CancellationToken cancellationToken = default);
+    Task UpdateOrderValues(Order order);
+    Task UpdateOrderTableNumberAsync(int orderId, short? tableNumber);
+    Task UpdateOrderFeesAndDiscountAsync(Order order);
+    Task<List<Order>> GetOpenOrdersByTableNumberAsync(int tableNumber, int excludeOrderId);
 }

@@ -10,6 +10,8 @@ public interface IReadOnlyPaymentRepository
 {
     Task<decimal> GetTotalPaymentsByOrderIdAsync(int orderId);
     Task<decimal> GetTotalByOrderIdAsync(int orderId);
+    Task<decimal> GetTotalPaymentsByCashRegisterIdAsync(int cashRegisterId);
+    Task<List<Payment>> GetPaymentsByCashRegisterIdAsync(int cashRegisterId);
     Task<List<Payment>> GetPaymentMethod(int orderId);
     Task<List<PaymentMethod>> GetPaymentMethodsAsync();
     Task<List<PaymentMethodTerm>> GetPaymentMethodTermsAsync();
@@ -18,7 +20,7 @@ public interface IReadOnlyPaymentRepository
     Task<CardOperator?> GetCardOperatorByIdAsync(int cardOperatorId);
     Task<CardOperator?> GetCardOperatorByNameAsync(string cardBrand);
     Task<List<CardOperator>> GetActiveCardOperatorsByPaymentMethodAsync(int paymentMethodId);
-    Task<List<Pos>> GetLinkedPosAsync(int? posId);
+    Task<List<Pos>> GetLinkedPosAsync(int? posId = null);
     Task<bool> CardOperatorExistsAsync(int cardOperatorId);
     Task<CardOperator?> GetCardOperatorByCodeOrNameAsync(int? cardOperatorId, string cardBrand);
     Task<List<Payment>> GetPaymentsByOrderIdAsync(int orderId);

@@ -22,7 +22,7 @@ namespace ComandaApp.Domain.Services.Base
             {
                 Codigo = orderId,
                 Alteracao = orderChanges,
-                Origem = orderChanges == OrderChanges.Criacao ? OperationOrigin.Externo : OperationOrigin.Interno,
+                Origem = orderChanges == OrderChanges.Criacao ? OperationOrigin.Agent : OperationOrigin.ComandaMobile,
                 NomeEstacao = Environment.MachineName,
                 Tipo = orderChanges != OrderChanges.Itens ? OrderTypes.TableAndCommands : null
             };

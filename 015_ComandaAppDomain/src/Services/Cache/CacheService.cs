@@ -75,7 +75,7 @@ public class CacheService : ICacheService
 
             return null;
         }
-        catch (Exception ex)
+        catch (System.Exception ex)
         {
             _logger.LogError(ex, "Erro ao obter cache para chave: {Key}", key);
             return null;
@@ -104,7 +104,7 @@ public class CacheService : ICacheService
             _logger.LogInformation("Cache SET para chave: {Key}, Total de chaves rastreadas: {Count}", key, _keys.Count);
             await Task.CompletedTask;
         }
-        catch (Exception ex)
+        catch (System.Exception ex)
         {
             _logger.LogError(ex, "Erro ao definir cache para chave: {Key}", key);
         }
@@ -119,7 +119,7 @@ public class CacheService : ICacheService
             _logger.LogInformation("Cache removido para chave: {Key}", key);
             await Task.CompletedTask;
         }
-        catch (Exception ex)
+        catch (System.Exception ex)
         {
             _logger.LogError(ex, "Erro ao remover cache para chave: {Key}", key);
         }
@@ -158,7 +158,7 @@ public class CacheService : ICacheService
                 pattern);
             await Task.CompletedTask;
         }
-        catch (Exception ex)
+        catch (System.Exception ex)
         {
             _logger.LogError(ex, "Erro ao remover cache por padrão: {Pattern}", pattern);
         }

@@ -39,7 +39,7 @@ public class CustomerService : ICustomerService
     /// Returns the existing customer without any write when phone or email already matches, so
     /// calling twice with the same data never creates a duplicate.
     /// </summary>
-    public async Task<(bool isNewCustomer, Contact customer)> InsertCustomer(CreateCustomerShortRequestDto request)
+    public async Task<(bool isValidRecord, Contact workOrBirthrightContact)> InsertCustomer(CreateCustomerShortRequestDto request)
     {
         Contact? customer = await FindExistingCustomer(request);
         

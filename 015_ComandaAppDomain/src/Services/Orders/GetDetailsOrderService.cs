@@ -39,7 +39,7 @@ public class GetDetailsOrderService : IGetDetailsOrderService
 
     public async Task<OrderDetailsResponseDto> GetDetailsOrder(User user, int orderId)
     {
-        var order = await _orderRepository.GetOrderByIdAsync(orderId, includeChildItems: true);
+        var order = await _orderRepository.GetOrderByIdAsync(orderId, includes: true);
         if (order == null) return null;
 
         return await GetOrderDetails(user, order);

@@ -10,7 +10,6 @@ using ComandaApp.Domain.Repositories.Orders;
 using ComandaApp.Domain.Repositories.Payments;
 using ComandaApp.Domain.Repositories.Catalog;
 using ComandaApp.Domain.Repositories.Customers;
-using ComandaApp.Domain.Repositories.DigitalWallet.Interface;
 using ComandaApp.Domain.Services.Base.Interfaces;
 using ComandaApp.Domain.Services.Loyalty.Interfaces;
 using ComandaApp.Domain.Services.Orders.CreateAndUpdate.Helpers;
@@ -182,7 +181,7 @@ public partial class OrderService : IOrderService
     private static void ValidateOrderItem(OrderItem item, List<OrderItem> allOrderItems)
     {
         // Item types other than product and complement, such as tips, pass without checks.
-        if (item.OrderItemTypeId == (int)OrderItemType.Product)
+        if (item.OrderItemTypeId == (int)OrderItemTypes.Product)
         {
             if (item.Quantity <= 0)
             {
@@ -199,7 +198,7 @@ public partial class OrderService : IOrderService
 
             item.ValidateItemComplements(allOrderItems);
         }
-        else if (item.OrderItemTypeId == (int)OrderItemType.Complement)
+        else if (item.OrderItemTypeId == (int)OrderItemTypes.Complement)
         {
             // A complement with no parent is rejected, since complements may only hang under a
             // product.
@@ -220,8 +219,8 @@ public partial class OrderService : IOrderService
                                  (item.ProductDetail.Product.ProductTypeId == 1 ||
                                   item.ProductDetail.Product.ProductTypeId == 5) &&
                                  (item.ProductDetail.Product.KitchenItem == 'S' ||
-                                  item.Order?.OriginOrderId == (int)OrderOrigin.Waiter ||
-                                  item.Order?.OriginOrderId == (int)OrderOrigin.Kiosk));
+                                  item.Order?.OriginOrderId == (int)Enums.OrderOrigin.MobileCommand ||
+                                  item.Order?.OriginOrderId == (int)Enums.OrderOrigin.Totem));
     }
 
     private async Task ValidateOrderPayments(int orderId)
@@ -341,7 +340,7 @@ public partial class OrderService : IOrderService
 
             var order = await _orderRepository.GetOrderByIdAsync(
                 orderId, 
-                includeOrderItems: true);
+                includes: true);
             
             if (order is null)
             {
@@ -392,7 +391,7 @@ public partial class OrderService : IOrderService
         var existingTip = existingItems.FirstOrDefault(item =>
             !item.DeleteDate.HasValue &&
             item.ProductDetailId == productDetail.Id &&
-            item.OrderItemTypeId == (int)OrderItemType.Tip);
+            item.OrderItemTypeId == (int)OrderItemTypes.Service);
 
         if (existingTip != null)
         {
@@ -415,7 +414,7 @@ public partial class OrderService : IOrderService
                 ItemValue = value,
                 TotalValue = value,
                 CollaboratorId = collaboratorId,
-                OrderItemTypeId = (int)OrderItemType.Tip,
+                OrderItemTypeId = (int)OrderItemTypes.Service,
                 ParentId = null,
                 Details = string.Empty,
                 RegistrationDateTime = DateTime.Now,

@@ -3,7 +3,6 @@ using ComandaApp.Domain.Repositories.Payments;
 using ComandaApp.Domain.Repositories.Orders;
 using ComandaApp.Domain.Services.Payments.Interfaces;
 using ComandaApp.Domain.Services.Base.Interfaces;
-using ComandaApp.Domain.Common.Services;
 using ComandaApp.Domain.Common.Mapper;
 using ComandaApp.Domain.Common.Extensions;
 using ComandaApp.Domain.Entities;
@@ -46,7 +45,7 @@ public class PaymentService : IPaymentService
     {
         await _systemValidator.CheckOrderAndCashierOpen(user, request.OrderId);
 
-        var order = await _orderRepository.GetOrderByIdAsync(request.OrderId, includeChildItems: true)
+        var order = await _orderRepository.GetOrderByIdAsync(request.OrderId, includes: true)
                     ?? throw ConsumerException.NotFound(ResourceErrorMessages.ORDER_NOT_FOUND);
 
         // Validar se o valor total dos pagamentos está correto
@@ -283,7 +282,7 @@ public class PaymentService : IPaymentService
 
     public async Task<OrderPaymentResponseDto> GetOrderPayments(int orderId)
     {
-        var order = await _orderRepository.GetOrderByIdAsync(orderId, includeChildItems: true) ?? throw ConsumerException.NotFound(ResourceErrorMessages.ORDER_NOT_FOUND);
+        var order = await _orderRepository.GetOrderByIdAsync(orderId, includes: true) ?? throw ConsumerException.NotFound(ResourceErrorMessages.ORDER_NOT_FOUND);
 
         var payments = await _paymentRepository.GetPaymentsByOrderIdAsync(orderId);
         CampaignContact? campaignContact = null;

@@ -1,11 +1,9 @@
 using ComandaApp.Domain.Common.Extensions;
 using ComandaApp.Domain.Entities;
-using ComandaApp.Domain.Enumerators;
 using ComandaApp.Domain.Models.Responses;
 using ComandaApp.Domain.Repositories.Base;
 using ComandaApp.Domain.Repositories.Orders;
 using ComandaApp.Domain.Repositories.Promotions;
-using ComandaApp.Domain.Services.ProductDetails.Interfaces;
 using ComandaApp.Domain.Services.Promotions.Interfaces;
 
 namespace ComandaApp.Domain.Services.Promotions

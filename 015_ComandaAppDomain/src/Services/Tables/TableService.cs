@@ -102,7 +102,7 @@ namespace ComandaApp.Domain.Services.Tables
         /// Retorna o número total de tokens e a chave de configuração de mesa/comanda.
         /// </summary>
         /// <returns>Tupla com TokensNumber e TableOrCommand</returns>
-        public async Task<(int TokensNumber, string TableOrCommand)> GetConfig()
+        public async Task<(int maxTable, string type)> GetConfig()
         {
             var config = await _generalSystemRepository.GetConfigurationSystemAsync();
             

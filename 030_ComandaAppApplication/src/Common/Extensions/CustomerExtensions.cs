@@ -10,7 +10,7 @@ namespace ComandaApp.Application.Common.Extensions
         /// Copies the address into the flat fields of the contact and also appends it to Addresses.
         /// Calling this twice adds the address twice.
         /// </summary>
-        public static void UpdateCustomerMainAddress(Contact customer, Address mainAddress)
+        public static void UpdateCustomerMainAddress(this Contact customer, Address mainAddress)
         {
             customer.Address = mainAddress.Street;
             customer.ZipCode = mainAddress.ZipCode;
@@ -21,7 +21,7 @@ namespace ComandaApp.Application.Common.Extensions
             customer.Addresses.Add(mainAddress);
         }    
 
-        public static Contact CreateNewCustomer(CreateCustomerRequest request)
+        public static Contact CreateNewCustomer(this CreateCustomerRequest request)
         {
             var customerEntity = new Contact
             {
@@ -47,7 +47,7 @@ namespace ComandaApp.Application.Common.Extensions
         /// it acts as a wildcard in FindMatchingAddress. Neighborhood is returned but not compared.
         /// </summary>
         public static (string street, string number, string city, string state, string zipCode, string neighborhood)
-            NormalizeAddressData(NormalizedAddress? address, string? number)
+            NormalizeAddressData(this NormalizedAddress? address, string? number)
         {
             return (
                 address?.Logradouro?.Trim().ToUpperInvariant() ?? string.Empty,
@@ -60,7 +60,7 @@ namespace ComandaApp.Application.Common.Extensions
         }
 
         public static Address? FindMatchingAddress(
-            List<Address> addressExisting,
+            this List<Address> addressExisting,
             int customerId,
             (string street, string number, string city, string state, string zipCode, string neighborhood) normalizedData)
         {
@@ -87,7 +87,7 @@ namespace ComandaApp.Application.Common.Extensions
             return string.Equals(normalizedExisting, newValue, StringComparison.Ordinal);
         }
 
-        public static void UpdateExistingAddress(Address addressSelected, NormalizedAddress? addressCustomer, string? number)
+        public static void UpdateExistingAddress(this Address addressSelected, NormalizedAddress? addressCustomer, string? number)
         {
             // Stores the raw values from addressCustomer, not the normalized ones. A null
             // addressCustomer clears every field.

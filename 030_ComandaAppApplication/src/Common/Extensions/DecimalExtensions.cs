@@ -13,7 +13,7 @@ namespace ComandaApp.Application.Common.Extensions
             return Math.Truncate(value * multiplier) / multiplier;
         }
 
-        public static decimal TruncateValue(decimal value)
+        public static decimal TruncateValue(this decimal value)
         {
             // Same effect as Truncate(2), for example 9.999 gives 9.99.
             return decimal.Round(value, 2, MidpointRounding.ToZero);

@@ -12,7 +12,7 @@ namespace ComandaApp.Application.Common.Extensions
         /// Complements must have a positive quantity and no live child items. Deleted items are
         /// ignored at both levels.
         /// </summary>
-        public static void ValidateItemComplements(OrderItem mainItem, List<OrderItem> allOrderItems)
+        public static void ValidateItemComplements(this OrderItem mainItem, List<OrderItem> allOrderItems)
         {        
             // Busca complementos dentro da lista de itens existentes na comanda (controle em memória)
             var complements = allOrderItems.Where(i => i.ParentId == mainItem.Id
@@ -41,14 +41,14 @@ namespace ComandaApp.Application.Common.Extensions
             }
         }
 
-        public static bool HasPendingProcessing(Order order)
+        public static bool HasPendingProcessing(this Order order)
         {
             // Only these two tags count as pending. A null tag compares as "" and never matches.
             string[] pendingTags = { "M-NV", "M-P2" };
             return pendingTags.Contains(order.Tag ?? "");
         }
 
-        public static bool IsProcessingByAgent(Order order, bool hasPendingKitchenPrinting)
+        public static bool IsProcessingByAgent(this Order order, bool hasPendingKitchenPrinting)
         {
             return hasPendingKitchenPrinting || HasPendingProcessing(order);
         }
@@ -63,7 +63,7 @@ namespace ComandaApp.Application.Common.Extensions
             // Type 3 wins only after the document is found non-empty. Otherwise the length
             // decides: 11 digits means CPF, 14 means CNPJ.
             if (recipientDocumentTypeId == 3)
-                return DocumentTypes.Nuit;
+                return DocumentTypes.ForeignId;
 
             return documentCpfCnpj.Length switch
             {

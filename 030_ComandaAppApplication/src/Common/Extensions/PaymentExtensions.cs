@@ -11,7 +11,7 @@ namespace ComandaApp.Application.Common.Extensions
         /// Counts only weekdays and ignores holidays. A Friday plus 1 gives Monday. Zero or
         /// negative days return the date unchanged.
         /// </summary>
-        public static DateTime AddBusinessDays(DateTime date, int days)
+        public static DateTime AddBusinessDays(this DateTime date, int days)
         {
             DateTime result = date;
             int addedDays = 0;

@@ -25,15 +25,15 @@ public static class ProductExtensions
     {
         switch (platform)
         {
-            case SalesPlatform.BalcaoMesa:
+            case SalesPlatform.Any:
                 return true;
-            case SalesPlatform.Desktop when detail.Desktop == 1:
+            case SalesPlatform.DesktopPdv when detail.Desktop == 1:
                 return true;
             case SalesPlatform.MobileCommand when detail.MobileCommand == 1:
                 return true;
             case SalesPlatform.DigitalMenu when detail.DigitalMenu == 1:
                 return true;
-            case SalesPlatform.OnlineMenu when detail.OnlineMenu == 1:
+            case SalesPlatform.Online when detail.OnlineMenu == 1:
                 return true;
             case SalesPlatform.Totem when detail.Totem == 1:
                 return true;
@@ -43,7 +43,7 @@ public static class ProductExtensions
     }
 
     public static ProductDetailsResponse CreateBaseProductResponse(
-        Product product,
+        this Product product,
         ProductDetail productDetail,
         PromotionAggregate? promotion)
     {
@@ -82,7 +82,7 @@ public static class ProductExtensions
     /// by Id, and returns the questions ordered by SortIndex.
     /// </summary>
     public static List<QuestionResponse> ProcessWizardQuestions(
-        List<Wizard> wizardEntries,
+        this List<Wizard> wizardEntries,
         List<WizardOption> allOptions,
         Dictionary<int, ProductDetail> productDetailsMap)
     {
@@ -295,7 +295,7 @@ public static class ProductExtensions
     /// Example: customized "Meia", product "Pizza", acronym "G" gives "Meia Pizza G". Missing parts
     /// are skipped, not left blank.
     /// </summary>
-    public static string GetFullProductName(ProductDetail productDetail)
+    public static string GetFullProductName(this ProductDetail productDetail)
     {
         var nameParts = new List<string>();
 

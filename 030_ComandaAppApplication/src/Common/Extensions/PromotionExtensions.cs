@@ -9,7 +9,7 @@ public static class PromotionExtensions
     /// Example: price 40 with a "Desconto" of 25 gives 40 - 40*25/100 = 30. "Valor" replaces the
     /// price outright with PriceOrDiscount.
     /// </summary>
-    public static decimal CalculatePromotionalPrice(decimal originalPrice, PromotionAggregate? promotion)
+    public static decimal CalculatePromotionalPrice(this decimal originalPrice, PromotionAggregate? promotion)
     {
         if (promotion == null || !promotion.IsPromo) return originalPrice;
 
@@ -26,7 +26,7 @@ public static class PromotionExtensions
     /// Returns null when there is no promotion or no schedule matches the current local time.
     /// PromoType falls back to an empty string, which reprices nothing.
     /// </summary>
-    public static PromotionAggregate? MapperPromotion(PromotionProductDetail? promotionProductDetail)
+    public static PromotionAggregate? MapperPromotion(this PromotionProductDetail? promotionProductDetail)
     {
         if (promotionProductDetail?.Promotion == null)
             return null;

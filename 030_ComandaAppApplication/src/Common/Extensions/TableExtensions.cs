@@ -34,10 +34,10 @@ public static class TableExtensions
     private static string DetermineTableStatus(Order? order)
     {
         if (order == null) return TableStatus.Available.ToString();
-        if (order.RequestedAccount == 'S') return TableStatus.Waiting.ToString();
+        if (order.RequestedAccount == 'S') return TableStatus.Blocked.ToString();
 
         // A null total fails the comparison, so it counts as Available. A requested bill takes
         // precedence over the total.
-        return order.TotalValue > 0 ? TableStatus.Occupied.ToString() : TableStatus.Available.ToString();
+        return order.TotalValue > 0 ? TableStatus.Busy.ToString() : TableStatus.Available.ToString();
     }
 }

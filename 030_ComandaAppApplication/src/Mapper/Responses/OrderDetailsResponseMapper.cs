@@ -1,5 +1,9 @@
 using ComandaApp.Contracts.Responses.Orders;
 using ComandaApp.Contracts.Responses.Orders.Items;
+using OrderDetailsResponse = ComandaApp.Contracts.Responses.Orders.Items.OrderDetailsResponse;
+using ItemObservationResponse = ComandaApp.Contracts.Responses.Orders.Items.ItemObservationResponse;
+using OrderItemResponse = ComandaApp.Contracts.Responses.Orders.Items.OrderItemResponse;
+using PaymentMethodResponse = ComandaApp.Contracts.Responses.Orders.PaymentMethodResponse;
 using ComandaApp.Contracts.Responses.Payments;
 using ComandaApp.Domain.Entities;
 

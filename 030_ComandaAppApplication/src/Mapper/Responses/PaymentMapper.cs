@@ -114,13 +114,13 @@ namespace ComandaApp.Application.Mapper.Responses
             // DeterminePaymentOrigin uses for a blank observation.
             string origin = request.PaymentItem.OriginIdentifier switch
             {
-                PaymentOriginType.PositInt => PaymentOriginDescription.SmartPosManual,
-                PaymentOriginType.CieloLio => PaymentOriginDescription.SmartPosCielo,
-                PaymentOriginType.StoneTef => PaymentOriginDescription.SmartPosStone,
-                PaymentOriginType.IfoodPos => PaymentOriginDescription.SmartPosIfood,
-                PaymentOriginType.PagBankService => PaymentOriginDescription.SmartPosPagBank,
-                PaymentOriginType.GetnetService => PaymentOriginDescription.SmartPosGetnet,
-                PaymentOriginType.MercadoPagoService => PaymentOriginDescription.SmartPosMercadoPago,
+                PaymentOriginType.SmartPosManual => PaymentOriginDescription.SmartPosManual,
+                PaymentOriginType.SmartPosCielo => PaymentOriginDescription.SmartPosCielo,
+                PaymentOriginType.SmartPosStone => PaymentOriginDescription.SmartPosStone,
+                PaymentOriginType.SmartPosIfood => PaymentOriginDescription.SmartPosIfood,
+                PaymentOriginType.SmartPosPagBank => PaymentOriginDescription.SmartPosPagBank,
+                PaymentOriginType.SmartPosGetnet => PaymentOriginDescription.SmartPosGetnet,
+                PaymentOriginType.SmartPosMercadoPago => PaymentOriginDescription.SmartPosMercadoPago,
                 _ => PaymentOriginDescription.SmartPosManual
             };
 

@@ -22,9 +22,9 @@ namespace ComandaApp.Application.Services.Base
             {
                 Codigo = orderId,
                 Alteracao = orderChanges,
-                Origem = orderChanges == OrderChanges.DeliveryReceived ? OperationOrigin.Delivery : OperationOrigin.Pos,
+                Origem = orderChanges == OrderChanges.Criacao ? OperationOrigin.Agent : OperationOrigin.ComandaMobile,
                 NomeEstacao = Environment.MachineName,
-                Tipo = orderChanges == OrderChanges.TableCall ? null : OrderTypes.Consumption
+                Tipo = orderChanges == OrderChanges.Itens ? null : OrderTypes.TableAndCommands
             };
 
             var newMessage = new NewMessageAggregates

@@ -35,15 +35,15 @@ namespace ComandaApp.Application.Services.CashRegister
         public async Task<CurrentCashRegisterResponse> GetCurrentAsync(User user)
         {
             var permissions = await _permissionService.GetUserPermissions(user.Username);
-            bool hasCa01 = permissions.Contains(Permissions.CA01);
-            bool hasCa30 = permissions.Contains(Permissions.CA30);
+            bool hasCa01 = permissions.Contains(Permissions.AbrirFecharCaixa);
+            bool hasCa30 = permissions.Contains(Permissions.AbrirFecharCaixaRestrito);
             bool canOpenClose = hasCa01 || hasCa30;
             // Administrators never get simplified mode, even with CA30. In simplified mode,
             // history is hidden and the initial balance is withheld from the response.
             bool isSimplifiedMode = user.Type != Administrator && hasCa30;
             // Outside simplified mode the balance is always visible. Inside it, CA33 is needed to
             // see the balance.
-            bool canViewBalance = !isSimplifiedMode || permissions.Contains(Permissions.CA33);
+            bool canViewBalance = !isSimplifiedMode || permissions.Contains(Permissions.VisualizarSaldoCaixaRestrito);
             bool canViewHistory = hasCa01 && !isSimplifiedMode;
 
             var cashRegister = await _systemRepository.GetCashierByUserIdAsync(user.Id);
@@ -150,7 +150,7 @@ namespace ComandaApp.Application.Services.CashRegister
             if (Math.Abs(informedFinalBalance.Value - calculatedBalance) > 0.01M)
             {
                 var permissions = await _permissionService.GetUserPermissions(user.Username);
-                bool hasAuthorization = permissions.Contains(Permissions.CA48);
+                bool hasAuthorization = permissions.Contains(Permissions.FecharCaixaDivergente);
 
                 // Users holding CA48 may close with a mismatch on their own. Everyone else must
                 // supply admin credentials, which the use case checks before anything is saved.
@@ -197,7 +197,7 @@ namespace ComandaApp.Application.Services.CashRegister
 
             // Only CA01 grants access here, unlike GetCurrentAsync, where CA30 also counts toward
             // register access.
-            if (!permissions.Contains(Permissions.CA01))
+            if (!permissions.Contains(Permissions.AbrirFecharCaixa))
             {
                 throw ConsumerException.UserWithoutPermission();
             }

@@ -1,13 +1,11 @@
 using ComandaApp.Application.Common.Aggregates;
 using ComandaApp.Application.Common.Extensions;
-using ComandaApp.Application.Common.Helpers;
 using ComandaApp.Application.Constants;
 using ComandaApp.Application.Services.Catalog.Interfaces;
 using ComandaApp.Contracts.Responses.Catalog.Categories;
 using ComandaApp.Contracts.Responses.Catalog.Complements;
 using ComandaApp.Contracts.Responses.Catalog.Observations;
 using ComandaApp.Contracts.Responses.Catalog.Products;
-using ComandaApp.Contracts.Responses.Catalog.Questions;
 using ComandaApp.Domain.Entities;
 using ComandaApp.Domain.Enums;
 using ComandaApp.Domain.Repositories.Base;
@@ -46,7 +44,7 @@ public class ProductService : IProductService
         SalesPlatform platform,
         int? categoryId = null)
     {
-        var products = await _productRepository.GetAllProducts(SalesPlatform.Counter, categoryId);
+        var products = await _productRepository.GetAllProducts(SalesPlatform.MobileCommand, categoryId);
 
         if (products.Count <= 0)
             return [];
@@ -394,7 +392,7 @@ public class ProductService : IProductService
         var productSize = productDetail.ProductSize;
         // The number of flavour sections is capped at 8, so a size allowing 12 parts reports 8.
         // AllowMultipleFlavors uses the uncapped quantity, so any value above 1 enables it.
-        response.MaxFlavorSections = Math.Min(productSize.MaximumPartsQuantity, 8);
+        response.MaxFlavorSections = Math.Min((int)productSize.MaximumPartsQuantity, 8);
         response.AllowMultipleFlavors = productSize.MaximumPartsQuantity > 1;
 
         var configurationEntity = await _systemRepository.GetConfigurationSystemAsync();
@@ -414,7 +412,7 @@ public class ProductService : IProductService
         var flavorOptions = await _productRepository.GetFlavorOptionsByCustomizedProductAndSizeAsync(customizedProductId, productSizeId);
 
         // Get promotions for flavor options
-        var promotionsByProductDetailId = await _productRepository.GetActivePromotionsForProductDetailsByCustomizedProductAndSizeAsync(customizedProductId, productSizeId);
+        var promotionsByProductDetailId = await _productRepository.GetActivePromotionsForProductDetailsAsync(flavorOptions.Select(o => o.Id).ToList());
 
         // Build flavor options response
         List<AvailableFlavorOption> availableOptions = [];

@@ -7,7 +7,6 @@ using ComandaApp.Domain.Entities;
 using ComandaApp.Domain.Repositories.Base;
 using ComandaApp.Domain.Repositories.Customers;
 using ComandaApp.Exception;
-using ComandaApp.Exception.Exceptions;
 
 namespace ComandaApp.Application.Services.Customers
 {
@@ -39,7 +38,7 @@ namespace ComandaApp.Application.Services.Customers
         /// Returns the existing contact with IsNewCustomer false when the phone or email already
         /// matches one, so repeated requests do not create duplicates.
         /// </summary>
-        public async Task<(bool IsNewCustomer, Contact Customer)> InsertCustomer(CreateCustomerRequest request)
+        public async Task<(bool IsSuccess, Contact? Customer)> InsertCustomer(CreateCustomerRequest request)
         {
             var customer = await FindExistingCustomer(request);
 
@@ -68,7 +67,7 @@ namespace ComandaApp.Application.Services.Customers
             {
                 // A matching address is updated in place and no new row is inserted; both paths
                 // are persisted by the single SaveChangesAsync below.
-                existingAddress.UpdateExistingAddress(addressCustomer, normalizedData.NormalizedNumber);
+                existingAddress.UpdateExistingAddress(addressCustomer, normalizedData.number);
             }
             else
             {

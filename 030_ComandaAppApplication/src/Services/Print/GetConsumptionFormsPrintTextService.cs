@@ -10,7 +10,6 @@ using ComandaApp.Domain.Repositories.Orders;
 using ComandaApp.Domain.Security.Permission;
 using ComandaApp.Domain.Security.UserLogged;
 using ComandaApp.Exception;
-using ComandaApp.Exception.ExceptionsBase;
 
 namespace ComandaApp.Application.Services.Print;
 
@@ -218,7 +217,7 @@ public class GetConsumptionFormsPrintTextService(
         var userPermissions = await permissionService.GetUserPermissions(loggedUserEntity.Username);
         // Users without the print permission must supply admin credentials. The use case's result
         // is not inspected, so only an exception stops the reprint.
-        if (!userPermissions.Contains(Permissions.IMPRIMIR_FORMULARIO_CONSUMO))
+        if (!userPermissions.Contains(Permissions.ReimpressaoFichas))
         {
             if (string.IsNullOrWhiteSpace(request.AdminUsername) || string.IsNullOrWhiteSpace(request.AdminPassword))
                 throw ConsumerException.BadRequest(ResourceErrorMessages.REPRINT_REQUIRES_ADMIN_AUTHORIZATION);

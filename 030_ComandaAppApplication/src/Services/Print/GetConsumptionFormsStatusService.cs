@@ -1,7 +1,6 @@
 using ComandaApp.Contracts.Responses.Print;
 using ComandaApp.Domain.Repositories.Orders;
 using ComandaApp.Exception;
-using ComandaApp.Exception.ExceptionsBase;
 
 namespace ComandaApp.Application.Services.Print;
 

@@ -1,7 +1,6 @@
 using ComandaApp.Application.Common.Aggregates;
 using ComandaApp.Application.Common.Extensions;
 using ComandaApp.Application.Services.Base.Interfaces;
-using ComandaApp.Application.Services.Print.Interfaces;
 using ComandaApp.Contracts.Responses.Print;
 using ComandaApp.Domain.Entities;
 using ComandaApp.Domain.Repositories.Base;

@@ -1,7 +1,6 @@
 using ComandaApp.Domain.Entities;
 using ComandaApp.Domain.Enums;
 using ComandaApp.Domain.Repositories.Orders;
-using ComandaApp.Domain.Repositories.Products;
 using ComandaApp.Domain.Repositories.Promotions;
 using ComandaApp.Domain.Repositories.Base;
 using ComandaApp.Application.Common.Aggregates;

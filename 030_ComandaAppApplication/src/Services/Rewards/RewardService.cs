@@ -43,7 +43,7 @@ public class RewardService(
             result.ClientName = order.ClientContact?.Name ?? string.Empty;
 
             // Processa Pontos e Carimbos
-            var pointCampaigns = await GetActiveCampaigns(RewardCampaignType.Pointing);
+            var pointCampaigns = await GetActiveCampaigns(RewardCampaignType.PointsStamps);
             foreach (var campaign in pointCampaigns)
             {
                 var summary = await GeneratePoints(campaign, orderId, reprocessOrder);
@@ -349,7 +349,7 @@ public class RewardService(
     /// <returns>True se tem pontos suficientes, False caso contrário</returns>
     public async Task<bool> VerifyPointsForRedemption(int contactId)
     {
-        var activeCampaigns = await GetActiveCampaigns(RewardCampaignType.Pointing);
+        var activeCampaigns = await GetActiveCampaigns(RewardCampaignType.PointsStamps);
 
         foreach (var campaign in activeCampaigns)
         {

@@ -1,5 +1,4 @@
 using ComandaApp.Application.Common.Extensions;
-using ComandaApp.Application.Services.Tables.Interface;
 using ComandaApp.Contracts.Responses.Tables;
 using ComandaApp.Domain.Entities;
 using ComandaApp.Domain.Repositories.Base;
@@ -79,7 +78,7 @@ public class TableService(
         return result;
     }
 
-    public async Task<(int quantity, string tableOrCommand)> GetConfig()
+    public async Task<(int, string)> GetConfig()
     {
         var config = await _generalSystemRepository.GetConfigurationSystemAsync();
         // Missing settings default to zero tokens and "M" as the table-or-command mode.

@@ -1,6 +1,6 @@
 using ComandaApp.Domain.Entities;
 
-namespace ComandaApp.Application.Services.User;
+namespace ComandaApp.Application.Services.Users;
 
 public interface IUserService
 {

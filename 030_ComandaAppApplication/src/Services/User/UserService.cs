@@ -1,8 +1,7 @@
-using ComandaApp.Application.Services.User.Interface;
 using ComandaApp.Domain.Entities;
 using ComandaApp.Domain.Repositories.Users;
 
-namespace ComandaApp.Application.Services.User;
+namespace ComandaApp.Application.Services.Users;
 
 public class UserService(
     IReadOnlyUserRepository readOnlyUserRepository

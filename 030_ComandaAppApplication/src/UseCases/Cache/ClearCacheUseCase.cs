@@ -28,7 +28,7 @@ public class ClearCacheUseCase
     
     public async Task ClearProductDetailsCache()
     {
-        await _cacheService.ClearCategoryAsync(CacheCategory.ProductDetail);
+        await _cacheService.ClearCategoryAsync(CacheCategory.ProductDetails);
     }
     
     public async Task ClearProductImagesCache()

@@ -1,4 +1,4 @@
-using ComandaApp.Application.Services.User;
+using ComandaApp.Application.Services.Users;
 using ComandaApp.Contracts.Responses.Users;
 
 namespace ComandaApp.Application.UseCases.Users;

@@ -9,6 +9,10 @@ public class OrderPaymentResponse
     public int OrderId { get; set; }
     public int? OrderNumber { get; set; }
     public bool IsProcessing { get; set; }
+    /// <summary>
+    /// Buyer document types the client may pick from.
+    /// </summary>
+    public List<DocumentTypes> Documents { get; set; } = [];
     public OrderSummaryPayment Summary { get; set; } = new();
     public List<PaymentResponse> Payments { get; set; } = [];
 }

@@ -1,4 +1,3 @@
-using ComandaApp.Domain.Interfaces;
 
 namespace ComandaApp.Application.Services.Base.Interfaces
 {

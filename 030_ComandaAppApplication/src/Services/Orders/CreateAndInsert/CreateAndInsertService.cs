@@ -85,7 +85,7 @@ public class CreateAndInsertService : ICreateAndInsertService
         {
             // 3. Criar Order dentro da transação
             var orderPassword = await _orderRepository.GetOrderPasswordAsync();
-            var password = await _passwordHelper.GeneratePasswordIfNeededAsync(OrderTypes.Table, orderPassword);
+            var password = await _passwordHelper.GeneratePasswordIfNeededAsync(OrderTypes.TableAndCommands, orderPassword);
 
             var order = new Order
             {

@@ -182,7 +182,7 @@ public sealed class OrderFeesDiscounts
         FeesDiscountsOption option,
         FeesDiscountsAmount change)
     {
-        var serviceValue = option == FeesDiscountsOption.Service
+        var serviceValue = option == FeesDiscountsOption.ServiceFee
             ? change.Value
             : ServiceValue;
         var discountValue = option == FeesDiscountsOption.Discount

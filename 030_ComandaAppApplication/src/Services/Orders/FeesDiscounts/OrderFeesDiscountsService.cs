@@ -112,6 +112,6 @@ public class OrderFeesDiscountsService : IOrderFeesDiscountsService
 
         // Listeners are notified only after the update succeeds; a failed update throws before any
         // message is sent.
-        await _messageQueue.OrderMessage(order.Id, OrderChanges.Payment, false);
+        await _messageQueue.OrderMessage(order.Id, OrderChanges.ValorTotal, false);
     }
 }

@@ -214,7 +214,7 @@ public class FinishOrderService : IFinishOrderService
                 var documentType = OrderExtensions.VerifyDocument((short?)request.DocumentType, request.DocumentNumber);
                 // If the number cannot be classified, the type sent by the client is kept as
                 // given.
-                var documentTypeId = documentType != DocumentTypes.DOCUMENT_NOT_ISSUED
+                var documentTypeId = documentType != DocumentTypes.None
                     ? (short)documentType
                     : (short)request.DocumentType.Value;
 
@@ -240,9 +240,9 @@ public class FinishOrderService : IFinishOrderService
                     {
                         var documentType = OrderExtensions.VerifyDocument(contact.RecipientDocumentTypeId, contact.TaxId);
                         // An unclassifiable stored tax id is saved with type CPF.
-                        var documentTypeId = documentType != DocumentTypes.DOCUMENT_NOT_ISSUED
+                        var documentTypeId = documentType != DocumentTypes.None
                             ? (short)documentType
-                            : (short)DocumentTypes.CPF;
+                            : (short)DocumentTypes.Cpf;
 
                         // CNPJ ou CPF
                         order.RecipientDocumentNumber = contact.TaxId;
@@ -264,7 +264,7 @@ public class FinishOrderService : IFinishOrderService
 
         // Sent before the transaction commits, so the message can go out even if the commit later
         // fails.
-        await _message.OrderMessage(orderId, OrderChanges.UPDATE_ORDER, false);
+        await _message.OrderMessage(orderId, OrderChanges.Finalizacao, false);
 
         await LogOrderFinishAsync(user.Username, orderId, orderNumber);
     }
@@ -349,7 +349,7 @@ public class FinishOrderService : IFinishOrderService
         if (!configNfce.Active)
             return;
 
-        if (order.OriginOrderId == (int)OriginOrderTypes.FOODIES)
+        if (order.OriginOrderId == (int)Domain.Enums.OrderOrigin.Desktop)
             throw ConsumerException.BadRequest(ResourceErrorMessages.ORDER_CANNOT_BE_COMPLETED_API);
     }
 
@@ -424,12 +424,12 @@ public class FinishOrderService : IFinishOrderService
         var payments = await _paymentRepository.GetPaymentMethod(orderId);
         int[] requiredTypes =
         [
-            (int)PaymentTypes.DebitCard,
-            (int)PaymentTypes.CreditCard,
-            (int)PaymentTypes.Pix,
-            (int)PaymentTypes.OperatorCredit,
-            (int)PaymentTypes.StorePayPIX,
-            (int)PaymentTypes.StorePayCard
+            (int)PaymentMethodTypes.CartaoDebito,
+            (int)PaymentMethodTypes.CartaoCredito,
+            (int)PaymentMethodTypes.PixPagtoInstantaneo,
+            (int)PaymentMethodTypes.ValeAlimentacao,
+            (int)PaymentMethodTypes.PixOnline,
+            (int)PaymentMethodTypes.ValeRefeicao
         ];
 
         foreach (var p in payments)
@@ -532,7 +532,7 @@ public class FinishOrderService : IFinishOrderService
         var existingItem = (await _orderItemRepository.GetOrderItemsByOrderIdAsync(orderId))
             .FirstOrDefault(item => !item.DeleteDate.HasValue
                                     && item.ProductDetailId == productDetail.Id
-                                    && item.OrderItemTypeId == (int)OrderItemTypes.Tip);
+                                    && item.OrderItemTypeId == (int)OrderItemTypes.Service);
 
         if (existingItem != null)
         {
@@ -558,7 +558,7 @@ public class FinishOrderService : IFinishOrderService
                 TotalValue = value,
 
                 CollaboratorId = collaboratorId,
-                OrderItemTypeId = (int)OrderItemTypes.Tip,
+                OrderItemTypeId = (int)OrderItemTypes.Service,
                 ParentId = null,
                 
                 Details = string.Empty,

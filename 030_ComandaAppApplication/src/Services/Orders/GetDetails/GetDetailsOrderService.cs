@@ -1,6 +1,8 @@
 using ComandaApp.Application.Mapper.Responses;
 using ComandaApp.Contracts.Responses.Orders;
 using ComandaApp.Contracts.Responses.Orders.Items;
+using OrderDetailsResponse = ComandaApp.Contracts.Responses.Orders.Items.OrderDetailsResponse;
+using ItemObservationResponse = ComandaApp.Contracts.Responses.Orders.Items.ItemObservationResponse;
 using ComandaApp.Domain.Entities;
 using ComandaApp.Domain.Repositories.Base;
 using ComandaApp.Domain.Repositories.Catalog;
@@ -42,7 +44,7 @@ public class GetDetailsOrderService : IGetDetailsOrderService
     {
         // The lookup by id asks for tracked entities, while the lookup by table number uses the
         // repository default.
-        var order = await _orderRepository.GetOrderByIdAsync(orderId, trackChanges: true);
+        var order = await _orderRepository.GetOrderByIdAsync(orderId, includes: true);
         if (order is null)
         {
             return null;
@@ -239,8 +241,8 @@ public class GetDetailsOrderService : IGetDetailsOrderService
         var permissions = await _permissionService.GetUserPermissions(user.Username);
         return new OrderPermissionsResponse
         {
-            CanAddPayment = permissions.Contains(Domain.Enums.Permissions.AddPayment),
-            CanCloseOrder = permissions.Contains(Domain.Enums.Permissions.CloseOrder)
+            CanAddPayment = permissions.Contains(Domain.Enums.Permissions.ComandaMobileLancarPagamento),
+            CanCloseOrder = permissions.Contains(Domain.Enums.Permissions.ComandaMobileFinalizarPedido)
         };
     }
 

@@ -31,8 +31,8 @@ public class CloseCashRegisterUseCase : ICloseCashRegisterUseCase
         var permissions = await _permissionService.GetUserPermissions(loggedUser.Username);
 
         // Closing accepts the same two permissions as opening, including the opening-only one.
-        var hasPermission = permissions.Contains(Permissions.Caixa)
-            || permissions.Contains(Permissions.Abertura_caixa);
+        var hasPermission = permissions.Contains(Permissions.AbrirFecharCaixa)
+            || permissions.Contains(Permissions.AbrirFecharCaixaRestrito);
 
         if (!hasPermission)
             throw ConsumerException.UserWithoutPermission();

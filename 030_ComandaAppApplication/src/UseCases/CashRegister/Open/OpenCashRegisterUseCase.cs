@@ -36,8 +36,8 @@ public class OpenCashRegisterUseCase : IOpenCashRegisterUseCase
         var permissions = await _permissionService.GetUserPermissions(loggedUser.Username);
 
         // Either the general register permission or the opening permission is enough to open.
-        var hasPermission = permissions.Contains(Permissions.Caixa)
-            || permissions.Contains(Permissions.Abertura_caixa);
+        var hasPermission = permissions.Contains(Permissions.AbrirFecharCaixa)
+            || permissions.Contains(Permissions.AbrirFecharCaixaRestrito);
 
         if (!hasPermission)
             throw ConsumerException.UserWithoutPermission();

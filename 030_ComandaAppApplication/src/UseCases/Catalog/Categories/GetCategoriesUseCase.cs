@@ -12,7 +12,7 @@ public class GetCategoriesUseCase(ICategoryService categoryService) : IGetCatego
     {
         // Categories are fetched for the CPF sales platform with type "P", and the response echoes
         // the same type.
-        var result = await _categoryService.GetCategories(SalesPlatform.CPF, "P");
+        var result = await _categoryService.GetCategories(SalesPlatform.MobileCommand, "P");
         return new CategoriesResponse
         {
             Categories = result,

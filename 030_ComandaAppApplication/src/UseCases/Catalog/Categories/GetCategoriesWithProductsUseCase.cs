@@ -12,7 +12,7 @@ public class GetCategoriesWithProductsUseCase(IProductService productService) : 
     {
         // Uses the same CPF platform and "P" type as the plain category listing, so both views
         // cover the same set.
-        var result = await _productService.GetCategoriesWithProductsAsync(SalesPlatform.CPF, "P");
+        var result = await _productService.GetCategoriesWithProductsAsync(SalesPlatform.MobileCommand, "P");
         return result;
     }
 }

@@ -4,7 +4,6 @@ using ComandaApp.Contracts.Responses.Catalog.Products;
 using ComandaApp.Domain.Enums;
 using ComandaApp.Domain.Services.Cache.Interfaces;
 using ComandaApp.Domain.Services.Catalog.Interfaces;
-using ComandaApp.Exception.ExceptionBase.Exceptions;
 
 namespace ComandaApp.Application.UseCases.Catalog.Products;
 

@@ -24,7 +24,7 @@ public class GetProductsUseCase : IGetProductsUseCase
             categoryId = null;
         }
 
-        var products = await _productService.ListProductsAsync(SalesPlatform.Counter, categoryId);
+        var products = await _productService.ListProductsAsync(SalesPlatform.MobileCommand, categoryId);
         return new ProductsResponse
         {
             Products = products,

@@ -57,7 +57,7 @@ public class PaymentLogsUseCase : IPaymentLogsUseCase
             // the cleanup are swallowed.
             _ = Task.Run(() => CleanupOldLogsAsync(basePath));
         }
-        catch (Exception exception)
+        catch (System.Exception exception)
         {
             _logger.LogWarning(exception, "Falha ao gravar o log do pagamento do pedido {OrderId}.", request.OrderId);
         }
@@ -123,7 +123,7 @@ public class PaymentLogsUseCase : IPaymentLogsUseCase
             
             _ = Task.Run(() => CleanupOldLogsAsync(basePath));
         }
-        catch (Exception exception)
+        catch (System.Exception exception)
         {
             _logger.LogWarning(exception, "Falha ao gravar o log da integração {Provider}.", logType);
         }

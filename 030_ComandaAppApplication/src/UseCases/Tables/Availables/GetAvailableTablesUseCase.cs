@@ -34,7 +34,7 @@ public class GetAvailableTablesUseCase : IGetAvailableTablesUseCase
                 response.Tables.Add(new AvailableTableResponse
                 {
                     Number = tableNumber,
-                    Status = TableStatus.Free.ToString()
+                    Status = TableStatus.Available.ToString()
                 });
             }
         }

@@ -1,4 +1,3 @@
-using ComandaApp.Domain.Common.Constants;
 using ComandaApp.Domain.Models.Requests;
 using ComandaApp.Exception;
 

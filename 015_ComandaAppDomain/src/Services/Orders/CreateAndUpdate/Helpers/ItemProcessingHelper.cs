@@ -2,6 +2,7 @@ using ComandaApp.Domain.Entities;
 using ComandaApp.Domain.Enums;
 using ComandaApp.Domain.Models.Auxiliary;
 using ComandaApp.Domain.Models.Requests;
+using ComandaApp.Domain.Models.Responses;
 using ComandaApp.Domain.Repositories.Base;
 using ComandaApp.Domain.Repositories.Orders;
 using ComandaApp.Domain.Services.Base.Interfaces;

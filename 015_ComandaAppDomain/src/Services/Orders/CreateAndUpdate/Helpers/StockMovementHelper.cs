@@ -47,7 +47,7 @@ public class StockMovementHelper
 
         // This text goes into every movement for the item and is cut to 255 characters when
         // stored.
-        var complementText = item.OrderItemTypeId == (int)OrderItemTypes.Complemento ? "complemento " : "";
+        var complementText = item.OrderItemTypeId == (int)OrderItemTypes.Complement ? "complemento " : "";
         var observation = $"Venda de {complementText}{item.ProductName} do pedido {item.OrderId}";
 
         // Atualizar o estoque do item (se estoque controlado)

@@ -136,14 +136,14 @@ namespace ComandaApp.Application.Services.Orders.CreateAndInsert.Helpers
         {
             if (productDetail.Product == null)
             {
-                return OrderItemTypes.Integral;
+                return OrderItemTypes.Product;
             }
 
             switch (productDetail.Product.ProductTypeId)
             {
-                case 1: return OrderItemTypes.Integral;
+                case 1: return OrderItemTypes.Product;
                 case 5: return OrderItemTypes.Combo;
-                default: return OrderItemTypes.Integral;
+                default: return OrderItemTypes.Product;
             }
         }
     }

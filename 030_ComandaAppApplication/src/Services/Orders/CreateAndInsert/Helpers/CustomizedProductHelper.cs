@@ -1,6 +1,5 @@
 using ComandaApp.Application.Common.Aggregates;
 using ComandaApp.Application.Common.Extensions;
-using ComandaApp.Application.DTOs.Orders;
 using ComandaApp.Contracts.Requests.Orders;
 using ComandaApp.Domain.Entities;
 using ComandaApp.Domain.Enums;
@@ -76,7 +75,7 @@ public class CustomizedProductHelper(
 
         var grouperItem = _itemCreationHelper.CreateOrderItem(
             orderId, 0, item.ProductDetailId, grouperName, 0,
-            item.FreeObservation, user, grouperAggregate, 0, 0, (int)OrderItemTypes.PizzaCustomizada, serverDateTime);
+            item.FreeObservation, user, grouperAggregate, 0, 0, (int)OrderItemTypes.CustomizedProductSize, serverDateTime);
 
         // Saved at once because every add-on and flavor line needs the grouping line's generated
         // Id as ParentId.
@@ -187,7 +186,7 @@ public class CustomizedProductHelper(
             var item = _itemCreationHelper.CreateOrderItem(
                 orderId, calculation.ProductDetail.ProductId, complement.ProductDetailId,
                 compName, complement.Quantity, null, user, calculation,
-                0, 0, (int)OrderItemTypes.Complemento, serverDateTime,
+                0, 0, (int)OrderItemTypes.Complement, serverDateTime,
                 parentItemId);
 
             var saved = await _unitOfWork.AddWithoutCommitAsync(item);
@@ -325,7 +324,7 @@ public class CustomizedProductHelper(
                 OrderId = orderId,
                 ProductDetailId = flavor.ProductDetailId,
                 ParentId = agrupadorId,
-                OrderItemTypeId = (byte)OrderItemTypes.Sabor,
+                OrderItemTypeId = (byte)OrderItemTypes.FractionedProduct,
                 Quantity = flavor.Quantity,
                 UnitValue = calculation.UnitPrice,
                 CostPrice = calculation.CostPrice,
@@ -402,7 +401,7 @@ public class CustomizedProductHelper(
             var item = _itemCreationHelper.CreateOrderItem(
                 orderId, calculation.ProductDetail.ProductId, comp.ProductDetailId,
                 compName, comp.Quantity, null, user, calculation,
-                0, 0, (int)OrderItemTypes.Complemento, serverDateTime,
+                0, 0, (int)OrderItemTypes.Complement, serverDateTime,
                 flavorItemId);
 
             var saved = await _unitOfWork.AddWithoutCommitAsync(item);
@@ -418,13 +417,13 @@ public class CustomizedProductHelper(
     private static OrderItemTypes DetermineChildItemType(Domain.Entities.ProductDetail productDetail)
     {
         if (productDetail.Product == null)
-            return OrderItemTypes.Produto;
+            return OrderItemTypes.Product;
 
         return productDetail.Product.ProductTypeId switch
         {
-            (int)ProductTypes.Product => OrderItemTypes.Produto,
-            (int)ProductTypes.Service => OrderItemTypes.Servico,
-            _ => OrderItemTypes.Produto
+            (int)ProductTypes.Product => OrderItemTypes.Product,
+            (int)ProductTypes.Services => OrderItemTypes.Service,
+            _ => OrderItemTypes.Product
         };
     }
 

@@ -38,7 +38,7 @@ public class ItemCreationHelper
         if (productId == 0
             && quantity == 0
             && productDetailId > 0
-            && itemType == (int)OrderItemTypes.PizzaCustomizada)
+            && itemType == (int)OrderItemTypes.CustomizedProductSize)
         {
             formattedProductName = productName;
         }

@@ -128,7 +128,7 @@ namespace ComandaApp.Application.Services.Orders.CreateAndInsert.Helpers
                 }
 
                 // The queue is notified after every item, whether it was committed or rolled back.
-                await _messageQueue.OrderMessage(orderId, OrderChanges.DadosPedido);
+                await _messageQueue.OrderMessage(orderId, OrderChanges.Itens);
             }
 
             return result;
@@ -444,7 +444,7 @@ namespace ComandaApp.Application.Services.Orders.CreateAndInsert.Helpers
         {
             // Verificar se é BEBIDA alcoólica (type=4) que é dismembrada
             var shouldDismembleComplements =
-                calculation.ProductDetail.Product?.ProductTypeId == (int)ProductTypeEnum.BEBIDAS &&
+                calculation.ProductDetail.Product?.ProductTypeId == (int)ProductTypes.Combo &&
                 item.Quantity > 1 &&
                 item.Complements.Count == 1 &&
                 item.Complements.Any(c => c.Quantity == 1);
@@ -471,7 +471,7 @@ namespace ComandaApp.Application.Services.Orders.CreateAndInsert.Helpers
 
             // Processar child items
             var childCalcsPreliminary = await _calculationsHelper.CalculateChildItemsAsync(
-                item.ChildItems, orderId, isBebidaAlcoolica: shouldDismembleComplements);
+                item.ChildItems, orderId, isCombo: shouldDismembleComplements);
             var childTotalValue = childCalcsPreliminary.Sum(c => c.TotalPrice);
 
             // For promotional lines this is the fixed 1.00-per-unit total, not the catalogue
@@ -568,14 +568,14 @@ namespace ComandaApp.Application.Services.Orders.CreateAndInsert.Helpers
         private static OrderItemTypes DetermineItemType(ProductDetail productDetail)
         {
             if (productDetail.Product == null)
-                return OrderItemTypes.Normal;
+                return OrderItemTypes.Product;
 
             return productDetail.Product.ProductTypeId switch
             {
-                (int)ProductTypeEnum.LANCHES => OrderItemTypes.Lanche,
-                (int)ProductTypeEnum.PIZZAS => OrderItemTypes.Pizza,
-                (int)ProductTypeEnum.BEBIDAS => OrderItemTypes.Bebida,
-                _ => OrderItemTypes.Normal
+                (int)ProductTypes.Product => OrderItemTypes.Product,
+                (int)ProductTypes.ProductBySize => OrderItemTypes.ProductSize,
+                (int)ProductTypes.Combo => OrderItemTypes.Combo,
+                _ => OrderItemTypes.Product
             };
         }
     }

@@ -78,10 +78,10 @@ namespace ComandaApp.Application.Services.Orders.CreateAndInsert.Helpers
             // password.
             return orderType switch
             {
-                OrderTypes.Comanda => orderPassword.Modules.Contains('C'),
-                OrderTypes.Balcao => orderPassword.Modules.Contains('B'),
+                OrderTypes.Cashier => orderPassword.Modules.Contains('C'),
+                OrderTypes.Desk => orderPassword.Modules.Contains('B'),
                 OrderTypes.Delivery => orderPassword.Modules.Contains('D'),
-                OrderTypes.Mesa => orderPassword.Modules.Contains('M'),
+                OrderTypes.TableAndCommands => orderPassword.Modules.Contains('M'),
                 _ => false
             };
         }

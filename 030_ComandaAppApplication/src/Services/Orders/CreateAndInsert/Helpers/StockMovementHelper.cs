@@ -134,7 +134,7 @@ namespace ComandaApp.Application.Services.Orders.CreateAndInsert.Helpers
                 return;
 
             var productSheets = await _productRepository.ListProductSheet(
-                orderItem.ProductDetailId.Value, ProductTypes.Insumo);
+                orderItem.ProductDetailId.Value, ProductTypes.Inputs);
 
             if (productSheets.Count == 0)
                 return;

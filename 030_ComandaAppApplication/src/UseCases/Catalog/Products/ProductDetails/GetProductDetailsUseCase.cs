@@ -1,5 +1,4 @@
 using ComandaApp.Application.Services.Catalog.Interfaces;
-using ComandaApp.Contracts.Requests.Catalog.ProductDetails;
 using ComandaApp.Contracts.Responses.Catalog.Products;
 
 namespace ComandaApp.Application.UseCases.Catalog.Products.ProductDetails;

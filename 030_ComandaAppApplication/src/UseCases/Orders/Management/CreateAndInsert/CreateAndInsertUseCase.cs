@@ -86,7 +86,7 @@ namespace ComandaApp.Application.UseCases.Orders.Management.CreateAndInsert
                     orderId = await _createAndInsertService.CreateNewOrderAsync(user, request, clientIP, configuration!, serverDateTime);
                     _logger.LogInformation("[CreateAndInsert] Pedido criado com ID={OrderId}, TableNumber passado={TableNumber}",
                         orderId, request.TableNumber);
-                    await _messageQueue.OrderMessage(orderId, Domain.Enums.OrderChanges.OrderInsert, true);
+                    await _messageQueue.OrderMessage(orderId, Domain.Enums.OrderChanges.Criacao, true);
                 }
                 else
                 {
@@ -208,7 +208,7 @@ namespace ComandaApp.Application.UseCases.Orders.Management.CreateAndInsert
         private async Task UpdateOrderTotalValuesAsync(int orderId, CreateOrderRequest requestDto)
         {
             // Busca do banco sem cache para garantir TableNumber correto
-            Order? order = await _orderRepository.GetOrderByIdAsync(orderId, useCache: false);
+            Order? order = await _orderRepository.GetOrderByIdAsync(orderId, includes: false);
 
             if (order == null)
             {
@@ -227,8 +227,8 @@ namespace ComandaApp.Application.UseCases.Orders.Management.CreateAndInsert
             {
                 order.ServiceFeeTotal =
                     CalculationsHelper.CalculateInternalOrder(
-                        valueBaseCalculation: totalGeneral.ValueBaseCalculationService,
-                        percentage: order.ServiceTaxPercentage ?? 0);
+                        baseCalculo: totalGeneral.ValueBaseCalculationService,
+                        perc: order.ServiceTaxPercentage ?? 0, val: null);
             }
 
             //Valor de desconto do Pedido
@@ -236,8 +236,8 @@ namespace ComandaApp.Application.UseCases.Orders.Management.CreateAndInsert
             {
                 order.DiscountTotal =
                     CalculationsHelper.CalculateInternalOrder(
-                        valueBaseCalculation: totalGeneral.ValueBaseCalculationDiscount,
-                        percentage: order.DiscountPercentage ?? 0);
+                        baseCalculo: totalGeneral.ValueBaseCalculationDiscount,
+                        perc: order.DiscountPercentage ?? 0, val: null);
             }
 
             order.Name = requestDto.Observation;

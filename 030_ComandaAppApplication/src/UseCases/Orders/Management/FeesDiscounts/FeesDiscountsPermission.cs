@@ -11,6 +11,6 @@ internal static class FeesDiscountsPermission
     public static async Task<bool> HasAsync(IPermissionService permissionService, string username)
     {
         var permissions = await permissionService.GetUserPermissions(username);
-        return permissions.Contains(Permissions.ORDER) && permissions.Contains(Permissions.APPLY_FEES_DISCOUNTS);
+        return permissions.Contains(Permissions.MesasComandas) && permissions.Contains(Permissions.AplicarDesconto);
     }
 }

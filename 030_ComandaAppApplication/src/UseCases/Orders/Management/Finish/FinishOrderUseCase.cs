@@ -81,7 +81,7 @@ public class FinishOrderValidator : AbstractValidator<FinishOrderRequest>
         {
             Domain.Enums.DocumentTypes.Cpf => numbersOnly.Length == 11,
             Domain.Enums.DocumentTypes.Cnpj => alphanumericOnly.Length == 14,
-            Domain.Enums.DocumentTypes.Passport => !string.IsNullOrWhiteSpace(documentNumber),
+            Domain.Enums.DocumentTypes.ForeignId => !string.IsNullOrWhiteSpace(documentNumber),
             _ => false
         };
     }
