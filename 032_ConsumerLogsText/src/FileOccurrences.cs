@@ -1,7 +1,7 @@
 namespace Consumer.Logs.Text
 {
     /// <summary>
-    /// Controls how the provider chooses file names; only Daily is recalculated on every
+    /// Controls how the provider chooses file names; only Daily and Monthly are recalculated on every
     /// preparation.
     /// </summary>
     public enum FileOccurrences
@@ -13,6 +13,9 @@ namespace Consumer.Logs.Text
         Daily,
 
         /// <summary>Criar um arquivo de forma instantânea. Este provedor gera um arquivo novo pelo nome.</summary>
-        Momentum
+        Momentum,
+
+        /// <summary>Criar um arquivo mensal. Este é igual ao One com o ano e o mês no nome.</summary>
+        Monthly
     }
 }

@@ -192,14 +192,14 @@ namespace Consumer.Logs.Text
         /// </summary>
         private ProviderPreparationStatus PrepareInternal()
         {
-            var statusPreparation = ProviderPreparationStatus.Existis;
+            var statusPreparation = ProviderPreparationStatus.Success;
             bool hasSaved = false;
             var fileOld = FileNamePath;
 
             UpdateCreatedAt();
             // Names with One and Momentum are computed only once, so a Momentum file keeps its
             // first timestamp until it is renamed.
-            if (FileNamePath == null || settings.Occurrence == FileOccurrences.Daily)
+            if (FileNamePath == null || settings.Occurrence == FileOccurrences.Daily || settings.Occurrence == FileOccurrences.Monthly)
             {
                 FileNamePath = settings.GetFileName(CreatedAt);
             }
@@ -232,7 +232,7 @@ namespace Consumer.Logs.Text
             {
                 WriteStartFile();
                 WriteInitialContent();
-                statusPreparation = ProviderPreparationStatus.Created;
+                statusPreparation = ProviderPreparationStatus.Success;
             }
             else if (fileOld != FileNamePath)
             {
@@ -240,6 +240,9 @@ namespace Consumer.Logs.Text
             }
             return statusPreparation;
         }
+
+        /// <summary>O logger deste provedor (o mesmo que <see cref="GetLogger"/> devolve).</summary>
+        public ILogger Logger => GetLogger();
 
         /// <summary>Retorna um objeto ILogger não nulo caso o arquivo foi localizado no caminho definido.</summary>
         public ILogger GetLogger()
@@ -277,9 +280,9 @@ namespace Consumer.Logs.Text
             catch (Exception ex)
             {
                 result = new SingleResponse<ProviderPreparationStatus>(ex);
-                // The error response replaces the model with WithError, so callers can tell this
-                // case apart from Existis or Created.
-                result.Model = ProviderPreparationStatus.WithError;
+                // The error response replaces the model with Error, so callers can tell this
+                // case apart from Success.
+                result.Model = ProviderPreparationStatus.Error;
             }
             return result;
         }
@@ -300,12 +303,12 @@ namespace Consumer.Logs.Text
                         File.Delete(FileNamePath);
                     }
                 }
-                info.StatusOption = ProviderStatusOptions.Completed;
+                info.StatusOption = ProviderStatusOptions.Success;
                 response = new SingleResponse<LogProviderInfo>(info);
             }
             catch (Exception ex)
             {
-                info.StatusOption = ProviderStatusOptions.WithError;
+                info.StatusOption = ProviderStatusOptions.ClearError;
                 info.Message = ex.GetInnerMostExceptionMessage();
                 response = new SingleResponse<LogProviderInfo>(ex);
             }
@@ -330,7 +333,7 @@ namespace Consumer.Logs.Text
                 {
                     var tempFile = Path.GetTempFileName();
                     // A line shorter than the prefix, or one that does not parse, throws; the file
-                    // is then left unchanged and NotStarted is returned.
+                    // is then left unchanged and ClearError is returned.
                     var lines = File.ReadLines(FileNamePath)
                         .Where(r => Helper.ToDateTime(r.Substring(0, length)) >= start);
                     File.WriteAllLines(tempFile, lines);
@@ -338,12 +341,12 @@ namespace Consumer.Logs.Text
                     File.Delete(FileNamePath);
                     File.Move(tempFile, FileNamePath);
                 }
-                info.StatusOption = ProviderStatusOptions.Completed;
+                info.StatusOption = ProviderStatusOptions.Success;
                 response = new SingleResponse<LogProviderInfo>(info);
             }
             catch (Exception ex)
             {
-                info.StatusOption = ProviderStatusOptions.NotStarted;
+                info.StatusOption = ProviderStatusOptions.ClearError;
                 info.Message = ex.GetInnerMostExceptionMessage();
                 response = new SingleResponse<LogProviderInfo>(ex);
             }

@@ -160,7 +160,7 @@ namespace Consumer.Common.Logs {
         /// Eventos uses a single file that is never rotated by date.
         /// </summary>
         public static ILogger CreateConsumerEventos(TextFileSettings settings) {
-            return GetOrCreateCombinado("Eventos.log", FileOccurrences.Unique, settings);
+            return GetOrCreateCombinado("Eventos.log", FileOccurrences.One, settings);
         }
         public static ILogger CreateConsumerWhatsAppBot(TextFileSettings settings) {
             return GetOrCreateCombinado("WhatsAppBot.log", FileOccurrences.Monthly, settings);

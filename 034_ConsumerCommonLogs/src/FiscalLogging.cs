@@ -22,7 +22,7 @@ namespace Consumer.Common.Logs {
             while (tentativa < TentativasCriacao) {
                 tentativa++;
                 try {
-                    TextFileLogProvider provider = TextFileFactory.CreateProvider(new TextFileLoggerSettings(nomeArquivoLog) { FileName = nomeArquivoLog, FilePath = PathHelper.LogFolderFiscal, Occurrence = FileOccurrences.Unique, ContentType = TextContentTypes.Textual });
+                    TextFileLogProvider provider = TextFileFactory.CreateProvider(new TextFileLoggerSettings(nomeArquivoLog) { FileName = nomeArquivoLog, FilePath = PathHelper.LogFolderFiscal, Occurrence = FileOccurrences.One, ContentType = TextContentTypes.Plain });
                     var preparationResponse = provider.Prepare();
                     if (!preparationResponse.Success) {
                         // A failed Prepare is turned into an exception so it goes through the same

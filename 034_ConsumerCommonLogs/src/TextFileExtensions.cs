@@ -11,9 +11,9 @@ namespace Consumer.Common.Logs
     {
         #region Private Methods
 
-        private static TextFileLogProvider CreateJsonProviderInternal(string prefix, string filePath, FileOccurences occurences)
+        private static TextFileLogProvider CreateJsonProviderInternal(string prefix, string filePath, FileOccurrences occurences)
         {
-            var provider = TextFileFactory.CreateProvider(prefix, filePath, occurences, TextContentTypes.Json);
+            var provider = TextFileFactory.CreateTextJsonProvider(prefix, occurences, null, filePath);
 
             // Prepare runs before the provider is handed out, so callers receive it ready to log.
             provider.Prepare();
@@ -25,7 +25,7 @@ namespace Consumer.Common.Logs
 
         #region Public Methods
 
-        public static TextFileLogProvider CreateTextJsonProvider(string prefix, FileOccurences occurences)
+        public static TextFileLogProvider CreateTextJsonProvider(string prefix, FileOccurrences occurences)
         {
             return CreateJsonProviderInternal(prefix, PathHelper.LogFolder, occurences);
         }
@@ -33,18 +33,18 @@ namespace Consumer.Common.Logs
         /// <summary>
         /// The folder comes last here, while the internal helper takes it before occurences.
         /// </summary>
-        public static TextFileLogProvider CreateTextJsonProvider(string prefix, FileOccurences occurences, string filePath)
+        public static TextFileLogProvider CreateTextJsonProvider(string prefix, FileOccurrences occurences, string filePath)
         {
             return CreateJsonProviderInternal(prefix, filePath, occurences);
         }
 
-        public static ILogger CreateJsonLogger(string prefix, FileOccurences occurences)
+        public static ILogger CreateJsonLogger(string prefix, FileOccurrences occurences)
         {
             // Only the logger is returned; the provider behind it is not exposed to the caller.
             return CreateJsonProviderInternal(prefix, PathHelper.LogFolder, occurences).Logger;
         }
 
-        public static ILogger CreateJsonLogger(string prefix, FileOccurences occurences, string filePath)
+        public static ILogger CreateJsonLogger(string prefix, FileOccurrences occurences, string filePath)
         {
             return CreateJsonProviderInternal(prefix, filePath, occurences).Logger;
         }

@@ -41,46 +41,46 @@ namespace Consumer.Common.Logs
         }
 
         public static ILogger CreateTest(TextFileSettings settings) =>
-            GetOrCreate("Test.log", FileOccurrences.DAY, settings);
+            GetOrCreate("Test.log", FileOccurrences.Daily, settings);
 
         public static ILogger CreateInstalador(TextFileSettings settings) =>
-            GetOrCreate("Instalador.log", FileOccurrences.DAY, settings);
+            GetOrCreate("Instalador.log", FileOccurrences.Daily, settings);
 
         public static ILogger CreateProfiler(TextFileSettings settings) =>
-            GetOrCreate("Profiler.log", FileOccurrences.MONTH, settings);
+            GetOrCreate("Profiler.log", FileOccurrences.Monthly, settings);
 
         public static ILogger CreateFbError(TextFileSettings settings) =>
-            GetOrCreate("FbError.log", FileOccurrences.MONTH, settings);
+            GetOrCreate("FbError.log", FileOccurrences.Monthly, settings);
 
         public static ILogger CreateConsumerTotem(TextFileSettings settings) =>
-            GetOrCreate("ConsumerTotem.log", FileOccurrences.MONTH, settings);
+            GetOrCreate("ConsumerTotem.log", FileOccurrences.Monthly, settings);
 
         public static ILogger CreateDbUtils(TextFileSettings settings) =>
-            GetOrCreate("DbUtils.log", FileOccurrences.MONTH, settings);
+            GetOrCreate("DbUtils.log", FileOccurrences.Monthly, settings);
 
         public static ILogger CreateUtilitario(TextFileSettings settings) =>
-            GetOrCreate("Utilitario.log", FileOccurrences.DAY, settings);
+            GetOrCreate("Utilitario.log", FileOccurrences.Daily, settings);
 
         public static ILogger CreateDeliveryCustom(TextFileSettings settings) =>
-            GetOrCreate("ApiParceiro.log", FileOccurrences.MONTH, settings);
+            GetOrCreate("ApiParceiro.log", FileOccurrences.Monthly, settings);
 
         public static ILogger CreateDidi(TextFileSettings settings) =>
-            GetOrCreate("99Food.log", FileOccurrences.MONTH, settings);
+            GetOrCreate("99Food.log", FileOccurrences.Monthly, settings);
 
         public static ILogger CreateIFood(TextFileSettings settings) =>
-            GetOrCreate("iFood.log", FileOccurrences.MONTH, settings);
+            GetOrCreate("iFood.log", FileOccurrences.Monthly, settings);
 
         public static ILogger CreateKeeta(TextFileSettings settings) =>
-            GetOrCreate("Keeta.log", FileOccurrences.MONTH, settings);
+            GetOrCreate("Keeta.log", FileOccurrences.Monthly, settings);
 
         public static ILogger CreateMeldaNia(TextFileSettings settings) =>
-            GetOrCreate("MeldaNia.log", FileOccurrences.MONTH, settings);
+            GetOrCreate("MeldaNia.log", FileOccurrences.Monthly, settings);
 
         public static ILogger CreateOpenDelivery(TextFileSettings settings) =>
-            GetOrCreate("OpenDelivery.log", FileOccurrences.MONTH, settings);
+            GetOrCreate("OpenDelivery.log", FileOccurrences.Monthly, settings);
 
         public static ILogger CreateAgent(TextFileSettings settings) =>
-            GetOrCreate("Agent.log", FileOccurrences.MONTH, settings);
+            GetOrCreate("Agent.log", FileOccurrences.Monthly, settings);
 
         /// <summary>
         /// The agent task writers return the provider itself instead of a logger, leaving the
@@ -88,53 +88,53 @@ namespace Consumer.Common.Logs
         /// names maps to one provider per process.
         /// </summary>
         public static TextFileLogProvider CreateAgentAppEntregadorNotification(TextFileSettings settings) =>
-            GetOrCreateProvider("Ag-AppEntregadorNotification.log", FileOccurrences.MONTH, settings);
+            GetOrCreateProvider("Ag-AppEntregadorNotification.log", FileOccurrences.Monthly, settings);
 
         public static TextFileLogProvider CreateAgentAppEntregadorSync(TextFileSettings settings) =>
-            GetOrCreateProvider("Ag-AppEntregadorSync.log", FileOccurrences.MONTH, settings);
+            GetOrCreateProvider("Ag-AppEntregadorSync.log", FileOccurrences.Monthly, settings);
 
         public static TextFileLogProvider CreateAgentConnectSync(TextFileSettings settings) =>
-            GetOrCreateProvider("Ag-ConnectSync.log", FileOccurrences.MONTH, settings);
+            GetOrCreateProvider("Ag-ConnectSync.log", FileOccurrences.Monthly, settings);
 
         public static TextFileLogProvider CreateAgentConsolidacaoSync(TextFileSettings settings) =>
-            GetOrCreateProvider("Ag-Consolidacao.log", FileOccurrences.MONTH, settings);
+            GetOrCreateProvider("Ag-Consolidacao.log", FileOccurrences.Monthly, settings);
 
         public static TextFileLogProvider CreateAgentCrmSync(TextFileSettings settings) =>
-            GetOrCreateProvider("Ag-Crm.log", FileOccurrences.MONTH, settings);
+            GetOrCreateProvider("Ag-Crm.log", FileOccurrences.Monthly, settings);
 
         public static TextFileLogProvider CreateAgentDbBackupUpload(TextFileSettings settings) =>
-            GetOrCreateProvider("Ag-DbBackupUpload.log", FileOccurrences.MONTH, settings);
+            GetOrCreateProvider("Ag-DbBackupUpload.log", FileOccurrences.Monthly, settings);
 
         public static TextFileLogProvider CreateAgentFileBackupUpload(TextFileSettings settings) =>
-            GetOrCreateProvider("Ag-FileBackupUpload.log", FileOccurrences.MONTH, settings);
+            GetOrCreateProvider("Ag-FileBackupUpload.log", FileOccurrences.Monthly, settings);
 
         /// <summary>
         /// Uses the Get prefix unlike its neighbours, but behaves the same as the other agent
         /// entries: created on first call and reused afterwards.
         /// </summary>
         public static TextFileLogProvider GetAgentFiscalXml(TextFileSettings settings) =>
-            GetOrCreateProvider("Ag-FiscalXml.log", FileOccurrences.MONTH, settings);
+            GetOrCreateProvider("Ag-FiscalXml.log", FileOccurrences.Monthly, settings);
 
         public static TextFileLogProvider CreateAgentImpressao(TextFileSettings settings) =>
-            GetOrCreateProvider("Ag-Impressao.log", FileOccurrences.MONTH, settings);
+            GetOrCreateProvider("Ag-Impressao.log", FileOccurrences.Monthly, settings);
 
         public static TextFileLogProvider CreateAgentLimpeza(TextFileSettings settings) =>
-            GetOrCreateProvider("Ag-Limpeza.log", FileOccurrences.MONTH, settings);
+            GetOrCreateProvider("Ag-Limpeza.log", FileOccurrences.Monthly, settings);
 
         public static TextFileLogProvider CreateAgentMonitoramento(TextFileSettings settings) =>
-            GetOrCreateProvider("Ag-Monitoramento.log", FileOccurrences.MONTH, settings);
+            GetOrCreateProvider("Ag-Monitoramento.log", FileOccurrences.Monthly, settings);
 
         public static TextFileLogProvider CreateAgentNotificacao(TextFileSettings settings) =>
-            GetOrCreateProvider("Ag-Notificacao.log", FileOccurrences.MONTH, settings);
+            GetOrCreateProvider("Ag-Notificacao.log", FileOccurrences.Monthly, settings);
 
         public static TextFileLogProvider CreateAgentPedidoOnlineEnvio(TextFileSettings settings) =>
-            GetOrCreateProvider("Ag-PedidoOnlineEnvio.log", FileOccurrences.MONTH, settings);
+            GetOrCreateProvider("Ag-PedidoOnlineEnvio.log", FileOccurrences.Monthly, settings);
 
         public static TextFileLogProvider CreateAgentProcessamento(TextFileSettings settings) =>
-            GetOrCreateProvider("Ag-Processamento.log", FileOccurrences.MONTH, settings);
+            GetOrCreateProvider("Ag-Processamento.log", FileOccurrences.Monthly, settings);
 
         public static ILogger CreateConsumer(TextFileSettings settings) =>
-            GetOrCreate("Consumer.log", FileOccurrences.MONTH, settings);
+            GetOrCreate("Consumer.log", FileOccurrences.Monthly, settings);
 
         /// <summary>
         /// Rotates daily, unlike the other consumer logs, which rotate monthly; both this and the
@@ -142,55 +142,55 @@ namespace Consumer.Common.Logs
         /// never collide in the cache.
         /// </summary>
         public static ILogger CreateConsumerAppEntregadorNotification(TextFileSettings settings) =>
-            GetOrCreate("Con-AppEntregadorNotification.log", FileOccurrences.DAY, settings);
+            GetOrCreate("Con-AppEntregadorNotification.log", FileOccurrences.Daily, settings);
 
         public static ILogger CreateConsumerNotificacao(TextFileSettings settings) =>
-            GetOrCreate("Con-Notificacao.log", FileOccurrences.MONTH, settings);
+            GetOrCreate("Con-Notificacao.log", FileOccurrences.Monthly, settings);
 
         public static ILogger CreateConsumerDeliveryHub(TextFileSettings settings) =>
-            GetOrCreate("DeliveryHub.log", FileOccurrences.MONTH, settings);
+            GetOrCreate("DeliveryHub.log", FileOccurrences.Monthly, settings);
 
         /// <summary>
         /// Uses no rotation, so all events go to a single file for the life of the install.
         /// </summary>
         public static ILogger CreateConsumerEventos(TextFileSettings settings) =>
-            GetOrCreate("Eventos.log", FileOccurrences.NONE, settings);
+            GetOrCreate("Eventos.log", FileOccurrences.One, settings);
 
         public static ILogger CreateConsumerWhatsAppBot(TextFileSettings settings) =>
-            GetOrCreate("WhatsAppBot.log", FileOccurrences.MONTH, settings);
+            GetOrCreate("WhatsAppBot.log", FileOccurrences.Monthly, settings);
 
         public static ILogger CreateConsumerFiscalComponente(TextFileSettings settings) =>
-            GetOrCreate("FiscalComponente.log", FileOccurrences.MONTH, settings);
+            GetOrCreate("FiscalComponente.log", FileOccurrences.Monthly, settings);
 
         public static ILogger CreateConsumerPedidoOnline(TextFileSettings settings) =>
-            GetOrCreate("PedidoOnline.log", FileOccurrences.MONTH, settings);
+            GetOrCreate("PedidoOnline.log", FileOccurrences.Monthly, settings);
 
         public static ILogger CreateConsumerFilaMeldaNia(TextFileSettings settings) =>
-            GetOrCreate("FilaPedidosMeldaNia.log", FileOccurrences.MONTH, settings);
+            GetOrCreate("FilaPedidosMeldaNia.log", FileOccurrences.Monthly, settings);
 
         public static ILogger CreateConsumerFilaDeliveryHub(TextFileSettings settings) =>
-            GetOrCreate("FilaPedidosDeliveryHub.log", FileOccurrences.MONTH, settings);
+            GetOrCreate("FilaPedidosDeliveryHub.log", FileOccurrences.Monthly, settings);
 
         public static ILogger CreateConsumerFilaDeliveryCustom(TextFileSettings settings) =>
-            GetOrCreate("FilaPedidosDeliveryCustom.log", FileOccurrences.MONTH, settings);
+            GetOrCreate("FilaPedidosDeliveryCustom.log", FileOccurrences.Monthly, settings);
 
         public static ILogger CreateConsumerFilaDidi(TextFileSettings settings) =>
-            GetOrCreate("FilaPedidosDidi.log", FileOccurrences.MONTH, settings);
+            GetOrCreate("FilaPedidosDidi.log", FileOccurrences.Monthly, settings);
 
         public static ILogger CreateConsumerFilaOpenDelivery(TextFileSettings settings) =>
-            GetOrCreate("FilaPedidosOpenDelivery.log", FileOccurrences.MONTH, settings);
+            GetOrCreate("FilaPedidosOpenDelivery.log", FileOccurrences.Monthly, settings);
 
         public static ILogger CreateConsumerFilaKeeta(TextFileSettings settings) =>
-            GetOrCreate("FilaPedidosKeeta.log", FileOccurrences.MONTH, settings);
+            GetOrCreate("FilaPedidosKeeta.log", FileOccurrences.Monthly, settings);
 
         public static ILogger CreateBot(TextFileSettings settings) =>
-            GetOrCreate("Bot.log", FileOccurrences.MONTH, settings);
+            GetOrCreate("Bot.log", FileOccurrences.Monthly, settings);
 
         /// <summary>
         /// The log path only matters on the first call for Mobile.log; once cached, a different
         /// logPath on a later call is ignored and the original location keeps being used.
         /// </summary>
         public static ILogger CreateMobile(TextFileSettings settings, string logPath) =>
-            GetOrCreateProvider("Mobile.log", FileOccurrences.MONTH, settings, logPath).GetLogger();
+            GetOrCreateProvider("Mobile.log", FileOccurrences.Monthly, settings, logPath).GetLogger();
     }
 }

@@ -18,5 +18,11 @@ namespace CALVONO.Common.Extensions
         {
             return self.GetInnerMostException()?.Message;
         }
+
+        /// <summary>Tipo, mensagem e pilha da exceção e de cada exceção interna (null para null).</summary>
+        public static string RetornaExcecaoDetalhadaComInner(this Exception self)
+        {
+            return self?.ToString();
+        }
     }
 }

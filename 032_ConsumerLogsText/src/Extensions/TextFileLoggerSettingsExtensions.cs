@@ -25,6 +25,10 @@ namespace Consumer.Logs.Text.Extensions
             {
                 sufixo = dt.ToStringUniversalDateTime();
             }
+            else if (occurence == FileOccurrences.Monthly)
+            {
+                sufixo = dt.ToString("yyyy-MM");
+            }
 
             // With One and a suffix, sufixo is null, so this yields a name like "name__x.txt",
             // with an empty date part.

@@ -7,7 +7,7 @@ namespace Consumer.CommonObjects.Responses
     /// Resposta sem dado. Criada vazia é sucesso; criada com uma exceção é falha, com a mensagem da
     /// exceção mais interna (a que diz a causa).
     /// </summary>
-    public class ExecutionResponse : IExecutionResponse
+    public partial class ExecutionResponse : IExecutionResponse
     {
         private List<string> errorMessages;
 
@@ -70,7 +70,5 @@ namespace Consumer.CommonObjects.Responses
             var message = inner?.Message;
             return string.IsNullOrWhiteSpace(message) ? ResponseErrorMessages.ErroNaoInformado : message;
         }
-
-        public override string ToString() => Message;
     }
 }

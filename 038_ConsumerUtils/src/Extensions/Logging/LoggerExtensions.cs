@@ -16,7 +16,7 @@ namespace Consumer.Utils.Extensions.Logging
     public static class LoggerExtensions
     {
         /// <summary>Origem no formato "contexto | Arquivo.Membro:linha".</summary>
-        public static string FormatSource(string logContext, string memberName, string fileName, int lineNumber)
+        private static string FormatSource(string logContext, string memberName, string fileName, int lineNumber)
         {
             string local = string.IsNullOrEmpty(fileName) ? memberName : $"{Path.GetFileNameWithoutExtension(fileName)}.{memberName}";
             if (lineNumber > 0)
@@ -75,9 +75,8 @@ namespace Consumer.Utils.Extensions.Logging
                 return;
             EntryStatus status = response.Success ? EntryStatus.Information
                 : response.Exception != null ? EntryStatus.Exception : EntryStatus.Error;
-            string message = response.ErrorMessage;
-            if (response.ErrorMessages.Count > 0)
-                message = string.Join(Environment.NewLine, new[] { message }.Concat(response.ErrorMessages));
+            var linhas = new[] { response.Message }.Concat(response.ErrorMessages).Where(m => !string.IsNullOrEmpty(m));
+            string message = string.Join(Environment.NewLine, linhas);
             Write(logger, status, message, response.Exception, eAction, memberName, fileName, lineNumber);
         }
 
