@@ -11,7 +11,7 @@ namespace MelvoLix
         /// </summary>
         public static SituacoesNFCe VerificarAutorizacao(short codigoStatus, string mensagemStatus, ModelosDocumentoFiscal modeloDocumentoFiscal)
         {
-            SituacoesNFCe situacao = SituacoesNFCe.NaoVerificado;
+            SituacoesNFCe situacao = SituacoesNFCe.Rejeitada;
             
             switch(modeloDocumentoFiscal) {
                 case ModelosDocumentoFiscal.NFe:
@@ -27,7 +27,7 @@ namespace MelvoLix
                     }
                     else if (codigoStatus == 135)
                     {
-                        situacao = SituacoesNFCe.AutorizadaComProtestoPendente;
+                        situacao = SituacoesNFCe.EventoRegistrado;
                     }
                     else if (codigoStatus == 301 || codigoStatus == 302 || codigoStatus == 303)
                     {
@@ -35,15 +35,15 @@ namespace MelvoLix
                     }
                     else if (codigoStatus == 999 && mensagemStatus == "Registrada como Contingencia Offline")
                     {
-                        situacao = SituacoesNFCe.ContingenciaOffLine;
+                        situacao = SituacoesNFCe.ContingenciaOffline;
                     }
                     else if (codigoStatus == 8888)
                     {
-                        situacao = SituacoesNFCe.SolicitacaoEnviada;
+                        situacao = SituacoesNFCe.Indefinida;
                     }
                     else if (codigoStatus == 8880)
                     {
-                        situacao = SituacoesNFCe.NaoVerificado;
+                        situacao = SituacoesNFCe.Rejeitada;
                     }
 
                     break;
@@ -88,7 +88,7 @@ namespace MelvoLix
                     enumSituacao = SituacoesNFCe.Denegada;
                     break;
                 case "REJEITADA":
-                    enumSituacao = SituacoesNFCe.NaoVerificado;
+                    enumSituacao = SituacoesNFCe.Rejeitada;
                     break;
                 case "INUTILIZADA":
                     enumSituacao = SituacoesNFCe.Denegada;

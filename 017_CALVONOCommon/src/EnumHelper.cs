@@ -7,7 +7,7 @@ namespace CALVONO.Common
     public static class EnumHelper
     {
         /// <summary>Text of the member's [Description]; the member name when it has none.</summary>
-        public static string GetDescription(Enum valor)
+        public static string GetDescription(this Enum valor)
         {
             if (valor == null)
                 return null;

@@ -68,26 +68,26 @@ namespace CYSAREX.Componente.Fiscal
             }
             catch (ResponseException ex)
             {
-                logger?.WriteError(ex.Message, callerMethod: "TratarRetornoComponente");
+                logger?.WriteError(ex.Message, memberName: "TratarRetornoComponente");
 
                 _response = new SingleResponse<string[]>(false, ex.Message);
             }
             catch (NullReferenceException ex)
             {
-                logger?.WriteError(ex, "NullReference", callerMethod: "TratarRetornoComponente");
+                logger?.WriteError(ex, "NullReference", memberName: "TratarRetornoComponente");
 
                 _response = new SingleResponse<string[]>(false, "Erro de referênca nula: " + ex.GetInnerMostExceptionMessage());
             }
             catch (Exception ex)
             {
-                logger?.WriteError(ex, "General", callerMethod: "TratarRetornoComponente");
+                logger?.WriteError(ex, "General", memberName: "TratarRetornoComponente");
 
                 _response = new SingleResponse<string[]>(false, "Erro no tratamento do retorno do componente CYSAREX: " + MensagemOriginal + " " + ex.GetInnerMostExceptionMessage());
             }
 
             // _response is never null here, because every catch path assigns it.
             if (!_response.Success && MensagemOriginal != null)
-                logger?.WriteInfo("Mensagem original: " + MensagemOriginal, callerMethod: "TratarRetornoComponente");
+                logger?.WriteInfo("Mensagem original: " + MensagemOriginal, memberName: "TratarRetornoComponente");
 
             return _response;
         }

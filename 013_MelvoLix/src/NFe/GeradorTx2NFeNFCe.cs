@@ -1,6 +1,5 @@
 using CALVONO.Common;
 using CALVONO.Common.Fiscal;
-using CALVONO.Common.Json;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
@@ -166,13 +165,13 @@ namespace MelvoLix.NFe
             // but no document field.
             switch (Conteudo.BlocoE.TipoDocumentoDestinatario)
             {
-                case TiposDocumentoDestinatario.CNPJ:
+                case TiposDocumentoDestinatario.Cnpj:
                     Add("CNPJ_E02", Conteudo.BlocoE.CNPJ_E02);
                     break;
-                case TiposDocumentoDestinatario.CPF:
+                case TiposDocumentoDestinatario.Cpf:
                     Add("CPF_E03", Conteudo.BlocoE.CPF_E03);
                     break;
-                case TiposDocumentoDestinatario.Estrangeiro:
+                case TiposDocumentoDestinatario.IdentificacaoEstrangeira:
                     Add("idEstrangeiro_E03a", Conteudo.BlocoE.idEstrangeiro_E03a);
                     break;
             }
@@ -230,12 +229,12 @@ namespace MelvoLix.NFe
             string nomeCst = "";
             foreach (ConteudoEmissaoItem item in Conteudo.ListaItens)
             {
-                if (Conteudo.BlocoC.CRT_C21 == RegimesTributarios.LucroPresumido)
+                if (Conteudo.BlocoC.CRT_C21 == RegimesTributarios.RegimeNormal)
                 {
                     cst = item.CST_N12;
                     nomeCst = "CST_N12";
                 }
-                else if (Conteudo.BlocoC.CRT_C21 == RegimesTributarios.SimplesNacional || Conteudo.BlocoC.CRT_C21 == RegimesTributarios.SimplesNacionalMicroEmpreendedorIndividual)
+                else if (Conteudo.BlocoC.CRT_C21 == RegimesTributarios.SimplesNacional || Conteudo.BlocoC.CRT_C21 == RegimesTributarios.Mei)
                 {
                     cst = item.CSOSN_N12a;
                     nomeCst = "CSOSN_N12a";

@@ -3,7 +3,7 @@ namespace MelvoLix.NFe
     /// <summary>
     /// Byte-backed; member values 0 and 1 are the stored codes.
     /// </summary>
-    public enum IndicaresOperacaoConsumidor : byte
+    public enum IndicadoresOperacaoConsumidor : byte
     {
         /// <summary>
         /// Normal

@@ -177,6 +177,8 @@ namespace CALVONO.Common.Fiscal
         [Description("CF-e S@T")]
         CFeSAT = 2,
         [Description("MF-e S@T")]
-        MFeSAT = 3
+        MFeSAT = 3,
+        [Description("CF-e S@T de cancelamento")]
+        CFeCancelamentoSAT = 4
     }
 }
