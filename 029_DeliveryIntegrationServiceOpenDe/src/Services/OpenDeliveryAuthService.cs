@@ -1,3 +1,4 @@
+using Consumer.CommonObjects.Logging;
 using Consumer.CommonObjects.Responses;
 using Consumer.Utils.Extensions.Logging;
 using DeliveryIntegration.Domain.Enumerators;

@@ -367,7 +367,7 @@ namespace DeliveryIntegration.Service.OpenDelivery.Services
                 id = merchantId,
                 name = config.NOMEESTABELECIMENTO
             };
-            delivery.pickupAddress = new Address
+            delivery.pickupAddress = new Models.Address
             {
                 country = "BR",
                 state = config.UF,
@@ -382,7 +382,7 @@ namespace DeliveryIntegration.Service.OpenDelivery.Services
             };
             delivery.returnToMerchant = false;
             delivery.canCombine = false;
-            delivery.deliveryAddress = new Address
+            delivery.deliveryAddress = new Models.Address
             {
                 country = "BR",
                 state = pedidoDelivery.UF,

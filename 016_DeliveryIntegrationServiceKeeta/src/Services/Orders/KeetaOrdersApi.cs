@@ -3,7 +3,6 @@ using DeliveryIntegration.Domain.Interfaces.Services;
 using DeliveryIntegration.Domain.Models;
 using DeliveryIntegration.Domain.Models.Responses;
 using DeliveryIntegration.Service.Keeta.Services.Orders.Models;
-using DeliveryIntegration.Service.Keeta.Services.Orders.Models.Delivery;
 using DeliveryIntegration.Service.Keeta.Services.Provider;
 using DeliveryIntegration.Service.Keeta.Utils;
 using DeliveryIntegration.Service.OpenDelivery;

@@ -6,7 +6,7 @@ namespace DeliveryIntegration.Service.OpenDelivery.Models.Request
     /// <summary>
     /// Body for finishing a delivery; holds the amount still to collect.
     /// </summary>
-    public class FinishDeliveryRequest
+    public partial class FinishDeliveryRequest
     {
         public Money TotalToCollect { get; set; }
     }

@@ -2,7 +2,7 @@ using System;
 
 namespace DeliveryIntegration.Service.OpenDelivery.Models.Request
 {
-    public class FinishDeliveryRequest
+    public partial class FinishDeliveryRequest
     {
         /// <summary>
         /// Moment the delivery was finished, reported to the courier.

@@ -4,7 +4,7 @@ namespace DeliveryIntegration.Service.OpenDelivery.Models.Request
     /// Pricing type is a plain string here, so no enum check applies; it should match
     /// PricingListTypeEnum.
     /// </summary>
-    public class OrderPickupRequest
+    public partial class OrderPickupRequest
     {
         /// <summary>
         /// Acceptable values: [NORMAL, DYNAMIC]

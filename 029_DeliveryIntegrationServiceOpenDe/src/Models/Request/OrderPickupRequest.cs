@@ -2,7 +2,7 @@ using System;
 
 namespace DeliveryIntegration.Service.OpenDelivery.Models.Request
 {
-    public class OrderPickupRequest
+    public partial class OrderPickupRequest
     {
         /// <summary>
         /// Pickup moment and the number of volumes that were picked up.

@@ -1,0 +1,55 @@
+namespace DeliveryIntegration.Domain.Enumerators
+{
+    /// <summary>
+    /// Situação de um pedido integrado (coluna STATUSORDER) e dos eventos recebidos das
+    /// plataformas. Reúne os nomes que cada integração usa.
+    /// </summary>
+    public enum StatusOrderIntegration : short
+    {
+        NotUsed = 0,
+        PENDING = 1,
+        Pendente = 2,
+        New = 3,
+        Placed = 4,
+        PLACED = 5,
+        PlacedSchedule = 6,
+        PreOrder = 7,
+        OrderAdded = 8,
+        Registrar = 9,
+        RegistrarPelaLoja = 10,
+        Sucesso = 11,
+        Confirmed = 12,
+        CONFIRMED = 13,
+        ACEITO_PARCEIRO = 14,
+        PREPARACAO = 15,
+        PREPARATIONSTARTED = 16,
+        EmPreparacao = 17,
+        INPROGRESS = 18,
+        Feito = 19,
+        ReadyToPrint = 20,
+        ReadyToPickup = 21,
+        PRONTO_P_ENTREGA = 22,
+        Coletado = 23,
+        Delivering = 24,
+        SAIU_P_ENTREGA = 25,
+        ChegouNoCliente = 26,
+        DeliveredCompleted = 27,
+        DELIVERED = 28,
+        ENTREGUE = 29,
+        DEVOLVIDO = 30,
+        RetornouAoEstabelecimento = 31,
+        FINALIZADO = 32,
+        Paid = 33,
+        PagoNaEntrega = 34,
+        RequestCancellation = 35,
+        RetRequestCancel = 36,
+        CancelamentoSolicitadoLoja = 37,
+        CancelAplicado = 38,
+        CANCELADO = 39,
+        CANCELADO_PARCEIRO = 40,
+        Recusado = 41,
+        InDispute = 42,
+        NaoMapeado = 98,
+        Ignorado = 99,
+    }
+}

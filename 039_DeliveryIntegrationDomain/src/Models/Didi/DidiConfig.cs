@@ -1,0 +1,7 @@
+namespace DeliveryIntegration.Domain.Models.Didi
+{
+    public class DidiConfig
+    {
+        public string AuthToken { get; set; }
+    }
+}
