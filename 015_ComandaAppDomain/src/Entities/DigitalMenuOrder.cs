@@ -8,7 +8,7 @@ namespace ComandaApp.Domain.Entities;
 /// row.
 /// </summary>
 [Table("PEDIDOCARDAPIO")]
-public class DigitalMenuOrder
+public partial class DigitalMenuOrder
 {
     [Key]
     [Column("CODIGOPEDIDO")]

@@ -8,7 +8,7 @@ namespace ComandaApp.Domain.Entities;
 /// deletion.
 /// </summary>
 [Table("PEDIDOS")]
-public class Order
+public partial class Order
 {
     [Key]
     [Column("CODIGO")]

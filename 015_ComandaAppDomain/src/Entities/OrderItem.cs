@@ -8,7 +8,7 @@ namespace ComandaApp.Domain.Entities;
 /// through OriginItemId.
 /// </summary>
 [Table("ITENSPEDIDO")]
-public class OrderItem
+public partial class OrderItem
 {
     [Key]
     [Column("CODIGO")]

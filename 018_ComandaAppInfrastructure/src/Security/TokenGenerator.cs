@@ -29,17 +29,17 @@ public class TokenGenerator(uint expirationTimeMinutes, string signingKey, IPerm
         
         var permissions = await _permissionService.GetUserPermissions(user.Username);
 
-        if (permissions.Contains(Permissions.ComandaApp)) // Comanda APP
+        if (permissions.Contains(Permissions.AcessarComandaMobile)) // Comanda APP
         {
             claims.Add(new Claim(ClaimTypes.Role, "ComandaMobile"));
         }
         
-        if (permissions.Contains(Permissions.MonitorPreparo)) // Monitor Preparo
+        if (permissions.Contains(Permissions.AcessarMonitorPreparo)) // Monitor Preparo
         {
             claims.Add(new Claim(ClaimTypes.Role, "MonitorPreparo"));
         }
         
-        if (permissions.Contains(Permissions.SmartDelivery)) // Smart Delivery
+        if (permissions.Contains(Permissions.AcessarSmartDelivery)) // Smart Delivery
         {
             claims.Add(new Claim(ClaimTypes.Role, "SmartDelivery"));
         }

@@ -8,7 +8,7 @@ public static class ClientMachineExtensions
     /// Checks X-Forwarded-For, X-Real-IP, CF-Connecting-IP, then the socket address; an empty or
     /// "unknown" value moves to the next source.
     /// </summary>
-    public static string GetIP(HttpContext httpContext)
+    public static string GetIP(this HttpContext httpContext)
     {
         // Verifica se está atrás de proxy reverso (Cloudflare, Nginx, etc.)
         var ip = httpContext.Request.Headers["X-Forwarded-For"].FirstOrDefault();

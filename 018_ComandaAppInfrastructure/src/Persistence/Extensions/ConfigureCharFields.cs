@@ -7,12 +7,12 @@ namespace ComandaApp.Infrastructure.Persistence.Extensions;
 /// Static helper that maps single-letter flags and short codes to fixed-width CHAR columns so the
 /// EF model matches the existing Firebird schema widths.
 /// </summary>
-internal class ConfigureCharFields {
+internal static class ConfigureCharFields {
     /// <summary>
     /// Call from OnModelCreating after the entities are registered; each call only narrows an
     /// existing property, so the order of the calls does not matter.
     /// </summary>
-    public static void ConfigureChar(ModelBuilder modelBuilder) {
+    public static void ConfigureChar(this ModelBuilder modelBuilder) {
         // Width 1 holds exactly one character per flag, so a value longer than one character
         // cannot be stored in the column.
         modelBuilder

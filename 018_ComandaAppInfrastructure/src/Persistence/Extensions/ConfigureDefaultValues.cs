@@ -8,13 +8,13 @@ namespace ComandaApp.Infrastructure.Persistence.Extensions
     /// into the model and migrations and is only applied when a row is inserted without that
     /// column.
     /// </summary>
-    internal class ConfigureDefaultValues
+    internal static class ConfigureDefaultValues
     {
         /// <summary>
         /// Call this during model building, before the model is finalized; a later configuration of
         /// the same property replaces the default set here.
         /// </summary>
-        public static void ConfigureDefault(ModelBuilder modelBuilder)
+        public static void ConfigureDefault(this ModelBuilder modelBuilder)
         {
             // Flags in this file use two encodings: char properties take 'S' or 'N', and short
             // properties take 1 or 0. A new flag should follow the type of its property, not its

@@ -7,13 +7,13 @@ namespace ComandaApp.Infrastructure.Persistence.Extensions;
 /// Holds the index setup for the model; it has no state, so its single static method can be called
 /// directly from model configuration.
 /// </summary>
-internal class ConfigureIndices
+internal static class ConfigureIndices
 {
     /// <summary>
     /// Call this while the model is being built so that migrations see these indexes. HasIndex on
     /// the same property set returns the existing index, so calling it twice adds no duplicate.
     /// </summary>
-    public static void Indices(ModelBuilder modelBuilder)
+    public static void Indices(this ModelBuilder modelBuilder)
     {
         modelBuilder.Entity<Contact>().HasIndex(c => c.MainPhone);
         // DeleteDate marks soft-deleted rows. This index backs filters on whether it is null or

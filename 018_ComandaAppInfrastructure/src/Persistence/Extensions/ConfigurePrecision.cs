@@ -7,13 +7,13 @@ namespace ComandaApp.Infrastructure.Persistence.Extensions
     /// Holds the decimal precision and scale rules for the model; quantities use (16, 4) and money
     /// uses (18, 2), so a new decimal property should follow the same split.
     /// </summary>
-    class ConfigurePrecision
+    static class ConfigurePrecision
     {
         /// <summary>
         /// Must be called from OnModelCreating before the model is built, or these columns fall
         /// back to the provider's default decimal mapping.
         /// </summary>
-        public static void ConfigurePrecisions(ModelBuilder modelBuilder){
+        public static void ConfigurePrecisions(this ModelBuilder modelBuilder){
             // (16, 4) allows 12 integer digits and 4 decimals, so the largest value is
             // 999999999999.9999; a stock of 1.23456 is stored rounded to four places.
             modelBuilder.Entity<ProductDetail>()

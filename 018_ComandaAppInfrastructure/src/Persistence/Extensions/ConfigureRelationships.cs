@@ -3,9 +3,9 @@ using Microsoft.EntityFrameworkCore;
 
 namespace ComandaApp.Infrastructure.Persistence.Extensions;
 
-internal class ConfigureRelationships
+internal static class ConfigureRelationships
 {
-  public static void Relationships(ModelBuilder modelBuilder)
+  public static void Relationships(this ModelBuilder modelBuilder)
   {
     modelBuilder.Entity<Contact>()
         .HasOne(c => c.ClientOrigin)

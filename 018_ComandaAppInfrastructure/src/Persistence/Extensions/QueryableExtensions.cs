@@ -19,11 +19,11 @@ namespace ComandaApp.Infrastructure.Persistence.Extensions
             this IQueryable<ProductDetail> query,
             SalesPlatform platform) => platform switch
             {
-                SalesPlatform.Todos => query,
-                SalesPlatform.Desktop => query.Where(pd => pd.Desktop == 1),
-                SalesPlatform.Mobile => query.Where(pd => pd.MobileCommand == 1),
-                SalesPlatform.CardápioDigital => query.Where(pd => pd.DigitalMenu == 1),
-                SalesPlatform.CardápioOnline => query.Where(pd => pd.OnlineMenu == 1),
+                SalesPlatform.Any => query,
+                SalesPlatform.DesktopPdv => query.Where(pd => pd.Desktop == 1),
+                SalesPlatform.MobileCommand => query.Where(pd => pd.MobileCommand == 1),
+                SalesPlatform.DigitalMenu => query.Where(pd => pd.DigitalMenu == 1),
+                SalesPlatform.Online => query.Where(pd => pd.OnlineMenu == 1),
                 _ => query
             };
 

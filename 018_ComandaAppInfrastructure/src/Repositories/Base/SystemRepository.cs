@@ -221,5 +221,22 @@ namespace ComandaApp.Infrastructure.Repositories.Base
                                    .OrderBy(o => o.Id)
                                    .ToListAsync();
         }
+    
+        public async Task<List<Configuration>> GetConfigurationAsync()
+        {
+            return await _dbContext.Configurations.AsNoTracking().ToListAsync();
+        }
+
+        public Task<CashRegister?> GetCashRegisterByIdAsync(int cashRegisterId)
+        {
+            return GetCashierByIdAsync(cashRegisterId)!;
+        }
+
+        public Task UpdateCashRegisterAsync(CashRegister cashRegister)
+        {
+            // Marks it modified only; the UnitOfWork saves and commits.
+            _dbContext.CashRegisters.Update(cashRegister);
+            return Task.CompletedTask;
+        }
     }
 }

@@ -150,7 +150,24 @@ namespace ComandaApp.Infrastructure.Repositories.Base
             await _context.SaveChangesAsync();
         }
 
-        /// <summary>
+
+        public Task<IDbContextTransaction> BeginTransactionAsync()
+        {
+            return BeginTransactionAsync(IsolationLevel.ReadCommitted);
+        }
+
+        public Task DeleteAsync<T>(T entity) where T : class
+        {
+            _context.Set<T>().Remove(entity);
+            return Task.CompletedTask;
+        }
+
+        public bool IsTracked<T>(T entity) where T : class
+        {
+            return _context.ChangeTracker.Entries<T>().Any(e => ReferenceEquals(e.Entity, entity));
+        }
+
+            /// <summary>
         /// Libera os recursos da transação e do contexto.
         /// </summary>
         public void Dispose()

@@ -23,4 +23,11 @@ public class ObservationRepository(ConsumerDbContext dbContext) : IReadOnlyObser
             )
             .ToListAsync();
     }
+
+    public async Task<Observation?> GetObservationByIdAsync(int codCategory, string description)
+    {
+        return await _dbContext.Observations
+            .AsNoTracking()
+            .FirstOrDefaultAsync(x => x.TagObservations.Any(o => o.TagId == codCategory) && x.Description == description);
+    }
 }

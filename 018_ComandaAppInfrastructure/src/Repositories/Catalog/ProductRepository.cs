@@ -14,14 +14,14 @@ namespace ComandaApp.Infrastructure.Repositories.Catalog
         /// <summary>
         /// Only Item and Combo types are listed by the catalog queries that use this list.
         /// </summary>
-        private readonly List<int> productTypes = [(int)ProductTypes.Item, (int)ProductTypes.Combo];
+        private readonly List<int> productTypes = [(int)ProductTypes.Product, (int)ProductTypes.Combo];
 
         public ProductRepository(ConsumerDbContext dbContext)
         {
             _dbContext = dbContext;
         }
 
-        public async Task<List<Product>> GetAllProducts(SalesPlatform platform = SalesPlatform.All, int? categoryId = null)
+        public async Task<List<Product>> GetAllProducts(SalesPlatform platform = SalesPlatform.Any, int? categoryId = null)
         {
             // The projection copies each column explicitly, so a field added to Product or
             // ProductDetail stays empty here until it is added to this list. The nested filter
@@ -141,10 +141,10 @@ namespace ComandaApp.Infrastructure.Repositories.Catalog
             // All.
             switch (platform)
             {
-                case SalesPlatform.All: break;
-                case SalesPlatform.Desktop: query = query.Where(p => p.ProductDetails.Any(pd => pd.PausedDate == null && pd.Desktop == 1)); break;
-                case SalesPlatform.Mobile: query = query.Where(p => p.ProductDetails.Any(pd => pd.PausedDate == null && pd.MobileCommand == 1)); break;
-                case SalesPlatform.Digital: query = query.Where(p => p.ProductDetails.Any(pd => pd.PausedDate == null && pd.DigitalMenu == 1)); break;
+                case SalesPlatform.Any: break;
+                case SalesPlatform.DesktopPdv: query = query.Where(p => p.ProductDetails.Any(pd => pd.PausedDate == null && pd.Desktop == 1)); break;
+                case SalesPlatform.MobileCommand: query = query.Where(p => p.ProductDetails.Any(pd => pd.PausedDate == null && pd.MobileCommand == 1)); break;
+                case SalesPlatform.DigitalMenu: query = query.Where(p => p.ProductDetails.Any(pd => pd.PausedDate == null && pd.DigitalMenu == 1)); break;
                 case SalesPlatform.Online: query = query.Where(p => p.ProductDetails.Any(pd => pd.PausedDate == null && pd.OnlineMenu == 1)); break;
                 default: break;
             }
@@ -415,7 +415,7 @@ namespace ComandaApp.Infrastructure.Repositories.Catalog
 		}
 
 		public async Task<Dictionary<int, PromotionProductDetail>> GetActivePromotionsForProductDetailsAsync(
-			SalesPlatform platform = SalesPlatform.All,
+			SalesPlatform platform = SalesPlatform.Any,
 			int? categoryId = null)
 		{
 			// The platform and categoryId parameters are not applied here. Every product that
@@ -455,12 +455,8 @@ namespace ComandaApp.Infrastructure.Repositories.Catalog
 					CodeGuid = pd.CodeGuid,
 					Totem = pd.Totem,
 					ProductSize = pd.ProductSize,
-					ProductDetailComplements = pd.ProductDetailComplements,
-					OrderItemSheets = pd.OrderItemSheets,
-					ProductSheetsAsMain = pd.ProductSheetsAsMain,
-					ProductSheetsAsItem = pd.ProductSheetsAsItem,
-					ComboItems = pd.ComboItems,
-					ComboItemOptions = pd.ComboItemOptions,
+					// Collection navigations are left out of this projection: only Id is kept below,
+					// and EF Core 10 cannot prune collections projected after SelectMany.
 					HasQuestions = _dbContext.Wizards.Any(w => w.ProductDetailId == pd.Id && w.DeleteDate == null && w.WizardQuestion != null && w.WizardQuestion.DeleteDate == null)
 				}))
 				.Select(pd => pd.Id)
@@ -507,6 +503,37 @@ namespace ComandaApp.Infrastructure.Repositories.Catalog
 			}
 
 			return result;
+		}
+	
+		public async Task<bool> HasWizardsForProductDetailAsync(int productDetailId)
+		{
+			return await _dbContext.Wizards
+				.AnyAsync(w => w.ProductDetailId == productDetailId && w.DeleteDate == null && w.WizardQuestion != null && w.WizardQuestion.DeleteDate == null);
+		}
+
+		public async Task<List<PromotionProductDetail>> GetActivePromotionsForProductAsync(int productDetailId, ComandaApp.Domain.Enums.OrderOrigin origin)
+		{
+			var query = _dbContext.PromotionProductDetails
+				.AsNoTracking()
+				.Where(pp => pp.ProductDetailId == productDetailId &&
+							 pp.DeleteDate == null &&
+							 pp.Promotion.Status == "Ativa" &&
+							 pp.Promotion.DeleteDate == null);
+
+			query = origin switch
+			{
+				ComandaApp.Domain.Enums.OrderOrigin.Desktop => query.Where(pp => pp.Promotion.Desktop == 1),
+				ComandaApp.Domain.Enums.OrderOrigin.MobileCommand => query.Where(pp => pp.Promotion.MobileCommand == 1),
+				ComandaApp.Domain.Enums.OrderOrigin.DigitalMenu => query.Where(pp => pp.Promotion.DigitalMenu == 1),
+				ComandaApp.Domain.Enums.OrderOrigin.MeldaNiaFree or ComandaApp.Domain.Enums.OrderOrigin.MeldaNiaAppSite => query.Where(pp => pp.Promotion.OnlineMenu == 1),
+				_ => query
+			};
+
+			return await query
+				.Include(pp => pp.Promotion)
+					.ThenInclude(p => p.PromotionSchedules.Where(ps => ps.DeleteDate == null))
+				.OrderByDescending(pp => pp.Promotion.InsertDate)
+				.ToListAsync();
 		}
 	}
 }

@@ -1,4 +1,7 @@
 using ComandaApp.Domain.Entities;
+using ComandaApp.Domain.Enums;
+using ComandaApp.Domain.Models.Requests;
+using ComandaApp.Domain.Models.Responses;
 using ComandaApp.Domain.Repositories.Orders;
 using ComandaApp.Infrastructure.Persistence.Context;
 using Microsoft.EntityFrameworkCore;
@@ -110,7 +113,7 @@ namespace ComandaApp.Infrastructure.Repositories.Orders
         public async Task UpdateDateDeleteOrder(int orderId, DateTime serverDateTime)
         {
             // Validar si tiene items aun activos para no eliminar la orden
-            int countItems = await _dbContext.OrderItems.AsNoTracking().Where(x => x.RelatedParentOrderItemId == null && !x.DeleteDate.HasValue && x.OrderId == orderId && Math.Round(x.Quantity - x.CanceledQuantity, 2) > 0).CountAsync();
+            int countItems = await _dbContext.OrderItems.AsNoTracking().Where(x => x.ParentId == null && !x.DeleteDate.HasValue && x.OrderId == orderId && Math.Round((x.Quantity ?? 0) - x.CanceledQuantity, 2) > 0).CountAsync();
 
             // When live items remain the call does nothing and reports nothing to the caller.
             if (countItems == 0)
@@ -186,10 +189,10 @@ namespace ComandaApp.Infrastructure.Repositories.Orders
         {
             // Writes only these four columns, so other values on the passed order are ignored.
             await _dbContext.Orders.Where(o => o.Id == order.Id)
-                                   .ExecuteUpdateAsync(s => s.SetProperty(p => p.Fee, order.Fee)
-                                                             .SetProperty(os => os.FeeAmount, order.FeeAmount)
-                                                             .SetProperty(os => os.Discount, order.Discount)
-                                                             .SetProperty(os => os.DiscountAmount, order.DiscountAmount));
+                                   .ExecuteUpdateAsync(s => s.SetProperty(p => p.ServiceTaxPercentage, order.ServiceTaxPercentage)
+                                                             .SetProperty(os => os.ServiceFeeTotal, order.ServiceFeeTotal)
+                                                             .SetProperty(os => os.DiscountPercentage, order.DiscountPercentage)
+                                                             .SetProperty(os => os.DiscountTotal, order.DiscountTotal));
         }
 
         public async Task<List<Order>> GetOpenOrdersByTableNumberAsync(int tableNumber, int excludeOrderId)
@@ -202,6 +205,51 @@ namespace ComandaApp.Infrastructure.Repositories.Orders
                 .Where(o => o.TableNumber == tableNumber && o.Id != excludeOrderId && o.CloseDate == null && o.DeleteDate == null)
                 .OrderBy(o => o.Number)
                 .ToListAsync();
+        }
+    
+        public async Task<int> CheckAvailabilityTableOrCommandsAsync(int number)
+        {
+            // Open orders already holding this table or command number.
+            return await _dbContext.Orders.CountAsync(o => o.Number == number && o.CloseDate == null && o.DeleteDate == null);
+        }
+
+        public async Task<OrderCalculationResponseDto> GetOrderCalculationAsync(int orderId)
+        {
+            return (await _dbContext.Orders
+                .AsNoTracking()
+                .Where(o => o.Id == orderId)
+                .Select(o => new OrderCalculationResponseDto
+                {
+                    ServiceTaxPercentage = o.ServiceTaxPercentage,
+                    ServiceFeeTotal = o.ServiceFeeTotal ?? 0,
+                    DeliveryAmount = o.DeliveryAmount,
+                    DiscountTotal = o.DiscountTotal ?? 0,
+                    ItemsTotal = o.ItemsTotal,
+                    DiscountPercentage = o.DiscountPercentage
+                })
+                .FirstOrDefaultAsync())!;
+        }
+
+        public async Task UpdateNewOrderPropertiesDataAsync(int orderId, UpdateNewOrderPropertiesRequestDto updateProperties)
+        {
+            await _dbContext.Orders.Where(o => o.Id == orderId)
+                                   .ExecuteUpdateAsync(s => s.SetProperty(p => p.PeopleQuantity, updateProperties.PeopleQuantity)
+                                                             .SetProperty(p => p.Observation, updateProperties.Observation)
+                                                             .SetProperty(p => p.ItemsTotal, updateProperties.ItemsTotal)
+                                                             .SetProperty(p => p.ServiceFeeTotal, updateProperties.ServiceTotal)
+                                                             .SetProperty(p => p.DiscountTotal, updateProperties.DiscountTotal)
+                                                             .SetProperty(p => p.TotalValue, updateProperties.TotalValue));
+        }
+
+        public async Task UpdateCurrentPassword(OrderPassword orderPassword)
+        {
+            await _dbContext.OrderPasswords.Where(p => p.InitialNumber == orderPassword.InitialNumber)
+                                           .ExecuteUpdateAsync(s => s.SetProperty(p => p.CurrentNumber, orderPassword.CurrentNumber));
+        }
+
+        public async Task UpdateDeliveryStatusAsync(int orderId, string status)
+        {
+            await _dbContext.Deliveries.Where(d => d.OrderId == orderId).ExecuteUpdateAsync(s => s.SetProperty(p => p.Status, status));
         }
     }
 }

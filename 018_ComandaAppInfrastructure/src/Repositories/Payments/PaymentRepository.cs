@@ -1,6 +1,5 @@
 using ComandaApp.Domain.Entities;
 using ComandaApp.Domain.Repositories.Payments;
-using ComandaApp.Exception.Domain.Exceptions.NotFound;
 using ComandaApp.Infrastructure.Persistence.Context;
 using Microsoft.EntityFrameworkCore;
 
@@ -185,5 +184,40 @@ public class PaymentRepository : IReadOnlyPaymentRepository{
     {
         _dbContext.Payments.Update(payment);
         await _dbContext.SaveChangesAsync();
+    }
+
+    public async Task<List<CardOperator>> GetActiveCardOperatorsAsync()
+    {
+        return await _dbContext.CardOperators
+            .AsNoTracking()
+            .Where(co => co.DeleteDate == null)
+            .OrderBy(co => co.Name)
+            .ToListAsync();
+    }
+
+    public async Task<List<CardOperator>> GetActiveCardOperatorsByPaymentMethodAsync(int paymentMethodId)
+    {
+        return await _dbContext.CardOperators
+            .AsNoTracking()
+            .Where(co => co.DeleteDate == null &&
+                         co.PaymentTerms.Any(t => t.PaymentMethodId == paymentMethodId && t.DeleteDate == null))
+            .OrderBy(co => co.Name)
+            .ToListAsync();
+    }
+
+    public async Task<bool> CardOperatorExistsAsync(int cardOperatorId)
+    {
+        return await _dbContext.CardOperators.AnyAsync(co => co.Id == cardOperatorId && co.DeleteDate == null);
+    }
+
+    public async Task<CardOperator?> GetCardOperatorByCodeOrNameAsync(int? cardOperatorId, string cardBrand)
+    {
+        if (cardOperatorId.HasValue)
+        {
+            var byId = await GetCardOperatorByIdAsync(cardOperatorId.Value);
+            if (byId != null)
+                return byId;
+        }
+        return await GetCardOperatorByNameAsync(cardBrand);
     }
 }

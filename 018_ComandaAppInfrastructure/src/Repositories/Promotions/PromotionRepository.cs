@@ -30,5 +30,33 @@ namespace ComandaApp.Infrastructure.Repositories.Promotions
                 .OrderByDescending(pp => pp.Promotion.InsertDate)
                 .ToListAsync();
         }
+    
+        public async Task<List<PromotionSchedule>> GetPromotionScheduleAsync(int promotionId)
+        {
+            return await _dbContext.PromotionSchedules
+                .AsNoTracking()
+                .Where(ps => ps.PromotionId == promotionId && !ps.DeleteDate.HasValue)
+                .OrderBy(ps => ps.DayOfWeek)
+                .ThenBy(ps => ps.StartTime)
+                .ToListAsync();
+        }
+
+        public async Task<bool> ProductHasActivePromotionAsync(int productDetailId)
+        {
+            return await _dbContext.PromotionProductDetails
+                .AnyAsync(pp => pp.ProductDetailId == productDetailId
+                                && !pp.DeleteDate.HasValue
+                                && pp.Promotion.Status == "Ativa"
+                                && !pp.Promotion.DeleteDate.HasValue
+                                && pp.Promotion.MobileCommand == 1);
+        }
+
+        public async Task<Promotion?> GetPromotionByIdAsync(int promotionId)
+        {
+            return await _dbContext.Promotions
+                .AsNoTracking()
+                .Include(p => p.PromotionSchedules.Where(ps => !ps.DeleteDate.HasValue))
+                .FirstOrDefaultAsync(p => p.Id == promotionId && !p.DeleteDate.HasValue);
+        }
     }
 }

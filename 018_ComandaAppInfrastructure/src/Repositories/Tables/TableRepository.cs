@@ -61,5 +61,17 @@ namespace ComandaApp.Infrastructure.Repositories.Tables
                 .OrderBy(o => o.Number)
                 .ToListAsync(CancellationToken.None); 
         }
+    
+        public async Task<List<Order>> GetAllOpenTablesAsync()
+        {
+            return await _dbContext.Orders
+                .AsNoTracking()
+                .Include(o => o.OrderTables)
+                .Where(o =>
+                    o.CloseDate == null &&
+                    o.DeleteDate == null)
+                .OrderBy(o => o.Number)
+                .ToListAsync(CancellationToken.None);
+        }
     }
 }

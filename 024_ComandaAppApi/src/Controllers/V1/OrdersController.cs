@@ -16,6 +16,7 @@ using ComandaApp.Contracts.Responses.Customers;
 using ComandaApp.Contracts.Responses.Orders;
 using ComandaApp.Contracts.Responses.Orders.Items;
 using ComandaApp.Contracts.Responses.Orders.Reward;
+using OrderDetailsResponse = ComandaApp.Contracts.Responses.Orders.Items.OrderDetailsResponse;
 using ComandaApp.Exception.BaseException;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;

@@ -1,0 +1,65 @@
+using FirebirdSql.Data.FirebirdClient;
+using FirebirdSql.Data.Isql;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Mvc.Testing;
+
+namespace ComandaApp.Tests;
+
+/// <summary>
+/// Starts the real API (its own Program and AddApiServices) on a fresh Firebird database made
+/// from database/schema.sql, so each test class fills the data it needs itself.
+/// </summary>
+public sealed class ApiFactory : WebApplicationFactory<ComandaApp.Api.Program>
+{
+    public string ConnectionString { get; }
+
+    public ApiFactory()
+    {
+        var root = AppContext.BaseDirectory;
+        while (!File.Exists(Path.Combine(root, "database", "schema.sql")))
+            root = Path.GetDirectoryName(root) ?? throw new InvalidOperationException("database/schema.sql not found");
+
+        var password = Environment.GetEnvironmentVariable("ISC_PASSWORD")
+            ?? File.ReadLines("/etc/firebird/3.0/SYSDBA.password")
+                .Select(l => l.Trim())
+                .First(l => l.StartsWith("ISC_PASSWORD="))["ISC_PASSWORD=".Length..].Trim('"');
+        var file = Path.Combine(Path.GetTempPath(), $"comanda-test-{Guid.NewGuid():N}.fdb");
+        ConnectionString = new FbConnectionStringBuilder
+        {
+            DataSource = "localhost", Database = file, UserID = "SYSDBA", Password = password, Charset = "UTF8"
+        }.ToString();
+
+        FbConnection.CreateDatabase(ConnectionString, 16384, false, true);
+        var script = new FbScript(File.ReadAllText(Path.Combine(root, "database", "schema.sql")));
+        script.UnknownStatement += (_, e) => e.Ignore = true;
+        script.Parse();
+        using var connection = new FbConnection(ConnectionString);
+        connection.Open();
+        var batch = new FbBatchExecution(connection);
+        batch.AppendSqlStatements(script);
+        batch.Execute();
+    }
+
+    protected override void ConfigureWebHost(IWebHostBuilder builder)
+    {
+        builder.UseSetting("ConnectionStrings:FirebirdConnection", ConnectionString);
+    }
+
+    /// <summary>Runs one statement with positional parameters (@p0, @p1, …) and returns the first column.</summary>
+    public object? Sql(string sql, params object?[] values)
+    {
+        using var connection = new FbConnection(ConnectionString);
+        connection.Open();
+        using var command = new FbCommand(sql, connection);
+        for (var i = 0; i < values.Length; i++)
+            command.Parameters.AddWithValue($"@p{i}", values[i] ?? DBNull.Value);
+        return command.ExecuteScalar();
+    }
+
+    protected override void Dispose(bool disposing)
+    {
+        base.Dispose(disposing);
+        FbConnection.ClearAllPools();
+        File.Delete(new FbConnectionStringBuilder(ConnectionString).Database);
+    }
+}
