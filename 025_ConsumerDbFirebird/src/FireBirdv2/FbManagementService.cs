@@ -110,7 +110,7 @@ namespace Consumer.Db.Firebird.FireBirdv2
 
             try
             {
-                var result = CommandExecutor.ExecuteCommand(argumentos, aplicativo);
+                var result = CommandExecutor.ExecuteCommand(argumentos, aplicativo, null);
 
                 // A process that has not exited was cut off by the executor's time limit, so its
                 // exit code is not read.

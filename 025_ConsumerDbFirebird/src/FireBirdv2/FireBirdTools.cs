@@ -1,6 +1,4 @@
 using System;
-using Consumer.CommonObjects.Configuration;
-using Consumer.CommonObjects.Configuration.FB;
 using Consumer.CommonObjects.Logging;
 
 namespace Consumer.Db.Firebird.FireBirdv2
