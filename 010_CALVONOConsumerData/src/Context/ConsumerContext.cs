@@ -61,6 +61,7 @@ namespace CALVONO.Consumer.Data.Context
         public virtual DbSet<CRMSEGMENTOCONFIG> CRMSEGMENTOCONFIG { get; set; }
         public virtual DbSet<CRMSTATUSCAMPANHA> CRMSTATUSCAMPANHA { get; set; }
         public virtual DbSet<CRMTIPOCAMPANHA> CRMTIPOCAMPANHA { get; set; }
+        public virtual DbSet<CRMCAMPANHAIMAGEM> CRMCAMPANHAIMAGEM { get; set; }
         public virtual DbSet<DELIVERY> DELIVERY { get; set; }
         public virtual DbSet<ENDERECO> ENDERECO { get; set; }
         public virtual DbSet<ENTREGADOR> ENTREGADOR { get; set; }
@@ -70,6 +71,7 @@ namespace CALVONO.Consumer.Data.Context
         public virtual DbSet<ETIQUETAS> ETIQUETAS { get; set; }
         public virtual DbSet<EVENTONFCE> EVENTONFCE { get; set; }
         public virtual DbSet<FILAMENSAGEM> FILAMENSAGEM { get; set; }
+        public virtual DbSet<FILASINCRONIZACAO> FILASINCRONIZACAO { get; set; }
         public virtual DbSet<FORMAPAGAMENTOPRAZO> FORMAPAGAMENTOPRAZO { get; set; }
         public virtual DbSet<FORMASPAGAMENTO> FORMASPAGAMENTO { get; set; }
         public virtual DbSet<FORNECEDORES> FORNECEDORES { get; set; }

@@ -1,6 +1,3 @@
-using Consumer.CommonObjects.GlobalVariables;
-using Consumer.Data.Context;
-using Consumer.Data.Entities;
 using CALVONO.Consumer.Data.Entities;
 using System;
 using System.Collections.Generic;

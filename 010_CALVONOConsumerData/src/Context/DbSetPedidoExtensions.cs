@@ -1,4 +1,3 @@
-using AgoraEntregue.Common.Enum;
 using CALVONO.Common;
 using CALVONO.Common.Extensions;
 using CALVONO.Consumer.Data.Entities;
@@ -174,15 +173,15 @@ namespace CALVONO.Consumer.Data.Context
 
         public static bool IsIfood(this PEDIDOS item)
         {
-            return item.CODIGOPEDIDOORIGEM == (int)enumMarketPlace.IFOOD;
+            return item.CODIGOPEDIDOORIGEM == (int)PedidoOrigens.Ifood;
         }
         public static bool IsMeldaNia(this PEDIDOS item)
         {
-            return item.CODIGOPEDIDOORIGEM == (int)enumMarketPlace.MELDANIA;
+            return item.CODIGOPEDIDOORIGEM == (int)PedidoOrigens.MeldaNiaAppSite;
         }
         public static bool IsDeliveryHub(this PEDIDOS item)
         {
-            return item.CODIGOPEDIDOORIGEM == (int)enumMarketPlace.DELIVERYHUB;
+            return item.CODIGOPEDIDOORIGEM == (int)PedidoOrigens.DeliveryHub;
         }
     }
 }

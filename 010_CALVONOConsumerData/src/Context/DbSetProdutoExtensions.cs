@@ -1,4 +1,5 @@
 using CALVONO.Common;
+using CALVONO.Common.Extensions;
 using CALVONO.Consumer.Data.Entities;
 using System;
 using System.Collections;

@@ -4,6 +4,7 @@ using System.Linq;
 
 using CALVONO.Consumer.Data.Entities;
 using CALVONO.Common;
+using CALVONO.Common.Extensions;
 
 namespace CALVONO.Consumer.Data.Context
 {

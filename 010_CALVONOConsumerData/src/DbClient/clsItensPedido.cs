@@ -1,5 +1,4 @@
 using Consumer.Common;
-using Consumer.Data.DbClient;
 using FirebirdSql.Data.FirebirdClient;
 using CALVONO.Common;
 using System;

@@ -1,6 +1,5 @@
 using CALVONO.Common;
-using CALVONO.Consumer.Common.Domain.ValueTypes;
-using CALVONO.Consumer.Data.DbClient.Model;
+using CALVONO.Common.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Data;

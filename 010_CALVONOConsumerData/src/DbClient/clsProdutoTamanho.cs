@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using FirebirdSql.Data.FirebirdClient;
 using Consumer;
-using CALVONO.Consumer.Data.EF;
 using System.Data.Entity;
 
 namespace CALVONO.Consumer.Data.DbClient

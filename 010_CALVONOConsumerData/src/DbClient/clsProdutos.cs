@@ -1,5 +1,6 @@
 using FirebirdSql.Data.FirebirdClient;
 using CALVONO.Common;
+using CALVONO.Common.Extensions;
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.Data;

@@ -29,6 +29,10 @@ namespace CALVONO.Consumer.Data.Entities
         public Nullable<System.DateTime> DATADELETE { get; set; }
         public Nullable<short> VERSAOREG { get; set; }
         public Nullable<short> VERSAOSINC { get; set; }
+        /// <summary>
+        /// Code of the built-in system origin (ClienteOrigemSistema); null for origins the user created.
+        /// </summary>
+        public Nullable<short> CODIGOSISTEMA { get; set; }
 
         public virtual ICollection<CONTATOS> CONTATOS { get; set; }
     }

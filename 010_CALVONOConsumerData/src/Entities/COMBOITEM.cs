@@ -32,6 +32,10 @@ namespace CALVONO.Consumer.Data.Entities
         /// </summary>
         [StringLength(36)]
         public string CODIGOGUID { get; set; }
+        /// <summary>
+        /// Moment the row was last sent to the online catalogue; null while still pending.
+        /// </summary>
+        public Nullable<System.DateTime> ULTIMOENVIOEM { get; set; }
 
         public virtual PRODUTODETALHE PRODUTODETALHE { get; set; }
         public virtual ICollection<COMBOITEMOPCAO> COMBOITEMOPCAO { get; set; }

@@ -5,7 +5,6 @@ namespace CALVONO.Consumer.Data.Entities
     using System.ComponentModel.DataAnnotations;
     using System.ComponentModel.DataAnnotations.Schema;
     using System.Data.Entity.Spatial;
-    using Consumer.CommonObjects.DataAnnotations;
 
     [Table("Firebird.CONTATOS")]
     [MetadataType(typeof(ContatosMetadata))]

@@ -40,6 +40,11 @@ namespace CALVONO.Consumer.Data.Entities
         public string NOMETEMPLATE { get; set; }
         [StringLength(255)]
         public string PARAMETROSTEMPLATE { get; set; }
+        /// <summary>
+        /// Coupon offered by the campaign and the index of the template button that carries it.
+        /// </summary>
+        public int? CODIGOCUPOM { get; set; }
+        public short? INDICEBOTAOCUPOM { get; set; }
 
         public virtual CRMTIPOCAMPANHA CRMTIPOCAMPANHA { get; set; }
         public virtual CRMSEGMENTO CRMSEGMENTO { get; set; }

@@ -54,6 +54,10 @@ namespace CALVONO.Consumer.Data.Entities
         /// </summary>
         [StringLength(36)]
         public string CODIGOGUID { get; set; }
+        /// <summary>
+        /// Moment the row was last sent to the online catalogue; null while still pending.
+        /// </summary>
+        public DateTime? ULTIMOENVIOEM { get; set; }
 
         public virtual ICollection<PRODUTOCOMPLEMENTOETIQUETA> PRODUTOCOMPLEMENTOETIQUETA { get; set; }
 

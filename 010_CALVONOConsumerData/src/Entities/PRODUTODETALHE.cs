@@ -157,6 +157,10 @@ namespace CALVONO.Consumer.Data.Entities
         public Nullable<System.DateTime> DATAPAUSADO { get; set; }
         [StringLength(36)]
         public string CODIGOGUID { get; set; }
+        /// <summary>
+        /// Moment the row was last sent to the online catalogue; null while still pending.
+        /// </summary>
+        public Nullable<System.DateTime> ULTIMOENVIOEM { get; set; }
 
         public virtual ICollection<CAMPANHAITENSCOMPRA> CAMPANHAITENSCOMPRA { get; set; }
         public virtual ICollection<CAMPANHAITENSTROCA> CAMPANHAITENSTROCA { get; set; }

@@ -28,6 +28,10 @@ namespace CALVONO.Consumer.Data.Entities
 
         [StringLength(36)]
         public string CODIGOGUID { get; set; }
+        /// <summary>
+        /// Moment the row was last sent to the online catalogue; null while still pending.
+        /// </summary>
+        public DateTime? ULTIMOENVIOEM { get; set; }
 
         public virtual PRODUTODETALHEWIZARD PRODUTODETALHEWIZARD { get; set; }
 

@@ -89,6 +89,10 @@ namespace CALVONO.Consumer.Data.Entities
         public DateTime? DATADELETE { get; set; }
         [StringLength(36)]
         public string CODIGOGUID { get; set; }
+        /// <summary>
+        /// Moment the row was last sent to the online catalogue; null while still pending.
+        /// </summary>
+        public DateTime? ULTIMOENVIOEM { get; set; }
 
         public virtual PRODUTODETALHE PRODUTODETALHE { get; set; }
         public virtual WIZARDPERGUNTAS WIZARDPERGUNTAS { get; set; }

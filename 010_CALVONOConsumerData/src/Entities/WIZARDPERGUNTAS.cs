@@ -91,6 +91,10 @@ namespace CALVONO.Consumer.Data.Entities
         public DateTime? DATADELETE { get; set; }
         [StringLength(36)]
         public string CODIGOGUID { get; set; }
+        /// <summary>
+        /// Moment the row was last sent to the online catalogue; null while still pending.
+        /// </summary>
+        public DateTime? ULTIMOENVIOEM { get; set; }
 
         public virtual ICollection<WIZARD> WIZARD { get; set; }
         public virtual ICollection<WIZARDOPCOES> WIZARDOPCOES { get; set; }
