@@ -2,7 +2,6 @@ using System.Net;
 using System.Net.Http.Headers;
 using System.Net.Http.Json;
 using System.Text.Json;
-using ComandaApp.Infrastructure.Security;
 
 namespace ComandaApp.Tests;
 
@@ -15,14 +14,6 @@ public class AuthTests : IClassFixture<ApiFactory>
     {
         _factory = factory;
         _client = factory.CreateClient();
-    }
-
-    private int AddUser(string login, string password, string type)
-    {
-        var contact = Convert.ToInt32(_factory.Sql("INSERT INTO CONTATOS (NOME) VALUES (@p0) RETURNING CODIGO", login.ToUpper()));
-        return Convert.ToInt32(_factory.Sql(
-            "INSERT INTO USUARIOS (LOGIN, TIPO, SENHA, CODIGOCONTATO) VALUES (@p0, @p1, @p2, @p3) RETURNING CODIGO",
-            login, type, new PasswordEncryption().Encrypt(password), contact));
     }
 
     private Task<HttpResponseMessage> Login(string login, string password) =>
@@ -39,7 +30,7 @@ public class AuthTests : IClassFixture<ApiFactory>
     [Fact]
     public async Task Login_returns_a_token_that_lists_the_users()
     {
-        AddUser("garcom1", "s3nha", "Administrador");
+        _factory.AddUser("garcom1", "s3nha", "Administrador");
 
         var response = await Login("Garcom1", "s3nha");
         Assert.Equal(HttpStatusCode.OK, response.StatusCode);
@@ -58,8 +49,8 @@ public class AuthTests : IClassFixture<ApiFactory>
     [Fact]
     public async Task Login_refuses_a_wrong_password_an_unknown_user_and_a_user_without_permission()
     {
-        AddUser("garcom2", "certa", "Administrador");
-        var waiter = AddUser("garcom3", "certa", "Colaborador");
+        _factory.AddUser("garcom2", "certa", "Administrador");
+        var waiter = _factory.AddUser("garcom3", "certa", "Colaborador");
 
         Assert.Equal(HttpStatusCode.Unauthorized, (await Login("garcom2", "errada")).StatusCode);
         Assert.Equal(HttpStatusCode.Unauthorized, (await Login("ninguem", "certa")).StatusCode);
