@@ -17,5 +17,11 @@ namespace CALVONO.Common
             var atributo = campo?.GetCustomAttribute<DescriptionAttribute>(false);
             return atributo?.Description ?? nome;
         }
+
+        /// <summary>Same as above, called with the enum type named.</summary>
+        public static string GetDescription<T>(this T valor) where T : struct, Enum
+        {
+            return ((Enum)(object)valor).GetDescription();
+        }
     }
 }

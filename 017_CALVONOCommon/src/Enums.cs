@@ -20,7 +20,21 @@ namespace CALVONO.Common
         ProdutoTamanho = 5,
 
         [Description("Serviço")]
-        Servico = 6
+        Servico = 6,
+
+        // Other names the callers use for the same stored values.
+        [Description("Produto")]
+        Simples = ProdutoComum,
+        [Description("Produto")]
+        Venda = ProdutoComum,
+        [Description("Complemento")]
+        Cardapio = Complemento,
+        [Description("Combo")]
+        Kit = Combo,
+        [Description("Produto por Tamanho")]
+        Personalizavel = ProdutoTamanho,
+        [Description("Serviço")]
+        Secao = Servico
     }
 
     /// <summary>

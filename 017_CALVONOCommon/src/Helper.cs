@@ -60,7 +60,7 @@ namespace CALVONO.Common
         public static decimal? ToDecimalOrNull(object valor) => Converter<decimal?>(valor, v => Convert.ToDecimal(v), null);
 
         /// <summary>Rounds to <paramref name="casas"/> places, halves away from zero (money rounding).</summary>
-        public static decimal ToDecimalRound(decimal valor, int casas)
+        public static decimal? ToDecimalRound(this decimal valor, int casas)
         {
             return Math.Round(valor, casas, MidpointRounding.AwayFromZero);
         }

@@ -7,6 +7,14 @@ namespace CALVONO.Common
         [Description("A")]
         Alfabetica = 0,
         [Description("M")]
-        Manual = 1
+        Manual = 1,
+
+        // Other names the callers use for the same stored values.
+        [Description("A")]
+        Descricao = Alfabetica,
+        [Description("M")]
+        Ordem = Manual,
+        [Description("M")]
+        Categoria = Manual
     }
 }

@@ -56,6 +56,22 @@ namespace CALVONO.Common
         /// Pedido realizado através do Totem.
         /// </summary>
         [Description("Totem")]
-        Totem = 8
+        Totem = 8,
+
+        /// <summary>
+        /// Integração via Rappi.
+        /// </summary>
+        [Description("Rappi")]
+        Rappi = 9,
+
+        /// <summary>
+        /// Integração via Click Retire.
+        /// </summary>
+        [Description("Click Retire")]
+        ClickRetire = 10,
+
+        // Another name the callers use for the same stored value.
+        [Description("iFood")]
+        iFood = 4
     }
 }

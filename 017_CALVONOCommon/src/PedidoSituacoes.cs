@@ -11,6 +11,14 @@ namespace CALVONO.Common
         [Description("Finalizado - Pago")]
         FinalizadoPago = 2,
         [Description("Excluído")]
-        Excluido = 3
+        Excluido = 3,
+
+        // Other names the callers use for the same stored values.
+        [Description("Em Aberto")]
+        Aberto = EmAberto,
+        [Description("Finalizado - Fiado")]
+        Fiado = FinalizadoFiado,
+        [Description("Finalizado - Pago")]
+        Fechado = FinalizadoPago
     }
 }

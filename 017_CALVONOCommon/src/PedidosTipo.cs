@@ -11,6 +11,12 @@ namespace CALVONO.Common
         [Description("Delivery")]
         Delivery = 0,
         [Description("Mesas/Comandas")]
-        MesasComandas = 1
+        MesasComandas = 1,
+
+        // Other names the callers use for the same stored values.
+        [Description("Balcão")]
+        Comanda = Balcao,
+        [Description("Mesas/Comandas")]
+        Mesa = MesasComandas
     }
 }

@@ -5,7 +5,6 @@ using Consumer.ServiceAbstractions.Commom;
 using Consumer.ServiceAbstractions.Repositories.Models;
 using Consumer.ServiceAbstractions.Services.Financas.CaixaModels;
 using CALVONO.Consumer.Data.Entities;
-using CALVONO.Consumer.Data.Repositories;
 
 namespace Consumer.ServiceAbstractions.Repositories
 {

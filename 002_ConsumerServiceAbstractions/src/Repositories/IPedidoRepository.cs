@@ -4,7 +4,6 @@ using Consumer.Abstractions.Data.V2.Repositories.Crud;
 using Consumer.ServiceAbstractions.Repositories.PedidoModels;
 using CALVONO.Common;
 using CALVONO.Consumer.Data.Entities;
-using CALVONO.Consumer.Data.Repositories;
 
 namespace Consumer.ServiceAbstractions.Repositories
 {

@@ -1,7 +1,5 @@
 using Consumer.Abstractions.Data.V2.Repositories;
 using CALVONO.Consumer.Data.Entities;
-using CALVONO.RCD.Data;
-using CALVONO.Consumer.Data.Repositories;
 
 namespace Consumer.ServiceAbstractions.Repositories
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Consumer.Abstractions.Data.V2.Repositories.Crud;
 using CALVONO.Consumer.Data.Entities;
-using CALVONO.Consumer.Data.Repositories;
 
 namespace Consumer.ServiceAbstractions.Repositories
 {

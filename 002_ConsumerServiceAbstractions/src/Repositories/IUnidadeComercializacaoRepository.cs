@@ -1,6 +1,5 @@
 using Consumer.Abstractions.Data.V2.Repositories.Crud;
 using CALVONO.Consumer.Data.Entities;
-using CALVONO.Consumer.Data.Repositories;
 
 namespace Consumer.ServiceAbstractions.Repositories
 {

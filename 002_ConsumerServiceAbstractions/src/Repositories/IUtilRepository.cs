@@ -1,6 +1,5 @@
 using Consumer.Abstractions.Data.V2.Repositories;
 using Consumer.CommonObjects.Logging;
-using CALVONO.RCD.Data;
 
 namespace Consumer.ServiceAbstractions.Repositories
 {

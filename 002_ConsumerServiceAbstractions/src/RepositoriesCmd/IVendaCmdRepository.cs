@@ -2,6 +2,7 @@ using Consumer.Abstractions.Data.V2.Repositories;
 using Consumer.ServiceAbstractions.RepositoriesCmd.VendaCmd;
 using Consumer.ServiceAbstractions.Services.All;
 using System.Collections.Generic;
+using Consumer.Abstractions.Data.V2;
 
 namespace Consumer.ServiceAbstractions.RepositoriesCmd
 {

@@ -1,4 +1,3 @@
-using Consumer.ServiceAbstractions.RepositoriesCmd.PedidoCmd;
 using Consumer.ServiceAbstractions.Services.Pedidos.DeliveryModels;
 using Consumer.ServiceAbstractions.Services.Pedidos.PedidoModels;
 

@@ -18,7 +18,7 @@ namespace Consumer.ServiceAbstractions.Services.Configuracoes.ConfiguracaoModels
 
         public const int IntervaloEntreEnviosEmMinutosDefault = 3;
 
-        public const CrmWhatsAppTipoIntegracao WhatsAppTipoIntegracaoDefault = CrmWhatsAppTipoIntegracao.NaoDefinido;
+        public const CrmWhatsAppTipoIntegracao WhatsAppTipoIntegracaoDefault = CrmWhatsAppTipoIntegracao.Nenhuma;
 
         /// <summary>
         /// CONSUMER/ULTIMO_CLIENTE_PROC
@@ -53,8 +53,8 @@ namespace Consumer.ServiceAbstractions.Services.Configuracoes.ConfiguracaoModels
         /// </summary>
         public CanaisEnvio? CanalEnvio => this.WhatsAppTipoIntegracao switch
         {
-            CrmWhatsAppTipoIntegracao.Api => CanaisEnvio.MetaAPI,
-            CrmWhatsAppTipoIntegracao.QrCode => CanaisEnvio.WAQRCode,
+            CrmWhatsAppTipoIntegracao.MetaAPI => CanaisEnvio.MetaAPI,
+            CrmWhatsAppTipoIntegracao.QRCode => CanaisEnvio.WAQRCode,
             _ => null
         };
 

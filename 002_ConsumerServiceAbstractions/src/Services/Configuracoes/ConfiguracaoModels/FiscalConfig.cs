@@ -1,5 +1,5 @@
 using System;
-using static CALVONO.Common.Fiscal;
+using CALVONO.Common.Fiscal;
 
 namespace Consumer.ServiceAbstractions.Services.Configuracoes.ConfiguracaoModels
 {

@@ -1,6 +1,5 @@
 using Consumer.Abstractions.Data;
 using Consumer.Abstractions.Services;
-using Consumer.Repositories.Ados;
 using System;
 using System.ComponentModel.DataAnnotations;
 

@@ -1,6 +1,4 @@
-using Consumer.Abstractions.Encapsulation;
 
-using Consumer.Abstractions.Extensions;
 
 namespace Consumer.ServiceAbstractions.Services.Crm.Campanhas
 {

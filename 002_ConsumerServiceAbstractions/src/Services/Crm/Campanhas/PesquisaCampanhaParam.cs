@@ -1,8 +1,6 @@
-using Consumer.Abstractions.Encapsulation;
 using Consumer.ServiceAbstractions.Services.Crm.StatusCampanha;
 using Consumer.ServiceAbstractions.Services.Crm.TipoCampanha;
 
-using Consumer.Abstractions.Extensions;
 
 namespace Consumer.ServiceAbstractions.Services.Crm.Campanhas
 {

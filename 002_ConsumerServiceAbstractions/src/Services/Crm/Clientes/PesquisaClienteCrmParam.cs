@@ -1,4 +1,3 @@
-using Consumer.Abstractions.Encapsulation;
 
 namespace Consumer.ServiceAbstractions.Services.Crm.Clientes
 {

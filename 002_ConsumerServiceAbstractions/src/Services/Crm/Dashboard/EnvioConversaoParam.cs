@@ -1,4 +1,3 @@
-using Consumer.Abstractions.Encapsulation;
 using System;
 
 namespace Consumer.ServiceAbstractions.Services.Crm.Dashboard

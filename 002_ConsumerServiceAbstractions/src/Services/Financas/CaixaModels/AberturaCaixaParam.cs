@@ -1,4 +1,3 @@
-using Consumer.Common.Pedidos;
 
 namespace Consumer.ServiceAbstractions.Services.Financas.CaixaModels;
 

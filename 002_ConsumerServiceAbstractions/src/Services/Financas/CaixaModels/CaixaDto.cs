@@ -1,9 +1,5 @@
 using System;
 using System.ComponentModel.DataAnnotations;
-using CALVONO.Common.Custom.Devs;
-using RFW.Common;
-using RFW.Common.Mapper.Attribute;
-using RFW.Common.ObjectViews.Attributes;
 
 namespace Consumer.ServiceAbstractions.Services.Financas.CaixaModels
 {

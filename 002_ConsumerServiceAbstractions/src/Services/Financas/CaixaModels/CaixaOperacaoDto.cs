@@ -1,9 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
-using CALVONO.Common.Custom.Devs;
-using RFW.Common;
-using RFW.Common.ObjectViews.Attributes;
 
 namespace Consumer.ServiceAbstractions.Services.Financas.CaixaModels;
 

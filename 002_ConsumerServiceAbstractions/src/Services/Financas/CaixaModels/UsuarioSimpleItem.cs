@@ -1,7 +1,3 @@
-using CALVONO.Common.Custom.Devs;
-using RFW.Common;
-using RFW.Common.Mapper.Attribute;
-using RFW.Common.ObjectViews.Attributes;
 
 namespace Consumer.ServiceAbstractions.Services.Financas.CaixaModels
 {

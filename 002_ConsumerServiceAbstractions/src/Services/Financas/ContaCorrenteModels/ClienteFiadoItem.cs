@@ -1,5 +1,3 @@
-using RFW.Common;
-using RFW.Common.ObjectViews.Attributes;
 
 namespace Consumer.ServiceAbstractions.Services.Financas.ContaCorrenteModels
 {

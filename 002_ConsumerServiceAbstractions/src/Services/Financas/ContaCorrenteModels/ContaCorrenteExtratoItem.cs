@@ -1,6 +1,3 @@
-using CALVONO.Common.Custom.Devs;
-using RFW.Common;
-using RFW.Common.ObjectViews.Attributes;
 using System;
 
 namespace Consumer.ServiceAbstractions.Services.Financas.ContaCorrenteModels

@@ -1,4 +1,3 @@
-using Consumer.RepositoryInterfaces;
 using System;
 using System.Collections.Generic;
 

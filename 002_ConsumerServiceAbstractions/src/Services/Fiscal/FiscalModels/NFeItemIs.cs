@@ -1,4 +1,3 @@
-using Consumer.CommonObjects.Utils;
 using System;
 using System.ComponentModel.DataAnnotations;
 

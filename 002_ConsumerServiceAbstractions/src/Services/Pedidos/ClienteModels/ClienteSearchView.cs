@@ -1,10 +1,6 @@
 using System;
 using CALVONO.Common;
-using CALVONO.Common.Custom.Devs;
 using CALVONO.Common.Extensions;
-using RFW.Common;
-using RFW.Common.Extensions;
-using RFW.Common.ObjectViews.Attributes;
 
 
 namespace Consumer.ServiceAbstractions.Services.Pedidos.ClienteModels

@@ -1,8 +1,4 @@
 using System;
-using CALVONO.Common.Custom.Devs;
-using RFW.Common;
-using RFW.Common.ObjectViews;
-using RFW.Common.ObjectViews.Attributes;
 
 namespace Consumer.ServiceAbstractions.Services.Pedidos.DeliveryModels
 {

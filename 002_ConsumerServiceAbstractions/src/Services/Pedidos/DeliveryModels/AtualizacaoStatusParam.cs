@@ -39,7 +39,7 @@ namespace Consumer.ServiceAbstractions.Services.Pedidos.DeliveryModels
         {
             var atualizacaoStatusParam = new AtualizacaoStatusParam(status)
             {
-                RotuloOrigem = memberName.FormatSource(fileName, lineNumber),
+                RotuloOrigem = FormatSource(memberName, fileName, lineNumber),
                 TipoOperacao = tipo,
                 OrigemOperacao = origemOperacao
             };
@@ -54,7 +54,7 @@ namespace Consumer.ServiceAbstractions.Services.Pedidos.DeliveryModels
         {
             var atualizacaoStatusParam = new AtualizacaoStatusParam(status)
             {
-                RotuloOrigem = memberName.FormatSource(fileName, lineNumber),
+                RotuloOrigem = FormatSource(memberName, fileName, lineNumber),
                 TipoOperacao = tipo
             };
 

@@ -1,7 +1,3 @@
-using CALVONO.Common.Custom.Devs;
-using RFW.Common;
-using RFW.Common.ObjectViews;
-using RFW.Common.ObjectViews.Attributes;
 
 namespace Consumer.ServiceAbstractions.Services.Pedidos.ItemPedidoModels
 {

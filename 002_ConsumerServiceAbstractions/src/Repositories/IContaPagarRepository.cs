@@ -1,0 +1,13 @@
+using CALVONO.Consumer.Data.Entities;
+using Consumer.Abstractions.Data.V2.Repositories.Crud;
+
+namespace Consumer.ServiceAbstractions.Repositories
+{
+    /// <summary>
+    /// Repository for CONTASPAGAR keyed by int.
+    /// </summary>
+    public interface IContaPagarRepository : ICrudRepository<CONTASPAGAR, int>
+    {
+
+    }
+}

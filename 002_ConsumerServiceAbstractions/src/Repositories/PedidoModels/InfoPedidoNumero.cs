@@ -1,0 +1,7 @@
+namespace Consumer.ServiceAbstractions.Repositories.PedidoModels
+{
+    public class InfoPedidoNumero
+    {
+        public int? Numero { get; set; }
+    }
+}

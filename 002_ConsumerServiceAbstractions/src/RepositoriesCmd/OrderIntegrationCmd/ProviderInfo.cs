@@ -1,0 +1,7 @@
+namespace Consumer.ServiceAbstractions.RepositoriesCmd.OrderIntegrationCmd
+{
+    public class ProviderInfo
+    {
+        public short ProviderID { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Consumer.ServiceAbstractions.RepositoriesCmd.VendaCmd
+{
+    public class FinalizacaoVendaResp
+    {
+        public bool PontuouFidelidade { get; set; }
+    }
+}

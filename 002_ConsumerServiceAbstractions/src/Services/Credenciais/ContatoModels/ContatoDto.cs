@@ -1,0 +1,7 @@
+namespace Consumer.ServiceAbstractions.Services.Credenciais.ContatoModels
+{
+    public class ContatoDto
+    {
+        public int Codigo { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Consumer.ServiceAbstractions.Services.Credenciais.ContatoModels
+{
+    public class ContatoInfo
+    {
+    }
+}

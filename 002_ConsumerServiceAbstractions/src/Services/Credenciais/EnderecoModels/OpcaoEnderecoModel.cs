@@ -1,0 +1,7 @@
+namespace Consumer.ServiceAbstractions.Services.Credenciais.EnderecoModels
+{
+    public class OpcaoEnderecoModel
+    {
+        public string Logradouro { get; set; }
+    }
+}

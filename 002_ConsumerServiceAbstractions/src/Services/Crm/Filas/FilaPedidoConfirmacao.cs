@@ -1,0 +1,7 @@
+namespace Consumer.ServiceAbstractions.Services.Crm.Filas
+{
+    public class FilaPedidoConfirmacao
+    {
+        public int CodigoPedido { get; set; }
+    }
+}

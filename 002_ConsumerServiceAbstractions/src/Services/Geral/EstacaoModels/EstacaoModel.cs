@@ -1,0 +1,7 @@
+namespace Consumer.ServiceAbstractions.Services.Geral.EstacaoModels
+{
+    public class EstacaoModel
+    {
+
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+using CALVONO.Common;
+
+namespace Consumer.ServiceAbstractions.Services.Geral.FilaMensagemModels
+{
+    public class FiltroTipoMensagem
+    {
+        public TiposExpiracao Expiracao { get; set; }
+        public string[] Filas { get; set; }
+        public Intervalo<DateTime> Periodo { get; set; }
+        public string Tag { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Consumer.ServiceAbstractions.Services.Geral.FilaMensagemModels
+{
+    public class MensagemFila
+    {
+
+    }
+}

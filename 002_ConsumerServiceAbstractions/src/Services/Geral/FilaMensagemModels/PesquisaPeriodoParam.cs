@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace Consumer.ServiceAbstractions.Services.Geral.FilaMensagemModels
+{
+    public class PesquisaPeriodoParam
+    {
+        public List<FiltroTipoMensagem> Filtros { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Consumer.ServiceAbstractions.Services.Geral.LogModels
+{
+    public class LogDto
+    {
+
+    }
+}

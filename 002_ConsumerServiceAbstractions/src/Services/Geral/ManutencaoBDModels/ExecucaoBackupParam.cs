@@ -1,0 +1,7 @@
+namespace Consumer.ServiceAbstractions.Services.Geral.ManutencaoBDModels
+{
+    public class ExecucaoBackupParam
+    {
+
+    }
+}

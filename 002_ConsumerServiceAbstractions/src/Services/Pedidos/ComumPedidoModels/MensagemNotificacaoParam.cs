@@ -1,0 +1,11 @@
+using Consumer.ServiceAbstractions.Services.All;
+
+namespace Consumer.ServiceAbstractions.Services.Pedidos.ComumPedidoModels
+{
+    public class MensagemNotificacaoParam
+    {
+        public AlteracoesPedido Alteracao { get; set; }
+        public string NomeEstacao { get; set; }
+        public OrigemOperacao OrigemOperacao { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+using Consumer.ServiceAbstractions.Services.Produtos.ProdutoInfoModels;
+
+namespace Consumer.ServiceAbstractions.Services.Pedidos.ItemPedidoModels
+{
+    public class ItemObservacaoModel
+    {
+        public List<ItemExibicaoInt32> Lista { get; set; }
+        public string Livre { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Consumer.ServiceAbstractions.Services.Pedidos.ItemPedidoModels
+{
+    public class ValidacaoEstruturaParam
+    {
+        public bool ValidarTotal { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Consumer.ServiceAbstractions.Services.Pedidos.PedidoImpressaoModels
+{
+    public class ImpressaoPedidoModel
+    {
+
+    }
+}

@@ -1,0 +1,8 @@
+namespace Consumer.ServiceAbstractions.Services.Pedidos.PedidoModels
+{
+    public class AtualizacaoClienteParam
+    {
+        public int? CodigoCliente { get; set; }
+        public bool LimparTaxaEntrega { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Consumer.ServiceAbstractions.Services.Pedidos.PedidoModels
+{
+    public class VincularClienteParam
+    {
+        public int? CodigoCliente { get; set; }
+        public bool IncluirDelivery { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Consumer.ServiceAbstractions.Services.Produtos.EstoqueModels
+{
+    public class EstoqueSaidaResposta
+    {
+
+    }
+}

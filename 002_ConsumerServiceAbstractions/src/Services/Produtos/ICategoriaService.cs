@@ -1,0 +1,6 @@
+namespace Consumer.ServiceAbstractions.Services.Produtos
+{
+    public interface ICategoriaService
+    {
+    }
+}

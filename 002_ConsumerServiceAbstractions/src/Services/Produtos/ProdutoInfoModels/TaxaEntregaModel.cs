@@ -1,0 +1,7 @@
+namespace Consumer.ServiceAbstractions.Services.Produtos.ProdutoInfoModels
+{
+    public class TaxaEntregaModel
+    {
+        public int? TempoEstimadoEmMinutos { get; set; }
+    }
+}

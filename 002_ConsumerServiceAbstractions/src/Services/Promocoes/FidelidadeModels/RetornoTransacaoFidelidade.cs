@@ -1,0 +1,7 @@
+namespace Consumer.ServiceAbstractions.Services.Promocoes.FidelidadeModels
+{
+    public class RetornoTransacaoFidelidade
+    {
+
+    }
+}

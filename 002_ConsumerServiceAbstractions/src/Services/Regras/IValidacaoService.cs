@@ -1,0 +1,6 @@
+namespace Consumer.ServiceAbstractions.Services.Regras
+{
+    public interface IValidacaoService
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Consumer.ServiceAbstractions.Services.Resumos
+{
+    public interface IResumoCupomService
+    {
+    }
+}
