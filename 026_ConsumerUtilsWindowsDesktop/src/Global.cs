@@ -5,7 +5,6 @@ using CALVONO.Gestor.Services;
 using System.Threading;
 using CALVONO.Client.CommConnectors;
 using Consumer.CommonObjects;
-using Consumer.CommonObjects.Enums;
 using Consumer.CommonObjects.Responses;
 using Consumer.Utils.Extensions.Logging;
 using Consumer.Utils.Extensions.Responses;

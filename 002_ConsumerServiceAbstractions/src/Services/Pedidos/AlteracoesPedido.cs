@@ -60,7 +60,12 @@ namespace Consumer.ServiceAbstractions.Services.Pedidos
 		/// <summary>
 		/// Mudanças de status do Pedido que estão na lista StatusListOptions.
 		/// </summary>
-		StatusLista
+		StatusLista,
+
+		/// <summary>
+		/// Recarga completa do pedido: junta alterações de origens diferentes.
+		/// </summary>
+		Todos
 	}
 
 }

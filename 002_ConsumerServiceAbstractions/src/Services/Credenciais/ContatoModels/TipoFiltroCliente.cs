@@ -10,6 +10,11 @@ namespace Consumer.ServiceAbstractions.Services.Credenciais.ContatoModels
         Endereco,
         Telefone,
         CnpjOuCpf,
-        Email
+        Email,
+
+        // Other names the callers use for the same filters.
+        TodosOsCampos = BuscaPadrao,
+        EnderecoBairro = Endereco,
+        CpfCnpj = CnpjOuCpf
     }
 }
