@@ -20,6 +20,12 @@ namespace CALVONO.Common
         /// Ficara consumindo no local.
         /// </summary>
         [Description("Consumir no local")]
-        ConsumirNoLocal = 3
+        ConsumirNoLocal = 3,
+
+        // Other name the callers use for the same stored value.
+        [Description("Entregar no endereço")]
+        DELIVERY = DeliveryEntregarNoEndereco,
+        [Description("Entregar no endereço")]
+        Entrega = DeliveryEntregarNoEndereco
     }
 }

@@ -39,6 +39,10 @@ namespace CALVONO.Common
         /// <summary>
         /// Outros
         /// </summary>
-        Outros = 99
+        Outros = 99,
+
+        // Other names the callers use for the same stored values.
+        Cash = Dinheiro,
+        TRANSPIX = PixPagtoInstantaneo
     }
 }

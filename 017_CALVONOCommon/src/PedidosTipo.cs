@@ -17,6 +17,10 @@ namespace CALVONO.Common
         [Description("Balcão")]
         Comanda = Balcao,
         [Description("Mesas/Comandas")]
-        Mesa = MesasComandas
+        Mesa = MesasComandas,
+        [Description("Mesas/Comandas")]
+        MesaComanda = MesasComandas,
+        [Description("Delivery")]
+        Vendas = Delivery
     }
 }

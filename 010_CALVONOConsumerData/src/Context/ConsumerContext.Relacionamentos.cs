@@ -1,5 +1,6 @@
 using CALVONO.Consumer.Data.Entities;
 using System.Data.Entity;
+using System.Data.Entity.ModelConfiguration.Conventions;
 
 namespace CALVONO.Consumer.Data.Context
 {
@@ -14,6 +15,11 @@ namespace CALVONO.Consumer.Data.Context
         /// </summary>
         protected override void OnModelCreating(DbModelBuilder m)
         {
+            // Money and quantities are NUMERIC(18,4) in the database; EF's default of (18,2) would round
+            // the values it writes through typed parameters (0.125 would be stored as 0.13).
+            m.Conventions.Remove<DecimalPropertyConvention>();
+            m.Conventions.Add(new DecimalPropertyConvention(18, 4));
+
             // One campaign lists several product details, so the row is known by both columns.
             m.Entity<CAMPANHAITENSCOMPRA>().HasKey(e => new { e.CODIGOCAMPANHA, e.CODIGOPRODUTODETALHE });
 

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 
 namespace CALVONO.Common.Extensions
@@ -15,6 +16,8 @@ namespace CALVONO.Common.Extensions
         public static int ToInt32(this object self) => Helper.ToInt32(self);
 
         public static bool ToBoolean(this object self) => Helper.ToBoolean(self);
+
+        public static DateTime ToDateTime(this object self) => Helper.ToDateTime(self);
 
         public static string RetornaNumerosApenas(this string self) => Helper.RetornaNumerosApenas(self);
 

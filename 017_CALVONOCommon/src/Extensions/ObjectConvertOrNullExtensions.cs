@@ -12,6 +12,10 @@ namespace CALVONO.Common.Extensions
 
         public static int? ToInt32OrNull(this object self) => Helper.ToInt32OrNull(self);
 
+        public static long? ToInt64OrNull(this object self) => Helper.ToInt64OrNull(self);
+
+        public static decimal? ToDecimalOrNull(this object self) => Helper.ToDecimalOrNull(self);
+
         public static double? ToDoubleOrNull(this object self) => Helper.ToDoubleOrNull(self);
 
         public static DateTime? ToDateTimeOrNull(this object self) => Helper.ToDateTimeOrNull(self);

@@ -253,7 +253,8 @@ namespace EntityFramework.Firebird.SqlGen
             var storeName = prim.NamespaceName == "Edm" ? null : prim.Name.ToLowerInvariant();
             switch (prim.PrimitiveTypeKind)
             {
-                case PrimitiveTypeKind.Boolean: return "BOOLEAN";
+                // The POS schema keeps bool as SMALLINT 0/1 (database/schema.sql), so bool values are typed and written as such.
+                case PrimitiveTypeKind.Boolean: return "SMALLINT";
                 case PrimitiveTypeKind.Byte:
                 case PrimitiveTypeKind.SByte:
                 case PrimitiveTypeKind.Int16: return "SMALLINT";
@@ -305,7 +306,7 @@ namespace EntityFramework.Firebird.SqlGen
                 case null:
                 case DBNull _:
                     return "CAST(NULL AS " + CastType(t) + ")";
-                case bool b: return b ? "TRUE" : "FALSE";
+                case bool b: return b ? "1" : "0";
                 // Firebird types a literal as CHAR(n): typed as VARCHAR it is not padded when CASE or || mixes lengths.
                 case string s: return "CAST('" + s.Replace("'", "''") + "' AS VARCHAR(" + Math.Max(s.Length, 1) + "))";
                 case DateTime d:

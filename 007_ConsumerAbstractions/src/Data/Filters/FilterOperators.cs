@@ -27,6 +27,27 @@ namespace Consumer.Abstractions.Data.Filters
         /// IsNull and IsNotNull carry no Description, so they have no symbol text.
         /// </summary>
         IsNull,
-        IsNotNull
+        IsNotNull,
+
+        // Other names the callers use for the same operators (same values and descriptions).
+        [Description("=")] Equal = Equals,
+        [Description("=")] EqualTo = Equals,
+        [Description("=")] Igual = Equals,
+        [Description("<>")] NotEqual = NotEqualTo,
+        [Description("<>")] Diferente = NotEqualTo,
+        [Description("...")] Contem = Contains,
+        [Description("<")] SmallerThan = LessThan,
+        [Description("<")] MenorQue = LessThan,
+        [Description("<=")] LessThanOrEqual = LessThanOrEqualTo,
+        [Description("<=")] SmallerThanEquals = LessThanOrEqualTo,
+        [Description("<=")] SmallerOrEqual = LessThanOrEqualTo,
+        [Description("<=")] MenorOuIgualQue = LessThanOrEqualTo,
+        [Description(">")] MaiorQue = GreaterThan,
+        [Description(">=")] GreaterThanOrEqual = GreaterThanOrEqualTo,
+        [Description(">=")] GreaterThanEquals = GreaterThanOrEqualTo,
+        [Description(">=")] GreaterOrEqual = GreaterThanOrEqualTo,
+        [Description(">=")] MaiorOuIgualQue = GreaterThanOrEqualTo,
+        IsDbNull = IsNull,
+        IsNotDbNull = IsNotNull
     }
 }

@@ -34,6 +34,9 @@ namespace CALVONO.Common.Data.EF.Patterns.V2.Repositories
 
         protected DbSet<TEntity> Set => Db.Set<TEntity>();
 
+        /// <summary>The same set, under the name the repositories read it by.</summary>
+        protected DbSet<TEntity> dbSet => Set;
+
         /// <summary>The query with the options applied: includes, and no tracking unless asked for.</summary>
         protected IQueryable<TEntity> Query(ISelectOptions options)
         {

@@ -1,0 +1,110 @@
+using CALVONO.Common;
+using CALVONO.Consumer.Data.Context;
+using CALVONO.Consumer.Data.DbClient;
+using CALVONO.Consumer.Data.Entities;
+using System;
+using System.Data;
+using System.Linq;
+using Xunit;
+using ConsultasGerais = CALVONO.Consumer.Data.CustomQueries.Geral.Queries;
+using ConsultasPedidos = CALVONO.Consumer.Data.CustomQueries.Pedidos.Queries;
+using ConsultasProdutos = CALVONO.Consumer.Data.CustomQueries.Produtos.Queries;
+
+namespace Consumer.Data.Tests
+{
+    /// <summary>
+    /// The given SQL of 010: the report queries (CustomQueries, run through ConsumerContext.Database)
+    /// and the ADO classes of DbClient, against the schema's tables and views.
+    /// </summary>
+    [Collection(DatabaseCollection.Name)]
+    public class ConsultasSqlTests
+    {
+        private readonly DatabaseFixture _db;
+        public ConsultasSqlTests(DatabaseFixture db) { _db = db; }
+
+        private ConsumerContext Contexto() => new ConsumerContext(_db.ConnectionString);
+
+        private static PEDIDOS Fechado(DateTime abertura, decimal itens, decimal servico, decimal desconto)
+        {
+            var p = Semente.Pedido(abertura, 0, (null, 1m, itens));
+            p.VALORTOTALITENS = itens; p.TOTALSERVICO = servico; p.TOTALDESCONTO = desconto;
+            p.DATAFECHAMENTO = abertura.AddHours(1);
+            return p;
+        }
+
+        [Fact]
+        public void Consultas_de_pedidos_agrupam_o_periodo_pela_visao()
+        {
+            var dia = new DateTime(2041, 1, 15);
+            using (var ctx = Contexto())
+            {
+                var excluido = Fechado(dia.AddHours(13), 99m, 0m, 0m);
+                excluido.DATADELETE = dia.AddHours(14);
+                ctx.PEDIDOS.AddRange(new[] { Fechado(dia.AddHours(10), 30m, 3m, 1m), Fechado(dia.AddHours(12), 20m, 2m, 0m), Fechado(dia.AddDays(1).AddHours(9), 10m, 0m, 0m), excluido });
+                ctx.SaveChanges();
+
+                var consultas = new ConsultasPedidos(ctx);
+                var porDia = consultas.GetVendasDiariasPeriodo(dia, dia.AddDays(2));
+                Assert.Equal(new[] { (dia, 2, 54m), (dia.AddDays(1), 1, 10m) }, porDia.Select(d => (d.Data, d.Qtd, d.Valor)));
+
+                var total = consultas.GetTotalPedidos(dia, dia.AddDays(2));
+                Assert.Equal((3, 64m, 5m, 1m, 1m), (total.Qtd, total.Valor, total.ValorServico, total.ValorDesconto, total.QuantidadeMediaItensPorPedido));
+            }
+        }
+
+        [Fact]
+        public void Consultas_de_produtos_e_do_assistente_leem_o_cadastro()
+        {
+            using (var ctx = Contexto())
+            {
+                var categoria = Semente.Categoria("Relatorio");
+                var lanche = Semente.Produto(categoria, "Lanche relatorio", (int)ProdutoTipos.Simples, true, true);
+                var pergunta = new WIZARDPERGUNTAS { DESCRICAO = "Ponto da carne", DATAINSERT = DateTime.Now };
+                ctx.PRODUTODETALHE.Add(lanche);
+                ctx.WIZARDOPCOES.Add(new WIZARDOPCOES { WIZARDPERGUNTAS = pergunta, DESCRICAO = "Mal passado", DATAINSERT = DateTime.Now });
+                ctx.SaveChanges();
+                ctx.PRODUTODETALHEWIZARD.Add(new PRODUTODETALHEWIZARD { PRODUTODETALHE = lanche, TITULO = "Monte o lanche", STATUS = 1 });
+                ctx.WIZARD.Add(new WIZARD { CODIGOPRODUTODETALHE = lanche.CODIGO, WIZARDPERGUNTAS = pergunta, DATAINSERT = DateTime.Now });
+                ctx.PEDIDOS.Add(Semente.Pedido(new DateTime(2042, 2, 2), 0, (lanche.CODIGO, 3m, 8m)));
+                ctx.SaveChanges();
+
+                var vendido = new ConsultasProdutos(ctx).GetListaProdutos().Single(p => p.CodigoProdutoDetalhe == lanche.CODIGO);
+                Assert.Equal(("Lanche relatorio", "Relatorio", 3m), (vendido.Nome, vendido.DescricaoCategoria, vendido.QuantidadeVendida));
+                Assert.Contains(lanche.CODIGOPRODUTO, ctx.ObterCodigosComWizardAtivo());
+                Assert.True(Math.Abs((new ConsultasGerais(ctx).ObterDataHoraServidor() - DateTime.Now).TotalMinutes) < 5);
+            }
+        }
+
+        [Fact]
+        public void Classes_do_DbClient_leem_pedidos_e_configuracao_pelo_seu_SQL()
+        {
+            int codigo;
+            using (var ctx = Contexto())
+            {
+                var pedido = Semente.Pedido(new DateTime(2043, 3, 3, 19, 0, 0), 143, (null, 2m, 5m), (null, 1m, 4m));
+                pedido.NOME = "Mesa da janela";
+                pedido.ITENSPEDIDO.Last().DATADELETE = DateTime.Now;
+                ctx.PEDIDOS.Add(pedido);
+                ctx.SaveChanges();
+                codigo = pedido.CODIGO;
+            }
+
+            var pedidos = new clsPedidos(_db.ConnectionString);
+            Assert.True(pedidos.Pesquisar(codigo));
+            Assert.Equal(("Mesa da janela", 143, new DateTime(2043, 3, 3, 19, 0, 0)), (pedidos.Nome, pedidos.Numero, pedidos.DataAbertura));
+            Assert.Equal(1, pedidos.ObterQuantidadeItens());
+            Assert.Equal(2, pedidos.ObterQuantidadeItens(incluirMarcadosComoExcluidos: true));
+            Assert.False(pedidos.Pesquisar(-5));
+
+            clsParametros.MesaOuComandaDescricao = "Mesa";
+            var abertos = pedidos.ListarPedidosAbertos().Rows.Cast<DataRow>().Single(r => Convert.ToInt32(r["Codigo"]) == codigo);
+            Assert.Equal(("Mesa 143", 10m), ((string)abertos["TituloPedido"], Convert.ToDecimal(abertos["Total"])));
+
+            var config = new clsConfig(_db.ConnectionString);
+            var lida = config.PesquisarNovo();
+            Assert.True(lida.Success, lida.Message);
+            Assert.Equal(("Restaurante de Teste", 5, "S"), (config.NomeEstabelecimento, config.NumeroFichas, config.ImprimirContaAoMarcarFechamento));
+            Assert.NotNull(config.ObterDataHoraServidor());
+        }
+    }
+}
