@@ -4,6 +4,8 @@ namespace Consumer.Common.Db
 {
 	public class DBKeyNotFoundException : Exception
 	{
+		public DBKeyNotFoundException () { }
+
 		public DBKeyNotFoundException (string message) : base(message) { }
 
 		public DBKeyNotFoundException (int id) : base(id.ToString()) { }

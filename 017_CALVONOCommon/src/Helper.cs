@@ -355,7 +355,7 @@ namespace CALVONO.Common
 
         #region Objetos e coleções
 
-        public static void ForEach<T>(IEnumerable<T> itens, Action<T> acao)
+        public static void ForEach<T>(this IEnumerable<T> itens, Action<T> acao)
         {
             if (itens == null)
                 return;

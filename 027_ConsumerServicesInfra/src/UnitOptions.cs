@@ -4,7 +4,6 @@ using Consumer.ServiceAbstractions.Services;
 using System.Data.Entity;
 using FirebirdSql.Data.FirebirdClient;
 using CALVONO.Consumer.Data.Context;
-using CALVONO.Consumer.Data.EF.Patterns.V2;
 using CALVONO.Common.Data.Command.Patterns.V2;
 using CALVONO.Common.Data.EF;
 using CALVONO.Common.Data.EF.Patterns.V2;

@@ -9,7 +9,7 @@ namespace Consumer.ServiceAbstractions.Repositories
     /// </summary>
     public interface ICrmCampanhaImagemRepository : ICrudRepository<CRMCAMPANHAIMAGEM, int>
     {
-        CRMCAMPANHAIMAGEM SelecionarPorCampanha(int codCampanha, bool track);
+        CRMCAMPANHAIMAGEM SelecionarPorCampanha(int codCampanha, bool track = false);
 
         /// <summary>Only the media columns, detached; null when the campaign has no image.</summary>
         CRMCAMPANHAIMAGEM SelecionarMidiaPorCampanha(int codCampanha);

@@ -14,6 +14,8 @@ namespace Consumer.ServiceAbstractions.Repositories
         /// Returns the stock balance of a detail record as a decimal.
         /// </summary>
         decimal RetornarSaldo(int codigo);
+        IEnumerable<decimal> SelecionarPrecosProduto(int codProduto);
+        bool VerificarApenasInterno(int codProdutoDetalhe);
 
         /// <summary>
         /// Localizar o produto detalhe por código

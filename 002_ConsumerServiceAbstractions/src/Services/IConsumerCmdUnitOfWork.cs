@@ -32,6 +32,7 @@ namespace Consumer.ServiceAbstractions.Services
         /// </summary>
         IDHCmdRepository DeliveryHub { get; }
         IFilaMensagemCmdRepository FilaMensagem { get; }
+        IFilaSincronizacaoCmdRepository FilaSincronizacao { get; }
         IMeldaNiaGuidCmdRepository MeldaNiaGuidCmd { get; }
         INFXmlCmdRepository NFXmlCmd { get; }
         INfceCmdRepository NfceCmd { get; }

@@ -120,6 +120,9 @@ namespace Consumer.ServiceAbstractions.Services
         /// Part of the unit's contract. Called on this unit so that inserts still pending in it are
         /// detached from it.
         /// </summary>
+        ICrmCampanhaImagemRepository CrmCampanhaImagem { get; }
+        IFilaSincronizacaoRepository FilaSincronizacao { get; }
+        void Detach<T>(T entidade) where T : class;
         void DetachPendingInserts();
 
     }

@@ -4,7 +4,7 @@ namespace CALVONO.Common.Extensions
 {
     public static class PhoneExtensions
     {
-        public static bool ValidarCelular(string phone)
+        public static bool ValidarCelular(this string phone)
         {
            bool isMatchPhone = false;
             if (string.IsNullOrEmpty(phone))

@@ -2,6 +2,7 @@ using Consumer.Abstractions.Data.Filters;
 using Consumer.Abstractions.Data.Sql;
 using Consumer.ServiceAbstractions.Services.Pedidos.PedidoModels;
 using CALVONO.Common;
+using CALVONO.Common.Extensions;
 using CALVONO.Common.Data.Command;
 using CALVONO.Common.Data.Command.Patterns.V2.Repositories;
 using CALVONO.Common.Data.Command.Sql;

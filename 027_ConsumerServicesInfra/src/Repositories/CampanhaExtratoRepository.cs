@@ -3,15 +3,12 @@ using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
 using System.Linq.Expressions;
-using Consumer.CommonObjects.Filters;
-using Consumer.CommonObjects.Filters.Extratos;
 using Consumer.Utils.Extensions;
 using CALVONO.Common.Data.EF.Patterns.V2.Repositories.Crud;
 using CALVONO.Common.Extensions;
 using CALVONO.Consumer.Data.Context;
 using CALVONO.Consumer.Data.Entities;
 using Consumer.ServiceAbstractions.Repositories;
-using Consumer.ServiceAbstractions.Services.AuthorBridges.Fidelidade;
 using Consumer.ServiceAbstractions.Services.Promocoes;
 
 namespace Consumer.Services.Infra.Repositories

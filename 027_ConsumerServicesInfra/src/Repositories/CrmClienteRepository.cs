@@ -1,13 +1,9 @@
 using System;
 using System.Linq.Expressions;
 using CALVONO.Common.Data.EF.Patterns.V2.Repositories.Crud;
-using CALVONO.Common.Data.EF.Patterns.V2.Repositories.Query;
 using CALVONO.Consumer.Data.Context;
 using CALVONO.Consumer.Data.Entities;
-using CALVONO.Consumer.Data.Procedures;
 using Consumer.ServiceAbstractions.Repositories;
-using Consumer.ServiceAbstractions.Repositories.CampanhaContato;
-using Consumer.ServiceAbstractions.Repositories.Promocoes;
 
 namespace Consumer.Services.Infra.Repositories
 {

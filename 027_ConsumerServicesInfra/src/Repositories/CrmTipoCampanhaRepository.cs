@@ -4,8 +4,6 @@ using CALVONO.Common.Data.EF.Patterns.V2.Repositories.Crud;
 using CALVONO.Consumer.Data.Context;
 using CALVONO.Consumer.Data.Entities;
 using Consumer.ServiceAbstractions.Repositories;
-using Consumer.ServiceAbstractions.Repositories.CampanhaContato;
-using Consumer.ServiceAbstractions.Repositories.Promocoes;
 
 namespace Consumer.Services.Infra.Repositories
 {

@@ -56,7 +56,7 @@ namespace Consumer.Services.Infra.Repositories
                 .Where(r => r.CODIGOPRODUTODETALHE == codProdutoDetalhe
                     && r.DATADELETE == null
                     && r.WIZARDPERGUNTAS.DATADELETE == null)
-                .Select(r => r.ORDEM)
+                .Select(r => (short?)r.ORDEM)
                 .Max() ?? 0;
         }
 

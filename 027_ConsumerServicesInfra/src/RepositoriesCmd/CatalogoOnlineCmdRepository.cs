@@ -1,6 +1,5 @@
 using System.Data;
 using Consumer.ServiceAbstractions.RepositoriesCmd;
-using Consumer.Utils.Data.Helper;
 using CALVONO.Common.Data.Command;
 using FirebirdSql.Data.FirebirdClient;
 using Consumer.Services.Infra.RepositoriesCmd.Mapping;

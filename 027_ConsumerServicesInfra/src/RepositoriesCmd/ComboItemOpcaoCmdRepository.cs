@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using static Consumer.Services.Infra.RepositoriesCmd.Queries.ComboItemOpcaoQuery;
 using Consumer.Services.Infra.RepositoriesCmd.Mapping;
-using Consumer.ServiceAbstractions.Services.Cardapio.ComboItemOpcoes;
 
 namespace Consumer.Services.Infra.RepositoriesCmd
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using Consumer.Abstractions.Data.Sql;
 using Consumer.ServiceAbstractions.RepositoriesCmd;
 using Consumer.ServiceAbstractions.RepositoriesCmd.DHCmd;
-using Consumer.Utils.Data.Helper;
 using Consumer.Services.Infra.RepositoriesCmd.Mapping;
 using Consumer.Services.Infra.RepositoriesCmd.Queries;
 

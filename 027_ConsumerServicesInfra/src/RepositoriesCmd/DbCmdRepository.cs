@@ -5,6 +5,7 @@ using System.Data;
 using System.Linq;
 using static Consumer.Services.Infra.RepositoriesCmd.Mapping.DbMap;
 using Consumer.ServiceAbstractions.RepositoriesCmd.DbCmd;
+using Consumer.Abstractions.Data.V2;
 using Consumer.Abstractions.Data.V2.Repositories;
 using Consumer.Services.Infra.RepositoriesCmd.Queries;
 using Consumer.Abstractions.Data.Sql;

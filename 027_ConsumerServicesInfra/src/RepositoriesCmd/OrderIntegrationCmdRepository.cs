@@ -6,7 +6,6 @@ using static Consumer.Services.Infra.RepositoriesCmd.Mapping.OrderIntegrationMap
 using CALVONO.Common.Data.Command;
 using Consumer.Abstractions.Data.Sql;
 using Consumer.ServiceAbstractions.RepositoriesCmd.OrderIntegrationCmd;
-using Consumer.CommonObjects.Configurations.Enumeracoes;
 
 namespace Consumer.Services.Infra.RepositoriesCmd
 {

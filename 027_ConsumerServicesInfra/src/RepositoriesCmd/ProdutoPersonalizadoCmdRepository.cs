@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using static Consumer.Services.Infra.RepositoriesCmd.Queries.ProdutoPersonalizadoQuery;
 using Consumer.Services.Infra.RepositoriesCmd.Mapping;
-using Consumer.ServiceAbstractions.Services.Cardapio.ProdutoPersonalizados;
 
 namespace Consumer.Services.Infra.RepositoriesCmd
 {

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Consumer.Abstractions.Data.Sql;
+using Consumer.Abstractions.Data.V2;
 using Consumer.Abstractions.Data.V2.Repositories;
 using Consumer.ServiceAbstractions.RepositoriesCmd;
 using Consumer.ServiceAbstractions.RepositoriesCmd.VendaCmd;

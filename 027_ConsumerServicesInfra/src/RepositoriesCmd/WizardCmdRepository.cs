@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using static Consumer.Services.Infra.RepositoriesCmd.Queries.WizardQuery;
 using Consumer.Services.Infra.RepositoriesCmd.Mapping;
-using Consumer.ServiceAbstractions.Services.Cardapio.Wizards;
 
 namespace Consumer.Services.Infra.RepositoriesCmd
 {

@@ -29,6 +29,7 @@ namespace Consumer.ServiceAbstractions.Services.Configuracoes
         SingleResponse<SistemaConfig> RetornarConfigSistema();
         SingleResponse<AppEntregadorConfig> RetornarConfigAppEntregador();
         SingleResponse<BackupConfig> RetornarConfigBackup();
+        SingleResponse<CatalogoOnlineConfig> RetornarConfigCatalogoOnline();
         SingleResponse<ChatConfig> RetornarConfigChat();
         SingleResponse<ChatBotConfig> RetornarConfigChatBot();
         SingleResponse<ConnectConfig> RetornarConfigConnect();

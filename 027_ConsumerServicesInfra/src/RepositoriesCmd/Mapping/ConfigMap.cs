@@ -1,6 +1,7 @@
 using Consumer.ServiceAbstractions.Services.Configuracoes.ConfiguracaoModels;
 using System.Data;
 using CALVONO.Common;
+using CALVONO.Common.Extensions;
 using System;
 
 namespace Consumer.Services.Infra.RepositoriesCmd.Mapping

@@ -1,6 +1,5 @@
 using CALVONO.Common;
 using System.Data;
-using Consumer.CommonObjects.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,6 @@
 using Consumer.ServiceAbstractions.Services.Fiscal.NFXmlModels;
 using CALVONO.Common;
+using CALVONO.Common.Extensions;
 using System.Data;
 
 namespace Consumer.Services.Infra.RepositoriesCmd.Mapping

@@ -1,6 +1,5 @@
 using Consumer.Abstractions.Data.Sql;
 using Consumer.ServiceAbstractions.Services.Credenciais.ContatoModels;
-using Consumer.ServiceAbstractions.Services.Credenciais.ContatoModels.CnpjModels;
 using CALVONO.Common.Data.Command.Sql;
 using CALVONO.Common.Extensions;
 using System.Collections.Generic;

@@ -49,5 +49,7 @@ namespace Consumer.ServiceAbstractions.Services.Configuracoes.ConfiguracaoModels
         /// Consumer - SD_GRUPO_QTD_PEDIDOS,PADRAO
         /// </summary>
         public int GrupoQtdPedidosPadrao { get; set; }
+        public bool VersaoV2 { get; set; }
+        public string MomentoImpressao { get; set; }
     }
 }

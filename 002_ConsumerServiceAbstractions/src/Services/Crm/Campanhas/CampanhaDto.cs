@@ -30,5 +30,7 @@ namespace Consumer.ServiceAbstractions.Services.Crm.Campanhas
         public DateTime? InicioEm { get; set; }
         public DateTime? TerminoEm { get; set; }
         public DateTime? ExcluidoEm { get; set; }
+        public int? CodigoCupom { get; set; }
+        public short? IndiceBotaoCupom { get; set; }
     }
 }

@@ -26,5 +26,7 @@ namespace Consumer.ServiceAbstractions.Services.Crm.Campanhas
         public string NomeTipoCampanha { get; set; }
         public string NomeSegmento { get; set; }
         public string NomeStatusCampanha { get; set; }
+        public int? CodigoCupom { get; set; }
+        public short? IndiceBotaoCupom { get; set; }
     }
 }

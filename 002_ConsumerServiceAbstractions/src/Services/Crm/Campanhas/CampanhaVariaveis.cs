@@ -4,7 +4,7 @@ namespace Consumer.ServiceAbstractions.Services.Crm.Campanhas
     /// Placeholder tokens for message text. Each one starts with @ and matches a field in
     /// DadosMensagem.
     /// </summary>
-    public static class CampanhaVariaveis
+    public static partial class CampanhaVariaveis
     {
         public static string CodigoPedido => "@CodigoPedido";
         public static string NomeCliente => "@NomeCliente";

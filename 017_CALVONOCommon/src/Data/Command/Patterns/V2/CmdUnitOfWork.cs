@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.Common;
+using System.Transactions;
 using Consumer.Abstractions.Data.V2;
 
 namespace CALVONO.Common.Data.Command.Patterns.V2
@@ -10,10 +11,13 @@ namespace CALVONO.Common.Data.Command.Patterns.V2
     /// repositories share it. Transactions do not nest, as in EFUnitOfWork: only the caller that
     /// opened the transaction gets its id and only that id commits or rolls it back. A connection
     /// opened for the transaction is closed again when it ends.
+    /// The repositories create their commands from the connection without setting a transaction,
+    /// so the connection is enlisted in a System.Transactions transaction rather than given a
+    /// local one: the provider runs every command of an enlisted connection in it.
     /// </summary>
     public abstract class CmdUnitOfWork<TConnection> : IUnitOfWork, IDisposable where TConnection : DbConnection, new()
     {
-        private DbTransaction transacao;
+        private CommittableTransaction transacao;
         private string transacaoId;
         private bool fecharAoEncerrar;
         private bool disposed;
@@ -30,9 +34,6 @@ namespace CALVONO.Common.Data.Command.Patterns.V2
 
         public bool TransactionExists => transacao != null;
 
-        /// <summary>The open transaction, for commands that must enlist in it explicitly.</summary>
-        public DbTransaction Transaction => transacao;
-
         public string StartTransaction()
         {
             if (TransactionExists)
@@ -42,7 +43,19 @@ namespace CALVONO.Common.Data.Command.Patterns.V2
             if (fecharAoEncerrar)
                 Connection.Open();
 
-            transacao = Connection.BeginTransaction();
+            transacao = new CommittableTransaction();
+            try
+            {
+                Connection.EnlistTransaction(transacao);
+            }
+            catch
+            {
+                transacao.Dispose();
+                transacao = null;
+                if (fecharAoEncerrar)
+                    Connection.Close();
+                throw;
+            }
             transacaoId = Guid.NewGuid().ToString("N");
             return transacaoId;
         }

@@ -1,0 +1,25 @@
+using System;
+using System.Linq.Expressions;
+using CALVONO.Common.Data.EF.Patterns.V2.Repositories.Crud;
+using CALVONO.Consumer.Data.Context;
+using CALVONO.Consumer.Data.Entities;
+using Consumer.ServiceAbstractions.Repositories;
+
+namespace Consumer.Services.Infra.Repositories
+{
+    /// <summary>
+    /// Repository for CRM campaign customers (CRMCAMPANHACLIENTE), keyed by CODIGO.
+    /// </summary>
+    public class CrmCampanhaClienteRepository : EFCrudRepository<CRMCAMPANHACLIENTE, int, ConsumerContext>, ICrmCampanhaClienteRepository
+    {
+        public CrmCampanhaClienteRepository(ConsumerContext context) : base(context)
+        {
+            NewCondition = r => r.CODIGO == 0;
+        }
+
+        protected override Expression<Func<CRMCAMPANHACLIENTE, bool>> GetExpression(int id)
+        {
+            return r => r.CODIGO == id;
+        }
+    }
+}
