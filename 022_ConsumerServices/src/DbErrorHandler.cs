@@ -26,7 +26,7 @@ namespace Consumer.Services
             if (self?.Exception != null)
             {
                 string msg = GeralRes.ErroComunicacaoBD;
-                if (self.Situation == FbSituations.Informar)
+                if (self.Situation == FbSituations.ProtocolDesync)
                     msg = GeralRes.ErroComunicacaoBDSuporte;
                 response = new ExecutionResponse(self.Exception, msg);
             }
@@ -47,7 +47,7 @@ namespace Consumer.Services
             {
                 if (self != null)
                 {
-                    if (self.Situation == FbSituations.Pool)
+                    if (self.Situation == FbSituations.PoolFull)
                     {
                         FbConnection.ClearAllPools();
                         

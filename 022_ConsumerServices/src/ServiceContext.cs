@@ -1,6 +1,5 @@
 using Consumer.Db.Firebird.EF;
 using CALVONO.Consumer.Data;
-using CALVONO.Consumer.Data.AutoMapper;
 using CALVONO.Consumer.Data.Context;
 using Consumer.Common.Db;
 using Consumer.CommonObjects.Logging;

@@ -22,6 +22,7 @@ using Consumer.Services.TaxaEntrega;
 using Consumer.Services.Tef;
 using Consumer.Services.V20;
 using Consumer.Services.Wizard;
+using Quavodor.Services.PedidoOnline;
 using Consumer.Utils.Extensions.Logging;
 using DeliveryIntegration.Domain.Models;
 using DeliveryIntegration.Domain.Models.CustomApi;

@@ -74,7 +74,7 @@ public partial class ServiceFactory : IServiceFactory, IDisposable
     /// <summary>
     /// Origem da operação que utiliza a classe.
     /// </summary>
-    public OrigemOperacao OrigemOperacao { get; set; } = OrigemOperacao.Servico;
+    public OrigemOperacao OrigemOperacao { get; set; } = OrigemOperacao.Agent;
 
     /// <summary>
     /// Inventário de todas as fabricas de classes de serviços
@@ -244,7 +244,7 @@ public partial class ServiceFactory : IServiceFactory, IDisposable
         return CriarUnitService<ComumPedidoService>(options);
     }
 
-    public IConfiguracaoTextoService CriarConfiguracaoTextoService(IUnitOptions? options)
+    public IConfiguracaoTextoService CriarConfiguracaoTextoService(IUnitOptions? options = null)
     {
         return CriarUnitService<ConfiguracaoTextoService>(options);
     }
@@ -321,7 +321,7 @@ public partial class ServiceFactory : IServiceFactory, IDisposable
 
     public IDbService CriarDbService(IUnitOptions? options)
     {
-        return CriarUnitService<DbService>(options);
+        return CriarUnitService<V20.Geral.DbService>(options);
     }
 
     public IDeliveryService CriarDeliveryService(IUnitOptions? options)
@@ -453,7 +453,7 @@ public partial class ServiceFactory : IServiceFactory, IDisposable
         return CriarUnitService<NFComumService>(options);
     }
 
-    public INFConfigService CriarNFConfigService(IUnitOptions? options)
+    public INFConfigService CriarNFConfigService(IUnitOptions? options = null)
     {
         return CriarUnitService<NFConfigService>(options);
     }
@@ -527,7 +527,7 @@ public partial class ServiceFactory : IServiceFactory, IDisposable
         return CriarUnitService<PosService>(options);
     }
 
-    public IProdutoService CriarProdutoService(IUnitOptions? options)
+    public IProdutoService CriarProdutoService(IUnitOptions? options = null)
     {
         return CriarUnitService<ProdutoService>(options);
     }
@@ -537,12 +537,12 @@ public partial class ServiceFactory : IServiceFactory, IDisposable
         return CriarUnitService<ProdutoHubService>(options);
     }
 
-    public IProdutoInfoService CriarProdutoInfoService(IUnitOptions? options)
+    public IProdutoInfoService CriarProdutoInfoService(IUnitOptions? options = null)
     {
         return CriarUnitService<ProdutoInfoService>(options);
     }
 
-    public IProdutoPersonalizadoService CriarProdutoPersonalizadoService(IUnitOptions? options)
+    public IProdutoPersonalizadoService CriarProdutoPersonalizadoService(IUnitOptions? options = null)
     {
         return CriarUnitService<ProdutoPersonalizadoService>(options);
     }

@@ -34,7 +34,7 @@ namespace Consumer.Services
                             DeliveryIntegration.Domain.Models.FactoryParam,
                             DeliveryIntegration.Service.IDHServiceFactory>
                         CriarDHServiceFactoryCallback { get; set; }
-        public static Func<string, DeliveryIntegration.Domain.Interfaces.IDHRepositoryFactory>
+        public static Func<string, DeliveryIntegration.Domain.Interfaces.Repositories.IDHRepositoryFactory>
                             CriarDHRepositoryFactoryCallback { get; set; }
     }
 }

@@ -57,7 +57,7 @@ namespace Consumer.Services
             }
             catch (Exception ex)
             {
-                Logger?.WriteException(ex,callerMethodName: $"TestarConexao");
+                Logger?.WriteException(ex,memberName: $"TestarConexao");
                 return false;
             }
         }
@@ -102,8 +102,8 @@ namespace Consumer.Services
             // Two attempts in total, so the action runs at most twice with a fixed 5 second wait
             // between them.
             var retryStrategy = new Consumer.Common.RetryPattern.FixedStrategy(
-                attempts: 2,
-                minDelay: TimeSpan.FromSeconds(5));
+                2,
+                TimeSpan.FromSeconds(5));
 
             IRetryExecutor executor = new Consumer.Common.RetryPattern.RetryExecutor(Logger);
 

@@ -414,12 +414,13 @@ namespace Consumer.Services.V20
 			return configMapa;
 		}
 
-		public static MeldaNiaConfig GetMeldaNiaConfig(bool force = false)
+		public static MeldaNiaConfig GetMeldaNiaConfig(bool force = false, bool throwWhenNull = true)
 		{
 			if (configMeldaNia is null || force)
 			{
 				var sc = CreateConfiguracaoService().RetornarConfigMeldaNia();
-				sc.ThrowWhenFalse();
+				if (throwWhenNull)
+					sc.ThrowWhenFalse();
 				configMeldaNia = sc.Model;
 			}
 

@@ -115,7 +115,7 @@ namespace Consumer.Common.RetryPattern
         /// <summary>
         /// Wraps the action as a function returning null so it can reuse the generic loop.
         /// </summary>
-        public void Execute(IRetryStrategy strategy, IErrorDetectionStrategy detection, Action operation, Action<Exception, int> onRetry)
+        public void Execute(IRetryStrategy strategy, IErrorDetectionStrategy detection, Action operation, Action<Exception, int> onRetry = null)
         {
             Check.NotNull(operation,nameof(operation));
 
@@ -126,7 +126,7 @@ namespace Consumer.Common.RetryPattern
                 }, onRetry);
         }
 
-        public T Execute<T>(IRetryStrategy strategy, IErrorDetectionStrategy detection, Func<T> operation, Action<Exception, int> onRetry)
+        public T Execute<T>(IRetryStrategy strategy, IErrorDetectionStrategy detection, Func<T> operation, Action<Exception, int> onRetry = null)
         {
             Check.NotNull(operation, nameof(operation));
             return ExecuteInternal(strategy, detection, operation, onRetry);

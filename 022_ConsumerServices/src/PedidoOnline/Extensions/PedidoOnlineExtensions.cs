@@ -181,10 +181,10 @@ namespace Consumer.Services.PedidoOnline.Extensions
             return retorno;
         }
 
-        public static string RetornarUrlMeldaNia(string prefixo)
+        public static string RetornarUrlMeldaNia(this string prefixo)
             => $"https://{prefixo}.meldania.com";
 
-        public static string RetornarLinkCardapio(string? prefixo)
+        public static string RetornarLinkCardapio(this string? prefixo)
             => string.IsNullOrWhiteSpace(prefixo) ? (string?)null : RetornarUrlMeldaNia(prefixo.Trim());
     }
 }

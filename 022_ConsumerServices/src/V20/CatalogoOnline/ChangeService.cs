@@ -9,6 +9,7 @@ using Consumer.ServiceAbstractions.Services.Geral.FilaSincronizacaoModels;
 using Consumer.Utils.Extensions.Logging;
 using Consumer.Utils.Extensions.Responses;
 using MeldaNia.Provider.Models.Catalog;
+using CatalogEntities = MeldaNia.Provider.Models.CatalogSync.CatalogEntityType;
 using Newtonsoft.Json;
 using CALVONO.Common;
 using CALVONO.Common.Data.EF.Patterns.V2.Repositories;
@@ -984,7 +985,7 @@ namespace Consumer.Services.V20.CatalogoOnline
       {
         var changeItem = CreateChangeItem(mensagem, CatalogEntities.ItemGroup);
 
-        changeItem.Fields.Add("GroupingType", GroupingType.Menu);
+        changeItem.Fields.Add("GroupingType", GroupingType.Combo);
         changeItem.Fields.Add("GroupExternalId", mensagem.CodigoOrigem);
 
         var alteracoes = JsonConvert.DeserializeObject<Dictionary<string, object>>(mensagem.DadosAlteracao);

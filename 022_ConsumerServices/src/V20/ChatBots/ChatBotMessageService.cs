@@ -5,7 +5,6 @@ using System.Text;
 using Consumer.Common.Db;
 using Consumer.CommonObjects;
 using Consumer.CommonObjects.Responses;
-using Consumer.Db.Firebird.CrossCutting.Adapters;
 using Consumer.Services.PedidoOnline.Extensions;
 using Consumer.Services.Utils.Formatadores;
 using Consumer.Services.V20.Crm;

@@ -1,13 +1,11 @@
 using Consumer.Common;
 using Consumer.Common.Db;
-using Consumer.Common.Exceptions;
 using Consumer.CommonObjects.Logging;
 using Consumer.CommonObjects.Responses;
-using Consumer.Db.Firebird.EF.DbContexts.Gestao;
 using Consumer.ServiceAbstractions.Services;
-using Consumer.ServiceAbstractions.Services.Cardapios;
 using Consumer.ServiceAbstractions.Services.ChatBots;
 using Consumer.ServiceAbstractions.Services.ChatBots.ChatBotModels;
+using ChatBotModels = Consumer.ServiceAbstractions.Services.ChatBots.ChatBotModels;
 using Consumer.ServiceAbstractions.Services.Configuracoes;
 using Consumer.ServiceAbstractions.Services.Configuracoes.ConfiguracaoModels;
 using Consumer.ServiceAbstractions.Services.Configuracoes.ConfiguracaoTextoModels;
@@ -15,13 +13,12 @@ using Consumer.ServiceAbstractions.Services.Produtos;
 using Consumer.ServiceAbstractions.Services.Produtos.ProdutoInfoModels;
 using Consumer.ServiceAbstractions.Services.Produtos.ProdutoModels;
 using Consumer.ServiceAbstractions.Services.Produtos.ProdutoPersonalizadoModels;
-using Consumer.Services.PedidoOnline.ApiHelper;
+using static Consumer.Services.PedidoOnline.ApiHelper;
 using Consumer.Services.PedidoOnline.Extensions;
 using Consumer.Utils.Extensions.Responses;
 using MeldaNia.Dto;
 using Microsoft.VisualBasic;
 using CALVONO.Common;
-using CALVONO.Common.Cifrador;
 using CALVONO.Common.Extensions;
 using System;
 using System.Collections.Generic;
@@ -131,7 +128,7 @@ namespace Consumer.Services.V20.ChatBots
             }
             else
             {
-                var responseGetPrompt = new ServiceFactory(logger, dbSettings).CriarConfiguracaoTextoService().SelecionarValor(ConfiguracoesTexto.Prompt);
+                var responseGetPrompt = new ServiceFactory(logger, dbSettings).CriarConfiguracaoTextoService().SelecionarValor(ConfiguracoesTexto.ChatBotInstrucoesPersonalizadas);
                 promptParam = responseGetPrompt.Model ?? string.Empty;
             }
 
@@ -184,10 +181,10 @@ namespace Consumer.Services.V20.ChatBots
                 {
                     Tipos = new List<ProdutoTipos>
                 {
-                    ProdutoTipos.ProdutoSimples,
+                    ProdutoTipos.ProdutoComum,
                     ProdutoTipos.Combo
                 },
-                    Plataforma = PlataformaVendaProdutos.ConsumerWebConvertee,
+                    Plataforma = PlataformaVendaProdutos.Online,
                     SomenteAtivos = true,
                 };
 

@@ -1,6 +1,5 @@
 using Consumer.CommonObjects;
 using Consumer.CommonObjects.Logging;
-using Consumer.CommonObjects.Requests;
 using Consumer.CommonObjects.Responses;
 using Consumer.ServiceAbstractions.Services.Clientes;
 using Consumer.ServiceAbstractions.Services.Clientes.Models;

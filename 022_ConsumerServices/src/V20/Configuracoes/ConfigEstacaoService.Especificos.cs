@@ -1,13 +1,9 @@
 using System;
 using System.Data;
-using Consumer.Common.Logging;
-using Consumer.Common.Logging.Extensions;
-using Consumer.CommonObjects.Interfaces;
 using Consumer.CommonObjects.Responses;
 using Consumer.ServiceAbstractions.Services;
 using Consumer.ServiceAbstractions.Services.Configuracoes;
 using Consumer.ServiceAbstractions.Services.Configuracoes.ConfiguracaoEstacaoModels;
-using Consumer.ServiceAbstractions.Services.V2;
 using DataException = System.Data.DataException;
 using Consumer.Resources.Services;
 using Consumer.Utils.Extensions.Logging;

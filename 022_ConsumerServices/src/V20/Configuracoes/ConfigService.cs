@@ -1,5 +1,4 @@
 using System;
-using Consumer.CommonObjects.Interfaces;
 using Consumer.CommonObjects.Responses;
 using Consumer.Resources.Services;
 using Consumer.ServiceAbstractions.Services;

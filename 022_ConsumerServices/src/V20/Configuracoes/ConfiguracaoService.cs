@@ -836,7 +836,7 @@ namespace Consumer.Services.V20.Configuracoes
                 if (configFiscal.Ativo)
                 {
                     if (configFiscal.UF == UFSiglasBr.SantaCatarina ||
-                        configFiscal.Ambiente == Fiscal.TiposAmbiente.Homologacao)
+                        configFiscal.Ambiente == CALVONO.Common.Fiscal.TiposAmbiente.Homologacao)
                     {
                         model.ExibeNaoValidoComoRecibo = true;
                         model.ExibeNaoComprovaPagamento = true;
@@ -1422,7 +1422,7 @@ namespace Consumer.Services.V20.Configuracoes
 
                 var model = Mapper.MapPedido(configModel);
 
-                var mesasBloqueadas = unitOptions.Unit.MesaComandaBloqueada.Select();                
+                var mesasBloqueadas = unitOptions.Unit.MesaComandaBloqueada.Select(new EFSelectParam<MESACOMANDABLOQUEADA>());                
 
                 // Offers numbers 1 through NUMEROFICHAS, minus those in MesaComandaBloqueada. A
                 // null or zero count gives an empty list. Example: 5 tokens with 2 and 4 blocked
@@ -1523,7 +1523,7 @@ namespace Consumer.Services.V20.Configuracoes
                     ModulosSenha = senhaModel.MODULOS ?? "",
                     Cupom = (senhaModel.CUPOM == OpcoesSN.Sim),
                     CupomNF = (senhaModel.CUPOMNF == OpcoesSN.Sim),
-                    UtilizaNfce = configNfceModel != null && configNfceModel.UTILIZANFCE == (int)Fiscal.TiposUtilizacaoNFCe.NFCe
+                    UtilizaNfce = configNfceModel != null && configNfceModel.UTILIZANFCE == (int)CALVONO.Common.Fiscal.TiposUtilizacaoNFCe.NFCe
                 };
 
                 // Each module is one letter in the modules text: C for cashier, B for counter, D

@@ -3,26 +3,21 @@ using System;
 using System.Linq;
 using Consumer.CommonObjects.Responses;
 using Consumer.Providers.Application;
-using Consumer.ServiceAbstractions.Options;
 using Consumer.ServiceAbstractions.Services.Connect;
-using Consumer.ServiceAbstractions.ExecutionResponses.Cmd.V1;
+using ConnectModels = Consumer.ServiceAbstractions.Services.Connect.ConnectModels;
 using Consumer.ServiceAbstractions.RepositoriesCmd.ConnectCmd;
-using Consumer.Services.Extensions;
 using Consumer.ServiceAbstractions.Services;
-using Consumer.Domain.Database.Connect;
 using System.Collections.Generic;
 using CALVONO.Common;
 using Consumer.Services.Texto;
-using CALVONO.Consumer.Data.V2.Mappings;
 using Consumer.Abstractions.Data.V2.Repositories;
 using CALVONO.Common.Data.EF.Patterns.V2.Repositories;
-using CALVONO.Consumer.Data.Enums;
-using Consumer.Services.ConnectSincronizadorV2;
-using Consumer.Services.ConnectSincronizadorV2.Models;
 using Consumer.ServiceAbstractions.Services.Geral.LogGeralModels;
 using Consumer.Resources.Services;
 using Consumer.ServiceAbstractions;
 using CALVONO.Common.Extensions;
+using Consumer.Utils.Extensions.Logging;
+using Consumer.Utils.Extensions.Responses;
 
 namespace Consumer.Services.V20.Connect;
 
@@ -296,13 +291,13 @@ public class ConnectService : ServiceUnit, IConnectService
     {
         return new Dictionary<string, string>()
         {
-            { nameof(Etiqueta.Caixa),               "Caixa" },
+            { "Caixa",                              "Caixa" },
             { "CaixaOperacao",                      "Caixa Operação" },
             { "Campanha",                           "Campanha" },
             { "CampanhaContato",                    "Campanha - Contato" },
             { "CampanhaExtrato",                    "Campanha - Extrato" },
             { "CategoriaContas",                    "Categoria da Conta" },
-            { nameof(Etiqueta.Etiquetas),           "Categoria" },
+            { "Etiquetas",                          "Categoria" },
             { "ClienteOrigem",                      "Cliente Origem" },
             { "Contatos",                           "Cliente/Colaborador" },
             { "Config",                             "Config" },

@@ -9,7 +9,6 @@ using Consumer.Common.Db;
 using Consumer.CommonObjects;
 using Consumer.CommonObjects.Logging;
 using Consumer.Resources.Services;
-using Consumer.Services.V20.Encomendas.Mappers;
 using Consumer.ServiceAbstractions;
 using Consumer.ServiceAbstractions.Commom;
 using Consumer.ServiceAbstractions.Services.Credenciais;

@@ -2,7 +2,7 @@ using Consumer.CommonObjects;
 using Consumer.ServiceAbstractions.Services.Credenciais;
 using Consumer.ServiceAbstractions.Services.Credenciais.EnderecoModels;
 using CALVONO.Common.Data.EF.Patterns.V2.Repositories;
-using CALVONO.Common.Helper;
+using static CALVONO.Common.Helper;
 using CALVONO.Consumer.Data.Entities;
 using Consumer.Utils.Extensions.Responses;
 using Consumer.CommonObjects.Responses;

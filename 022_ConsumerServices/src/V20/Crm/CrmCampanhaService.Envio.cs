@@ -7,7 +7,6 @@ using Consumer.Services.V20.Crm.Mappers;
 using Consumer.Utils.Extensions;
 using Consumer.Utils.Extensions.Logging;
 using Consumer.Utils.Extensions.Responses;
-using Consumer.Validations.V20.Crm;
 using CALVONO.Common.Extensions;
 using CALVONO.Consumer.Data.Entities;
 using System;

@@ -11,7 +11,6 @@ using Consumer.Services.V20.Crm.Mappers;
 using Consumer.Utils.Extensions;
 using Consumer.Utils.Extensions.Logging;
 using Consumer.Utils.Extensions.Responses;
-using Consumer.Validations.V20.Crm;
 using CALVONO.Common.Extensions;
 using CALVONO.Consumer.Data.Entities;
 using System;
@@ -78,7 +77,7 @@ namespace Consumer.Services.V20.Crm
 				var selParam = CriarSelParam();
 				// Despublicada campaigns are left out; active, paused and finished ones are
 				// listed.
-				selParam.Filter = r => (r.CODIGOCRMSTATUSCAMPANHA == (short)CampanhaStatus.Ativa || r.CODIGOCRMSTATUSCAMPANHA == (short)CampanhaStatus.Pausada || r.CODIGOCRMSTATUSCAMPANHA == (short)CampanhaStatus.Finalizada) && r.CODIGOCANALENVIO == (short)canalEnvio;
+				selParam.Filter = r => (r.CODIGOCRMSTATUSCAMPANHA == (short)CampanhaStatus.Ativa || r.CODIGOCRMSTATUSCAMPANHA == (short)CampanhaStatus.Pausada || r.CODIGOCRMSTATUSCAMPANHA == (short)CampanhaStatus.Concluida) && r.CODIGOCANALENVIO == (short)canalEnvio;
 
 				var entities = Options.Unit.CrmCampanha.Select(selParam);
 				foreach (var entity in entities)
@@ -357,7 +356,7 @@ namespace Consumer.Services.V20.Crm
 
 				campanha.CODIGOCRMSTATUSCAMPANHA = (short)status;
 
-				if (status == CampanhaStatus.Despublicada)
+				if (status == CampanhaStatus.Excluida)
 				{
 					campanha.EXCLUIDOEM = Options.CmdUnit.DbCmd.ObterDataHora();
 					// Keeps INICIOEM set even for a campaign withdrawn before it started, so the
@@ -365,7 +364,7 @@ namespace Consumer.Services.V20.Crm
 					if (!campanha.INICIOEM.HasValue)
 						campanha.INICIOEM = campanha.EXCLUIDOEM;
 				}
-				else if (status == CampanhaStatus.Finalizada)
+				else if (status == CampanhaStatus.Concluida)
 				{
 					campanha.TERMINOEM = Options.CmdUnit.DbCmd.ObterDataHora();
 				}
@@ -406,7 +405,7 @@ namespace Consumer.Services.V20.Crm
 					if (!Options.Unit.CrmCampanhaCliente.Exists(filter))
 					{
 						this.Logger?.WriteInfo($"Finalização da campanha: {item.CODIGO}");
-						item.CODIGOCRMSTATUSCAMPANHA = (short)CampanhaStatus.Finalizada;
+						item.CODIGOCRMSTATUSCAMPANHA = (short)CampanhaStatus.Concluida;
 						item.TERMINOEM = Options.CmdUnit.DbCmd.ObterDataHora();
 						Options.Unit.CrmCampanha.Modify(item);
 					}

@@ -11,7 +11,6 @@ using CALVONO.Consumer.Data.Entities;
 using Consumer.CommonObjects;
 using Consumer.CommonObjects.Responses;
 using Consumer.CommonObjects.Logging;
-using Consumer.Services.V20.General;
 using Consumer.Services.V20.Crm.Mappers;
 using CALVONO.Common;
 using CALVONO.Common.Data.EF.Patterns.V2.Repositories;

@@ -1,4 +1,3 @@
-using Consumer.Abstractions.Data.V2.Enums;
 using Consumer.CommonObjects.Logging;
 using Consumer.CommonObjects.Responses;
 using Consumer.Resources.Services;

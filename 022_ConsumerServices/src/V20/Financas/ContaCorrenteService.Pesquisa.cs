@@ -2,7 +2,6 @@ using Consumer.CommonObjects;
 using Consumer.CommonObjects.Responses;
 using Consumer.ServiceAbstractions.Services.Financas;
 using Consumer.ServiceAbstractions.Services.Financas.PagamentoModels;
-using Consumer.Services.V20.Utils.MappingProfile;
 using Consumer.Utils.Extensions.Logging;
 using Consumer.Utils.Extensions.Responses;
 using CALVONO.Common;

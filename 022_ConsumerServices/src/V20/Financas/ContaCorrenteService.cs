@@ -2,7 +2,6 @@ using Consumer.CommonObjects.Responses;
 using Consumer.ServiceAbstractions.Services.All;
 using Consumer.ServiceAbstractions.Services.Financas;
 using Consumer.ServiceAbstractions.Services.Financas.ContaCorrenteModels;
-using Consumer.Services.V20.Utils.MappingProfile;
 using Consumer.Utils.Extensions.Logging;
 using Consumer.Utils.Extensions.Responses;
 using CALVONO.Common.Data.EF.Patterns.V2.Repositories;

@@ -69,7 +69,7 @@ public class IndiceArquivoXml
     private static string RetornarTipoAutorizacao(short modeloDocumentoFiscal)
     {
         // Any model other than NF-e is looked up as an NFC-e authorization.
-        string sufixo = modeloDocumentoFiscal == (short)CALVONO.Common.Fiscal.TipoDocumentoFiscal.NFe
+        string sufixo = modeloDocumentoFiscal == (short)CALVONO.Common.Fiscal.ModelosDocFiscal.NFe
             ? CYSAREX.Componente.Fiscal.TiposExtensaoXmlNF.AutorizadaNFe
             : CYSAREX.Componente.Fiscal.TiposExtensaoXmlNF.AutorizadaNFCe;
 

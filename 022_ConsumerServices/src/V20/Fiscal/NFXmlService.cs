@@ -1,4 +1,3 @@
-using CALVONO.Common.Converter;
 using CALVONO.Common.Extensions;
 using CALVONO.Consumer.Data.Entities;
 using CALVONO.Common.Data.EF.Patterns.V2.Repositories;
@@ -11,7 +10,7 @@ using Consumer.Resources;
 using Consumer.ServiceAbstractions.Services.Fiscal;
 using Consumer.ServiceAbstractions.Services.Fiscal.NFXmlModels;
 using Consumer.Utils.Extensions.Logging;
-using Consumer.Services.V20.Fiscal.Mappers;
+using Consumer.Services.V20.Geral.Mappers;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -238,7 +237,7 @@ namespace Consumer.Services.V20.Fiscal
                 // The Firebird-aware detection strategy decides which errors are retried. With the
                 // settings here, a failing write is retried twice, 5 seconds apart. A missing key
                 // is rethrown and reported as a plain failure.
-                var retryStrategy = new FixedStrategy(retryCount: 2, interval: TimeSpan.FromSeconds(5));
+                var retryStrategy = new FixedStrategy(2, TimeSpan.FromSeconds(5));
                 var errosSerAvaliados = new EFFbErrorDetectionStrategy();
 
                 return new RetryExecutor(Logger).Execute(retryStrategy, errosSerAvaliados, () =>
@@ -278,7 +277,7 @@ namespace Consumer.Services.V20.Fiscal
         {
             try
             {
-                var retryStrategy = new FixedStrategy(retryCount: 2, interval: TimeSpan.FromSeconds(5));
+                var retryStrategy = new FixedStrategy(2, TimeSpan.FromSeconds(5));
                 var errosSerAvaliados = new EFFbErrorDetectionStrategy();
 
                 return new RetryExecutor(Logger).Execute(retryStrategy, errosSerAvaliados, () =>
@@ -318,7 +317,7 @@ namespace Consumer.Services.V20.Fiscal
         {
             try
             {
-                var retryStrategy = new FixedStrategy(retryCount: 2, interval: TimeSpan.FromSeconds(5));
+                var retryStrategy = new FixedStrategy(2, TimeSpan.FromSeconds(5));
                 var errosSerAvaliados = new EFFbErrorDetectionStrategy();
 
                 return new RetryExecutor(Logger).Execute(retryStrategy, errosSerAvaliados, () =>
@@ -358,7 +357,7 @@ namespace Consumer.Services.V20.Fiscal
         {
             try
             {
-                var retryStrategy = new FixedStrategy(retryCount: 2, interval: TimeSpan.FromSeconds(5));
+                var retryStrategy = new FixedStrategy(2, TimeSpan.FromSeconds(5));
                 var errosSerAvaliados = new EFFbErrorDetectionStrategy();
 
                 return new RetryExecutor(Logger).Execute(retryStrategy, errosSerAvaliados, () =>
@@ -553,8 +552,8 @@ namespace Consumer.Services.V20.Fiscal
                     DiretorioBase = diretorioBase,
                     NomeEstacao = estacao.NOME,
                     Modelo = item.ModeloDocumentoFiscal == 55
-                        ? CALVONO.Common.Fiscal.ModelosDocumentoFiscal.NFE
-                        : CALVONO.Common.Fiscal.ModelosDocumentoFiscal.NFCE
+                        ? CALVONO.Common.Fiscal.ModelosDocumentoFiscal.NFe
+                        : CALVONO.Common.Fiscal.ModelosDocumentoFiscal.NFCe
                 };
 
                 string diretorioParcial = generator.GeneratePartialPath(item.NomeArquivo, item.InseridoEm);

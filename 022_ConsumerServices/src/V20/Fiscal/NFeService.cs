@@ -9,12 +9,11 @@ using Consumer.Common.Db;
 using Consumer.Providers.Application;
 using Consumer.ServiceAbstractions.Services.Fiscal;
 using Consumer.ServiceAbstractions.Services.Fiscal.NFeNFCeModels;
-using Consumer.Services.V20.Fiscal.Mappers;
+using Consumer.Services.V20.Geral.Mappers;
 using Consumer.Utils.Extensions.Logging;
 using CALVONO.Common;
 using CALVONO.Common.Data.EF.Patterns.V2.Repositories;
 using CALVONO.Consumer.Data.Entities;
-using CALVONO.Consumer.Data.EntitiesQueries;
 
 namespace Consumer.Services.V20.Fiscal {
 

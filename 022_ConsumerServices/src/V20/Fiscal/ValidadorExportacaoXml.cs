@@ -82,7 +82,7 @@ public class ValidadorExportacaoXml
 
         // A null modelos list throws here and is caught in ValidarConsolidacao. An empty list
         // returns no invoices.
-        if (modelos.Contains((short)TipoDocumentoFiscal.NFCe))
+        if (modelos.Contains((short)ModelosDocFiscal.NFCe))
         {
             ListResponse<NFInfoValidacaoXml> resposta = param.NFCe.ListarComXmlEsperadoPorPeriodo(periodo);
 
@@ -98,7 +98,7 @@ public class ValidadorExportacaoXml
             logger?.WriteAlert($"NFC-e com XML esperado no período: {lote.Count}");
         }
 
-        if (modelos.Contains((short)TipoDocumentoFiscal.NFe))
+        if (modelos.Contains((short)ModelosDocFiscal.NFe))
         {
             ListResponse<NFInfoValidacaoXml> resposta = param.NFe.ListarComXmlEsperadoPorPeriodo(periodo);
 
@@ -170,14 +170,14 @@ public class ValidadorExportacaoXml
         // Falha ao consultar o registro: motivo indeterminado.
         if (registros == null)
         {
-            ausente.Motivo = MotivoXmlAusente.Indeterminado;
+            ausente.Motivo = MotivoXmlAusente.FalhaConsulta;
 
             return ausente;
         }
 
         if (string.IsNullOrWhiteSpace(nota.ChaveAcesso))
         {
-            ausente.Motivo = MotivoXmlAusente.Indeterminado;
+            ausente.Motivo = MotivoXmlAusente.FalhaConsulta;
 
             return ausente;
         }
@@ -198,15 +198,15 @@ public class ValidadorExportacaoXml
         // as a lost file.
         if ((registro.NumeroTentativa ?? 0) > 0)
         {
-            ausente.Motivo = MotivoXmlAusente.FalhaGeracao;
+            ausente.Motivo = MotivoXmlAusente.FalhaGravacao;
         }
         else if (!registro.ProcessadoEm.HasValue)
         {
-            ausente.Motivo = MotivoXmlAusente.AguardandoGeracao;
+            ausente.Motivo = MotivoXmlAusente.AguardandoGravacao;
         }
         else
         {
-            ausente.Motivo = MotivoXmlAusente.ArquivoPerdido;
+            ausente.Motivo = MotivoXmlAusente.ProcessadoSemArquivo;
         }
 
         return ausente;

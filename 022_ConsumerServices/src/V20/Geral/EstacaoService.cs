@@ -1,3 +1,4 @@
+using Consumer.ServiceAbstractions.Services.Geral;
 using Consumer.ServiceAbstractions.Services.Geral.EstacaoModels;
 using Consumer.Utils.Extensions.Logging;
 using Consumer.Utils.Extensions.Responses;

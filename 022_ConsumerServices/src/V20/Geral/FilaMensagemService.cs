@@ -8,17 +8,14 @@ using Consumer.Utils.Extensions.Responses;
 using Consumer.Utils.Extensions.Logging;
 using Consumer.Services.V20.Geral.Mappers;
 using Consumer.Resources.Services;
-using Consumer.Resources.Nomenclatures;
 using Consumer.Common.Db;
 using Consumer.ServiceAbstractions.Services.Geral.FilaMensagemModels;
 using System.Data.Entity.Core;
 using System.Data;
-using Consumer.ServiceAbstractions.Services.DevTools.LoggerDbModels.Mappers;
 using Consumer.Utils.Extensions;
 using CALVONO.Common.Data.EF.Patterns.V2.Repositories;
 using Consumer.CommonObjects.Responses;
 using Consumer.CommonObjects.Logging;
-using Consumer.ServiceAbstractions.Services.Log;
 using Consumer.Resources.Services.Geral;
 using CALVONO.Common.Extensions;
 
@@ -63,7 +60,7 @@ namespace Consumer.Services.V20.Geral
 
             // With two attempts and five seconds between them, a persistent failure costs at least
             // five seconds before the exception reaches the caller.
-            var strategy = new Common.RetryPattern.FixedStrategy(maxAttempts: 2, delayBetweenAttempts: TimeSpan.FromSeconds(5));
+            var strategy = new Common.RetryPattern.FixedStrategy(2, TimeSpan.FromSeconds(5));
             var detection = this.CriarDeteccaoRetry();
             var executor = new Common.RetryPattern.RetryExecutor(this.Logger);
 
@@ -192,11 +189,11 @@ namespace Consumer.Services.V20.Geral
             // Here expiration is tested only by whether EXPIRAEM is null. ContarMensagens, by
             // contrast, compares EXPIRAEM with the database time, so the same TiposExpiracao value
             // can select different records in the two methods.
-            if (filtro.Expiracao == ServiceAbstractions.Services.Geral.FilaMensagemModels.TiposExpiracao.SemExpiracao)
+            if (filtro.Expiracao == ServiceAbstractions.Services.Geral.FilaMensagemModels.TiposExpiracao.Ativas)
             {
                 filtros = filtros.And(r => r.EXPIRAEM == null);
             }
-            else if (filtro.Expiracao == ServiceAbstractions.Services.Geral.FilaMensagemModels.TiposExpiracao.Expiradas)
+            else if (filtro.Expiracao == ServiceAbstractions.Services.Geral.FilaMensagemModels.TiposExpiracao.Inativas)
             {
                 filtros = filtros.And(r => r.EXPIRAEM != null);
             }
@@ -217,7 +214,7 @@ namespace Consumer.Services.V20.Geral
             ListResponse<MensagemInfo> resp;
             try
             {
-                var strategy = new Common.RetryPattern.FixedStrategy(maxAttempts: 2, delayBetweenAttempts: TimeSpan.FromSeconds(5));
+                var strategy = new Common.RetryPattern.FixedStrategy(2, TimeSpan.FromSeconds(5));
                 var detection = this.CriarDeteccaoRetry();
                 var executor = new Common.RetryPattern.RetryExecutor(this.Logger);
 
@@ -310,11 +307,11 @@ namespace Consumer.Services.V20.Geral
                     w.Filter = w.Filter.And(r => r.INSERIDAEM <= param.Periodo.Termino);
                 }
 
-                if (param.Expiracao == ServiceAbstractions.Services.Geral.FilaMensagemModels.TiposExpiracao.SemExpiracao)
+                if (param.Expiracao == ServiceAbstractions.Services.Geral.FilaMensagemModels.TiposExpiracao.Ativas)
                 {
                     w.Filter = w.Filter.And(r => r.EXPIRAEM == null);
                 }
-                else if (param.Expiracao == ServiceAbstractions.Services.Geral.FilaMensagemModels.TiposExpiracao.Expiradas)
+                else if (param.Expiracao == ServiceAbstractions.Services.Geral.FilaMensagemModels.TiposExpiracao.Inativas)
                 {
                     w.Filter = w.Filter.And(r => r.EXPIRAEM != null);
                 }
@@ -555,17 +552,17 @@ namespace Consumer.Services.V20.Geral
 
                 // Todas adds no condition. The other values compare against the database time, so
                 // the result does not depend on the local clock.
-                if (expiracao != ServiceAbstractions.Services.Geral.FilaMensagemModels.TiposExpiracao.Todas)
+                if (expiracao != ServiceAbstractions.Services.Geral.FilaMensagemModels.TiposExpiracao.Todos)
                 {
                     var agora = this.Options.CmdUnit.DbCmd.ObterDataHora();
 
-                    if (expiracao == ServiceAbstractions.Services.Geral.FilaMensagemModels.TiposExpiracao.SemExpiracao)
+                    if (expiracao == ServiceAbstractions.Services.Geral.FilaMensagemModels.TiposExpiracao.Ativas)
                     {
                         // A message whose EXPIRAEM lies in the future still counts as not expired.
                         // Only dates before now are treated as expired.
                         w.Filter = w.Filter.And(r => r.EXPIRAEM == null || r.EXPIRAEM >= agora);
                     }
-                    else if (expiracao == ServiceAbstractions.Services.Geral.FilaMensagemModels.TiposExpiracao.Expiradas)
+                    else if (expiracao == ServiceAbstractions.Services.Geral.FilaMensagemModels.TiposExpiracao.Inativas)
                     {
                         w.Filter = w.Filter.And(r => r.EXPIRAEM < agora);
                     }
@@ -617,7 +614,7 @@ namespace Consumer.Services.V20.Geral
             IExecutionResponse resp;
             try
             {
-                var strategy = new Common.RetryPattern.FixedStrategy(maxAttempts: 2, delayBetweenAttempts: TimeSpan.FromSeconds(5));
+                var strategy = new Common.RetryPattern.FixedStrategy(2, TimeSpan.FromSeconds(5));
                 var errorStrategy = this.CriarDeteccaoRetry();
 
                 resp = new Common.RetryPattern.RetryExecutor(this.Logger).Execute(strategy, errorStrategy, () =>
@@ -686,7 +683,7 @@ namespace Consumer.Services.V20.Geral
                 // are not included in this cleanup.
                 var regs = this.Options.Unit.FilaMensagem.Select(w) ?? new List<CALVONO.Consumer.Data.Entities.FILAMENSAGEM>();
 
-                var strategy = new Common.RetryPattern.FixedStrategy(maxAttempts: 2, delayBetweenAttempts: TimeSpan.FromSeconds(5));
+                var strategy = new Common.RetryPattern.FixedStrategy(2, TimeSpan.FromSeconds(5));
                 var detection = this.CriarDeteccaoRetry();
                 var executor = new Common.RetryPattern.RetryExecutor(this.Logger);
 
@@ -743,7 +740,7 @@ namespace Consumer.Services.V20.Geral
         /// <param name="qtd">Se informado, soma ao número de retiradas (mínimo zero); se null, zera o número de retiradas.</param>
         private void AjustarRetirada(string id, int? qtd)
         {
-            var strategy = new Common.RetryPattern.FixedStrategy(maxAttempts: 2, delayBetweenAttempts: TimeSpan.FromSeconds(5));
+            var strategy = new Common.RetryPattern.FixedStrategy(2, TimeSpan.FromSeconds(5));
             var detection = this.CriarDeteccaoRetry();
 
             new Common.RetryPattern.RetryExecutor(this.Logger).Execute(strategy, detection, () =>
@@ -819,7 +816,7 @@ namespace Consumer.Services.V20.Geral
             IExecutionResponse resp;
             try
             {
-                var strategy = new Common.RetryPattern.FixedStrategy(maxAttempts: 2, delayBetweenAttempts: TimeSpan.FromSeconds(5));
+                var strategy = new Common.RetryPattern.FixedStrategy(2, TimeSpan.FromSeconds(5));
                 var detection = this.CriarDeteccaoRetry();
 
                 resp = new Common.RetryPattern.RetryExecutor(this.Logger).Execute(strategy, detection, () =>

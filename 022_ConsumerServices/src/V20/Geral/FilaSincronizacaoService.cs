@@ -6,7 +6,6 @@ using Consumer.CommonObjects.Responses;
 using Consumer.ServiceAbstractions.Services.Geral;
 using Consumer.ServiceAbstractions.Services.Geral.FilaSincronizacaoModels;
 using Consumer.Services.V20.Geral.Mappers;
-using Consumer.Services.V20.Sistema.Mappers;
 using Consumer.Utils.Extensions.Logging;
 using Consumer.Utils.Extensions.Responses;
 using Newtonsoft.Json;
@@ -14,12 +13,10 @@ using CALVONO.Common;
 using CALVONO.Common.Data.EF.Patterns.V2.Repositories;
 using CALVONO.Common.Extensions;
 using CALVONO.Consumer.Data.Entities;
-using CALVONO.Consumer.Data.EntityContext;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
-using static Options;
 
 namespace Consumer.Services.V20.Geral;
 
@@ -34,6 +31,9 @@ public class FilaSincronizacaoService : ServiceUnit, IFilaSincronizacaoService
     /// passes it as the attempt limit when picking the next message.
     /// </summary>
     private const int MAX_TENTATIVAS = 3;
+
+    private ServiceAbstractions.Services.IConsumerUnitOfWork Unit => Options.Unit;
+    private ServiceAbstractions.Services.IConsumerCmdUnitOfWork CmdUnit => Options.CmdUnit;
 
     public IExecutionResponse RegistrarInclusao<T>(int codigoOrigem, RegistroInclusao<T> registro)
     {
@@ -66,7 +66,7 @@ public class FilaSincronizacaoService : ServiceUnit, IFilaSincronizacaoService
             // Key is the type name plus source code, for example "Produto:42", and is handed to
             // the change detector with the current object.
             var key = $"{typeof(T).Name}:{codigoOrigem}";
-            var alteracoes = DetectorAlteracao.Gerar(registro.ObjetoAtual, key);
+            var alteracoes = DetectorAlteracao.Gerar(registro.ObjetoAtual);
 
             // No detected changes means nothing is queued, and the call still reports success.
             if (!alteracoes.Any())

@@ -54,14 +54,14 @@ namespace Consumer.Services.V20.Promocoes
             {
                 case PedidoOrigens.Desktop:
                     return r => r.PROMOCAO.DESKTOP == true;
-                case PedidoOrigens.TOTEM:
+                case PedidoOrigens.Totem:
                     return r => r.PROMOCAO.TOTEM == true;
                 case PedidoOrigens.ComandaMobile:
                     return r => r.PROMOCAO.COMANDAMOBILE == true;
                 case PedidoOrigens.CardapioDigital:
                     return r => r.PROMOCAO.CARDAPIODIGITAL == true;
-                case PedidoOrigens.WVP:
-                case PedidoOrigens.WV:
+                case PedidoOrigens.MeldaNiaAppSite:
+                case PedidoOrigens.MeldaNiaGratis:
                     return r => r.PROMOCAO.MELDANIA == true;
                 default:
                     return null;
@@ -349,7 +349,7 @@ namespace Consumer.Services.V20.Promocoes
         {
             try
             {
-                var codigos = Options.Unit.PromocaoAgenda.SelecionarConflitos(codPromocao, opcoes.DiaSemana, opcoes.HoraInicial, opcoes.horaFinal);
+                var codigos = Options.Unit.PromocaoAgenda.SelecionarConflitos(codPromocao, opcoes.DiaSemana, opcoes.HoraInicial, opcoes.HoraFinal);
 
                 if (!codigos.Any())
                     return new SingleResponse<bool>(false);

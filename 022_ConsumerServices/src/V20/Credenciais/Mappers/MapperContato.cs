@@ -4,7 +4,6 @@ using Consumer.ServiceAbstractions.Services.Credenciais.ContatoModels;
 using CALVONO.Common.Extensions;
 using CALVONO.Consumer.Data.Entities;
 using ContatoEntity = CALVONO.Consumer.Data.Entities.CONTATOS;
-using MonitorInfo = Consumer.ServiceAbstractions.Services.Credenciais.ContatoModels.MonitorInfo;
 
 namespace Consumer.Services.V20.Credenciais.Mappers
 {

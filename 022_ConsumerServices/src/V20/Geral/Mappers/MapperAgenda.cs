@@ -1,4 +1,3 @@
-using Consumer.Common.Extensions;
 using Consumer.ServiceAbstractions.Services.Geral.AgendaModels;
 using CALVONO.Consumer.Data.Entities;
 using System.Collections.Generic;

@@ -1,9 +1,7 @@
-using Consumer.Common.Extensions;
 using Consumer.CommonObjects;
 using Consumer.ServiceAbstractions.Services.Geral.EstacaoModels;
 using CALVONO.Common.Extensions;
 using CALVONO.Consumer.Data.Entities;
-using CALVONO.Consumer.Data.EntityContext;
 using System.Collections.Generic;
 
 namespace Consumer.Services.V20.Geral.Mappers

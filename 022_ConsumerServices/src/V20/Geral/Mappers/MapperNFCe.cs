@@ -17,5 +17,17 @@ namespace Consumer.Services.V20.Geral.Mappers
             retorno.EmitidaEm = source.DATAHORAEMISSAO;
             return retorno;
         }
+
+        /// <summary>
+        /// An NFC-e as checked by the XML export validation: model 65, its situation and issue time.
+        /// </summary>
+        public static NFInfoValidacaoXml MapInfoValidacaoXml(this NFCE source)
+        {
+            var retorno = source.MapObject<NFInfoValidacaoXml>();
+            retorno.ModeloDocumentoFiscal = (short)CALVONO.Common.Fiscal.ModelosDocFiscal.NFCe;
+            retorno.SituacaoNF = source.SITUACAONFCE ?? 0;
+            retorno.EmitidaEm = source.DATAHORAEMISSAO;
+            return retorno;
+        }
     }
 }

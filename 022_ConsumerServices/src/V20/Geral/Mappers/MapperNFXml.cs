@@ -1,4 +1,4 @@
-using Consumer.ServiceAbstractions.Services.Fiscal.FiscalModels;
+using Consumer.ServiceAbstractions.Services.Fiscal.NFXmlModels;
 using Consumer.ServiceAbstractions.Services.Fiscal.NFeNFCeModels;
 using CALVONO.Common.Extensions;
 using CALVONO.Consumer.Data.Entities;
@@ -14,6 +14,11 @@ namespace Consumer.Services.V20.Geral.Mappers
         public static NFXml MapNFXml(this NFXML source)
         {
             return source.MapObject<NFXml>();
+        }
+
+        public static NFXmlInfo MapNFXmlInfo(this NFXML source)
+        {
+            return source.MapObject<NFXmlInfo>();
         }
     }
 }

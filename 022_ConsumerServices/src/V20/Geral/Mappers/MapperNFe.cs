@@ -17,5 +17,17 @@ namespace Consumer.Services.V20.Geral.Mappers
             retorno.EmitidaEm = source.DATAHORAEMISSAO;
             return retorno;
         }
+
+        /// <summary>
+        /// An NF-e as checked by the XML export validation: model 55, its situation and issue time.
+        /// </summary>
+        public static NFInfoValidacaoXml MapInfoValidacaoXml(this NFE source)
+        {
+            var retorno = source.MapObject<NFInfoValidacaoXml>();
+            retorno.ModeloDocumentoFiscal = (short)CALVONO.Common.Fiscal.ModelosDocFiscal.NFe;
+            retorno.SituacaoNF = source.CODIGOSITUACAO;
+            retorno.EmitidaEm = source.DATAHORAEMISSAO;
+            return retorno;
+        }
     }
 }
