@@ -22,6 +22,9 @@ using ComandaApp.Application.Services.Tables;
 using ComandaApp.Application.Services.Users;
 using ComandaApp.Domain.Security.Permission;
 using ComandaApp.Application.UseCases.Authentication;
+using ComandaApp.Application.UseCases.Cache;
+using ComandaApp.Domain.Services.Cache;
+using ComandaApp.Domain.Services.Cache.Interfaces;
 using ComandaApp.Application.UseCases.CashRegister.Close;
 using ComandaApp.Application.UseCases.CashRegister.Current;
 using ComandaApp.Application.UseCases.CashRegister.Movements;
@@ -111,6 +114,9 @@ namespace ComandaApp.Application
             // service in its constructor, or the container will reject the scope or keep a stale
             // instance.
             services.AddSingleton<ILogDirectoryResolver, LogDirectoryResolver>();
+            // One cache for the whole API: CacheService keeps its own key list beside IMemoryCache.
+            services.AddMemoryCache();
+            services.AddSingleton<ICacheService, CacheService>();
             services.AddScoped<ICashRegisterService, CashRegisterService>();
             services.AddScoped<ICategoryService, CategoryService>();
             services.AddScoped<IProductService, ProductService>();
@@ -174,6 +180,7 @@ namespace ComandaApp.Application
             services.AddScoped<IGetConsumptionFormsStatusUseCase, GetConsumptionFormsStatusUseCase>();
             services.AddScoped<IReprintConsumptionFormsPrintTextUseCase, ReprintConsumptionFormsPrintTextUseCase>();
             services.AddScoped<IGetFiscalActiveUseCase, GetFiscalActiveUseCase>();
+            services.AddScoped<ClearCacheUseCase>();
             services.AddScoped<ICreateCustomerUseCase, CreateCustomerUseCase>();
             services.AddScoped<ISearchCustomerUseCase, SearchCustomerUseCase>();
             services.AddScoped<ICreatePaymentUseCase, CreatePaymentUseCase>();

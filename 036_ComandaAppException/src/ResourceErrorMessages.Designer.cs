@@ -1178,7 +1178,7 @@ namespace ComandaApp.Exception {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to O pedido foi parcialmente processado. Itens que requerem atenção adicional: {0}. Itens processados com sucesso: {1}. {2}.
+        ///   Looks up a localized string similar to O pedido foi parcialmente processado. Itens processados com sucesso: {0}. Itens que requerem atenção adicional: {1}..
         /// </summary>
         public static string ORDER_PARTIAL_PROCESSING {
             get {

@@ -85,7 +85,8 @@ public sealed class ApiFactory : WebApplicationFactory<ComandaApp.Api.Program>
     protected override void Dispose(bool disposing)
     {
         base.Dispose(disposing);
-        FbConnection.ClearAllPools();
+        using (var connection = new FbConnection(ConnectionString))
+            FbConnection.ClearPool(connection);
         File.Delete(new FbConnectionStringBuilder(ConnectionString).Database);
     }
 }

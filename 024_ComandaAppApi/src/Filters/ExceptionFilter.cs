@@ -31,7 +31,7 @@ public class ExceptionFilter : IExceptionFilter
     public void OnException(ExceptionContext context)
     {
         // Log assíncrono em background para não impactar performance
-        _ = Task.Run(async () => await LogSystemError(context));
+        _ = LogSystemError(context);
 
         // Order matters: specific types are matched before ArgumentException, so subclasses like
         // ArgumentNullException still land in the 400 branch unless a more specific case precedes

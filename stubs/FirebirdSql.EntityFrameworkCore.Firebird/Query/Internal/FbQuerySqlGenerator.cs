@@ -1,9 +1,11 @@
 // Stands in for FirebirdSql.EntityFrameworkCore.Firebird's query SQL generator: Firebird 3 SQL
 // (FROM RDB$DATABASE for table-less selects, OFFSET/FETCH, || concatenation, MOD, typed
-// parameters where Firebird cannot infer their type).
+// parameters where Firebird cannot infer their type, "= 1" after a SMALLINT bool column standing as
+// a condition).
 using System.Linq.Expressions;
 using Microsoft.EntityFrameworkCore.Query;
 using Microsoft.EntityFrameworkCore.Query.SqlExpressions;
+using FirebirdSql.EntityFrameworkCore.Firebird.Storage.Internal;
 
 namespace FirebirdSql.EntityFrameworkCore.Firebird.Query.Internal;
 
@@ -15,6 +17,9 @@ public class FbQuerySqlGeneratorFactory(QuerySqlGeneratorDependencies dependenci
 public class FbQuerySqlGenerator(QuerySqlGeneratorDependencies dependencies) : QuerySqlGenerator(dependencies)
 {
     private bool _castParameters;
+    // Set while a value is written (select list, operands, arguments, orderings); otherwise an
+    // expression stands as a condition (WHERE, ON, AND/OR/NOT).
+    private bool _inValue;
 
     protected override void GeneratePseudoFromClause() => Sql.AppendLine().Append("FROM RDB$DATABASE");
 
@@ -44,6 +49,10 @@ public class FbQuerySqlGenerator(QuerySqlGeneratorDependencies dependencies) : Q
             : base.GetOperator(binaryExpression);
 
     protected override Expression VisitSqlBinary(SqlBinaryExpression sqlBinaryExpression)
+        => InContext(sqlBinaryExpression.OperatorType is not (ExpressionType.AndAlso or ExpressionType.OrElse),
+            () => VisitOperands(sqlBinaryExpression));
+
+    private Expression VisitOperands(SqlBinaryExpression sqlBinaryExpression)
     {
         if (sqlBinaryExpression.OperatorType == ExpressionType.Modulo)
         {
@@ -58,15 +67,36 @@ public class FbQuerySqlGenerator(QuerySqlGeneratorDependencies dependencies) : Q
     }
 
     protected override Expression VisitProjection(ProjectionExpression projectionExpression)
-        => WithTypedParameters(() => base.VisitProjection(projectionExpression));
+        => InContext(true, () => WithTypedParameters(() => base.VisitProjection(projectionExpression)));
 
     protected override Expression VisitSqlFunction(SqlFunctionExpression sqlFunctionExpression)
-        => WithTypedParameters(() => base.VisitSqlFunction(sqlFunctionExpression));
+        => InContext(true, () => WithTypedParameters(() => base.VisitSqlFunction(sqlFunctionExpression)));
 
     protected override Expression VisitCase(CaseExpression caseExpression)
-        => WithTypedParameters(() => base.VisitCase(caseExpression));
+        => InContext(true, () => WithTypedParameters(() => base.VisitCase(caseExpression)));
+
+    protected override Expression VisitOrdering(OrderingExpression orderingExpression)
+        => InContext(true, () => base.VisitOrdering(orderingExpression));
+
+    protected override void GenerateIn(InExpression inExpression, bool negated)
+        => InContext(true, () => { base.GenerateIn(inExpression, negated); return inExpression; });
+
+    protected override void GenerateLike(LikeExpression likeExpression, bool negated)
+        => InContext(true, () => { base.GenerateLike(likeExpression, negated); return likeExpression; });
+
+    // The schema keeps bool properties as SMALLINT 0/1, which Firebird takes as a value only.
+    protected override Expression VisitColumn(ColumnExpression columnExpression)
+    {
+        base.VisitColumn(columnExpression);
+        if (!_inValue && columnExpression.TypeMapping is FbSmallIntBoolTypeMapping) Sql.Append(" = 1");
+        return columnExpression;
+    }
 
     protected override Expression VisitSqlUnary(SqlUnaryExpression sqlUnaryExpression)
+        => InContext(sqlUnaryExpression.OperatorType != ExpressionType.Not || sqlUnaryExpression.Type != typeof(bool),
+            () => VisitTypedUnary(sqlUnaryExpression));
+
+    private Expression VisitTypedUnary(SqlUnaryExpression sqlUnaryExpression)
     {
         if (sqlUnaryExpression.OperatorType is ExpressionType.Equal or ExpressionType.NotEqual
             && sqlUnaryExpression.Operand is SqlParameterExpression)
@@ -92,10 +122,21 @@ public class FbQuerySqlGenerator(QuerySqlGeneratorDependencies dependencies) : Q
     {
         // A nested select starts a fresh context: its comparisons type their own parameters.
         var cast = _castParameters;
+        var value = _inValue;
         _castParameters = false;
+        _inValue = false;
         var result = base.VisitSelect(selectExpression);
         _castParameters = cast;
+        _inValue = value;
         return result;
+    }
+
+    private Expression InContext(bool inValue, Func<Expression> visit)
+    {
+        var value = _inValue;
+        _inValue = inValue;
+        try { return visit(); }
+        finally { _inValue = value; }
     }
 
     private Expression WithTypedParameters(Func<Expression> visit)

@@ -1,5 +1,6 @@
 // Stands in for FirebirdSql.EntityFrameworkCore.Firebird's type mapping source: CLR types to
-// Firebird 3 column types (char goes through EF Core's char-to-string converter to CHAR(1)).
+// Firebird 3 column types (char goes through EF Core's char-to-string converter to CHAR(1); bool
+// properties are SMALLINT 0/1 columns).
 using System.Data;
 using Microsoft.EntityFrameworkCore.Storage;
 
@@ -11,6 +12,7 @@ public class FbTypeMappingSource(TypeMappingSourceDependencies dependencies, Rel
     private const int DefaultVarcharSize = 8191;
 
     private static readonly FbBoolTypeMapping Bool = new();
+    private static readonly FbSmallIntBoolTypeMapping SmallIntBool = new();
     private static readonly ShortTypeMapping SmallInt = new("SMALLINT", DbType.Int16);
     private static readonly IntTypeMapping Integer = new("INTEGER", DbType.Int32);
     private static readonly LongTypeMapping BigInt = new("BIGINT", DbType.Int64);
@@ -37,6 +39,13 @@ public class FbTypeMappingSource(TypeMappingSourceDependencies dependencies, Rel
         ["FLOAT"] = Float, ["DOUBLE PRECISION"] = Double, ["TIMESTAMP"] = Timestamp, ["DATE"] = Date, ["TIME"] = Time,
         ["BLOB SUB_TYPE BINARY"] = Blob, ["BLOB SUB_TYPE TEXT"] = Text, ["BLOB"] = Blob,
     };
+
+    // A bool property is a SMALLINT 0/1 column (schema convention); bool expressions keep BOOLEAN.
+    public override CoreTypeMapping? FindMapping(Microsoft.EntityFrameworkCore.Metadata.IProperty property)
+        => (Nullable.GetUnderlyingType(property.ClrType) ?? property.ClrType) == typeof(bool)
+           && property.GetValueConverter() == null
+            ? SmallIntBool
+            : base.FindMapping(property);
 
     protected override RelationalTypeMapping? FindMapping(in RelationalTypeMappingInfo mappingInfo)
     {

@@ -1,5 +1,5 @@
 // Stands in for FirebirdSql.EntityFrameworkCore.Firebird's type mappings whose SQL literals differ
-// from EF Core's defaults: TRUE/FALSE booleans, TIMESTAMP/TIME literals.
+// from EF Core's defaults: TRUE/FALSE booleans, 0/1 bool columns, TIMESTAMP/TIME literals.
 using System.Data;
 using Microsoft.EntityFrameworkCore.Storage;
 
@@ -11,6 +11,17 @@ public class FbBoolTypeMapping : BoolTypeMapping
     protected FbBoolTypeMapping(RelationalTypeMappingParameters parameters) : base(parameters) { }
     protected override RelationalTypeMapping Clone(RelationalTypeMappingParameters parameters) => new FbBoolTypeMapping(parameters);
     protected override string GenerateNonNullSqlLiteral(object value) => (bool)value ? "TRUE" : "FALSE";
+}
+
+// bool properties are SMALLINT 0/1 columns, as the schema keeps them (bool expressions stay BOOLEAN).
+public class FbSmallIntBoolTypeMapping : BoolTypeMapping
+{
+    public FbSmallIntBoolTypeMapping() : base(new RelationalTypeMappingParameters(
+        new CoreTypeMappingParameters(typeof(bool), new Microsoft.EntityFrameworkCore.Storage.ValueConversion.BoolToZeroOneConverter<short>()),
+        "SMALLINT", dbType: System.Data.DbType.Int16)) { }
+    protected FbSmallIntBoolTypeMapping(RelationalTypeMappingParameters parameters) : base(parameters) { }
+    protected override RelationalTypeMapping Clone(RelationalTypeMappingParameters parameters) => new FbSmallIntBoolTypeMapping(parameters);
+    protected override string GenerateNonNullSqlLiteral(object value) => Convert.ToBoolean(value) ? "1" : "0";
 }
 
 public class FbDateTimeTypeMapping : DateTimeTypeMapping

@@ -494,8 +494,8 @@ namespace ComandaApp.Application.Services.Orders.CreateAndInsert.Helpers
                 item.FreeObservation,
                 user,
                 calculation,
-                productTotalValue,
-                finalTotalValue,
+                complementTotalValue,
+                childTotalValue,
                 (int)itemType,
                 serverDateTime);
 
