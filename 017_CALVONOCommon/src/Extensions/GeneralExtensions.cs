@@ -24,65 +24,8 @@ namespace CALVONO.Common.Extensions
                 return default(TDest);
 
             var dest = new TDest();
-            var origens = source.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance)
-                .Where(p => p.CanRead && p.GetIndexParameters().Length == 0)
-                .GroupBy(p => p.Name, StringComparer.OrdinalIgnoreCase)
-                .ToDictionary(g => g.Key, g => g.First(), StringComparer.OrdinalIgnoreCase);
-
-            foreach (var alvo in typeof(TDest).GetProperties(BindingFlags.Public | BindingFlags.Instance))
-            {
-                if (!alvo.CanWrite || alvo.GetIndexParameters().Length > 0 || !origens.TryGetValue(alvo.Name, out var origem))
-                    continue;
-
-                if (TryConverter(origem.GetValue(source), alvo.PropertyType, out var valor))
-                    alvo.SetValue(dest, valor);
-            }
-
+            source.CopyPropertiesTo(dest);
             return dest;
-        }
-
-        private static bool TryConverter(object valor, Type destino, out object resultado)
-        {
-            resultado = null;
-            var tipoBase = Nullable.GetUnderlyingType(destino) ?? destino;
-
-            if (valor == null)
-                return !destino.IsValueType || Nullable.GetUnderlyingType(destino) != null;
-
-            if (destino.IsInstanceOfType(valor))
-            {
-                resultado = valor;
-                return true;
-            }
-
-            try
-            {
-                if (tipoBase.IsEnum)
-                {
-                    if (valor is string s)
-                    {
-                        resultado = Enum.Parse(tipoBase, s, true);
-                        return true;
-                    }
-                    if (valor.GetType().IsPrimitive || valor.GetType().IsEnum)
-                    {
-                        resultado = Enum.ToObject(tipoBase, Convert.ToInt64(valor));
-                        return true;
-                    }
-                    return false;
-                }
-
-                if (valor is IConvertible && typeof(IConvertible).IsAssignableFrom(tipoBase) && tipoBase != typeof(string) && !(valor is string))
-                {
-                    resultado = Convert.ChangeType(valor, tipoBase);
-                    return true;
-                }
-            }
-            catch (Exception ex) when (ex is InvalidCastException || ex is FormatException || ex is OverflowException || ex is ArgumentException)
-            {
-            }
-
-            return false;
         }
     }
 }
