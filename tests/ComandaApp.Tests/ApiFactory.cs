@@ -1,9 +1,8 @@
-using FirebirdSql.Data.FirebirdClient;
-using FirebirdSql.Data.Isql;
 using System.Net.Http.Headers;
 using System.Net.Http.Json;
 using System.Text.Json;
 using ComandaApp.Infrastructure.Security;
+using Tests.Shared;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
 
@@ -15,34 +14,9 @@ namespace ComandaApp.Tests;
 /// </summary>
 public sealed class ApiFactory : WebApplicationFactory<ComandaApp.Api.Program>
 {
-    public string ConnectionString { get; }
+    private readonly TestDatabase _database = new("comanda-test");
 
-    public ApiFactory()
-    {
-        var root = AppContext.BaseDirectory;
-        while (!File.Exists(Path.Combine(root, "database", "schema.sql")))
-            root = Path.GetDirectoryName(root) ?? throw new InvalidOperationException("database/schema.sql not found");
-
-        var password = Environment.GetEnvironmentVariable("ISC_PASSWORD")
-            ?? File.ReadLines("/etc/firebird/3.0/SYSDBA.password")
-                .Select(l => l.Trim())
-                .First(l => l.StartsWith("ISC_PASSWORD="))["ISC_PASSWORD=".Length..].Trim('"');
-        var file = Path.Combine(Path.GetTempPath(), $"comanda-test-{Guid.NewGuid():N}.fdb");
-        ConnectionString = new FbConnectionStringBuilder
-        {
-            DataSource = "localhost", Database = file, UserID = "SYSDBA", Password = password, Charset = "UTF8"
-        }.ToString();
-
-        FbConnection.CreateDatabase(ConnectionString, 16384, false, true);
-        var script = new FbScript(File.ReadAllText(Path.Combine(root, "database", "schema.sql")));
-        script.UnknownStatement += (_, e) => e.Ignore = true;
-        script.Parse();
-        using var connection = new FbConnection(ConnectionString);
-        connection.Open();
-        var batch = new FbBatchExecution(connection);
-        batch.AppendSqlStatements(script);
-        batch.Execute();
-    }
+    public string ConnectionString => _database.ConnectionString;
 
     protected override void ConfigureWebHost(IWebHostBuilder builder)
     {
@@ -50,15 +24,7 @@ public sealed class ApiFactory : WebApplicationFactory<ComandaApp.Api.Program>
     }
 
     /// <summary>Runs one statement with positional parameters (@p0, @p1, …) and returns the first column.</summary>
-    public object? Sql(string sql, params object?[] values)
-    {
-        using var connection = new FbConnection(ConnectionString);
-        connection.Open();
-        using var command = new FbCommand(sql, connection);
-        for (var i = 0; i < values.Length; i++)
-            command.Parameters.AddWithValue($"@p{i}", values[i] ?? DBNull.Value);
-        return command.ExecuteScalar();
-    }
+    public object? Sql(string sql, params object?[] values) => _database.Sql(sql, values!);
 
     /// <summary>Inserts a user (with its contact) as the POS would and returns its id.</summary>
     public int AddUser(string login, string password, string type)
@@ -85,8 +51,6 @@ public sealed class ApiFactory : WebApplicationFactory<ComandaApp.Api.Program>
     protected override void Dispose(bool disposing)
     {
         base.Dispose(disposing);
-        using (var connection = new FbConnection(ConnectionString))
-            FbConnection.ClearPool(connection);
-        File.Delete(new FbConnectionStringBuilder(ConnectionString).Database);
+        _database.Dispose();
     }
 }
