@@ -15,6 +15,7 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Threading.Tasks;
 using Xunit;
+using Tests.Shared;
 
 namespace Consumer.Delivery.Tests
 {

@@ -11,6 +11,7 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Xunit;
+using Tests.Shared;
 
 namespace Consumer.Delivery.Tests
 {

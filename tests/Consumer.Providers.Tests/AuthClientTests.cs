@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using Consumer.Auth.Provider;
 using Consumer.Auth.Provider.Models.Auth;
 using Xunit;
+using Tests.Shared;
 
 namespace Consumer.Providers.Tests
 {

@@ -9,6 +9,7 @@ using MeldaNia.Provider.Models.Merchants;
 using MeldaNia.Provider.Models.Polling;
 using GetMerchantRequest = MeldaNia.Provider.Models.Merchants.GetMerchantRequest;
 using Xunit;
+using Tests.Shared;
 
 namespace Consumer.Providers.Tests
 {

@@ -10,6 +10,7 @@ using MetaCloud.Api.Models;
 using MetaCloud.Api.Models.Request;
 using MetaCloud.Api.Services;
 using Xunit;
+using Tests.Shared;
 
 namespace Consumer.Providers.Tests
 {

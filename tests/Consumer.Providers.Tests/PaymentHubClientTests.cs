@@ -6,6 +6,7 @@ using Consumer.PaymentHub.Provider;
 using Consumer.PaymentHub.Provider.Models;
 using Consumer.PaymentHub.Provider.Models.Requests;
 using Xunit;
+using Tests.Shared;
 
 namespace Consumer.Providers.Tests
 {

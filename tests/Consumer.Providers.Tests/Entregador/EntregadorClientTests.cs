@@ -6,6 +6,7 @@ using ApiClient.Abstractions.Entregador.Modelos.Restaurantes;
 using Consumer.CommonObjects;
 using EntregadorApi;
 using Xunit;
+using Tests.Shared;
 
 namespace Consumer.Providers.Tests.Entregador
 {

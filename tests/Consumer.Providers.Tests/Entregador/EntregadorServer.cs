@@ -6,6 +6,7 @@ using Consumer.CommonObjects;
 using Consumer.CommonObjects.Logging;
 using EntregadorApi;
 using Xunit;
+using Tests.Shared;
 
 namespace Consumer.Providers.Tests.Entregador
 {

@@ -1,6 +1,7 @@
 using System.Threading.Tasks;
 using EntregadorApi;
 using Xunit;
+using Tests.Shared;
 
 namespace Consumer.Providers.Tests.Entregador
 {

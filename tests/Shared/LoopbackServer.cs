@@ -4,15 +4,17 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Threading;
 using System.Net.Http;
 using System.Net.Sockets;
 using System.Text;
-using System.Threading;
 using System.Threading.Tasks;
 
-namespace Consumer.Delivery.Tests
+namespace Tests.Shared
 {
-    /// <summary>A request as the loopback server received it.</summary>
+    /// <summary>
+    /// A request as the loopback server received it.
+    /// </summary>
     public class RecordedRequest
     {
         public string Method { get; set; }
@@ -32,7 +34,8 @@ namespace Consumer.Delivery.Tests
     public sealed class LoopbackServer : IDisposable
     {
         private readonly HttpListener _listener = new HttpListener();
-        private readonly ConcurrentQueue<(int Status, string Body)> _replies = new ConcurrentQueue<(int, string)>();
+        private readonly ConcurrentQueue<Func<RecordedRequest, (int Status, string Body, string ContentType)>> _replies =
+            new ConcurrentQueue<Func<RecordedRequest, (int, string, string)>>();
         private readonly Task _loop;
 
         public List<RecordedRequest> Requests { get; } = new List<RecordedRequest>();
@@ -53,9 +56,15 @@ namespace Consumer.Delivery.Tests
             _loop = Task.Run(LoopAsync);
         }
 
-        public LoopbackServer Reply(int status, string body)
+        public LoopbackServer Reply(int status, string body, string contentType = "application/json")
         {
-            _replies.Enqueue((status, body));
+            _replies.Enqueue(_ => (status, body, contentType));
+            return this;
+        }
+
+        public LoopbackServer Reply(Func<RecordedRequest, (int Status, string Body, string ContentType)> reply)
+        {
+            _replies.Enqueue(reply);
             return this;
         }
 
@@ -82,29 +91,35 @@ namespace Consumer.Delivery.Tests
                 using (var reader = new StreamReader(req.InputStream, req.ContentEncoding ?? Encoding.UTF8))
                     body = reader.ReadToEnd();
 
-                lock (Requests)
-                    Requests.Add(new RecordedRequest
-                    {
-                        Method = req.HttpMethod,
-                        Path = req.Url.AbsolutePath,
-                        Query = req.Url.Query,
-                        Headers = req.Headers.AllKeys.ToDictionary(k => k, k => req.Headers[k], StringComparer.OrdinalIgnoreCase),
-                        ContentType = req.ContentType,
-                        Body = body
-                    });
+                var recorded = new RecordedRequest
+                {
+                    Method = req.HttpMethod,
+                    Path = req.Url.AbsolutePath,
+                    Query = req.Url.Query,
+                    Headers = req.Headers.AllKeys.ToDictionary(k => k, k => req.Headers[k], StringComparer.OrdinalIgnoreCase),
+                    ContentType = req.ContentType,
+                    Body = body
+                };
+                lock (Requests) Requests.Add(recorded);
 
-                var (status, text) = _replies.TryDequeue(out var reply) ? reply : (200, "{}");
+                var (status, text, type) = _replies.TryDequeue(out var reply) ? reply(recorded) : (200, "{}", "application/json");
                 try
                 {
                     var bytes = Encoding.UTF8.GetBytes(text ?? string.Empty);
                     ctx.Response.StatusCode = status;
-                    ctx.Response.ContentType = "application/json";
+                    if (type != null) ctx.Response.ContentType = type;
                     ctx.Response.ContentLength64 = bytes.Length;
                     ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
                     ctx.Response.Close();
                 }
                 catch (Exception) { }
             }
+        }
+
+        public void Dispose()
+        {
+            try { _listener.Stop(); _listener.Close(); } catch (Exception) { }
+            try { _loop.Wait(TimeSpan.FromSeconds(5)); } catch (Exception) { }
         }
 
         /// <summary>
@@ -124,12 +139,6 @@ namespace Consumer.Delivery.Tests
                 request.RequestUri = new UriBuilder(request.RequestUri) { Scheme = _target.Scheme, Host = _target.Host, Port = _target.Port }.Uri;
                 return base.SendAsync(request, cancellationToken);
             }
-        }
-
-        public void Dispose()
-        {
-            try { _listener.Stop(); _listener.Close(); } catch (Exception) { }
-            try { _loop.Wait(TimeSpan.FromSeconds(5)); } catch (Exception) { }
         }
     }
 }
