@@ -89,7 +89,7 @@ namespace CALVONO.Common
         /// Shallow copy of simple writable properties into a new T; other properties keep the
         /// constructor's values.
         /// </summary>
-        public static T ClonarPropriedadesSimples<T>(T objeto) where T : new()
+        public static T ClonarPropriedadesSimples<T>(this T objeto) where T : new()
         {
             T clone = new T();
 

@@ -26,6 +26,11 @@ namespace CALVONO.Common
         [Description("Entregar no endereço")]
         DELIVERY = DeliveryEntregarNoEndereco,
         [Description("Entregar no endereço")]
-        Entrega = DeliveryEntregarNoEndereco
+        Entrega = DeliveryEntregarNoEndereco,
+        // Other names the order services use for the same stored values.
+        [Description("Entregar no endereço")]
+        Delivery = DeliveryEntregarNoEndereco,
+        [Description("Retirar no local")]
+        RetiradaRestaurante = RetirarNoLocal
     }
 }

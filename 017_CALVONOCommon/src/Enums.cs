@@ -34,7 +34,13 @@ namespace CALVONO.Common
         [Description("Produto por Tamanho")]
         Personalizavel = ProdutoTamanho,
         [Description("Serviço")]
-        Secao = Servico
+        Secao = Servico,
+        [Description("Produto")]
+        Produto = ProdutoComum,
+        [Description("Produto por Tamanho")]
+        Especial = ProdutoTamanho,
+        [Description("Complemento")]
+        Bebida = Complemento
     }
 
     /// <summary>

@@ -65,6 +65,9 @@ namespace CALVONO.Common
             return Math.Round(valor, casas, MidpointRounding.AwayFromZero);
         }
 
+        /// <summary>Same rounding for a nullable value; null stays null.</summary>
+        public static decimal? ToDecimalRound(this decimal? valor, int casas) => valor?.ToDecimalRound(casas);
+
         public static double? ToDoubleOrNull(object valor) => Converter<double?>(valor, v => Convert.ToDouble(v), null);
 
         /// <summary>True when <paramref name="valor"/> lies between both bounds, inclusive.</summary>
@@ -236,7 +239,7 @@ namespace CALVONO.Common
 
         public static string SelecionarDigitosNumericos(string valor) => RetornaNumerosApenas(valor);
 
-        public static string RemoveDuplicateSpaces(string valor)
+        public static string RemoveDuplicateSpaces(this string valor)
         {
             return valor == null ? null : Regex.Replace(valor, @"\s{2,}", " ");
         }

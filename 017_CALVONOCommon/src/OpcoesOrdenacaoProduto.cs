@@ -15,6 +15,10 @@ namespace CALVONO.Common
         [Description("M")]
         Ordem = Manual,
         [Description("M")]
-        Categoria = Manual
+        Categoria = Manual,
+        [Description("A")]
+        DESCRICAO = Alfabetica,
+        [Description("M")]
+        ORDEM = Manual
     }
 }

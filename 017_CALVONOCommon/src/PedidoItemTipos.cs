@@ -9,6 +9,13 @@ namespace CALVONO.Common
         ProdutoTamanho = 5,
         ProdutoTamanhoPersonalizado = 6,
         ProdutoFracionado = 7,
-        Servico = 8
+        Servico = 8,
+        // Other names the order services use for the same stored values.
+        Tamanho = ProdutoTamanho,
+        TAMANHO = ProdutoTamanho,
+        TamanhoPersonalizado = ProdutoTamanhoPersonalizado,
+        Fracionado = ProdutoFracionado,
+        COMBO = Combo,
+        COMPLEMENTO = Complemento
     }
 }

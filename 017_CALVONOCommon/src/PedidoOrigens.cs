@@ -72,6 +72,21 @@ namespace CALVONO.Common
 
         // Another name the callers use for the same stored value.
         [Description("iFood")]
-        iFood = 4
+        iFood = 4,
+
+        // Other name the callers use: an order keyed in by hand at the PDV.
+        [Description("Desktop")]
+        Manual = Desktop,
+        // Other names the order services use for the same stored values.
+        [Description("iFood")]
+        IFood = Ifood,
+        [Description("Desktop")]
+        PDV = Desktop,
+        [Description("Desktop")]
+        Pdv = Desktop,
+        [Description("Comanda Mobile")]
+        MOBILE = ComandaMobile,
+        [Description("MeldaNia - App/Site")]
+        MeldaNia = MeldaNiaAppSite
     }
 }

@@ -19,6 +19,11 @@ namespace CALVONO.Common
         [Description("Finalizado - Fiado")]
         Fiado = FinalizadoFiado,
         [Description("Finalizado - Pago")]
-        Fechado = FinalizadoPago
+        Fechado = FinalizadoPago,
+        // Other names the order services use for the same stored values.
+        [Description("Excluído")]
+        Cancelado = Excluido,
+        [Description("Excluído")]
+        EXCLUIDO = Excluido
     }
 }

@@ -21,6 +21,13 @@ namespace CALVONO.Common
         [Description("Mesas/Comandas")]
         MesaComanda = MesasComandas,
         [Description("Delivery")]
-        Vendas = Delivery
+        Vendas = Delivery,
+        // Other names the order services use for the same stored values.
+        [Description("Delivery")]
+        DELIVERY = Delivery,
+        [Description("Mesas/Comandas")]
+        MesaOuComanda = MesasComandas,
+        [Description("Delivery")]
+        Venda = Delivery
     }
 }

@@ -47,6 +47,7 @@ using Consumer.Services.V20.Licenca;
 using Consumer.Services.V20.Credenciais;
 using CampanhaService = Consumer.Services.V20.Promocoes.CampanhaService;
 using TesteConexaoService = Consumer.Services.V20.Geral.TesteConexaoService;
+using Consumer.Services.Estoque;
 
 namespace Consumer.Services;
 

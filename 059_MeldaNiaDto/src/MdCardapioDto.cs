@@ -19,5 +19,16 @@ namespace MeldaNia.Dto
         public string Numero { get; set; }
         public string Cidade { get; set; }
         public string UF { get; set; }
+        public long Codigo { get; set; }
+        public int? MeldaniaVersao { get; set; }
+        public bool HabilitarChat { get; set; }
+        public bool? HabilitarPagamentoInternet { get; set; }
+        public MeioPagamentoOnline? MeioPagamentoOnline { get; set; }
+        public int? PaymentHubVersion { get; set; }
+        public string OneSignalAppId { get; set; }
+        public string OneSignalRestApiKey { get; set; }
+        public System.DateTime? DataUltimaPublicacao { get; set; }
+        /// <summary>Set when the menu was removed from the platform.</summary>
+        public System.DateTime? DataDelete { get; set; }
     }
 }

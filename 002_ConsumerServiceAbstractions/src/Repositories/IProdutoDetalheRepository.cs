@@ -50,5 +50,10 @@ namespace Consumer.ServiceAbstractions.Repositories
         /// Returns the category code of a detail record.
         /// </summary>
         int SelecionarCategoria(int codProdutoDetalhe);
+
+        /// <summary>
+        /// Lists the active details of a product.
+        /// </summary>
+        IEnumerable<PRODUTODETALHE> ListarPorProduto(int codProduto);
     }
 }

@@ -13,5 +13,10 @@ namespace Consumer.ServiceAbstractions.Repositories
         /// Listar todas as configuracoes personalizadas que possuem o tamanho ativo
         /// </summary>
         IEnumerable<PRODUTOPERSONALIZADO> ListarComTamanhoAtivo(bool somentePersonalizavel);
+
+        /// <summary>
+        /// Of the given codes, those not yet sent to the online catalogue.
+        /// </summary>
+        IEnumerable<int> SelecionarPendentesSincronizacao(IEnumerable<int> codigos);
     }
 }

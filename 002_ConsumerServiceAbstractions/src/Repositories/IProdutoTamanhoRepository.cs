@@ -16,5 +16,9 @@ namespace Consumer.ServiceAbstractions.Repositories
         /// <returns></returns>
         IEnumerable<PRODUTOTAMANHO> SelecionarTamanhosProduto(int codProduto);
 
+        /// <summary>
+        /// Of the given codes, those not yet sent to the online catalogue.
+        /// </summary>
+        IEnumerable<int> SelecionarPendentesSincronizacao(IEnumerable<int> codigos);
     }
 }

@@ -88,6 +88,7 @@ namespace Consumer.ServiceAbstractions.Services
         Services.Licenca.ILicencaService CriarLicencaService(IUnitOptions options = null);
         Services.Geral.ILogService CriarLogService(IUnitOptions options = null);
         Services.Geral.ILogGeralService CriarLogGeralService(IUnitOptions options = null);
+        Services.Geral.IFilaSincronizacaoService CriarFilaSincronizacaoService(IUnitOptions options = null);
         Services.Geral.IManutencaoBDService CriarManutencaoBDService(IUnitOptions options = null);
         Services.Geral.IMensagemService CriarMensagemService(IUnitOptions options = null);
         Services.Pedidos.IMeldaNiaService CriarMeldaNiaService(IUnitOptions options = null);

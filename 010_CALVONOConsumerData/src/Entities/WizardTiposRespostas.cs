@@ -14,5 +14,25 @@ namespace CALVONO.Consumer.Data.Entities
         Complemento = 2,
 
         NaoDefinido = 3,
+
+        // Kinds the question screens and services work out from the options.
+        Aleatoria = 4,
+
+        PizzaOuPratao = 5,
+
+        Bebida = 6,
+
+        Livre = 7,
+
+        Multipla = 8,
+
+        Ficha = 9,
+
+        Fracionada = 10,
+
+        // Names the order services use for the first three kinds.
+        PorObservacao = Observacao,
+        PorProdutoDetalhe = Produto,
+        PorComplemento = Complemento,
     }
 }

@@ -19,6 +19,15 @@ namespace CALVONO.Common.Extensions
             return self.GetInnerMostException()?.Message;
         }
 
+        /// <summary>Mensagens da exceção e de cada exceção interna, da externa para a interna; vazio para null.</summary>
+        public static System.Collections.Generic.List<string> Messages(this Exception self)
+        {
+            var mensagens = new System.Collections.Generic.List<string>();
+            for (var e = self; e != null; e = e.InnerException)
+                mensagens.Add(e.Message);
+            return mensagens;
+        }
+
         /// <summary>Tipo, mensagem e pilha da exceção e de cada exceção interna (null para null).</summary>
         public static string RetornaExcecaoDetalhadaComInner(this Exception self)
         {

@@ -15,6 +15,7 @@ namespace CALVONO.Common.Extensions
         public static long? ToInt64OrNull(this object self) => Helper.ToInt64OrNull(self);
 
         public static decimal? ToDecimalOrNull(this object self) => Helper.ToDecimalOrNull(self);
+        public static bool? ToBooleanOrNull(this object self) => Helper.ToBooleanOrNull(self);
 
         public static double? ToDoubleOrNull(this object self) => Helper.ToDoubleOrNull(self);
 

@@ -24,7 +24,9 @@ namespace CALVONO.Common.Fiscal
         [Description("Emissão normal")]
         Normal = 1,
         [Description("Contingência off-line")]
-        ContingenciaOffline = 9
+        ContingenciaOffline = 9,
+        [Description("Reemissão mantendo a numeração")]
+        Reemissao = 2
     }
 
     public enum TiposDocumentoDestinatario : short
@@ -32,7 +34,12 @@ namespace CALVONO.Common.Fiscal
         Nenhum = 0, // Identifica que o cliente não quer fornecer o CPF ou CNPJ para uma NFC-e (Não tem campo para isso)
         Cpf = 1,
         Cnpj = 2,
-        IdentificacaoEstrangeira = 3
+        IdentificacaoEstrangeira = 3,
+
+        // Other name the callers use: no document given.
+        NaoInformado = Nenhum,
+        CPF = Cpf,
+        CNPJ = Cnpj
     }
 
     /// <summary>
@@ -65,7 +72,11 @@ namespace CALVONO.Common.Fiscal
         [Description("RES")]
         Resolver,
         [Description("REENV")]
-        Reenviar
+        Reenviar,
+        [Description("")]
+        Nenhuma,
+        [Description("XML")]
+        FazerDownloadXML
     }
 
     /// <summary>

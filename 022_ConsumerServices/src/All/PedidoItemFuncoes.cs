@@ -20,7 +20,7 @@ namespace Consumer.Services.All
                 // Combo and TamanhoPersonalizado share one branch; a new type counts only if it is
                 // added here.
                 case PedidoItemTipos.Combo:
-                case PedidoItemTipos.TamanhoPersonalizado:
+                case PedidoItemTipos.ProdutoTamanhoPersonalizado:
 
                     retorno = true;
                     break;

@@ -3,7 +3,6 @@ using Consumer.CommonObjects.Responses;
 using Consumer.Common.Crypto;
 using Consumer.Common.Db;
 using Consumer.CommonObjects.Logging;
-using Consumer.ServiceAbstractions.Data.Sqlite;
 using Consumer.ServiceAbstractions.Services;
 using Consumer.ServiceAbstractions.Services.Auth;
 using Consumer.ServiceAbstractions.Services.Auth.AuthModels;
@@ -92,17 +91,17 @@ namespace Consumer.Services.Auth
 
       var configuracaoTextoService = SrvFactory.CriarConfiguracaoTextoService();
 
-      configuracaoTextoService.Salvar(ConfiguracoesTexto.AccessToken, string.Empty);
-      configuracaoTextoService.Salvar(ConfiguracoesTexto.RefreshToken, string.Empty);
+      configuracaoTextoService.Salvar(ConfiguracoesTexto.ConsumerAuthAccessToken, string.Empty);
+      configuracaoTextoService.Salvar(ConfiguracoesTexto.ConsumerAuthRefreshToken, string.Empty);
 
       // Tokens are cleared in every case, but the saved login is erased only when this is true.
       // Without a saved login there is no fallback to user and password.
       if (clearCredentials)
       {
-        configuracaoTextoService.Salvar(ConfiguracoesTexto.CredenciaisAutenticaoUsuario, string.Empty);
+        configuracaoTextoService.Salvar(ConfiguracoesTexto.ConsumerAuthCredentials, string.Empty);
 
         SrvFactory.CriarLogGeralService()
-          .Criar(ConfiguracoesTexto.CredenciaisAutenticaoUsuario.ToString(), description: description);
+          .Criar(ConfiguracoesTexto.ConsumerAuthCredentials.ToString(), descricao: description);
       }
     }
 
@@ -112,7 +111,7 @@ namespace Consumer.Services.Auth
       var value = CryptoUtility.Encrypt(json, senha: SENHA);
 
       var configuracaoTextoService = SrvFactory.CriarConfiguracaoTextoService();
-      configuracaoTextoService.Salvar(ConfiguracoesTexto.CredenciaisAutenticaoUsuario, value);
+      configuracaoTextoService.Salvar(ConfiguracoesTexto.ConsumerAuthCredentials, value);
     }
 
     /// <summary>
@@ -121,7 +120,7 @@ namespace Consumer.Services.Auth
     /// </summary>
     private ConsumerAuthSettings ReadCredentialsInternal()
     {
-      var json = GetConfigurationInternal(ConfiguracoesTexto.CredenciaisAutenticaoUsuario, decriptar: true);
+      var json = GetConfigurationInternal(ConfiguracoesTexto.ConsumerAuthCredentials, decriptar: true);
       if (json == null)
         return null;
 
@@ -172,8 +171,8 @@ namespace Consumer.Services.Auth
 
       var configuracaoTextoService = SrvFactory.CriarConfiguracaoTextoService();
 
-      configuracaoTextoService.Salvar(ConfiguracoesTexto.AccessToken, encryptedAccessToken);
-      configuracaoTextoService.Salvar(ConfiguracoesTexto.RefreshToken, encryptedRefreshToken);
+      configuracaoTextoService.Salvar(ConfiguracoesTexto.ConsumerAuthAccessToken, encryptedAccessToken);
+      configuracaoTextoService.Salvar(ConfiguracoesTexto.ConsumerAuthRefreshToken, encryptedRefreshToken);
     }
 
     private async Task<string> AuthByRefreshTokenInternalAsync(RefreshCredentialsRequest request)
@@ -271,7 +270,7 @@ namespace Consumer.Services.Auth
       catch (UnauthorizedAccessException uae)
       {
         Logger?.WriteException(uae);
-        var response = new SingleResponse<string>(UnauthorizedAccess: true, uae.Message)
+        var response = new SingleResponse<string>(false, uae.Message)
         {
           Exception = uae
         };
@@ -301,7 +300,7 @@ namespace Consumer.Services.Auth
       catch (UnauthorizedAccessException uae)
       {
         Logger?.WriteException(uae);
-        var response = new SingleResponse<string>(UnauthorizedAccess: true, uae.Message)
+        var response = new SingleResponse<string>(false, uae.Message)
         {
           Exception = uae
         };
@@ -331,7 +330,7 @@ namespace Consumer.Services.Auth
       catch (UnauthorizedAccessException uae)
       {
         Logger?.WriteException(uae);
-        var response = new SingleResponse<string>(UnauthorizedAccess: true, uae.Message)
+        var response = new SingleResponse<string>(false, uae.Message)
         {
           Exception = uae
         };
@@ -355,7 +354,7 @@ namespace Consumer.Services.Auth
       {
         // The refresh token is read without a validity check. A missing or expired one is sent as
         // is, and the server's refusal comes back as UnauthorizedAccess.
-        var refreshToken = GetConfigurationInternal(ConfiguracoesTexto.RefreshToken, decriptar: true);
+        var refreshToken = GetConfigurationInternal(ConfiguracoesTexto.ConsumerAuthRefreshToken, decriptar: true);
         var request = new RefreshCredentialsRequest(refreshToken);
         activeToken = await AuthByRefreshTokenInternalAsync(request);
 
@@ -364,7 +363,7 @@ namespace Consumer.Services.Auth
       catch (UnauthorizedAccessException uae)
       {
         Logger?.WriteException(uae);
-        var response = new SingleResponse<string>(UnauthorizedAccess: true, uae.Message)
+        var response = new SingleResponse<string>(false, uae.Message)
         {
           Exception = uae
       };
@@ -396,11 +395,11 @@ namespace Consumer.Services.Auth
           return new SingleResponse<string>(activeToken);
 
         // o token não esta na sessão, tenta obter da base de dados
-        activeToken = GetConfigurationInternal(ConfiguracoesTexto.AccessToken, decriptar: true);
+        activeToken = GetConfigurationInternal(ConfiguracoesTexto.ConsumerAuthAccessToken, decriptar: true);
         if (HasValidAuthAccessToken(activeToken))
           return new SingleResponse<string>(activeToken);
 
-        var refreshToken = GetConfigurationInternal(ConfiguracoesTexto.RefreshToken, decriptar: true);
+        var refreshToken = GetConfigurationInternal(ConfiguracoesTexto.ConsumerAuthRefreshToken, decriptar: true);
 
         // se o refreshtoken não existir ou não for valido, tenta acesso usando as informações de user e senha
         if (HasValidAuthRefreshToken(refreshToken))
@@ -432,7 +431,7 @@ namespace Consumer.Services.Auth
       catch (UnauthorizedAccessException uae)
       {
         Logger?.WriteException(uae);
-        var response = new SingleResponse<string>(UnauthorizedAccess: true, uae.Message)
+        var response = new SingleResponse<string>(false, uae.Message)
         {
           Exception = uae
         };

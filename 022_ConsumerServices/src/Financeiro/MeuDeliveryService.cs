@@ -597,7 +597,7 @@ namespace Consumer.Services.Financeiro
 
             // Proccessa tempo de entrega (soment para quem não é retirada por se tratar de uma ação que o cliente controla)
             var temposEntrega = pedidos
-                .Where(p => p.CodigoTipoEntrega == (short)EntregaTipos.Entregar
+                .Where(p => p.CodigoTipoEntrega == (short)EntregaTipos.DeliveryEntregarNoEndereco
                          && p.SaiuEntregaEm != null
                          && p.EntregueEm != null)
                 .Select(p => (p.EntregueEm.Value - p.SaiuEntregaEm.Value).TotalSeconds)
@@ -694,12 +694,12 @@ namespace Consumer.Services.Financeiro
 
             switch (ordenacao)
             {
-                case OrdenacaoProdutos.MaiorLucro:
+                case OrdenacaoProdutos.PorLucroAcumulado:
                     // Products with no cost are left out of the profit rankings, because their
                     // profit would equal their revenue.
                     resultado.TopProdutos = query.Where(p => p.PrecoCusto > 0).OrderByDescending(p => p.LucroLiquido).Take(quantidadeTop).ToList();
                     break;
-                case OrdenacaoProdutos.MaiorMargem:
+                case OrdenacaoProdutos.PorMargem:
                     resultado.TopProdutos = query.Where(p => p.PrecoCusto > 0).OrderByDescending(p => p.MargemLucro).Take(quantidadeTop).ToList();
                     break;
                 default:

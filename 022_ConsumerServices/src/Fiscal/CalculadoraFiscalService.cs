@@ -4,7 +4,6 @@ using Consumer.Core.Json;
 using Consumer.ServiceAbstractions.Services.Fiscal.FiscalModels;
 using Consumer.ServiceAbstractions.Services.Fiscal.NFComumModels;
 using Consumer.Services.Config;
-using Consumer.Services.Empresa;
 using Consumer.Services.Fiscal;
 using Consumer.Services.Geral;
 using Consumer.Services.Pedido;
@@ -15,13 +14,14 @@ using Consumer.Utils.Extensions.Responses;
 using CALVONO.Common;
 using CALVONO.Common.Extensions;
 using CALVONO.Common.Fiscal;
-using CALVONO.Consumer.Db.Firebird.EF.Models;
 using CALVONO.Consumer.Data.Entities;
 using System;
 using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
 using System.Text;
+using ElementoItemPedidoViewModel = Consumer.ServiceAbstractions.Services.Fiscal.NFComumModels.ElementoItemPedidoViewModel;
+using GrupoItemPedidoViewModel = Consumer.ServiceAbstractions.Services.Fiscal.NFComumModels.GrupoItemPedidoViewModel;
 
 namespace Consumer.Services.Fiscal
 {
@@ -57,7 +57,7 @@ namespace Consumer.Services.Fiscal
             IvaCalculado calc;
 
             // Obtem configurações de IVA (percentual) via ConfiguracaoService.
-            SingleResponse<IvaConfigModel> respConfig = srvConfiguracao.ObterConfiguracoesIva();
+            SingleResponse<Consumer.ServiceAbstractions.Services.Configuracoes.ConfiguracaoModels.IvaConfig> respConfig = srvConfiguracao.ObterConfiguracoesIva();
             // If the VAT configuration cannot be read, nothing is calculated or saved, and the
             // configuration error is passed on as this method's response.
             if (!respConfig.Success)
@@ -65,7 +65,7 @@ namespace Consumer.Services.Fiscal
                 return respConfig.ToSingleResponse<CalculoIvaItensInfo>();
             }
 
-            IvaConfigModel confIva = respConfig.Model;
+            Consumer.ServiceAbstractions.Services.Configuracoes.ConfiguracaoModels.IvaConfig confIva = respConfig.Model;
 
             foreach (ITENSPEDIDO item in itens)
             {
@@ -346,7 +346,7 @@ namespace Consumer.Services.Fiscal
                     case ModelosDocumentoFiscal.NFCe:
                         CalcularPisCofinsNfce(itens);
                         break;
-                    case ModelosDocumentoFiscal.SAT:
+                    case ModelosDocumentoFiscal.CFeSAT:
                     case ModelosDocumentoFiscal.NFeServ:
                         CalcularPisCofinsSat(itens);
                         break;

@@ -15,25 +15,15 @@ using Consumer.CommonObjects.Responses;
 using Consumer.CommonObjects.Logging;
 using Consumer.Utils.Extensions.Responses;
 using MelvoLix;
-using MelvoLix.NFe.Validations;
-using MelvoLix.NFe.Extensions;
-using MelvoLix.NFe.Utils;
 using NFe = MelvoLix.NFe;
 using Consumer.Utils.Extensions.Logging;
-using CALVONO.Common.ModelosAnotacao;
-using Consumer.Services.Repositories;
 using Consumer.Services.Financeiro;
 using static Consumer.Services.Financeiro.PagamentoService;
 using Consumer.Core.Json;
-using Consumer.Services.Fiscal.Geradores.ParametrosRegista;
-using Consumer.Services.Fiscal.Regista.DTO;
-using GrupoRastro = MelvoLix.NFe.GrupoRastro;
 using Consumer.Common.Idiomas;
 using MelvoLix.Commom.NFeNFCe;
 using MelvoLix.Commom;
 using System.Diagnostics;
-using Consumer.Db.Firebird.EF.Helpers;
-using Consumer.Services.Fiscal.NFCe.Geradores;
 using Consumer.ServiceAbstractions.Services.Fiscal;
 using CYSAREX.Componente.Fiscal;
 using Newtonsoft.Json;
@@ -66,7 +56,7 @@ namespace Consumer.Services.Fiscal
         /// later blocks read earlier ones. Id_A03 and cDV_B23 are left as 0 here and are computed
         /// later.
         /// </summary>
-        private NFe.ConteudoEmissao CriarConteudo(long codNFInfo, IEnvioParam param)
+        private MelvoLix.NFe.ConteudoEmissao CriarConteudo(long codNFInfo, IEnvioParam param)
         {
             var nfInfoRepository = new NFInfoRepository(Db);
             Logger?.WriteInfo($"Início - NFInfo {codNFInfo}");
@@ -80,7 +70,7 @@ namespace Consumer.Services.Fiscal
             // match.
             var dataAgora = System.DateTimeOffset.Now;
 
-            NFe.ConteudoEmissao conteudo = new NFe.ConteudoEmissao()
+            MelvoLix.NFe.ConteudoEmissao conteudo = new MelvoLix.NFe.ConteudoEmissao()
             {
                 Reenvio = false,
                 ModeloFiscal = param.ModeloFiscal,
@@ -144,25 +134,25 @@ namespace Consumer.Services.Fiscal
 
             conteudo.dhEmi_B09 = dataAgora;
             conteudo.dhSaiEnt_B10 = dataAgora;
-            conteudo.tpNF_B11 = (NFe.TiposOperacaoES)nfinfo.B11_TPNF;
-            conteudo.idDest_B11a = (NFe.IdentificadoresLocalDestinoOperacao)nfinfo.B11A_IDDEST;
+            conteudo.tpNF_B11 = (MelvoLix.NFe.TiposOperacao)nfinfo.B11_TPNF;
+            conteudo.idDest_B11a = (MelvoLix.NFe.IdentificadoresLocalDestinoOperacao)nfinfo.B11A_IDDEST;
             conteudo.cMunFG_B12 = nfinfo.B12_CMUNFG;
 
 
             // Model 65 prints the electronic NFC-e DANFE. Every other model prints the normal
             // portrait layout.
             if (conteudo.mod_B06 == 65)
-                conteudo.tpImp_B21 = NFe.FormatosImpressaoDanfe.DanfeNfceEletronica;
+                conteudo.tpImp_B21 = MelvoLix.NFe.FormatosImpressaoDanfe.DanfeNfceEletronica;
             else
-                conteudo.tpImp_B21 = NFe.FormatosImpressaoDanfe.DanfeNormalRetrato;
+                conteudo.tpImp_B21 = MelvoLix.NFe.FormatosImpressaoDanfe.DanfeNormalRetrato;
 
 
             conteudo.tpEmis_B22 = (int)param.TipoEmissao;
             conteudo.cDV_B23 = 0; // será recalculado
             conteudo.tpAmb_B24 = (TiposAmbiente)nfinfo.B24_TPAMB;
 
-            conteudo.finNFe_B25 = (NFe.FinalidadesEmissao)nfinfo.B25_FINNFE;
-            conteudo.indFinal_B25a = (NFe.IndicadoresOperacaoConsumidor)nfinfo.B25A_INDFINAL;
+            conteudo.finNFe_B25 = (MelvoLix.NFe.FinalidadesEmissao)nfinfo.B25_FINNFE;
+            conteudo.indFinal_B25a = (MelvoLix.NFe.IndicadoresOperacaoConsumidor)nfinfo.B25A_INDFINAL;
             conteudo.indPres_B25b = (IndicadoresPresenca)nfinfo.B25B_INDPRES;
             conteudo.indIntermed_B25c = (MelvoLix.Commom.NFeNFCe.IndicadoresIntermediacao)nfinfo.B25C_INDINTERMED;
 
@@ -220,12 +210,12 @@ namespace Consumer.Services.Fiscal
             return conteudo;
         }
 
-        private void PreencherDocumentoReferenciado(NFe.ConteudoEmissao conteudo)
+        private void PreencherDocumentoReferenciado(MelvoLix.NFe.ConteudoEmissao conteudo)
         {
             Logger?.WriteInfo($"Início - NFInfo {conteudo.CodigoNFInfo}");
             foreach (var referencia in Db.NFREFERENCIA.Where(r => r.CODNFINFO == conteudo.CodigoNFInfo).OrderBy(r => r.CODIGO).ToList())
             {
-                var cDocRef = new NFe.ConteudoEmissaoDocReferenciado()
+                var cDocRef = new MelvoLix.NFe.ConteudoEmissaoDocReferenciado()
                 {
                     BA02_refNFe = referencia.BA02_REFNFE
                 };
@@ -233,7 +223,7 @@ namespace Consumer.Services.Fiscal
             }
         }
 
-        private void PreencherDadosEmitente(NFe.ConteudoEmissao conteudo)
+        private void PreencherDadosEmitente(MelvoLix.NFe.ConteudoEmissao conteudo)
         {
             Logger?.WriteInfo($"Início - NFInfo {conteudo.CodigoNFInfo}");
             var response = srvNf.SelecionarDadosEmitente();
@@ -244,7 +234,7 @@ namespace Consumer.Services.Fiscal
             conteudo.BlocoC = response.Model;
         }
 
-        private void PreencherDadosIdentificacaoDestinatario(NFe.ConteudoEmissao conteudo)
+        private void PreencherDadosIdentificacaoDestinatario(MelvoLix.NFe.ConteudoEmissao conteudo)
         {
             Logger?.WriteInfo($"Início - NFInfo {conteudo.CodigoNFInfo}");
             // Recipient rows are keyed by the NFInfo code itself, so at most the first match is
@@ -262,7 +252,7 @@ namespace Consumer.Services.Fiscal
 
             conteudo.BlocoE = new NFeBlocoEDestinatario()
             {
-                TipoDocumentoDestinatario = TiposDocumentoDestinatario.SemDocumento,
+                TipoDocumentoDestinatario = TiposDocumentoDestinatario.Nenhum,
                 CodigoContato = nfinfodest.CODCONTATO,
                 CNPJ_E02 = nfinfodest.E02_CNPJ,
                 CPF_E03 = nfinfodest.E03_CPF,
@@ -297,20 +287,20 @@ namespace Consumer.Services.Fiscal
             // all three are empty the type stays SemDocumento, and validation reports the
             // recipient as invalid.
             if (!string.IsNullOrEmpty(conteudo.BlocoE.CNPJ_E02))
-                conteudo.BlocoE.TipoDocumentoDestinatario = TiposDocumentoDestinatario.CNPJ;
+                conteudo.BlocoE.TipoDocumentoDestinatario = TiposDocumentoDestinatario.Cnpj;
             else if (!string.IsNullOrEmpty(conteudo.BlocoE.CPF_E03))
-                conteudo.BlocoE.TipoDocumentoDestinatario = TiposDocumentoDestinatario.CPF;
+                conteudo.BlocoE.TipoDocumentoDestinatario = TiposDocumentoDestinatario.Cpf;
             else if (!string.IsNullOrEmpty(conteudo.BlocoE.idEstrangeiro_E03a))
-                conteudo.BlocoE.TipoDocumentoDestinatario = TiposDocumentoDestinatario.IdDocEstrangeiro;
+                conteudo.BlocoE.TipoDocumentoDestinatario = TiposDocumentoDestinatario.IdentificacaoEstrangeira;
         }
 
-        private void PreencherDetalhamentoProdutos(NFe.ConteudoEmissao conteudo)
+        private void PreencherDetalhamentoProdutos(MelvoLix.NFe.ConteudoEmissao conteudo)
         {
             string descprod = "";
             string ean = null;
             string cst = "";
 
-            NFe.ConteudoEmissaoItem cItem;
+            MelvoLix.NFe.ConteudoEmissaoItem cItem;
             CALVONO.Consumer.Data.Entities.PRODUTOS produtos = null;
             CALVONO.Consumer.Data.Entities.PRODUTODETALHE produtosdetalhe = null;
 
@@ -337,7 +327,7 @@ namespace Consumer.Services.Fiscal
 
                 ean = ObterCodigoBarras(conteudo.ModeloFiscal, produtosdetalhe.CODIGOBARRA);
 
-                cItem = new NFe.ConteudoEmissaoItem()
+                cItem = new MelvoLix.NFe.ConteudoEmissaoItem()
                 {
                     nItem_H02 = item.H02_NITEM,
                     cProd_I02 = item.I02_CPROD,
@@ -491,7 +481,7 @@ namespace Consumer.Services.Fiscal
             }
         }
 
-        private void PreencherDadosTotalizacao(NFe.ConteudoEmissao conteudo, CALVONO.Consumer.Data.Entities.NFINFO nfinfo)
+        private void PreencherDadosTotalizacao(MelvoLix.NFe.ConteudoEmissao conteudo, CALVONO.Consumer.Data.Entities.NFINFO nfinfo)
         {
             Logger?.WriteInfo($"Início - NFInfo {conteudo.CodigoNFInfo}");
             // Optional totals default to 0 when null. vProd, vNF and vNFTot are copied as stored.
@@ -534,14 +524,14 @@ namespace Consumer.Services.Fiscal
             conteudo.vNFTot_W60 = nfinfo.W60_VNFTOT;
         }
 
-        private void PreencherDadosTransporte(NFe.ConteudoEmissao conteudo)
+        private void PreencherDadosTransporte(MelvoLix.NFe.ConteudoEmissao conteudo)
         {
             Logger?.WriteInfo($"Início - NFInfo {conteudo.CodigoNFInfo}");
-            conteudo.modFrete_X02 = NFe.ModalidadesFrete.SemOcorrenciaTransporte;
+            conteudo.modFrete_X02 = MelvoLix.NFe.ModalidadesFrete.SemOcorrenciaTransporte;
 
             // Except for in-person operations, the carrier group is filled with the emitter's own
             // data. The freight mode always stays "no transport".
-            if (conteudo.indPres_B25b != IndicadoresPresenca.OperacaoPresencialNaloce)
+            if (conteudo.indPres_B25b != IndicadoresPresenca.OperacaoPresencial)
             {
                 // preenche a X03 com os dados do emitente
                 conteudo.CNPJ_X04 = conteudo.BlocoC.CNPJ_C02;
@@ -553,15 +543,15 @@ namespace Consumer.Services.Fiscal
             }
         }
 
-        private void PreencherPagamentos(NFe.ConteudoEmissao conteudo)
+        private void PreencherPagamentos(MelvoLix.NFe.ConteudoEmissao conteudo)
         {
-            NFe.ConteudoEmissaoPagamento cPag = null;
+            MelvoLix.NFe.ConteudoEmissaoPagamento cPag = null;
 
             PagamentoService srvPagamento = new PagamentoService(Logger, Db);
             Logger?.WriteInfo($"Início - NFInfo {conteudo.CodigoNFInfo}");
             foreach (var pagamento in Db.NFPAGAMENTO.Where(r => r.CODNFINFO == conteudo.CodigoNFInfo).OrderBy(r => r.CODIGO).ToList())
             {
-                cPag = new NFe.ConteudoEmissaoPagamento()
+                cPag = new MelvoLix.NFe.ConteudoEmissaoPagamento()
                 {
                     indPag_YA01b = pagamento.YA01B_INDPAG,
                     tPag_YA02 = pagamento.YA02_TPAG,
@@ -585,7 +575,7 @@ namespace Consumer.Services.Fiscal
             }
         }
 
-        private void PreencherDadosIntermediador(NFe.ConteudoEmissao conteudo)
+        private void PreencherDadosIntermediador(MelvoLix.NFe.ConteudoEmissao conteudo)
         {
             Logger?.WriteInfo($"Início - NFInfo {conteudo.CodigoNFInfo}");
             // Intermediary rows are keyed by the NFInfo code. When there is none, BlocoYB is null
@@ -609,7 +599,7 @@ namespace Consumer.Services.Fiscal
         /// <summary>
         /// Preenche o bloco ZD (responsável técnico)
         /// </summary>
-        private void PreencherDadosResponsavelTecnico(NFe.ConteudoEmissao conteudo)
+        private void PreencherDadosResponsavelTecnico(MelvoLix.NFe.ConteudoEmissao conteudo)
         {
             Logger?.WriteInfo($"Início - NFInfo {conteudo.CodigoNFInfo}");
             conteudo.AdicionarResponsavelTecnico = false;
@@ -659,11 +649,11 @@ namespace Consumer.Services.Fiscal
         /// replaced with that manufacturer's data. Any other environment, or a parameter of another
         /// type, leaves the configured values in place.
         /// </summary>
-        private void PreencherDadosSat(NFe.ConteudoEmissao conteudo, IEnvioParam param)
+        private void PreencherDadosSat(MelvoLix.NFe.ConteudoEmissao conteudo, IEnvioParam param)
         {
             Logger?.WriteInfo($"Início - NFInfo {conteudo.CodigoNFInfo}");
 
-            conteudo.Sat = new NFe.ConteudoEmissaoSat()
+            conteudo.Sat = new MelvoLix.NFe.ConteudoEmissaoSat()
             {
                 A03_versaoDadosEnt = configNfce.VERSAOSAT1.VERSAO,
                 B11_CNPJ = "11222333000181",
@@ -750,7 +740,7 @@ namespace Consumer.Services.Fiscal
         /// <summary>
         /// Rotina de validação pré-envio da nota
         /// </summary>
-        public ExecutionResponse ValidarConteudoGerado(NFe.ConteudoEmissao conteudo)
+        public ExecutionResponse ValidarConteudoGerado(MelvoLix.NFe.ConteudoEmissao conteudo)
         {
             ExecutionResponse response;
             List<string> mensagens = new List<string>();
@@ -800,7 +790,7 @@ namespace Consumer.Services.Fiscal
             else
             {
                 // Valida o tipo de documento do destinatário
-                if (conteudo.BlocoE.TipoDocumentoDestinatario == TiposDocumentoDestinatario.SemDocumento)
+                if (conteudo.BlocoE.TipoDocumentoDestinatario == TiposDocumentoDestinatario.Nenhum)
                 {
                     mensagens.Add("Tipo de documento do destinatário inválido. Verifique o cadastro do cliente.");
                 }
@@ -827,7 +817,7 @@ namespace Consumer.Services.Fiscal
         /// thrown: response errors keep their original response, rule errors keep their message,
         /// and anything else gets a generic message.
         /// </summary>
-        public SingleResponse<NFe.ConteudoEmissao> GerarConteudoEnvio(long codNFInfo, IEnvioParam param)
+        public SingleResponse<MelvoLix.NFe.ConteudoEmissao> GerarConteudoEnvio(long codNFInfo, IEnvioParam param)
         {
             SingleResponse<MelvoLix.NFe.ConteudoEmissao> response;
             try
@@ -837,12 +827,12 @@ namespace Consumer.Services.Fiscal
                 // pre-send checks are made.
                 conteudo.AutoValidar().ThrowWhenFalse();
                 ValidarConteudoGerado(conteudo).ThrowWhenFalse();                
-                response = new SingleResponse<NFe.ConteudoEmissao>(conteudo);
+                response = new SingleResponse<MelvoLix.NFe.ConteudoEmissao>(conteudo);
             }
             catch (ResponseException ex)
             {
                 Logger?.WriteResponse(ex.Response);
-                response = ex.Response.ToSingleResponse<NFe.ConteudoEmissao>();
+                response = ex.Response.ToSingleResponse<MelvoLix.NFe.ConteudoEmissao>();
             }
             catch (RuleValidationException ex)
             {

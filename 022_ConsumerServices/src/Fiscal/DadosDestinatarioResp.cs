@@ -1,5 +1,6 @@
 using Consumer.Services.Fiscal.Info.Modelos;
 using MelvoLix.Commom.NFeNFCe;
+using Consumer.ServiceAbstractions.Services.Fiscal.FiscalModels;
 
 namespace Consumer.Services.Fiscal
 {
@@ -9,6 +10,6 @@ namespace Consumer.Services.Fiscal
         /// <summary>
         /// The presence indicator defaults to in-person when the caller does not set it.
         /// </summary>
-        public IndicadoresPresenca Indicador { get; set; } = IndicadoresPresenca.Operacao_Presencial;
+        public IndicadoresPresenca Indicador { get; set; } = IndicadoresPresenca.OperacaoPresencial;
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Text.RegularExpressions;
 
 using CALVONO.Common;
+using CALVONO.Common.Extensions;
 using CALVONO.Consumer.Data.Entities;
 
 namespace Consumer.Services.Fiscal;

@@ -2,7 +2,9 @@ using CALVONO.Consumer.Data.Entities;
 using CALVONO.Common.Extensions;
 using CALVONO.Common.Fiscal;
 using CALVONO.Common;
+using Consumer.Services.Cliente;
 using MelvoLix.Commom;
+using NFeNFCe = MelvoLix.Commom.NFeNFCe;
 using Consumer.CommonObjects.Logging;
 using Consumer.Common.Db;
 using Consumer.Services.Fiscal.Info.Modelos;
@@ -15,10 +17,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.IO;
 using Consumer.ServiceAbstractions.Services.Configuracoes.ConfiguracaoModels;
-using Consumer.CommonObjects.Services;
 using Consumer.Services.V20;
 using System.Net;
-using Consumer.Services.Cliente;
 using CALVONO.Consumer.Data.Context;
 using System;
 using Consumer.Services.Config;
@@ -66,12 +66,12 @@ namespace Consumer.Services.Fiscal
             List<KeyValuePair<short, string>> list = new List<KeyValuePair<short, string>>();
             if (this.configNfce.UTILIZANFE == 1)
             {
-                KeyValuePair<short, string> item2 = new KeyValuePair<short, string>(0, EnumHelper.GetDescription<ModelosDocumentoFiscal>(ModelosDocumentoFiscal.NFE) + " (Nota Grande)");
+                KeyValuePair<short, string> item2 = new KeyValuePair<short, string>(0, EnumHelper.GetDescription<ModelosDocumentoFiscal>(ModelosDocumentoFiscal.NFe) + " (Nota Grande)");
                 list.Add(item2);
             }
             if (this.configNfce.UTILIZANFCE == 1)
             {
-                KeyValuePair<short, string> item2 = new KeyValuePair<short, string>(1, EnumHelper.GetDescription<ModelosDocumentoFiscal>(ModelosDocumentoFiscal.NFCE) + " (Cupom)");
+                KeyValuePair<short, string> item2 = new KeyValuePair<short, string>(1, EnumHelper.GetDescription<ModelosDocumentoFiscal>(ModelosDocumentoFiscal.NFCe) + " (Cupom)");
                 list.Add(item2);
             }
             return list;
@@ -208,7 +208,7 @@ namespace Consumer.Services.Fiscal
                 // code ends in the generic catch below.
                 this.Db.RefreshEntity<PEDIDOS>(pedidos);
                 DadosDestinatarioResp dadosDest = new DadosDestinatarioResp();
-                dadosDest.Indicador = (entregaDomicilio ? NFeNFCe.IndicadoresPresenca.NFCeEntregaDomicilio : NFeNFCe.IndicadoresPresenca.NFCeOperacaoPresencial);
+                dadosDest.Indicador = (entregaDomicilio ? NFeNFCe.IndicadoresPresenca.NFCeEntregaDomicilio : NFeNFCe.IndicadoresPresenca.OperacaoPresencial);
                 NFeInfoDestinatario destinatario = new NFeInfoDestinatario();
                 destinatario.CodContato = pedidos.CODIGOCONTATOCLIENTE;
                 // Value 9 is the non-contributor indicator. NFC-e always sends it here, whatever
@@ -218,7 +218,7 @@ namespace Consumer.Services.Fiscal
                 // filled in.
                 if (!pedidos.NUMERODOCUMENTODESTINATARIO.EhValido(2) || !pedidos.TIPODOCUMENTODESTINATARIO.HasValue)
                 {
-                    response = new SingleResponse<DadosDestinatarioResp>(isError: true, "Número ou tipo de documento do destinatário inválido!")
+                    response = new SingleResponse<DadosDestinatarioResp>(true, "Número ou tipo de documento do destinatário inválido!")
                     {
                         Model = dadosDest
                     };
@@ -228,13 +228,13 @@ namespace Consumer.Services.Fiscal
                 // error.
                 switch ((TiposDocumentoDestinatario)pedidos.TIPODOCUMENTODESTINATARIO.Value)
                 {
-                    case TiposDocumentoDestinatario.CNPJ:
+                    case TiposDocumentoDestinatario.Cnpj:
                         destinatario.E02_CNPJ = pedidos.NUMERODOCUMENTODESTINATARIO.RetornarCnpjCpfSemMascara();
                         break;
-                    case TiposDocumentoDestinatario.CPF:
+                    case TiposDocumentoDestinatario.Cpf:
                         destinatario.E03_CPF = pedidos.NUMERODOCUMENTODESTINATARIO.SelecionarDigitosNumericos();
                         break;
-                    case TiposDocumentoDestinatario.Estrangeiro:
+                    case TiposDocumentoDestinatario.IdentificacaoEstrangeira:
                         destinatario.E03a_idEstrangeiro = pedidos.NUMERODOCUMENTODESTINATARIO;
                         break;
                 }
@@ -305,7 +305,7 @@ namespace Consumer.Services.Fiscal
                 if (validaErro != null)
                 {
                     dadosDest.Destinatario = destinatario;
-                    response = new SingleResponse<DadosDestinatarioResp>(isError: true, validaErro)
+                    response = new SingleResponse<DadosDestinatarioResp>(true, validaErro)
                     {
                         Model = dadosDest
                     };
@@ -416,7 +416,7 @@ namespace Consumer.Services.Fiscal
         {
             DadosDestinatarioResp dadosDest = new DadosDestinatarioResp
             {
-                Indicador = NFeNFCe.IndicadoresPresenca.NFCeOperacaoPresencial
+                Indicador = NFeNFCe.IndicadoresPresenca.OperacaoPresencial
             };
             NFeInfoDestinatario destinatario = new NFeInfoDestinatario();
             string nomeCliente = null;
@@ -441,7 +441,7 @@ namespace Consumer.Services.Fiscal
                     ieCliente = IndicadoresIEDestinatario.NaoContribuinte;
                 }
             }
-            else if (docCliente.TipoDocumento == TiposDocumentoDestinatario.CPF)
+            else if (docCliente.TipoDocumento == TiposDocumentoDestinatario.Cpf)
             {
                 ieCliente = IndicadoresIEDestinatario.NaoContribuinte;
             }
@@ -459,13 +459,13 @@ namespace Consumer.Services.Fiscal
             destinatario.E17_IE = null;
             // This returns with isError false and no model. Callers must not treat a non-error
             // response as carrying recipient data.
-            if (docCliente.TipoDocumento == TiposDocumentoDestinatario.NaoDefinido)
+            if (docCliente.TipoDocumento == TiposDocumentoDestinatario.Nenhum)
             {
-                return new SingleResponse<DadosDestinatarioResp>(isError: false, "Tipo de documento do destinatário não definido");
+                return new SingleResponse<DadosDestinatarioResp>(false, "Tipo de documento do destinatário não definido");
             }
             switch (docCliente.TipoDocumento)
             {
-                case TiposDocumentoDestinatario.CPF:
+                case TiposDocumentoDestinatario.Cpf:
                     destinatario.E03_CPF = docCliente.Cpf;
                     if (ieCliente == IndicadoresIEDestinatario.Contribuinte)
                     {
@@ -474,14 +474,14 @@ namespace Consumer.Services.Fiscal
                         destinatario.E17_IE = docCliente.Rg.SelecionarDigitosNumericos().LadoEsquerdo(14).Trim();
                     }
                     break;
-                case TiposDocumentoDestinatario.CNPJ:
+                case TiposDocumentoDestinatario.Cnpj:
                     destinatario.E02_CNPJ = docCliente.Cnpj;
                     if (ieCliente == IndicadoresIEDestinatario.Contribuinte)
                     {
                         destinatario.E17_IE = docCliente.IE.SelecionarDigitosNumericos().LadoEsquerdo(14).Trim();
                     }
                     break;
-                case TiposDocumentoDestinatario.Estrangeiro:
+                case TiposDocumentoDestinatario.IdentificacaoEstrangeira:
                     destinatario.E03a_idEstrangeiro = docCliente.Estrangeiro;
                     break;
             }
@@ -568,13 +568,13 @@ namespace Consumer.Services.Fiscal
                 dest.TipoDocumentoDestinatario = (TiposDocumentoDestinatario)pedidos.TIPODOCUMENTODESTINATARIO.Value;
                 switch (dest.TipoDocumentoDestinatario)
                 {
-                    case TiposDocumentoDestinatario.CNPJ:
+                    case TiposDocumentoDestinatario.Cnpj:
                         dest.NumeroDocumentoDestinatario = pedidos.NUMERODOCUMENTODESTINATARIO.RetornarCnpjCpfSemMascara();
                         break;
-                    case TiposDocumentoDestinatario.CPF:
+                    case TiposDocumentoDestinatario.Cpf:
                         dest.NumeroDocumentoDestinatario = pedidos.NUMERODOCUMENTODESTINATARIO.SelecionarDigitosNumericos();
                         break;
-                    case TiposDocumentoDestinatario.Estrangeiro:
+                    case TiposDocumentoDestinatario.IdentificacaoEstrangeira:
                         dest.NumeroDocumentoDestinatario = pedidos.NUMERODOCUMENTODESTINATARIO;
                         break;
                 }
@@ -669,7 +669,7 @@ namespace Consumer.Services.Fiscal
                 this.Logger?.WriteError(tex);
                 // Unexpected errors come back with isError false and the innermost exception
                 // message.
-                response = new SingleResponse<DadosDestinatarioViewModel>(isError: false, "Ocorreu um erro ao selecionar os dados do destinatário: " + tex.GetInnerMostExceptionMessage());
+                response = new SingleResponse<DadosDestinatarioViewModel>(false, "Ocorreu um erro ao selecionar os dados do destinatário: " + tex.GetInnerMostExceptionMessage());
             }
             if (response == null)
             {

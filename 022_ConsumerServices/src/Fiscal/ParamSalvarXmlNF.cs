@@ -1,4 +1,3 @@
-using CALVONO.Consumer.Data.Common.Entities;
 using Consumer.ServiceAbstractions.Services.Fiscal.NFXmlModels;
 
 namespace Consumer.Services.Fiscal

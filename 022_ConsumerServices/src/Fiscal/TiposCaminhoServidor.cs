@@ -6,6 +6,8 @@ namespace Consumer.Services.Fiscal
         /// Fisico is 0, the default.
         /// </summary>
         Fisico,
-        Compartilhado
+        Compartilhado,
+        // Other names the callers use.
+        Local = Fisico, Web = Compartilhado, Remoto = Compartilhado, Rede = Compartilhado
     }
 }

@@ -7,6 +7,7 @@ namespace Consumer.Services.Fiscal
         /// </summary>
         Abre,
         Consulta,
-        Exporta
+        Exporta,
+        Cancelamento
     }
 }

@@ -5,11 +5,11 @@ using System.Linq;
 using Consumer.CommonObjects.Logging;
 using Consumer.CommonObjects.Responses;
 using Consumer.Resources.Services;
-using Consumer.Services.Cliente;
 using Consumer.Services.Pedido;
 using Consumer.Services.V20.Produtos;
 using Consumer.Utils.Extensions.Logging;
 using CALVONO.Common;
+using Consumer.Services.Cliente;
 using CALVONO.Common.Extensions;
 using CALVONO.Common.Fiscal;
 using CALVONO.Consumer.Data.Context;
@@ -479,8 +479,8 @@ namespace Consumer.Services.Fiscal
             // Only SAT and MFE need the application signature and the SAT version.
             switch ((ModelosDocumentoFiscal)configNfce.MODELODOCUMENTOFISCAL)
             {
-                case ModelosDocumentoFiscal.SAT:
-                case ModelosDocumentoFiscal.MFE:
+                case ModelosDocumentoFiscal.CFeSAT:
+                case ModelosDocumentoFiscal.MFeSAT:
                     if (!Helper.EhValido(configNfce.ASSINATURAAPLICATIVO, 1))
                     {
                         itemMensagem = new ValidacaoItem("Configurações da Nota Fiscal", "Assinatura do Aplicativo inválida");
@@ -498,8 +498,8 @@ namespace Consumer.Services.Fiscal
             // Card-acquirer data is required only for NFC-e and SAT. MFE is absent from this list.
             switch ((ModelosDocumentoFiscal)configNfce.MODELODOCUMENTOFISCAL)
             {
-                case ModelosDocumentoFiscal.NFCE:
-                case ModelosDocumentoFiscal.SAT:
+                case ModelosDocumentoFiscal.NFCe:
+                case ModelosDocumentoFiscal.CFeSAT:
 
                     if (!configNfce.CREDENCIADORACARTAO.HasValue)
                     {
@@ -547,7 +547,7 @@ namespace Consumer.Services.Fiscal
 
             // Address and identity fields are required for NFC-e, or when NF-e use is enabled.
             // CNPJ and IE are always checked.
-            if (modelo == ModelosDocumentoFiscal.NFCE || Helper.ToBoolean(configNfce.UTILIZANFE))
+            if (modelo == ModelosDocumentoFiscal.NFCe || Helper.ToBoolean(configNfce.UTILIZANFE))
             {
 
                 if (!Helper.EhValido(config.RAZAOSOCIAL, 2))
@@ -769,7 +769,7 @@ namespace Consumer.Services.Fiscal
                     ClienteService clienteService = new ClienteService(Logger, this.Db);
                     var documento = clienteService.ObterDocumentoCliente(pedido.CODIGOCONTATOCLIENTE.Value);
 
-                    if (documento.TipoDocumento == TiposDocumentoDestinatario.NaoIdentificado)
+                    if (documento.TipoDocumento == TiposDocumentoDestinatario.Nenhum)
                         mensagens.Add("Tipo de documento do cliente " + cliente?.NOME + " inválido! Por favor, verifique se os documentos e endereço do cliente estão preenchidos corretamente!");
                 }
 
@@ -954,7 +954,7 @@ namespace Consumer.Services.Fiscal
 
                 // The recipient document is required only when emitting an NF-e. NFC-e and the
                 // other models skip it.
-                if (modeloDoc == ModelosDocumentoFiscal.NFE)
+                if (modeloDoc == ModelosDocumentoFiscal.NFe)
                 {
                     resultado = ValidarDestinatario(ped);
 

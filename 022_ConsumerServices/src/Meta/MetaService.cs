@@ -6,7 +6,6 @@ namespace Consumer.Services.Meta
     using Consumer.ServiceAbstractions.Services;
     using Consumer.ServiceAbstractions.Services.Meta;
     using Consumer.ServiceAbstractions.Services.Meta.MetaModels;
-    using Consumer.Db.Firebird.Db;
     using System;
     using Consumer.ServiceAbstractions.Services.Configuracoes.ConfiguracaoTextoModels;
     using Consumer.Common.Crypto;
@@ -59,18 +58,18 @@ namespace Consumer.Services.Meta
             var metaPhoneNumberId = CryptoUtility.Encrypt(metaConfigurations.PhoneNumberId, SENHA);
 
             var configuracaoTextoService = SrvFactory.CriarConfiguracaoTextoService();
-            configuracaoTextoService.Salvar(ConfiguracoesTexto.Meta_Waba_ID, metaWabaId);
-            configuracaoTextoService.Salvar(ConfiguracoesTexto.Meta_Access_Token, metaAccessToken);
-            configuracaoTextoService.Salvar(ConfiguracoesTexto.Meta_Phone_Number_ID, metaPhoneNumberId);
+            configuracaoTextoService.Salvar(ConfiguracoesTexto.MetaWabaId, metaWabaId);
+            configuracaoTextoService.Salvar(ConfiguracoesTexto.MetaAccessToken, metaAccessToken);
+            configuracaoTextoService.Salvar(ConfiguracoesTexto.MetaPhoneNumberId, metaPhoneNumberId);
         }
 
         private MetaConfigurations ReadConfigurationsInternal()
         {
             return new MetaConfigurations
             {
-                AccessToken = GetConfigurationInternal(ConfiguracoesTexto.Meta_Access_Token, true),
-                WabaId = GetConfigurationInternal(ConfiguracoesTexto.Meta_Waba_ID, true),
-                PhoneNumberId = GetConfigurationInternal(ConfiguracoesTexto.Meta_Phone_Number_ID, true),
+                AccessToken = GetConfigurationInternal(ConfiguracoesTexto.MetaAccessToken, true),
+                WabaId = GetConfigurationInternal(ConfiguracoesTexto.MetaWabaId, true),
+                PhoneNumberId = GetConfigurationInternal(ConfiguracoesTexto.MetaPhoneNumberId, true),
             };
         }
 

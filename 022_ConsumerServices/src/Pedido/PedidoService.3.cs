@@ -5,73 +5,20 @@ using System;
 using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
-using Consumer.ApplicationProviders.Produto;
-using Consumer.ApplicationProviders.Produto.Models;
-using Consumer.ApplicationProviders.Payment.Models;
-using CALVONO.Consumer.Objects.Abstractions.ApplicationProviders.Payment.Models;
 using CALVONO.Common;
 using Consumer.ServiceAbstractions;
 using CALVONO.Consumer.Data;
-using Consumer.ServiceAbstractions.Services.Delivery.DeliveryModels;
-using Consumer.ServiceAbstractions.Services.Mesa;
-using Consumer.ServiceAbstractions.Services.Combos.ComboModels;
-using Consumer.ServiceAbstractions.Services.Composicao;
-using Consumer.ServiceAbstractions.Services.Composicao.ComposicaoModels;
-using FluentValidation;
 using CALVONO.Common.Fiscal;
 using DeliveryIntegration.Service.Keeta;
-using DeliveryIntegration.Service.Ifood;
-using Consumer.Services.Keeta;
 using Consumer.ServiceAbstractions.Services.Promocoes.PromocaoModels;
 using Consumer.CommonObjects.Responses;
-using Consumer.Common.Validation.Pedido;
-using Consumer.ServiceAbstractions.Services.Pedido;
-using Consumer.CommonObjects.Exceptions;
-using CALVONO.Consumer.Objects.Modelo;
-using Consumer.Resources.UI;
-using CALVONO.Consumer.Objects.Models.Venda;
-using Consumer.CommonObjects.Extensions;
-using CALVONO.Consumer.Objects.Modelo.Venda;
-using CALVONO.Consumer.Objects.Modelo.Usuario;
-using Consumer.Common.Helpers;
 using Consumer.CommonObjects.Logging;
-using Consumer.ServiceSharedInterfaces.UsuarioPedidoSessao;
-using Consumer.ServiceAbstractions.Services.Numerador;
-using Consumer.ServiceAbstractions.Services.Empresa;
-using CALVONO.Consumer.Objects.Types;
 using Consumer.Resources.Services;
 using System.Data.SqlClient;
 using System.Dynamic;
-using Consumer.Common.Helpers.ContentMessages.Pedido;
-using Consumer.Common.Configuration.Localization.BuildMessage;
-using Consumer.ApplicationProviders.ApplicationConfig;
-using Consumer.ServiceAbstractions.Services.Fidelidade;
-using CALVONO.Consumer.Objects.Common;
 using Consumer.PaymentHub.Provider;
-using CALVONO.Consumer.Objects.Models;
-using DeliveryIntegration.Domain.Lifecycles;
-using Consumer.PaymentHub.Provider.PaymentStrategy.Sitef;
-using Consumer.Providers.Application.Interfaces;
-using CALVONO.Common.Types;
-using Consumer.CommonObjects.Constant;
-using Consumer.PaymentHub.Provider.ProvidersAdapter.Shared.Models;
-using Consumer.ApplicationProviders.PaymentProcessorService;
-using Consumer.PaymentHub.Provider.ProvidersAdapter.Shared.Interfaces;
-using Consumer.ServiceAbstractions.Services.ProdutoComplemento.ProdutoModels.Search;
-using Consumer.CommonObjects.SharedModels.PocketConsumer;
-using Consumer.CommonObjects.Resources.Fidelidade;
 using Consumer.ServiceAbstractions.Services.Promocoes;
-using Consumer.ServiceAbstractions.Services.Produto.ProdutoModels;
-using CALVONO.Common.Fiscal.Nfce;
-using DeliveryIntegration.Facade.Interfaces.Use_Cases.Generic;
-using DeliveryIntegration.Facade.Interfaces.Use_Cases.Cancel;
-using Consumer.ServiceSharedInterfaces.TEF;
-using DeliveryIntegration.Facade.Interfaces.Use_Cases.ChangeStatus;
-using CALVONO.Common.Helpers;
-using CALVONO.Consumer.Data.Context.CustomSchemas;
-using Excessao = Consumer.ApplicationProviders.Produto.Models.Excessao;
 using Consumer.Utils.Extensions.Logging;
-using CALVONO.Common.Fiscal.NumeroControle;
 
 namespace Consumer.Services.Pedido
 {
@@ -99,7 +46,7 @@ namespace Consumer.Services.Pedido
                 // EntregaDomicilio is set only for home delivery and otherwise keeps its default.
                 if (pedido.DELIVERY != null)
                 {
-                    if (pedido.DELIVERY.CODIGOTIPOENTREGA == (int)CALVONO.Common.Enums.TipoEntrega.EntregaDomicilio)
+                    if (pedido.DELIVERY.CODIGOTIPOENTREGA == (int)CALVONO.Common.EntregaTipos.DeliveryEntregarNoEndereco)
                         identificacaoNota.EntregaDomicilio = true;
                 }
 

@@ -1,39 +1,11 @@
-using Consumer.CommonObjects.Extensions;
-using Consumer.CommonObjects.FiscalNote.Enns;
-using Consumer.CommonObjects.Options;
-using Consumer.CommonObjects.Requests;
 using Consumer.CommonObjects.Responses;
-using Consumer.CommonObjects.Tables;
-using Consumer.Core.Interfaces.Vale_Refeicao;
-using Consumer.Db.Firebird.EF.Factories;
-using Consumer.Logs.Observability.Contracts;
-using Consumer.Logs.Observability.Enums;
-using Consumer.PaymentHub.Provider.Utils;
-using Consumer.Services.DominoPay;
-using Consumer.Services.Estoque;
-using Consumer.Services.FireBase;
 using Consumer.Services.Fiscal;
-using Consumer.Services.Franquias;
-using Consumer.Services.Localizacao;
-using Consumer.Services.Mesa;
-using Consumer.Services.Perifericos;
-using Consumer.Services.PromocaoService;
-using Consumer.Services.Recargas;
-using Consumer.Services.Request;
-using Consumer.Services.Request.Impressora;
-using Consumer.Services.Request.NFCe;
-using Consumer.Services.Request.PagamentoHub;
-using Consumer.Services.Request.Pedido;
-using Consumer.Services.Request.Zeladoria;
-using Consumer.Services.Response;
-using Consumer.Services.Response.XmlNotaFiscalPaulista;
 using Consumer.Services.TaxaEntrega;
 using Consumer.Utils.Extensions;
 using Microsoft.VisualBasic;
 using CALVONO.Common;
-using CALVONO.Consumer.Data.District;
+using CALVONO.Common.Extensions;
 using CALVONO.Consumer.Data.Entities;
-using CALVONO.Consumer.Data.Status.Impressora;
 using System;
 using System.Collections.Generic;
 using System.Data.Entity;
@@ -42,16 +14,13 @@ using System.Linq;
 using System.Linq.Expressions;
 using Consumer.CommonObjects;
 using System.Web;
-using Consumer.Services.PaymentHub.Request;
-using Consumer.PaymentHub.Provider.Providers.Rede.Models.Response;
-using Consumer.Services.Messages;
-using Consumer.Services.Usuario;
 using CALVONO.Consumer.Data;
 using Consumer.Resources.Services;
+using Consumer.Services.Estoque;
 
 namespace Consumer.Services.Pedido
 {
-    public class PedidoService : ServiceContext
+    public partial class PedidoService : ServiceContext
     {
         /// <summary>
         /// Writes the rows for the given items in one transaction. It returns the items found

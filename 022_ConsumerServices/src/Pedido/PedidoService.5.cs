@@ -3,98 +3,28 @@ using CALVONO.Common;
 using CALVONO.Common.Extensions;
 using CALVONO.Consumer.Data.Context;
 using CALVONO.Consumer.Data.Entities;
-using CALVONO.Consumer.Data.Extensions;
-using CALVONO.Payments;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data.Entity;
 using Consumer.CommonObjects.Responses;
-using Consumer.CommonObjects.Filtering.Criterias;
 using Consumer.CommonObjects;
-using Consumer.Services.Mesa;
 using Consumer.Services.Produto;
-using Consumer.Services.Cliente;
-using Consumer.Services.Delivery;
-using Consumer.Services.Estoque;
-using Consumer.Services.Usuario;
 using System.Threading;
-using CALVONO.Common.Helper;
+using static CALVONO.Common.Helper;
 using Consumer.Resources.Services;
-using Consumer.Services.Carrinho.ViewModels;
 using Consumer.Common.Idiomas.Extensions;
-using Consumer.Services.WhatsApp;
-using Consumer.Services.WhatsApp.ViewModels;
-using Consumer.Services.WhatsApp.Api;
 using Consumer.Services.Config;
-using Consumer.Services.TEF;
-using Consumer.Services.NFCe;
 using System.Data.Entity.Infrastructure;
-using Consumer.Services.Pedido.ViewModels;
-using Consumer.Services.Pedido.Enum;
-using Consumer.Services.ViewModels;
-using Consumer.Services.Expedicao;
-using Consumer.Services.Expedicao.ViewModels;
-using Consumer.Services.Expedicao.Enum;
-using Consumer.Common.Extensions.String;
-using Consumer.Services.Email;
-using Consumer.Services.WhatsApp.Enums;
-using Consumer.CommonObjects.Middleware;
 using System.Web;
-using Consumer.CommonObjects.Utils;
 using Consumer.Services.Fiscal;
-using Consumer.Services.Motoentrega;
-using Consumer.Services.Impex.ViewModels;
 using Consumer.Utils.Extensions.Logging;
-using Consumer.Services.ConfiguracoesCaixas;
-using Consumer.Services.ConfiguracoesCaixas.ViewModels;
 using Newtonsoft.Json;
-using Consumer.Services.Fiscal.ViewModels.Config;
-using Consumer.Utils.Extensions.String;
-using Consumer.Services.Impex;
-using Consumer.Services.AppsDelivery.Utils;
-using Consumer.Services.Fiscal.Xml.Envio.XmlOut;
-using Consumer.PaymentHub.Provider.Entities.Response;
-using Consumer.PaymentHub.Provider.Controllers;
-using CALVONO.Common.Helpers;
-using Consumer.Services.Camera;
-using Consumer.Services.Pdv;
-using Consumer.Services.Pdv.ViewModels;
-using Consumer.Services.Fiscal.Xml.Envio.Entrada;
-using Consumer.Services.Impex.Enums;
-using Consumer.CommonObjects.Constants;
-using Consumer.Services.Produto.Api;
-using Consumer.Services.Fiscal.SpedFiscalV2.Generation.Bloco1;
-using Consumer.Services.Pdv.Enum;
-using Consumer.Services.ApiDeliveryCore.Services;
-using Delivery.Service.Registro;
-using Consumer.Services.Configs;
-using Consumer.Services.NotificacaoEstoque.ViewModels;
-using Consumer.Services.NotificacaoEstoque.Enum;
-using Consumer.Services.Fiscal.Enum;
-using Consumer.Services.NotificacaoEstoque;
-using Consumer.Services.Fiscal.ViewModels;
-using Consumer.Db.Firebird.EF.CoreDataAccess;
 using Consumer.Db.Firebird.EF;
-using Consumer.Services.Pedido.ViewModels.PedidoDml;
-using Consumer.Services.Web;
 using Consumer.PaymentHub.Provider;
-using Consumer.Services.Pedido.Entidades;
-using Consumer.CommonObjects.Requests.PaymentHub;
-using Consumer.CommonObjects.Responses.PaymentHub;
 using System.Net.Http;
 using System.Net.Http.Headers;
-using static Consumer.Services.AppsDelivery.AppRegistro.RegistroFacade;
-using Delivery.Service.Ifood.ViewModels.Response;
-using Delivery.Service.Registro.ViewModels;
-using Consumer.Services.Pdv.Entity;
-using Consumer.CommonObjects.Requests.Pdv;
-using Consumer.Services.Comissoes.Motoentrega;
-using Consumer.Services.Comissoes;
-using Consumer.Services.DadosCPSC;
-using Consumer.Services.NFCe.Service;
-using Consumer.Services.NFCe.Enum;
-using Consumer.CommonObjects.Responses.Pedido;
+using Consumer.Services.Estoque;
 
 namespace Consumer.Services.Pedido
 {
@@ -367,7 +297,7 @@ namespace Consumer.Services.Pedido
 
                     // Only children whose product type is Complementos are checked.
                     // PRODUTODETALHE.PRODUTOS must be loaded for each child.
-                    foreach (var itemComplemento in itemPedido.ITENSPEDIDOFILHOS.Where(i => i.PRODUTODETALHE.PRODUTOS.CODIGOPRODUTOTIPO.GetValueOrDefault() == (int)ProdutoTipoEnum.Complementos))
+                    foreach (var itemComplemento in itemPedido.ITENSPEDIDOFILHOS.Where(i => i.PRODUTODETALHE.PRODUTOS.CODIGOPRODUTOTIPO.GetValueOrDefault() == (int)ProdutoTipos.Complemento))
                     {
                         if (itensComplementosOriginais.Where(i => i.CODIGO == itemComplemento.CODIGO).Count() > 0)
                         {

@@ -15,7 +15,6 @@ using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
 using System.Threading.Tasks;
-using Consumer.ServiceAbstractions.Services.Data.Entities.AutoMapper;
 
 namespace Consumer.Services.Pedido
 {
@@ -64,7 +63,7 @@ namespace Consumer.Services.Pedido
             {
                 SingleResponse<bool> response;
                 // An empty codPeds matches no rows and gives Model = false.
-                if (Db.NFE.Where(r => codPeds.Contains(r.CODIGOPEDIDO) && situacoesRejeitada.Contains(r.CODIGOSITUACAO)).Count() > 0)
+                if (Db.NFE.Where(r => codPeds.Contains(r.CODIGOPEDIDO.Value) && situacoesRejeitada.Contains(r.CODIGOSITUACAO)).Count() > 0)
                 {
                     // With a single order, a rejected record is not enough on its own. The order
                     // is flagged only when VerificarEmissaoNotaValida succeeds and does not report

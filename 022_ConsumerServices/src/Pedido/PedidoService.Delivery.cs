@@ -11,10 +11,10 @@ using Consumer.Utils.Extensions.Responses;
 using Consumer.Utils.Extensions.Logging;
 using Consumer.CommonObjects.Responses;
 using Consumer.ServiceAbstractions.Services.Geral;
+using FilaMensagemModels = Consumer.ServiceAbstractions.Services.Geral.FilaMensagemModels;
 using Consumer.CommonObjects;
 using CALVONO.Common;
 using CALVONO.Common.Extensions;
-using Consumer.CommonObjects.Printing;
 
 namespace Consumer.Services.Pedido
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Consumer.Common.Extensions;
 using Consumer.CommonObjects.Logging;
 using Consumer.CommonObjects.Responses;
 using Consumer.Resources.Services;
@@ -8,10 +7,9 @@ using Consumer.Services.Fiscal;
 using Consumer.Utils.Extensions.Logging;
 using CALVONO.Common;
 using CALVONO.Common.Extensions;
-using CALVONO.Common.Helper;
+using static CALVONO.Common.Helper;
 using CALVONO.Consumer.Data.Entities;
 using CALVONO.Consumer.Data.Enumeradores;
-using CYSAREX.Componente.Fiscal.ImpostoModel.ICMS;
 using ValidationException = Consumer.CommonObjects.RuleValidationException;
 
 namespace Consumer.Services.Pedido;

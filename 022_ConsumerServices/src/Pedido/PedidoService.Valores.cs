@@ -27,7 +27,6 @@ namespace Consumer.Services.Pedido
         private DbService srvDb;
         private ConfigNFCeService srvConfigNfce;
         private ConfiguracaoService srvConfiguracao;
-        private Estoque.EstoqueService estSrv;
         private FilaMensagem.FilaMensagemService srvFila;
         private Contato.ContatoService srvContato;
         private Fiscal.CalculadoraFiscalService srvCalculaduraFiscal;

@@ -8,26 +8,23 @@ using Consumer.CommonObjects.Responses;
 using Consumer.CommonObjects.Resultados;
 using Consumer.Resources.Services;
 using Consumer.Services.Config;
-using Consumer.Services.Estoque;
 using Consumer.Services.FilaMensagem;
 using Consumer.Services.Financeiro;
 using Consumer.Services.Fiscal;
 using Consumer.Services.Geral;
 using CALVONO.Common;
-using CALVONO.Common.Helper;
+using CALVONO.Common.Extensions;
+using static CALVONO.Common.Helper;
 using CALVONO.Consumer.Data.CustomQueries.Geral;
 using CALVONO.Consumer.Data.Entities;
 using CALVONO.Consumer.Data.Enumeradores;
-using CALVONO.Consumer.Data.Extensions;
-using CALVONO.Consumer.Services;
-using Pedido = Consumer.Services.Pedido.Models.Pedido;
 
 namespace Consumer.Services.Pedido;
 
 using Consumer.Common.Db;
-using Consumer.Data.Contracts;
 using Consumer.Services.Contato;
 using CALVONO.Consumer.Data.Context;
+using Consumer.Services.Estoque;
 
 public partial class PedidoService : ServiceContext
 {
@@ -243,7 +240,7 @@ public partial class PedidoService : ServiceContext
         if (!config.UTILIZANFCE.ToBoolean())//se não usar nfce, não requer operadora
             return requer;
 
-        if (codigoFormaPagamento == (int)TiposPagamentoCartao.CartaoCredito || codigoFormaPagamento == (int)TiposPagamentoCartao.CartaoDebito)
+        if (codigoFormaPagamento == (int)FormasPagamento.CartaoCredito || codigoFormaPagamento == (int)FormasPagamento.CartaoDebito)
             requer = true;
 
         return requer;

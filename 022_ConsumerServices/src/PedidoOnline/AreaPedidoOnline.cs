@@ -10,5 +10,6 @@ namespace Consumer.Services.PedidoOnline
         ErroMeldaNia,
         ErroDeliveryHub,
         ErroApiTerceiro,
+        Todos,
     }
 }

@@ -1,9 +1,9 @@
 using Consumer.CommonObjects.Logging;
 using Consumer.CommonObjects.Responses;
 using Consumer.Services.Config;
-using Consumer.Utils.Common;
 using Consumer.Utils.Extensions.Logging;
 using DeliveryIntegration.Domain.Entities;
+using CONTATOS = CALVONO.Consumer.Data.Entities.CONTATOS;
 using DeliveryIntegration.Domain.Enumerators;
 using DeliveryIntegration.Domain.Models;
 using MeldaNia.Dto;

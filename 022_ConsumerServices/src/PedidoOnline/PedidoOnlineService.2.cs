@@ -3,59 +3,28 @@ using System.Linq;
 using System.Net.Http;
 using System.Text.Json;
 using System.Threading.Tasks;
-using Consumer.Api;
 using Consumer.Auth.Provider;
 using Consumer.CommonObjects;
 using Consumer.CommonObjects.Logging;
 using Consumer.CommonObjects.Responses;
-using Consumer.Common.Idiomas.Utils;
-using Consumer.Core.Services.Utils;
-using Consumer.DeliveryIntegration.Services;
-using Consumer.Domain;
 using Consumer.Providers;
 using Consumer.Providers.Application.Models;
-using Consumer.Services.Base;
-using Consumer.Services.Caixa;
-using Consumer.Services.Contatos;
-using Consumer.Services.Integracoes.ViewModels;
-using Consumer.Services.Integracoes.ViewModels.Configuracoes;
-using Consumer.Services.Integracoes.ViewModels.MeldaNia;
-using Consumer.Services.Mensagens.Helpers;
-using Consumer.Services.Mensagens.Providers;
-using Consumer.Services.Mensagens.ViewModels;
-using Consumer.Services.Pagamentos;
-using Consumer.Services.Pdv;
 using Consumer.Services.Pedido;
 using Consumer.Services.PedidoOnline;
-using Consumer.Services.PedidoOnline.Financeiro;
-using Consumer.Services.PedidoOnline.Integracoes.IFood;
 using Consumer.Services.PedidoOnline.Integracoes.Providers;
 using Consumer.Services.PedidoOnline.Modelos;
-using Consumer.Services.PedidosErp;
-using Consumer.Services.Produtos;
-using Consumer.Services.SendBird;
-using Consumer.Services.Senha;
-using Consumer.TefAbstractions;
 using Consumer.Utils.Extensions.Logging;
-using Consumer.DeliveryIntegration.Services.Models;
-using Consumer.DeliveryIntegration.Services.Entity.PersistenceModel;
 using MeldaNia.Dto;
-using MeldaNia.Services;
-using MeldaNia.Services.Interfaces;
 using Microsoft.VisualBasic;
 using Newtonsoft.Json;
 using CALVONO.Common;
+using CALVONO.Common.Extensions;
 using CALVONO.Consumer.Data.Context;
 using CALVONO.Consumer.Data.Entities;
-using Consumer.Services.Pedidos.WhatsAppPedido;
-using Consumer.NecessarioTransferirModuloDevepOnBoarding;
 using Consumer.ServiceAbstractions.Services.PedidosOnline;
-using Consumer.DeliveryIntegration.Services.Actions;
 using DeliveryIntegration.Domain.Models;
 using System.Data.Entity;
 using MetaCloud.Api;
-using MetaCloud.Api.Services.WhatsApp.Models.Messages;
-using MetaCloud.Api.Services.WhatsApp;
 
 namespace Consumer.Services.PedidoOnline
 {
@@ -260,6 +229,8 @@ namespace Consumer.Services.PedidoOnline
 				return contato;
 			}
 		}
+
+		internal static string ConcatenarObservacoes(params string[] observacoes) => JuntarObservacoes(observacoes);
 
 		internal static string JuntarObservacoes(string[] observations)
 		{

@@ -1,7 +1,5 @@
 using Consumer.Common.Versoes;
 using Consumer.CommonObjects.Responses;
-using Consumer.CommonObjects.Responses.Services;
-using Consumer.Services.ParametrosComponentes;
 using CALVONO.Common;
 using CALVONO.Common.Extensions;
 using CALVONO.Consumer.Data.Context;

@@ -3,25 +3,18 @@ namespace Consumer.Services.PedidoOnline
     using Consumer.CommonObjects.Logging;
     using Consumer.CommonObjects.Responses;
     using Consumer.ServiceAbstractions.Services;
-    using Consumer.ServiceAbstractions.Services.Pagamentos;
     using Consumer.ServiceAbstractions.Services.Promocoes;
-    using Consumer.ServiceAbstractions.Services.Usuarios;
     using Consumer.Services.Pedido;
     using Consumer.Services.PedidoOnline.Integracoes;
     using Consumer.Services.PedidoOnline.Integracoes.Providers;
     using Consumer.Services.PedidoOnline.Modelos;
-    using Consumer.Services.PedidoOnline.Validation;
     using Consumer.Utils.Extensions.Logging;
     using Consumer.Utils.Extensions.Responses;
     using DeliveryIntegration.Domain;
     using DeliveryIntegration.Domain.Entities;
     using DeliveryIntegration.Domain.Models;
-    using DeliveryIntegration.Service.Ifood.Models;
-    using DeliveryIntegration.Service.Ifood.Models.Core;
-    using DeliveryIntegration.Service.Ifood.Providers;
     using FirebirdSql.Data.FirebirdClient;
     using CALVONO.Common;
-    using CALVONO.Common.Constants;
     using CALVONO.Common.Extensions;
     using CALVONO.Consumer.Data.Context;
     using CALVONO.Consumer.Data.Entities;
@@ -33,6 +26,7 @@ namespace Consumer.Services.PedidoOnline
     using System.Threading.Tasks;
     using ExceptionExtensions = CALVONO.Common.Extensions.ExceptionExtensions;
     using Responses = Consumer.CommonObjects.Responses;
+    using PEDIDOS = CALVONO.Consumer.Data.Entities.PEDIDOS;
 
     /// <summary>
     /// Acoes de pedido e robustez de integracao (estorno best-effort, remocao da fila) da PedidoOnlineService.

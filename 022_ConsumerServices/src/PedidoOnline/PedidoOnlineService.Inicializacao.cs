@@ -8,22 +8,14 @@ namespace Consumer.Services.PedidoOnline
     using Consumer.Resources.Services;
     using Consumer.Services.Config;
     using Consumer.Services.Pedido;
-    using MeldaNia.Model;
     using CALVONO.Common;
     using CALVONO.Common.Extensions;
     using CALVONO.Consumer.Data.Context;
     using CALVONO.Consumer.Data.Entities;
-    using Enums.PedidoOnline;
     using FirebirdSql.Data.FirebirdClient;
     using System.Data.Entity;
     using System.Data.SqlClient;
-    using DeliveryIntegration.Service.Ifood.Models;
-    using DeliveryIntegration.Service.Ifood.Models.Merchant.OpenTime;
-    using Consumer.PaymentHub.Provider.DataServices.Commons.Modelos.Entities;
-    using Consumer.PaymentHub.Provider.DataServices.MeldaNia.Service;
-    using Shared;
     using Consumer.CommonObjects.Logging;
-    using Consumer.Services.Validations.PedidoOnline;
 
     /// <summary>
     /// Inicializacao e encerramento do servico e dos providers de integracao da PedidoOnlineService.

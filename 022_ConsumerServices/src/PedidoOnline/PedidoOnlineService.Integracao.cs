@@ -1,20 +1,14 @@
 namespace Consumer.Services.PedidoOnline
 {
-    using Consumer.Core.Json.Utils;
     using Consumer.CommonObjects.Logging;
     using Consumer.Common.Idiomas;
     using Consumer.CommonObjects.Responses;
-    using Consumer.Services.Enums;
     using Consumer.Services.PedidoOnline.Integracoes.Providers;
     using Consumer.Services.PedidoOnline.Modelos;
-    using Consumer.Services.PedidoOnline.Validation;
     using CALVONO.Common;
-    using CALVONO.Common.Constants;
-    using CALVONO.Common.Enum;
     using CALVONO.Common.Extensions;
     using CALVONO.Consumer.Data.Context;
     using CALVONO.Consumer.Data.Entities;
-    using CALVONO.Db.Model.Helpers;
     using System;
     using System.Collections.Generic;
     using System.Data;
@@ -22,17 +16,11 @@ namespace Consumer.Services.PedidoOnline
     using System.Threading.Tasks;
     using DeliveryIntegration.Domain;
     using DeliveryIntegration.Domain.Entities;
-    using DeliveryIntegration.Domain.Interfaces.Providers;
+    using PEDIDOS = CALVONO.Consumer.Data.Entities.PEDIDOS;
     using DeliveryIntegration.Domain.Models;
-    using DeliveryIntegration.Infra.CrossCutting.Utils;
-    using DeliveryIntegration.Service.Providers.Models;
-    using AddressModel = DeliveryIntegration.Domain.Models.AddressModel;
-    using Ifood = DeliveryIntegration.Domain.Constantes.Ifood;
-    using Keeta = DeliveryIntegration.Domain.Constantes.Keeta;
-    using MeiosDePagamento = DeliveryIntegration.Domain.Constantes.MeiosDePagamento;
     using Responses = Consumer.CommonObjects.Responses;
+    using CONTATOS = CALVONO.Consumer.Data.Entities.CONTATOS;
     using Consumer.Utils.Extensions.Logging;
-    using Common = CALVONO.Consumer.Data.Common;
 
     /// <summary>
     /// Atendimento e montagem de pedidos de integracao (ForceAtendimentoManual) da PedidoOnlineService.

@@ -8,7 +8,6 @@ namespace Consumer.Services.PedidoOnline
 	using CALVONO.Consumer.Data.Context;
 	using CALVONO.Consumer.Data.Entities;
 
-	using Requests = Consumer.CommonObjects.Requests;
 	using Responses = Consumer.CommonObjects.Responses;
 
 	/// <summary>

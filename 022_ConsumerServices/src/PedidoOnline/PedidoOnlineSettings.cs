@@ -29,5 +29,12 @@ namespace Consumer.Services.PedidoOnline
         public Func<Task<string>> GetAccessTokenCallback { get; set; }
         public IObservability Observability { get; set; }
         public Version VersaoSistema { get; set; }
+        public int CodigoPDV { get; set; }
+        public int CodigoFilial { get; set; }
+        /// <summary>Whether the establishment is closed for online orders (kept in step with the platforms).</summary>
+        public bool EstaFechado { get; set; }
+        public bool IFoodAtivarCancelamentoAutomatico { get; set; }
+        public bool IFoodDesativarAutoCancelarFilaCozinha { get; set; }
+        public bool IFoodDesativarAutoCancelarPedidosFinalizados { get; set; }
     }
 }

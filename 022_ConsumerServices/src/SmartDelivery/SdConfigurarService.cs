@@ -1,6 +1,7 @@
 using Consumer.CommonObjects.Responses;
 using Consumer.Services.Config;
 using Consumer.Services.SmartDeliveryV2;
+using Models = Consumer.Services.SmartDeliveryV2.Models;
 using Consumer.Utils.Extensions.Logging;
 using CALVONO.Common.Extensions;
 using CALVONO.Consumer.Data.Context;

@@ -16,6 +16,9 @@ using Consumer.CommonObjects.Responses;
 using Consumer.Utils.Extensions.Responses;
 using Consumer.Utils.Extensions.Logging;
 using Consumer.ServiceAbstractions.Services.Pedidos;
+using ComumPedidoModels = Consumer.ServiceAbstractions.Services.Pedidos.ComumPedidoModels;
+using DeliveryModels = Consumer.ServiceAbstractions.Services.Pedidos.DeliveryModels;
+using PedidoImpressaoModels = Consumer.ServiceAbstractions.Services.Pedidos.PedidoImpressaoModels;
 using CALVONO.Common;
 using CALVONO.Common.Extensions;
 using Consumer.Services.SmartDeliveryV2.Models;
@@ -488,7 +491,7 @@ namespace Consumer.Services.SmartDeliveryV2
 				var mensagemNotificacao = new ComumPedidoModels.MensagemNotificacaoParam
 				{
 					Alteracao = AlteracoesPedido.DadosPedidoAlterado,
-					OrigemOperacao = All.OrigemOperacao.SmartDelivery,
+					OrigemOperacao = Consumer.ServiceAbstractions.Services.All.OrigemOperacao.SmartDelivery,
 					NomeEstacao = null,
 				};
 
@@ -637,7 +640,7 @@ namespace Consumer.Services.SmartDeliveryV2
 				var mensagemNotificacao = new ComumPedidoModels.MensagemNotificacaoParam
 				{
 					Alteracao = AlteracoesPedido.DadosPedidoAlterado,
-					OrigemOperacao = All.OrigemOperacao.SmartDelivery,
+					OrigemOperacao = Consumer.ServiceAbstractions.Services.All.OrigemOperacao.SmartDelivery,
 					NomeEstacao = null,
 				};
 				srvComumPedido.CriarMensagemNotificacao(pedidoDb.CODIGO, mensagemNotificacao);
@@ -807,7 +810,7 @@ namespace Consumer.Services.SmartDeliveryV2
 
 				var vendaHubSrv = this.SrvFactory.CriarVendaHubService();
 				var alteracao = DeliveryModels.AtualizacaoStatusParam
-					.Criar(novoStatus, TiposOperacao.Normal, All.OrigemOperacao.SmartDelivery);
+					.Criar(novoStatus, TiposOperacao.Normal, Consumer.ServiceAbstractions.Services.All.OrigemOperacao.SmartDelivery);
 				alteracao.CodigoUsuario = codigoUsuario;
 
 				vendaHubSrv.AtualizarStatus(codigoPedido, alteracao)
@@ -916,7 +919,7 @@ namespace Consumer.Services.SmartDeliveryV2
 				// Instância única reaproveitada entre os pedidos do grupo.
 				var vendaHubSrv = this.SrvFactory.CriarVendaHubService();
 				var alteracao = DeliveryModels.AtualizacaoStatusParam
-					.Criar("S", TiposOperacao.Normal, All.OrigemOperacao.SmartDelivery);
+					.Criar("S", TiposOperacao.Normal, Consumer.ServiceAbstractions.Services.All.OrigemOperacao.SmartDelivery);
 				alteracao.CodigoUsuario = codigoUsuario;
 				// ReplicarNoGrupo is false because this loop already goes through every order of
 				// the route; the orders that are left are updated one at a time.

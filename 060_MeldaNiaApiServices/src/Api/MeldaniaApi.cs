@@ -18,6 +18,9 @@ namespace MeldaNia.ApiServices.Api
 
         public MeldaniaApiOptions Options { get; }
 
+        /// <summary>Address of the MeldaNia platform API (the menu service).</summary>
+        public static string GetApiUrl() => "https://meldania-api.quavodorapis.example/api/v1";
+
         public MeldaniaApi(MeldaniaApiOptions options)
         {
             Options = options;

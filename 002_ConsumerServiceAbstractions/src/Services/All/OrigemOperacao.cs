@@ -9,6 +9,7 @@ namespace Consumer.ServiceAbstractions.Services.All
         Desktop = 1,
         ComandaMobile = 2,
         Agent = 3,
+        SmartDelivery = 4,
     }
     /// <summary>
     /// Internal, so origin plus station name is only visible inside this assembly.

@@ -65,7 +65,20 @@ namespace Consumer.ServiceAbstractions.Services.Pedidos
 		/// <summary>
 		/// Recarga completa do pedido: junta alterações de origens diferentes.
 		/// </summary>
-		Todos
+		Todos,
+		// Other names the order services use for the same stored values.
+		ItensDoPedido = Itens,
+		FECHAMENTO = Fechamento,
+		NovoPedido = Criacao,
+		Excluir = Exclusao,
+		// Item, reopening, cancelling and value changes as the sale hub names them.
+		ITEM_ADICIONAR = Itens,
+		ItemAdicionadoExistente = Itens,
+		ITENSIMPRESSOS = Itens,
+		Remocao = Itens,
+		REABERTURA = Status,
+		Canceled = Exclusao,
+		DataOrAmount = ValorTotal
 	}
 
 }

@@ -3,7 +3,6 @@ using Consumer.CommonObjects.Logging;
 using Consumer.CommonObjects.Responses;
 using Consumer.Resources.Services;
 using Consumer.Services.Financeiro;
-using Consumer.Services.Fiscal.NFCe.Geradores;
 using Consumer.Services.Pedido;
 using Consumer.Utils.Extensions.Logging;
 using Consumer.Utils.Extensions.Responses;
@@ -65,7 +64,7 @@ namespace Consumer.Services.Fiscal.NFCe
 
             // Only the MF-e model is accepted. Any other configured document model stops
             // initialization with an exception.
-            if (modelodocumentofiscal != CALVONO.Common.Fiscal.ModelosDocumentoFiscal.MFE)
+            if (modelodocumentofiscal != CALVONO.Common.Fiscal.ModelosDocumentoFiscal.MFeSAT)
             {
                 throw new InvalidOperationException("Operação inválida! O tipo de documento fiscal não é MFe");
             }

@@ -140,7 +140,7 @@ namespace Consumer.Services.Fiscal.NFCe
                 // A resend request record is created before anything is sent. Every later exit
                 // updates it, either finalized with the provider status or only with the error
                 // message.
-                var responsecodsolic = srvSolicitacao.Adicionar(AcoesNF.AcaoReenviar, conteudo);
+                var responsecodsolic = srvSolicitacao.Adicionar(AcoesNF.Reenviar, conteudo);
 
                 if (!responsecodsolic.Success)
                 {
@@ -360,7 +360,7 @@ namespace Consumer.Services.Fiscal.NFCe
                     DadosNFViewModel consultaconvertida = new DadosNFViewModel()
                     {
                         Chave = respostareenvio.Model.Chave,
-                        Situacao = SituacoesNFCe.AUTORIZADA.ToString().ToUpper(),
+                        Situacao = SituacoesNFCe.Autorizada.ToString().ToUpper(),
                         CodStat = respostareenvio.Model.CodigoStatus,
                         NumeroProtocolo = respostareenvio.Model.NumeroProtocolo,
                         DataEmissao = conteudo.dhEmi_B09.DateTime,
@@ -469,7 +469,7 @@ namespace Consumer.Services.Fiscal.NFCe
                                                                                       modeloDocumentoFiscal);
 
                     //salvar Xml
-                    if (situacaonf == SituacoesNFCe.AUTORIZADA)
+                    if (situacaonf == SituacoesNFCe.Autorizada)
                     {
                         using ServiceFactory servicedb = new ServiceFactory(Logger, DbSettings);
                         var nfconfigservice = servicedb.CriarNFConfigService();

@@ -1,40 +1,22 @@
-using Consumer.CommonObjects.Exceptions;
 using Consumer.CommonObjects.Logging;
 using Consumer.CommonObjects.Progress;
 using Consumer.CommonObjects.Responses;
-using Consumer.Core.Fiscal.ReportsModels;
 using Consumer.Db.Firebird.EF;
-using Consumer.Infra.DTOs;
-using Consumer.Infra.DTOs.SolicitacaoEnvio;
-using Consumer.Infra.DTOs.Xml;
-using Consumer.Infra.Models;
-using Consumer.Lib.DTO.NFEFiscal;
-using Consumer.Services.Fiscal.NFE;
 using Consumer.Services.Geral;
-using Consumer.Services.Infra.Fiscal;
 using Consumer.Utils.Extensions;
 using Consumer.Utils.Extensions.Responses;
-using DeliveryIntegration.Service.Ifood.Util;
 using CALVONO.Common.Fiscal;
-using CALVONO.Consumer.Data.ClsFiscal;
 using CALVONO.Consumer.Data.Entities;
-using CALVONO.Consumer.Data.Fiscal;
-using CALVONO.Consumer.Utils;
 using System;
 using System.Security.Cryptography;
 using System.Runtime.ConstrainedExecution;
 using FirebirdSql.Data.FirebirdClient;
 using CALVONO.Common.Extensions;
-using CALVONO.Consumer.Data.ClsUtilitarios;
 using Consumer.Common;
-using Consumer.Services.EFD.NFCe;
-using Consumer.Infra;
 using MelvoLix;
 using CYSAREX.Componente.Fiscal.NFe;
-using CYSAREX.Componente.Fiscal.Dados.Modelo;
 using CYSAREX.Componente.Fiscal.NFCe;
 using Consumer.Providers.Application;
-using CALVONO.Consumer.Data.ClsSat;
 
 namespace Consumer.Services.Fiscal.NFCe
 {
@@ -85,7 +67,7 @@ namespace Consumer.Services.Fiscal.NFCe
         public int Serie { get; set; }
         public int? Numero { get; set; } = null;
         public string Grupo { get; set; }
-        public TiposEmissaoNF TipoEmissao { get; set; } = TiposEmissaoNF.TradicionalOnLine;
+        public TiposEmissaoNF TipoEmissao { get; set; } = TiposEmissaoNF.Normal;
     }
 
     public class ExcluirRegistroNotaParam

@@ -1,7 +1,6 @@
 using Consumer.CommonObjects;
 using Consumer.CommonObjects.Logging;
 using Consumer.CommonObjects.Responses;
-using Consumer.Services.Loja;
 using Consumer.Utils.Extensions;
 using Consumer.Utils.Extensions.Logging;
 using Consumer.Utils.Extensions.Responses;

@@ -1,42 +1,22 @@
-using BRHandler.NFeClass.Assinatura;
-using BRHandler.NFeClass.XMLs;
-using BRHandler.NotaFiscal.NFe.Layout400.Sefaz;
 using Consumer.CommonObjects;
-using Consumer.CommonObjects.Contexts;
 using Consumer.CommonObjects.Logging;
 using Consumer.CommonObjects.Progress;
 using Consumer.CommonObjects.Responses;
 using Consumer.Core;
 using Consumer.Core.Json;
 using Consumer.Db;
-using Consumer.Db.Context;
-using Consumer.Db.Contracts;
-using Consumer.Db.Repositories;
-using Consumer.Migrator.NetFramework;
-using Consumer.Providers.Fiscal;
 using Consumer.ServiceAbstractions;
-using Consumer.ServiceAbstractions.Responses;
 using Consumer.ServiceAbstractions.Services;
 using Consumer.ServiceAbstractions.Services.Configuracoes;
 using Consumer.ServiceAbstractions.Services.Fiscal;
 using Consumer.ServiceAbstractions.Services.Fiscal.NFXmlModels;
-using Consumer.ServiceAbstractions.Services.Fiscal.Nota;
-using Consumer.Services.Configuracoes.Estacao;
-using Consumer.Services.Configuracoes.EstacaoContingencia;
-using Consumer.Services.Fiscal.Nota;
 using Consumer.Utils.Extensions;
 using Consumer.Utils.Extensions.Logging;
 using Consumer.Utils.Extensions.Responses;
-using Consumer.Utils.Extensions.Validations;
-using Consumer.Utils.FecharCaixa;
 using CALVONO.Common;
 using CALVONO.Common.Extensions;
 using CALVONO.Common.Fiscal;
 using CALVONO.Consumer.Data.Entities;
-using CALVONO.NFE.Integracao.EnvioRecepcao;
-using CALVONO.NFE.Integracao.Impressao;
-using CALVONO.NFE.Integracao.NFCe;
-using CALVONO.NFE.Util;
 using System;
 using System.Data.Entity;
 using System.Linq;
@@ -44,9 +24,8 @@ using System.Threading.Tasks;
 using System.Xml.Linq;
 using System.Xml.Serialization;
 using CYSAREX.Componente.Fiscal;
-using CYSAREX.Componente.Fiscal.Model;
 using CYSAREX.Componente.Fiscal.NFCe;
-using MelvoLix = global::CYSAREX.Componente.Fiscal;
+using MelvoLix;
 using Err = Consumer.CommonObjects.Responses.ResponseErrorMessages;
 
 namespace Consumer.Services.Fiscal.NFCe
@@ -228,7 +207,7 @@ namespace Consumer.Services.Fiscal.NFCe
                 response = new ExecutionResponse(false,
                     "Erro de rede ao realizar requisição de cancelamento: " +
                     wex.GetInnerMostExceptionMessage());
-                Logger?.WriteError(wex, subArea: "Web");
+                Logger?.WriteError(wex, logContext: "Web");
             }
             catch (Exception ex)
             {
@@ -370,7 +349,7 @@ namespace Consumer.Services.Fiscal.NFCe
             // is still in contingency. Older notes are not queried.
             var nota = Db.NFCE.Where(r => r.PEDIDO == codigoPedido)
                 .OrderByDescending(r => r.CODIGO).FirstOrDefault();
-            if (nota == null || nota.SITUACAONFCE != (short)SituacoesNFCe.Contingencia ||
+            if (nota == null || nota.SITUACAONFCE != (short)SituacoesNFCe.ContingenciaOffline ||
                 (nota.CHAVEACESSO ?? "").Trim().Length != 44)
                 return new ExecutionResponse();
 

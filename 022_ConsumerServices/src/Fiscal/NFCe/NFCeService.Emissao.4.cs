@@ -1,3 +1,4 @@
+using Consumer.Utils.Extensions.Logging;
 using Consumer.CommonObjects.Responses;
 using Consumer.CommonObjects.Logging;
 using Consumer.CommonObjects.Progress;
@@ -7,29 +8,22 @@ using Consumer.Utils.Extensions;
 using Consumer.Utils.Extensions.Responses;
 using CALVONO.Common.Extensions;
 using CALVONO.Common.Fiscal;
-using CALVONO.Common.Helper;
 using Consumer.ServiceAbstractions.Services.Fiscal.NFXmlModels;
 using Consumer.ServiceAbstractions.Services;
 using Consumer.ServiceAbstractions.Services.Fiscal;
-using Consumer.ServiceAbstractions.Repositories.Fiscal;
 using CYSAREX.Componente.Fiscal;
 using CYSAREX.Componente.Fiscal.NFCe;
 using MelvoLix.Commom;
 using MelvoLix.NFCe;
-using CCStructures;
 using System;
 using System.Xml;
 using System.Xml.Linq;
 using System.Xml.Serialization;
-using CALVONO.Common.Helper.EnvioEmail;
 using Consumer.Db.Firebird.EF;
 using System.Net;
 using System.Linq;
-using Consumer.ServiceAbstractions.Models.Fiscal;
-using Consumer.Services.Fiscal.Producao.Nota;
 using System.Net.Http;
 using Consumer.Core.Json;
-using Consumer.Services.Producao;
 
 namespace Consumer.Services.Fiscal.NFCe
 {
@@ -115,7 +109,7 @@ namespace Consumer.Services.Fiscal.NFCe
                             {
                                 CodigoEstacao = this.codigoEstacao,
                                 ModeloDocumentoFiscal = ModelosDocFiscal.Nfce.ToInt16(),
-                                SituacaoNF = ((SituacoesNFCe)SituacoesNFCe.InutilizadaNF).ToInt16()
+                                SituacaoNF = ((SituacoesNFCe)SituacoesNFCe.Inutilizada).ToInt16()
                             };
 
                             var pInnNF = new ParamSalvarXmlNF()
@@ -123,7 +117,7 @@ namespace Consumer.Services.Fiscal.NFCe
                                 EmiteViaComponente = emiteNFViaComponente,
                                 ChaveAcesso = calcChaveAcessoResponse.Model,
                                 PastaXml = dirXmlDest,
-                                TipoXml = TS.Componente.Fiscal.TiposExtensaoXmlNF.InutilizadaNF,
+                                TipoXml = CYSAREX.Componente.Fiscal.TiposExtensaoXmlNF.InutilizadaNF,
                                 NFXml = nfxml
                             };
 
@@ -156,12 +150,12 @@ namespace Consumer.Services.Fiscal.NFCe
             }
             catch (WebException e)
             {
-                Logger?.WriteError(exception: e, from: $"Web");
+                Logger?.WriteError(exception: e, logContext: $"Web");
                 response = new SingleResponse<string>(e, $"Não foi possível realizar a inutilização das NFCes.: {e.Message}");
             }
             catch (Exception e)
             {
-                Logger?.WriteError(exception: e, from: $"General");
+                Logger?.WriteError(exception: e, logContext: $"General");
                 response = new SingleResponse<string>(e);
             }
 

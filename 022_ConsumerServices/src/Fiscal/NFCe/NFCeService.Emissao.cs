@@ -1,4 +1,3 @@
-using CALVONO.Common.Exceptions;
 using CALVONO.Common;
 using CALVONO.Common.Fiscal;
 using CALVONO.Common.Extensions;
@@ -14,17 +13,8 @@ using MelvoLix.NFCe;
 using MelvoLix;
 using MelvoLix.NFe;
 using Consumer.Common;
-using Consumer.Common.Operacao;
 using Consumer.Services.Fiscal.Info;
-using CALVONO.Common.ViewModels.Core;
-using CALVONO.Common.ViewModels.DFe;
-using MelvoLix.Sefaz.Modelo;
-using MelvoLix.Base.Settings;
-using MelvoLix.Sefaz;
-using CSharpFunctionalExtensions;
-using nsXMLNFCeF_NS;
 using Consumer.CommonObjects.Progress;
-using Consumer.Common.Encoding;
 using static MelvoLix.NFCe.NeverStop;
 using Consumer.CommonObjects.Logging;
 using Consumer.Core.Json;
@@ -32,21 +22,13 @@ using Consumer.Providers.Application;
 using Consumer.Resources;
 using Consumer.Resources.Services;
 using CYSAREX.Componente.Fiscal;
-using Consumer.Resources.NeverStopResources;
 using Consumer.Utils.Extensions.Logging;
 using Consumer.Utils.Extensions;
-using Consumer.ServiceAbstractions.Providers;
-using Consumer.PaymentHub.Provider.Constantes;
 using CYSAREX.Componente.Fiscal.NFCe;
 using Consumer.ServiceAbstractions.Services;
 using Consumer.ServiceAbstractions.Services.Fiscal.NFConfigModels;
 using Consumer.ServiceAbstractions.Services.Fiscal.NFXmlModels;
-using Consumer.Utils.Extensions.Result;
 using Consumer.Utils.Extensions.Responses;
-using MelvoLix.DFeUpdate.UpdatesAvailability.Http.Responses;
-using Consumer.ServiceAbstractions.Providers.HttpModels;
-using Consumer.Core.Json.Converters;
-using Consumer.Core.Json.Factories;
 
 namespace Consumer.Services.Fiscal.NFCe
 {
@@ -69,57 +51,6 @@ namespace Consumer.Services.Fiscal.NFCe
         private short codigoEstacao;
         private ModelosDocumentoFiscal modeloDocumentoFiscal;
         private bool emiteNFViaComponente;
-
-        private async Task<SingleResponse<string>> SolicitarEnvioAsync(SolicitacaoEnvioParam paramSolicEnv)
-        {
-            Logger?.WriteInfo("Chamando método SolicitarEnvio do ComponenteNFCe...");
-
-            var optionsComponente = parametrosComponenteTS.RetornaDadosConfig(codigoEstacao);
-            // The component gets "1" only when the caller passed a callback for confirming
-            // contingency. The callback itself is not handed to the component.
-            optionsComponente.Add("ConfirmarContingencia", paramSolicEnv.ConfirmarContingencia != null ? "1" : "0");
-
-            var componenteNFCe = new ComponenteNFCe(paramSolicEnv.ParamSrvCompoTS, Logger);
-            var respostaInicializar = componenteNFCe.Inicializar(optionsComponente);
-            if (!respostaInicializar.Success)
-            {
-                Logger?.WriteResponse(respostaInicializar);
-                return new SingleResponse<string>(respostaInicializar.Message);
-            }
-
-            // Aciona a contingência.
-            var resp = componenteNFCe.AcionarContingencia();
-            if (resp == null)
-            {
-                Logger?.WriteInfo("AcionarContingencia retornou Null", "Mensagem");
-            }
-            else
-            {
-                Logger?.WriteInfo(resp, "Mensagem");
-            }
-            var respostaSolicitacaoEnvio = componenteNFCe.SolicitarEnvio(paramSolicEnv.Conteudo.PedidoCupom.ListaProdutos, paramSolicEnv.ModeloDocFiscal);
-
-            if (respostaSolicitacaoEnvio == null)
-            {
-                Logger?.WriteInfo("Resposta da SolicitacaoEnvio do componente veio nula.");
-                return new SingleResponse<string>("Erro ao chamar SolicitarEnvio: Resposta Nula!");
-            }
-
-            // Se passa por aqui a contingencia NÃO foi acionada via componente!
-            Logger?.WriteInfo("Resposta SolicitacaoEnvio recebida.");
-
-            if (respostaSolicitacaoEnvio.Success)
-            {
-                Logger?.WriteInfo($"Resposta SolicitacaoEnvio SUCESSO: {respostaSolicitacaoEnvio.UTF8Protocolo}");
-                // On success the Model holds the protocol text as UTF-8. On failure the message is
-                // passed as the error.
-                return new SingleResponse<string>(respostaSolicitacaoEnvio.UTF8Protocolo);
-            }
-            else
-            {
-                return new SingleResponse<string>(respostaSolicitacaoEnvio.Message);
-            }
-        }
 
         /// <summary>
         /// This method builds the note record from the parsed reply and saves it. It returns the
@@ -241,7 +172,7 @@ namespace Consumer.Services.Fiscal.NFCe
                 Logger?.WriteInfo("Solicitação->Adicionar");
                 // The request is registered before anything is sent. From here on, codsolic being
                 // set means a failure must also be written to this request.
-                var rcs = srvSolicitacao.Adicionar(AcoesNF.Emissao, conteudo);
+                var rcs = srvSolicitacao.Adicionar(AcoesNF.Enviar, conteudo);
                 if (!rcs.Success)
                     return rcs.ToSingleResponse<NotaSalvaViewModel>();
 
@@ -274,7 +205,7 @@ namespace Consumer.Services.Fiscal.NFCe
                 {
                     Logger?.WriteInfo("Tratar Retorno Envio via NS");
                     var tratamento = new TratamentoRetornoEnvio(Logger, respostaenvio.Model);
-                    resenvio = tratamento.TratarRetornoEnvio(SeparadoresResultado.PontoVirgula_OutrosLinhaSeparador);
+                    resenvio = tratamento.TratarRetornoEnvio(SeparadoresResultado.PontoVirgula);
                 }
                 else
                 {

@@ -1,7 +1,5 @@
 using Consumer.CommonObjects.Progress;
 using Consumer.CommonObjects.Responses;
-using Consumer.Infra.DTOs.SolicitacaoEnvio;
-using Consumer.Services.Infra.Fiscal;
 using Consumer.Utils.Extensions;
 using Consumer.Utils.Extensions.Logging;
 using Consumer.Utils.Extensions.Responses;
@@ -138,7 +136,7 @@ namespace Consumer.Services.Fiscal.NFCe
                 var situacaoEncontrada = CupomFiscalHelper.VerificarSituacao(situacao);
                 // Statuses VerificarSituacao does not recognise give null and are rejected here,
                 // which keeps situacaoEncontrada.Value below from throwing.
-                if (!((situacaoEncontrada == SituacoesNFCe.AutorizadoUsoNF || situacaoEncontrada == SituacoesNFCe.Cancelado)))
+                if (!((situacaoEncontrada == SituacoesNFCe.Autorizada || situacaoEncontrada == SituacoesNFCe.Cancelada)))
                     throw new ResponseException($"Não foi possível importar a nota fiscal com a situação {situacao}.");
 
                 // Only the order code is carried into the request model used to store the imported

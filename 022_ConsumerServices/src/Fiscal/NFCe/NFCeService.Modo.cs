@@ -1,7 +1,6 @@
 using Consumer.CommonObjects.Logging;
 using Consumer.CommonObjects.Responses;
 using Consumer.Db.Firebird.EF;
-using Consumer.Logs.Observability.Helpers;
 using Consumer.Utils.Extensions.Logging;
 using CALVONO.Common.Extensions;
 using CALVONO.Consumer.Data.Context;

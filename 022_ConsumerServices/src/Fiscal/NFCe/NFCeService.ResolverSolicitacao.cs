@@ -1,3 +1,4 @@
+using Consumer.Utils.Extensions.Logging;
 using Consumer.CommonObjects.Logging;
 using Consumer.CommonObjects.Progress;
 using Consumer.CommonObjects.Responses;
@@ -5,8 +6,6 @@ using Consumer.Utils.Extensions;
 using Consumer.Utils.Extensions.Responses;
 using CALVONO.Common.Extensions;
 using CALVONO.Common.Fiscal;
-using CALVONO.Common.Helper.EnvioEmail;
-using Consumer.ServiceAbstractions.Models.Fiscal;
 using Consumer.ServiceAbstractions.Services;
 using Consumer.ServiceAbstractions.Services.Fiscal;
 using Newtonsoft.Json.Linq;
@@ -18,12 +17,7 @@ using System.Threading;
 using MelvoLix;
 using MelvoLix.Commom;
 using MelvoLix.NFCe;
-using Consumer.Services.Fiscal.NFCe.NFCeHistoricoNota;
-using Consumer.ServiceAbstractions.Models.Fiscal.NFCeHistoricoNota;
-using Consumer.ServiceAbstractions.Responses.Fiscal;
-using Consumer.ServiceAbstractions.Responses.Fiscal.NFCeHistoricoNota;
 using Consumer.ServiceAbstractions.Services.Fiscal.NFXmlModels;
-using Consumer.ServiceAbstractions.Repositories.Fiscal;
 
 namespace Consumer.Services.Fiscal.NFCe
 {
@@ -40,8 +34,8 @@ namespace Consumer.Services.Fiscal.NFCe
         {
             // Any status not matched below stays Invalida, including empty strings passed in by
             // VerificarSituacaoNeverStop.
-            SituacoesNFCe sitNota = SituacoesNFCe.Invalida;
-            if (modeloDocumentoFiscal == ModelosDocumentoFiscal.Nfce)
+            SituacoesNFCe sitNota = SituacoesNFCe.Indefinida;
+            if (modeloDocumentoFiscal == ModelosDocumentoFiscal.NFCe)
             {
                 // When there is no situacaoEdoc, "AUTORIZADA" means authorized only outside
                 // offline contingency. In offline contingency the later branch maps it to
@@ -64,7 +58,7 @@ namespace Consumer.Services.Fiscal.NFCe
                 if (modoEntrada == ModosEntradaNeverStop.ContingenciaOffLine &&
                     situacao == "AUTORIZADA")
                 {
-                    sitNota = SituacoesNFCe.ContingenciaOffLine;
+                    sitNota = SituacoesNFCe.ContingenciaOffline;
                 }
                 else
                 if (situacao == "REJEITADA" || situacaoEdoc == "REJEITADA")
@@ -88,7 +82,7 @@ namespace Consumer.Services.Fiscal.NFCe
                 else
                 if (situacao == "REGISTRADA")
                 {
-                    sitNota = SituacoesNFCe.ContingenciaOffLine;
+                    sitNota = SituacoesNFCe.ContingenciaOffline;
                 }
                 else
                 if (situacao == "CANCELADA")
@@ -130,7 +124,7 @@ namespace Consumer.Services.Fiscal.NFCe
 
             try
             {
-                if (modeloDocumentoFiscal == ModelosDocumentoFiscal.Nfce)
+                if (modeloDocumentoFiscal == ModelosDocumentoFiscal.NFCe)
                 {
                     //NFCe
                     consultaParametros.Filtro.Add(new KeyValuePair<string, string>("cnf", solic.CodNF.ToString()));
@@ -182,7 +176,7 @@ namespace Consumer.Services.Fiscal.NFCe
 
             consultaParametros.Campos.AddRange(CamposNF.SelecionarCamposConsulta(modeloDocumentoFiscal));
 
-            if (modeloDocumentoFiscal == ModelosDocumentoFiscal.Nfce)
+            if (modeloDocumentoFiscal == ModelosDocumentoFiscal.NFCe)
             {
                 consultaParametros.Filtros.Add(new KeyValuePair<string, string>("codnf", solic.CodNF.ToString()));
                 consultaParametros.Filtros.Add(new KeyValuePair<string, string>("serie", solic.Serie.ToString()));
@@ -254,7 +248,7 @@ namespace Consumer.Services.Fiscal.NFCe
             }
             catch (ResponseException e)
             {
-                Logger?.WriteError(exception: e, from: "Response");
+                Logger?.WriteError(exception: e, logContext: "Response");
                 response = new SingleResponse<string>(false, e.Message);
             }
             catch (Exception e)
@@ -293,7 +287,7 @@ namespace Consumer.Services.Fiscal.NFCe
                 #region RESOLVER NOTA
                 // Release is requested only for NFCe items still in an unfinished state. A release
                 // failure is recorded but does not skip the re-query below.
-                if (modeloDocumentoFiscal == ModelosDocumentoFiscal.Nfce && 
+                if (modeloDocumentoFiscal == ModelosDocumentoFiscal.NFCe && 
                     dadosnf.Situacao != null && dadosnf.Situacao.In("PENDENTE", "EXCEPTION", "RECEBIDA", "ENVIADA", "REGISTRADA"))
                 {
                     ResolucaoParam resParam = new()

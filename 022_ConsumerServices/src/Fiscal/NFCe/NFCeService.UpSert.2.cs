@@ -2,7 +2,6 @@ using FirebirdSql.Data.FirebirdClient;
 using CALVONO.Common;
 using CALVONO.Common.Extensions;
 using CALVONO.Consumer.Data.Entities;
-using CALVONO.Consumer.Domain;
 using System;
 using System.Data;
 using System.Linq;
@@ -21,10 +20,7 @@ using System.Data.Entity;
 using System.Xml.Linq;
 using RetornoConsultaStatusNota = MelvoLix.NFCe.RetornoConsultaStatusNota;
 using Consumer.CommonObjects.Responses;
-using ConsumerControlLibrary.ServicoAutorizacao;
 using System.Xml.Serialization;
-using Consumer.Services.Fiscal.Move;
-using Consumer.CommonObjects.Extensions;
 using Consumer.CommonObjects.Progress;
 using CALVONO.Common.Fiscal;
 

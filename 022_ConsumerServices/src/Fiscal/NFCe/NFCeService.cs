@@ -18,7 +18,6 @@ using CALVONO.Common.Extensions;
 using System.Linq.Expressions;
 using MelvoLix.NFCe;
 using Consumer.Utils.Extensions.Logging;
-using Consumer.Common.Idiomas.Resources.Message;
 
 namespace Consumer.Services.Fiscal.NFCe
 {
@@ -134,7 +133,7 @@ namespace Consumer.Services.Fiscal.NFCe
                 switch (parametro.FiltroData)
                 {
                     // Por período de emissão da NFC-e.
-                    case DataParaFiltro.EmissaoNota:
+                    case FiltrosDataNFEmitida.EmissaoNota:
                         query = query.Where
                         (
                             r =>

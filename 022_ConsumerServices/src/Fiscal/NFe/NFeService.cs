@@ -29,6 +29,7 @@ using CYSAREX.Componente.Fiscal.NFe;
 using MelvoLix;
 using MelvoLix.Commom;
 using MelvoLix.NFe;
+using Consumer.Services.Fiscal.NFCe;
 
 namespace Consumer.Services.Fiscal.NFe
 {
@@ -159,8 +160,8 @@ namespace Consumer.Services.Fiscal.NFe
 
             try
             {
-                var chaveAcesso = ChaveAcessoNF.Parse(this.Logger, retorno.Chave, ModelosDocumentoFiscal.Nfe);
-                var situacao = CupomFiscalHelper.VerificarAutorizacao(retorno.CodigoStatus.ToInt16(), retorno.Mensagem, ModelosDocumentoFiscal.Nfe);
+                var chaveAcesso = ChaveAcessoNF.Parse(this.Logger, retorno.Chave, ModelosDocumentoFiscal.NFe);
+                var situacao = CupomFiscalHelper.VerificarAutorizacao(retorno.CodigoStatus.ToInt16(), retorno.Mensagem, ModelosDocumentoFiscal.NFe);
 
                 // Na emissão via componente o retorno pode vir sem a chave de acesso. Para não gravar a chave
                 // vazia, monta uma chave provisória com CNPJ + número + série da nota.
@@ -244,7 +245,7 @@ namespace Consumer.Services.Fiscal.NFe
 
             if (paramEnvio.Reenvio)
             {
-                acao = AcoesNF.Reemitir;
+                acao = AcoesNF.Reenviar;
                 codigonfe = paramEnvio.InfoReenvio.CodigoNotaFiscal;
             }
 
@@ -473,7 +474,7 @@ namespace Consumer.Services.Fiscal.NFe
                 return new ExecutionResponse();
 
             // Somente o reenvio mantendo a numeração precisa ser conferido.
-            if (tipoEmissao != TiposEmissaoNF.Reenviar)
+            if (tipoEmissao != TiposEmissaoNF.Reemissao)
                 return new ExecutionResponse();
 
             var nota = this.Db.NFE.Where(r => r.CODIGO == codigoNota).FirstOrDefault();
@@ -634,7 +635,7 @@ namespace Consumer.Services.Fiscal.NFe
                     throw new ResponseException(respStrResultado);
                 }
 
-                response = new RetornoConsultaNFParser(Logger, ModelosDocumentoFiscal.Nfe).Parse(respStrResultado.Model, paramDadosConsultaNfe.Campos.ToArray(), "|");
+                response = new RetornoConsultaNFParser(Logger, ModelosDocumentoFiscal.NFe).Parse(respStrResultado.Model, paramDadosConsultaNfe.Campos.ToArray(), "|");
                 if (!response.Success)
                 {
                     Logger?.WriteInfo(respStrResultado.Model);
@@ -746,7 +747,7 @@ namespace Consumer.Services.Fiscal.NFe
             IExecutionResponse response = null;
             var nota = this.Db.NFE.Where(r => r.CODIGO == param.CodigoNFe).FirstOrDefault();
 
-            var situacao = CupomFiscalHelper.VerificarAutorizacao(retorno.CodigoStatus.ToInt16(), retorno.Mensagem, ModelosDocumentoFiscal.Nfe);
+            var situacao = CupomFiscalHelper.VerificarAutorizacao(retorno.CodigoStatus.ToInt16(), retorno.Mensagem, ModelosDocumentoFiscal.NFe);
 
             if ((int)situacao != nota.CODIGOSITUACAO)
             {
@@ -839,7 +840,7 @@ namespace Consumer.Services.Fiscal.NFe
             IExecutionResponse response = null;
             var nota = this.Db.NFE.Where(r => r.CODIGO == param.CodigoNFe).FirstOrDefault();
 
-            var situacao = CupomFiscalHelper.VerificarAutorizacao(retorno.CodigoStatus.ToInt16(), retorno.Mensagem, ModelosDocumentoFiscal.Nfe);
+            var situacao = CupomFiscalHelper.VerificarAutorizacao(retorno.CodigoStatus.ToInt16(), retorno.Mensagem, ModelosDocumentoFiscal.NFe);
 
             if (situacao == SituacoesNFCe.Cancelada || (int)situacao == (int)RetornoStatusSituacao.Canceled)
             {
@@ -1105,7 +1106,7 @@ namespace Consumer.Services.Fiscal.NFe
 
             var query = this.Db.NFE.Include(r => r.SITUACAONFCE).Include(r => r.TIPODOCUMENTODESTINATARIO).AsNoTracking().AsQueryable();
 
-            if (parametro.FiltroData == FiltroPesquisaDataNFEmitida.DataHoraEmissao)
+            if (parametro.FiltroData == FiltrosDataNFEmitida.EmissaoNota)
             {
                 query = query.Where(r => r.DATAHORAEMISSAO >= dhinicio && r.DATAHORAEMISSAO <= dhtermino);
             }
@@ -1474,7 +1475,7 @@ namespace Consumer.Services.Fiscal.NFe
                 var situacao = SituacoesNFCe.Rejeitada;
 
                 if (consultaitem.CodStat != null)
-                    situacao = CupomFiscalHelper.VerificarAutorizacao(consultaitem.CodStat.ToInt16(), "", ModelosDocumentoFiscal.Nfe);
+                    situacao = CupomFiscalHelper.VerificarAutorizacao(consultaitem.CodStat.ToInt16(), "", ModelosDocumentoFiscal.NFe);
 
                 var nota = this.Db.NFE.Where(r => r.SERIE == consultaitem.Serie && r.NUMERO == consultaitem.NumNF).FirstOrDefault();
                 if (nota == null)
@@ -1487,7 +1488,7 @@ namespace Consumer.Services.Fiscal.NFe
                         SERIE = (short)consultaitem.Serie.GetValueOrDefault(),
                         NUMERO = consultaitem.NumNF.GetValueOrDefault(),
                         VALOR = consultaitem.ValorTotal.GetValueOrDefault(),
-                        CODIGOTIPODOCUMENTO = (short)TiposDocumentoDestinatario.CNPJ,
+                        CODIGOTIPODOCUMENTO = (short)TiposDocumentoDestinatario.Cnpj,
                         NUMERODOCUMENTODESTINATARIO = consultaitem.DocumentoDestinatario ?? "",
                         CODIGOPEDIDO = solic.CodigoPedido,
                         CODNFINFO = solic.CodNFInfo,

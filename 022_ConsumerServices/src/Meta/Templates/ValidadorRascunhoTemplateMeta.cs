@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 
-using Consumer.ServiceAbstractions.Services.Sistema.Imagens;
 
 namespace Consumer.Services.Meta.Templates;
 

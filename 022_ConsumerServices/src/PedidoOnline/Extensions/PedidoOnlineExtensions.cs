@@ -4,7 +4,6 @@ using System.Linq;
 using Consumer.CommonObjects;
 using Consumer.CommonObjects.Logging;
 using Consumer.CommonObjects.Responses;
-using Consumer.Db.Firebird.Utils;
 using Consumer.Services.PedidoOnline.Modelos;
 using Consumer.ServiceAbstractions.Services.Geral.FilaMensagemModels;
 using Consumer.Utils.Extensions.Logging;

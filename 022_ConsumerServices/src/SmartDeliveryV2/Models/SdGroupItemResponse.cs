@@ -1,5 +1,4 @@
 using CALVONO.Common;
-using CALVONO.Common.Models;
 using CALVONO.Consumer.Data.Entities;
 using System;
 

@@ -5,7 +5,6 @@ using Consumer.CommonObjects.Responses;
 using Consumer.Auth.Provider;
 using Consumer.ServiceAbstractions.Services.Pedidos;
 using Consumer.ServiceAbstractions.RepositoriesCmd.ConsolidadoCmd;
-using Consumer.ServiceAbstractions.RepositoriesCmd.PedidoCmd;
 using Consumer.ServiceAbstractions.Services.Configuracoes.ConfiguracaoModels;
 using Consumer.ServiceAbstractions.Services.Configuracoes;
 using Consumer.Utils.Extensions.Responses;

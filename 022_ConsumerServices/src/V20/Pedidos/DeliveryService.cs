@@ -15,7 +15,6 @@ using System;
 using System.Collections.Generic;
 using CALVONO.Common;
 using Consumer.CommonObjects.Responses;
-using Consumer.Services.Extensions;
 using Consumer.ServiceAbstractions.Services.Pedidos.PedidoModels;
 using Consumer.Services.V20.Pedidos.Mappers;
 using CALVONO.Common.Extensions;
@@ -23,10 +22,8 @@ using Consumer.Resources.Services;
 using Consumer.Abstractions.Data.V2.Repositories;
 using CALVONO.Common.Data.EF.Patterns.V2.Repositories;
 using System.Linq;
-using Consumer.Services.V20.Geral.Extensions;
 using System.Threading.Tasks;
 using Consumer.Services.Contato;
-using Consumer.ServiceAbstractions.Services.Contatos;
 
 namespace Consumer.Services.V20.Pedidos
 {

@@ -1,8 +1,6 @@
 using Consumer.Abstractions;
-using Consumer.CommonObjects.Exceptions;
 using Consumer.CommonObjects.Responses;
 using Consumer.Core.Json;
-using Consumer.Extensions;
 using Consumer.ServiceAbstractions.Services.Pedidos;
 using Consumer.ServiceAbstractions.Services.Pedidos.IntegracaoPedidoModels;
 using Consumer.ServiceAbstractions.Services.Pedidos.VendaModels;
@@ -12,7 +10,6 @@ using Consumer.Services.V20.Pedidos.Formatadores;
 using Consumer.Services.V20.Pedidos.Mappers;
 using Consumer.Utils.Extensions.Logging;
 using Consumer.Utils.Extensions.Responses;
-using Consumer.Utils.Extensions.Validations;
 using DeliveryIntegration.Domain.Entities;
 using DeliveryIntegration.Domain.Enumerators;
 using DeliveryIntegration.Domain.Models;

@@ -8,7 +8,6 @@ using Consumer.ServiceAbstractions.RepositoriesCmd.PedidoItem;
 using Consumer.ServiceAbstractions.Services.Pedidos;
 using Consumer.ServiceAbstractions.Services.Pedidos.ItemPedidoModels;
 using Consumer.ServiceAbstractions.Services.Pedidos.WizardModels;
-using Consumer.ServiceAbstractions.UnitOfWork;
 using Consumer.Services.Infra.Filters.PedidoItens;
 using Consumer.Services.V20.Pedidos.Mappers;
 using Consumer.Utils.Extensions.Logging;

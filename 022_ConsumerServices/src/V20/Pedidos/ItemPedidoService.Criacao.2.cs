@@ -1,7 +1,5 @@
 using Consumer.CommonObjects.Responses;
 using Consumer.Common.Misc.Sequences;
-using Consumer.Core.Serialization;
-using Consumer.ServiceAbstractions.Services.Pedidos.CarrinhoModels;
 using Consumer.ServiceAbstractions.Services.Pedidos.ItemPedidoModels;
 using Consumer.ServiceAbstractions.Services.Produtos.ProdutoInfoModels;
 using Consumer.Utils.Extensions.Logging;

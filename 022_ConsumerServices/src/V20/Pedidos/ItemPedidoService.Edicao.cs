@@ -1,10 +1,7 @@
 using System;
 using System.Linq;
-using CALVONO.Consumer.Db.Firebird.Extensions.Funcoes;
 using CALVONO.Consumer.Data.Entities;
-using CALVONO.Consumer.Data.StaticData.Criteria;
 using CALVONO.Common.Extensions;
-using CALVONO.Consumer.Db.Firebird.Extensoes;
 using Consumer.CommonObjects;
 using Consumer.CommonObjects.Responses;
 using Consumer.Services.All;
@@ -12,9 +9,9 @@ using Consumer.ServiceAbstractions.Services.Pedidos;
 using Consumer.Utils.Extensions.Responses;
 using Enumerable = System.Linq.Enumerable;
 using Consumer.Core.Json;
-using Consumer.ServiceAbstractions.ErrorHandling;
 using Consumer.Utils.Extensions.Logging;
 using ItemPedidoModels = Consumer.ServiceAbstractions.Services.Pedidos.ItemPedidoModels;
+using PedidoModels = Consumer.ServiceAbstractions.Services.Pedidos.PedidoModels;
 
 namespace Consumer.Services.V20.Pedidos
 {

@@ -1,16 +1,13 @@
-using Consumer.Common.Services;
+using CALVONO.Common.Extensions;
+using DeliveryIntegration.Infra.CrossCutting.ExtensionMethods;
 using Consumer.CommonObjects;
 using Consumer.CommonObjects.Responses;
 using Consumer.ServiceAbstractions.Services.Configuracoes;
 using Consumer.ServiceAbstractions.Services.Configuracoes.ConfiguracaoModels;
-using Consumer.ServiceAbstractions.Services.Financeiro.TributoModels;
 using Consumer.ServiceAbstractions.Services.Fiscal.FiscalModels;
-using Consumer.ServiceAbstractions.Services.Imposto;
-using Consumer.Services.Imposto;
 using Consumer.Utils.Extensions.Logging;
 using Consumer.Utils.Extensions.Responses;
 using CALVONO.Common;
-using CALVONO.Consumer.Data.Extensions;
 using System;
 using System.Runtime.CompilerServices;
 

@@ -1,4 +1,8 @@
-using Consumer.Common.Validation;
+using System;
+using System.Data.Entity.Infrastructure;
+using Consumer.CommonObjects;
+using Consumer.Utils.Extensions.Logging;
+using Consumer.CommonObjects.Responses;
 
 namespace Consumer.Services.V20.Pedidos
 {

@@ -1,3 +1,4 @@
+using Consumer.Common.Filters;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,9 +9,7 @@ using CALVONO.Common;
 using CALVONO.Common.Extensions;
 using CALVONO.Common.Data.EF.Patterns.V2.Repositories;
 using Consumer.Abstractions.Data.Filters;
-using Consumer.Services.Infra.Filters.Produtos;
 using CALVONO.Common.Data.Command.Patterns.V2.Repositories;
-using Consumer.ServiceAbstractions.RepositoriesCmd.VendaCmd.Requests;
 using Consumer.ServiceAbstractions.Repositories.Models;
 using Consumer.Services.Infra.Filters.PedidoItens;
 using Consumer.ServiceAbstractions.Services.Pedidos.ItemPedidoModels;
@@ -21,7 +20,6 @@ using Consumer.Utils.Extensions.Responses;
 using Consumer.Utils.Extensions.Logging;
 using CALVONO.Common.Data.EF;
 using Consumer.Common.Db;
-using Consumer.Common.Filters.Extensions;
 
 namespace Consumer.Services.V20.Pedidos
 {

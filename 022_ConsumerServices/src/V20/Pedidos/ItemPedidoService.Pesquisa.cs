@@ -1,4 +1,4 @@
-using Consumer.Plataform.Trace;
+using Consumer.Services.V20.Pedidos.Mappers;
 
 namespace Consumer.Services.V20.Pedidos
 {

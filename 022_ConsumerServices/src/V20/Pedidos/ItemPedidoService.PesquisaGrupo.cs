@@ -1,4 +1,18 @@
-using Consumer.Helpers.All;
+using CALVONO.Common.Data.EF.Patterns.V2.Repositories;
+using Consumer.ServiceAbstractions.Commom;
+using Consumer.ServiceAbstractions.Repositories.Models;
+using Consumer.Services.All;
+using Consumer.Services.V20.Pedidos.Mappers;
+using Consumer.Utils.Extensions.Logging;
+using Consumer.Utils.Extensions.Responses;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using CALVONO.Consumer.Data.Entities;
+using Consumer.Common.Misc.Sequences;
+using Consumer.CommonObjects.Responses;
+using Consumer.ServiceAbstractions.Services.Pedidos.ItemPedidoModels;
+using Consumer.ServiceAbstractions.Services.Produtos.ProdutoInfoModels;
 
 namespace Consumer.Services.V20.Pedidos
 {

@@ -1,4 +1,6 @@
-using Consumer.Repositories.V20.Produtos.EstruturaMetodos;
+using Consumer.Utils.Extensions.Responses;
+using Consumer.ServiceAbstractions.Services.Produtos.EstoqueModels;
+using Consumer.ServiceAbstractions.Services.Pedidos.ItemPedidoModels;
 using CALVONO.Consumer.Data.Entities;
 
 namespace Consumer.Services.V20.Pedidos

@@ -5,13 +5,10 @@ using System.Linq;
 using System.Threading.Tasks;
 using Consumer.Abstractions.Data.V2;
 using Consumer.CommonObjects.Logging;
-using Consumer.CommonObjects.Operation;
 using Consumer.CommonObjects.Responses;
 using Consumer.Common.Db;
-using Consumer.Common.Exceptions;
 using Consumer.Common.Misc.Sequences;
 using Consumer.ServiceAbstractions.Services.Pedidos.ItemPedidoModels;
-using Consumer.Services.Extensions;
 using Consumer.Utils.Extensions.Responses;
 using CALVONO.Common.Extensions;
 using CALVONO.Consumer.Data.Entities;
@@ -201,7 +198,7 @@ namespace Consumer.Services.V20.Pedidos
 
             try
             {
-                List<int> listaCodigos = Options.Unit.PedidoItem.ListarEstruturaCodigoPrincipalPedido(codPedido);
+                List<int> listaCodigos = Options.Unit.PedidoItem.ListarEstruturaCodigoPrincipalPedido(codPedido).ToList();
 
                 foreach (int codPedidoItem in listaCodigos)
                 {
@@ -244,7 +241,7 @@ namespace Consumer.Services.V20.Pedidos
 
             try
             {
-                List<int> listaCodigos = Options.Unit.PedidoItem.ListarEstruturaCodigoPrincipalPedido(codPedido, partirDe);
+                List<int> listaCodigos = Options.Unit.PedidoItem.ListarEstruturaCodigoPrincipalPedido(codPedido, partirDe).ToList();
 
                 foreach (int codPedidoItem in listaCodigos)
                 {
@@ -286,7 +283,7 @@ namespace Consumer.Services.V20.Pedidos
 
             try
             {
-                List<int> listaCodigos = Options.Unit.PedidoItem.ListarEstruturaCodigoPrincipalPedidoTotalNulo(codPedido);
+                List<int> listaCodigos = Options.Unit.PedidoItem.ListarEstruturaCodigoPrincipalPedidoTotalNulo(codPedido).ToList();
 
                 foreach (int codPedidoItem in listaCodigos)
                 {

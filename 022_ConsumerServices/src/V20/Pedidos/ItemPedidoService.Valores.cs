@@ -2,7 +2,6 @@ using Consumer.CommonObjects.Responses;
 using Consumer.Common.Misc.Sequences;
 using Consumer.ServiceAbstractions.Services.Pedidos.ItemPedidoModels;
 using Consumer.ServiceAbstractions.Services.Produtos;
-using Consumer.Services.V20.Pedidos.Extensoes;
 using Consumer.Services.All;
 using Consumer.Utils.Extensions;
 using Consumer.Utils.Extensions.Logging;

@@ -24,9 +24,9 @@ namespace Consumer.Services.V20.Pedidos
         /// when the original is 0 or less, or when VerificarComboOuTamanhoPersonalizado holds for
         /// the original type.
         /// </summary>
-        private ServiceAbstractions.Services.Pedidos.PedidoModels.ComparacaoResult CompararItemGrupo(ServiceAbstractions.Services.Pedidos.ItemPedidoModels.ItemGrupoModel itemOriginal, ServiceAbstractions.Services.Pedidos.ItemPedidoModels.ItemGrupoModel itemEditado, bool incluirNomeProdLog)
+        private ServiceAbstractions.Services.Pedidos.ItemPedidoModels.ComparacaoResult CompararItemGrupo(ServiceAbstractions.Services.Pedidos.ItemPedidoModels.ItemGrupoModel itemOriginal, ServiceAbstractions.Services.Pedidos.ItemPedidoModels.ItemGrupoModel itemEditado, bool incluirNomeProdLog)
         {
-            var itemComparado = new ServiceAbstractions.Services.Pedidos.PedidoModels.ComparacaoResult();
+            var itemComparado = new ServiceAbstractions.Services.Pedidos.ItemPedidoModels.ComparacaoResult();
             var log = "";
 
             if (incluirNomeProdLog)
@@ -157,15 +157,15 @@ namespace Consumer.Services.V20.Pedidos
         /// edited copy points back to this item. Errors are logged and returned inside the response
         /// instead of being thrown.
         /// </summary>
-        public CommonObjects.Responses.SingleResponse<ServiceAbstractions.Services.Pedidos.PedidoModels.ComparacaoResult> CompararItemEditado(int codItemOriginal)
+        public CommonObjects.Responses.SingleResponse<ServiceAbstractions.Services.Pedidos.ItemPedidoModels.ComparacaoResult> CompararItemEditado(int codItemOriginal)
         {
-            var itemComparado = new ServiceAbstractions.Services.Pedidos.PedidoModels.ComparacaoResult();
+            var itemComparado = new ServiceAbstractions.Services.Pedidos.ItemPedidoModels.ComparacaoResult();
 
             try
             {
                 if (!Options.Unit.PedidoItem.VerificarImpressaoPrincipalOuFilhos(codItemOriginal))
                 {
-                    return new CommonObjects.Responses.SingleResponse<ServiceAbstractions.Services.Pedidos.PedidoModels.ComparacaoResult>(itemComparado);
+                    return new CommonObjects.Responses.SingleResponse<ServiceAbstractions.Services.Pedidos.ItemPedidoModels.ComparacaoResult>(itemComparado);
                 }
 
                 // Carregando modelo Original do Item
@@ -182,7 +182,7 @@ namespace Consumer.Services.V20.Pedidos
                 // Retorna caso o item editado não esteja localizado
                 if (itemOr == null)
                 {
-                    return new CommonObjects.Responses.SingleResponse<ServiceAbstractions.Services.Pedidos.PedidoModels.ComparacaoResult>(itemComparado);
+                    return new CommonObjects.Responses.SingleResponse<ServiceAbstractions.Services.Pedidos.ItemPedidoModels.ComparacaoResult>(itemComparado);
                 }
 
                 // Carregando modelo Editado do Item
@@ -265,10 +265,10 @@ namespace Consumer.Services.V20.Pedidos
             catch (System.Exception ex)
             {
                 Logger?.WriteException(ex);
-                return new CommonObjects.Responses.SingleResponse<ServiceAbstractions.Services.Pedidos.PedidoModels.ComparacaoResult>(ex);
+                return new CommonObjects.Responses.SingleResponse<ServiceAbstractions.Services.Pedidos.ItemPedidoModels.ComparacaoResult>(ex);
             }
 
-            return new CommonObjects.Responses.SingleResponse<ServiceAbstractions.Services.Pedidos.PedidoModels.ComparacaoResult>(itemComparado);
+            return new CommonObjects.Responses.SingleResponse<ServiceAbstractions.Services.Pedidos.ItemPedidoModels.ComparacaoResult>(itemComparado);
         }
 
         private decimal CalcularValorItemInternal(ServiceAbstractions.Services.Pedidos.ItemPedidoModels.IItemPreco novoItem, ServiceAbstractions.Services.Pedidos.ItemPedidoModels.CalculoValorItemParam param)

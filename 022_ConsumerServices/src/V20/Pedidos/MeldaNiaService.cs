@@ -1,8 +1,8 @@
+using Consumer.Utils.Extensions.Logging;
 using Consumer.CommonObjects;
 using Consumer.CommonObjects.Logging;
 using Consumer.CommonObjects.Responses;
 using Consumer.ServiceAbstractions.Services.Pedidos;
-using Consumer.Services.Infra.Repositories.Pedidos.Crud;
 using Consumer.Utils.Extensions.Responses;
 using CALVONO.Consumer.Data.Entities;
 using System;

@@ -468,5 +468,58 @@ namespace Consumer.Services.V20.Pedidos
 
             return response;
         }
+
+        /// <summary>
+        /// Loads one print job by its code; a missing code answers an unsuccessful response.
+        /// </summary>
+        public System.Threading.Tasks.Task<CommonObjects.Responses.SingleResponse<ImpressaoPedidoDto>> SelecionarAsync(int codImpressao)
+        {
+            return System.Threading.Tasks.Task.Run(() =>
+            {
+                try
+                {
+                    var entity = Options.Unit.PedidoImpressao.Find(codImpressao);
+                    if (entity == null)
+                        return new CommonObjects.Responses.SingleResponse<ImpressaoPedidoDto>(false, $"Impressão {codImpressao} não encontrada.");
+                    return new CommonObjects.Responses.SingleResponse<ImpressaoPedidoDto>(entity.MapObject<ImpressaoPedidoDto>());
+                }
+                catch (Exception ex)
+                {
+                    Logger?.WriteException(ex);
+                    return new CommonObjects.Responses.SingleResponse<ImpressaoPedidoDto>(ex);
+                }
+            });
+        }
+
+        /// <summary>
+        /// Print jobs inserted in the period of the search (all when it has none), ordered by code as the
+        /// search asks and capped by its Take.
+        /// </summary>
+        public System.Threading.Tasks.Task<CommonObjects.Responses.ListResponse<ImpressaoPedidoModel>> PesquisarAsync(ServiceAbstractions.Services.Pedidos.PedidoModels.PesquisaPedidoParam param)
+        {
+            return System.Threading.Tasks.Task.Run(() =>
+            {
+                try
+                {
+                    var inicio = param?.Periodo?.Inicio;
+                    var termino = param?.Periodo?.Termino;
+                    var select = new EFSelectParam<PEDIDOIMPRESSAO>()
+                    {
+                        Filter = r => (inicio == null || r.INSERIDOEM >= inicio) && (termino == null || r.INSERIDOEM <= termino),
+                        Order = param?.OrderCodigo == CALVONO.Common.Data.SortDirections.Desc
+                            ? r => r.OrderByDescending(o => o.CODIGO)
+                            : r => r.OrderBy(o => o.CODIGO),
+                        Take = param?.Take
+                    };
+                    var result = Options.Unit.PedidoImpressao.Select(select).Select(e => e.Map()).ToList();
+                    return new CommonObjects.Responses.ListResponse<ImpressaoPedidoModel>(result);
+                }
+                catch (Exception ex)
+                {
+                    Logger?.WriteException(ex);
+                    return new CommonObjects.Responses.ListResponse<ImpressaoPedidoModel>(ex);
+                }
+            });
+        }
     }
 }

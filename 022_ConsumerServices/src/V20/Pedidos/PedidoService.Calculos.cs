@@ -1,17 +1,14 @@
+using Consumer.Utils.Extensions.Logging;
 namespace Consumer.Services.V20.Pedidos
 {
     using Consumer.CommonObjects;
-    using Consumer.Common.Db.Extensions;
     using Consumer.ServiceAbstractions.Repositories.Models;
     using Consumer.ServiceAbstractions.RepositoriesCmd.VendaCmd;
     using Consumer.ServiceAbstractions.Services.Pedidos.PedidoModels;
     using Consumer.Services.Pedido;
-    using Extensions;
-    using Consumer.Services.Extensions;
     using Consumer.Utils.Extensions.Responses;
     using CALVONO.Common;
     using CALVONO.Common.Data.Command.Patterns.V2.Repositories;
-    using CALVONO.Common.Data.Validations;
     using CALVONO.Common.Extensions;
     using CALVONO.Consumer.Data.Entities;
     using System;

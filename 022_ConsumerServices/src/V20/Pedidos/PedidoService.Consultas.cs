@@ -1,3 +1,4 @@
+using Consumer.ServiceAbstractions.Services.Pedidos;
 using System;
 using System.Linq;
 using CALVONO.Common.Data.EF.Patterns.V2.Repositories;

@@ -1,10 +1,7 @@
-using Consumer.Common.Extensions;
 using Consumer.CommonObjects;
 using Consumer.CommonObjects.Responses;
 using Consumer.Resources.Services;
 using Consumer.ServiceAbstractions.Services.Pedidos.PedidoModels;
-using Consumer.ServiceAbstractions.Services.Pedidos.Requests;
-using Consumer.ServiceAbstractions.Services.Produtos.ProdutoItemModels;
 using Consumer.Services.Extensoes;
 using Consumer.Services.V20.Pedidos.Mappers;
 using Consumer.Utils.Extensions;
@@ -12,7 +9,6 @@ using Consumer.Utils.Extensions.Logging;
 using Consumer.Utils.Extensions.Responses;
 using CALVONO.Common;
 using CALVONO.Consumer.Data.Entities;
-using CALVONO.Consumer.Data.Infra;
 using System;
 using static System.String;
 

@@ -1,3 +1,4 @@
+using Consumer.Utils.Extensions.Logging;
 namespace Consumer.Services.V20.Pedidos
 {
     using Consumer.ServiceAbstractions.RepositoriesCmd.VendaCmd;

@@ -1,10 +1,10 @@
+using Consumer.Common.Filters;
+using Consumer.Utils.Extensions.Logging;
 namespace Consumer.Services.V20.Pedidos
 {
     using Consumer.Abstractions.Data.Filters;
     using Consumer.CommonObjects;
     using Consumer.Common.Db;
-    using Consumer.Common.Filters.Extensions;
-    using Consumer.Services.Extensions;
     using Consumer.Services.Infra.Filters.Pedidos;
     using CALVONO.Common.Data.Command.Patterns.V2.Repositories;
     using CALVONO.Common.Data.EF.Patterns.V2.Repositories;
@@ -18,7 +18,6 @@ namespace Consumer.Services.V20.Pedidos
     using System.Text;
     using System.Threading.Tasks;
     using Consumer.Resources.Services;
-    using CommonRes = Resources.Common;
 
     public partial class PedidoService
     {

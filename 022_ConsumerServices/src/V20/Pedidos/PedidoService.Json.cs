@@ -1,3 +1,4 @@
+using Consumer.Common.Filters;
 using System;
 using System.Collections.Generic;
 using Consumer.Abstractions.Data.Filters;
@@ -8,7 +9,6 @@ using Consumer.Utils.Extensions.Responses;
 using Consumer.Utils.Extensions.Logging;
 using CALVONO.Common.Data.Command.Patterns.V2.Repositories;
 using Consumer.Services.Infra.Filters.Pedidos;
-using Consumer.Common.Filters.Extensions;
 
 namespace Consumer.Services.V20.Pedidos
 {

@@ -13,19 +13,10 @@ using CALVONO.Common.Extensions;
 using Consumer.Abstractions.Data.V2.Repositories;
 using Consumer.ServiceAbstractions.Services.Pedidos.PedidoModels;
 using Consumer.ServiceAbstractions.Services.Configuracoes;
-using CALVONO.Common.Data.EntityFramework.Extensions;
-using Consumer.Db.Firebird.EF.Contexts;
-using Consumer.Abstractions.Data.V2.Extension;
 using Consumer.Logs.Observability;
-using Consumer.Logs.Observability.Impressao.Pedido;
-using Consumer.ServiceAbstractions.Services.Eventos.EventoModels;
 using Consumer.ServiceAbstractions.Services.All;
-using Consumer.ServiceAbstractions.Services.All.AllModels;
-using Consumer.ServiceAbstractions.Integracoes.Service;
 using Consumer.Services.Extensoes;
 using Consumer.Db.Firebird.EF;
-using CALVONO.Consumer.Observabilidade.Mensageria.ModelosCanonico;
-using Consumer.Database.Schema.Database;
 
 namespace Consumer.Services.V20.Pedidos
 {

@@ -1,10 +1,10 @@
+using Consumer.Common.Filters;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Consumer.Abstractions.Data.Filters;
 using Consumer.Common.Db;
-using Consumer.Common.Filters.Extensions;
 using Consumer.CommonObjects.Responses;
 using Consumer.ServiceAbstractions.RepositoriesCmd.VendaCmd;
 using Consumer.ServiceAbstractions.Services.Pedidos;

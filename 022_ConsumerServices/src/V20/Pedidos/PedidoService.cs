@@ -1,6 +1,5 @@
 using Consumer.Services.Infra;
 using Consumer.Services.Infra.Commands;
-using Consumer.CommonObjects.ObjectServices;
 using Consumer.ServiceAbstractions.Services;
 using Consumer.ServiceAbstractions.Services.Geral;
 using Consumer.ServiceAbstractions.Services.Pedidos;
@@ -15,11 +14,6 @@ namespace Consumer.Services.V20.Pedidos
         /// of 500, 500 and 200.
         /// </summary>
         private const int CodigosPorConsulta = 500;
-
-        private IComumPedidoService srvComumPedido;
-        private ILogService srvLog;
-        private IProdutoService srvProduto;
-        private IClienteService srvCliente;
 
     }
 }

@@ -1,3 +1,5 @@
+using Consumer.Services.Extensoes;
+using CALVONO.Common;
 using Consumer.ServiceAbstractions.Services;
 using Consumer.ServiceAbstractions.Services.Fiscal;
 using System;
@@ -5,21 +7,16 @@ using System.Linq;
 using Consumer.ServiceAbstractions.Services.Pedidos;
 using Consumer.CommonObjects.Responses;
 using Consumer.Utils.Extensions.Responses;
-using CALVONO.Common.PedidosRegras;
-using CALVONO.Common.Data.EF.Extensions;
 using Consumer.ServiceAbstractions.Services.Pedidos.PedidoModels;
 using Consumer.ServiceAbstractions.Services.Pedidos.ItemPedidoModels;
 using Consumer.ServiceAbstractions.Services.Financas.PagamentoModels;
-using Consumer.ServiceAbstractions.Services.Pedidos.PedidosFeedModels;
 using Consumer.ServiceAbstractions.Services.Pedidos.DeliveryModels;
 using Consumer.ServiceAbstractions.Services.Geral.LogGeralModels;
 using Consumer.Services.V20.Financas;
 using Consumer.Utils.Extensions.Logging;
-using Consumer.View.ClassesAuxiliares.Comanda;
 using System.Threading.Tasks;
 using Consumer.CommonObjects;
 using Consumer.ServiceAbstractions.Services.Pedidos.ComumPedidoModels;
-using Consumer.Services.V20.Pedidos.Extensoes;
 using Consumer.ServiceAbstractions.Services.Pedidos.VendaModels;
 using Consumer.ServiceAbstractions.Services.All;
 

@@ -1,3 +1,4 @@
+using Consumer.ServiceAbstractions.Services.Pedidos.IntegracaoPedidoModels;
 #nullable enable
 
 using DeliveryIntegration.Domain.Enumerators;
@@ -9,19 +10,11 @@ using Consumer.Common.Db;
 using Consumer.CommonObjects;
 using Consumer.CommonObjects.Responses;
 using Consumer.ServiceAbstractions.Services;
-using Consumer.ServiceAbstractions.Services.Loja;
-using Consumer.ServiceAbstractions.Services.Loja.LojaModels;
 using Consumer.ServiceAbstractions.Services.Pedidos;
 using Consumer.ServiceAbstractions.Services.Pedidos.PedidoModels;
 using Consumer.ServiceAbstractions.Services.Produtos;
-using Consumer.ServiceAbstractions.Services.Produtos.GtinModels;
-using Consumer.ServiceAbstractions.Services.Mensageiro;
-using Consumer.ServiceAbstractions.Services.Mensageiro.MensageiroModels;
 using Microsoft.VisualBasic;
-using CALVONO.Consumer.DataAccess.Core.Repositories.Commands;
-using CALVONO.Consumer.DataAccess.Core.Repositories.Filters;
 using CALVONO.Common;
-using Consumer.Services.Db;
 using Consumer.Abstractions.Data.V2.Repositories;
 using Consumer.Utils.Extensions.Logging;
 using CALVONO.Consumer.Data.Entities;

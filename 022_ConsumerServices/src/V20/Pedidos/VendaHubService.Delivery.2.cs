@@ -6,7 +6,6 @@ using Consumer.ServiceAbstractions.Services;
 using Consumer.ServiceAbstractions.Services.Pedidos.DeliveryModels;
 using Consumer.ServiceAbstractions.Services.Pedidos.PedidoModels;
 using Consumer.ServiceAbstractions.Services.Pedidos;
-using Consumer.Services.Exceptions;
 using Consumer.Services.Extensoes;
 using Consumer.Utils.Extensions.Logging;
 using Consumer.Utils.Extensions.Responses;
@@ -15,8 +14,6 @@ using CALVONO.Consumer.Data.Entities;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Consumer.ServiceAbstractions.Services.Pedidos.DeliveryModels.Requests;
-using Consumer.ServiceAbstractions.Services.Delivery.DeliveryModels.Taxas;
 using System.Diagnostics.CodeAnalysis;
 
 namespace Consumer.Services.V20.Pedidos

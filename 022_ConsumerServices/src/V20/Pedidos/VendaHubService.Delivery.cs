@@ -1,6 +1,7 @@
+using Consumer.Services.Extensoes;
+using Consumer.ServiceAbstractions.Services.Pedidos.IntegracaoPedidoModels;
 using System;
 using Consumer.CommonObjects.Logging;
-using Consumer.CommonObjects.Responses.Types;
 using Consumer.CommonObjects.Responses;
 using Consumer.ServiceAbstractions.Services.Pedidos.DeliveryModels;
 using Consumer.ServiceAbstractions.Services.Pedidos.VendaModels;
@@ -9,7 +10,6 @@ using Consumer.ServiceAbstractions.Services.Pedidos;
 using Consumer.Utils.Extensions.Logging;
 using Consumer.Utils.Extensions.Responses;
 using CALVONO.Common;
-using Consumer.Services.V20.Pedidos.Extensoes;
 using Consumer.Services.V20.Pedidos.Mappers;
 using Consumer.ServiceAbstractions.Services.Pedidos.ComumPedidoModels;
 using Consumer.ServiceAbstractions.Services;

@@ -1,20 +1,18 @@
+using Consumer.Services.Extensoes;
 using Consumer.CommonObjects;
 using Consumer.CommonObjects.Responses;
-using Consumer.Services.V20.Pedidos.Extensoes;
 using Consumer.ServiceAbstractions.Services;
 using Consumer.ServiceAbstractions.Services.Configuracoes.ConfiguracaoModels;
 using Consumer.ServiceAbstractions.Services.Pedidos;
 using Consumer.ServiceAbstractions.Services.Pedidos.ItemPedidoModels;
 using Consumer.ServiceAbstractions.Services.Pedidos.PedidoModels;
 using Consumer.ServiceAbstractions.Services.Pedidos.VendaModels;
-using Consumer.Services.V20.Pedidos.Validations;
 using Consumer.Utils.Extensions.Logging;
 using Consumer.Utils.Extensions.Responses;
 using CALVONO.Common;
 using CALVONO.Common.Extensions;
 using System;
 using System.Collections.Generic;
-using Consumer.ServiceAbstractions.Services.Constantes;
 using Consumer.ServiceAbstractions.Services.Geral;
 
 namespace Consumer.Services.V20.Pedidos
@@ -100,7 +98,7 @@ namespace Consumer.Services.V20.Pedidos
         private ItemGrupoModel PreencherDadosGrupoInternal(IUnitOptions options, ItemGrupoModel grupo)
         {
             var itemResult = grupo.Clone();
-            var msg = options.CriarMensagemService();
+            var msg = Factory.CriarMensagemService(options);
 
             // A positive Codigo marks an item that already exists, and it is kept as the origin.
             // Otherwise the origin is null.
@@ -179,7 +177,7 @@ namespace Consumer.Services.V20.Pedidos
 
             var result = new List<int>();
             List<ItemEstruturaModel> lstEstrutura = null;
-            var svcItemPedido = options.CriarItemPedidoService();
+            var svcItemPedido = Factory.CriarItemPedidoService(options);
             // Structure validation skips the total check because prices may still be assigned
             // further down.
             var valParam = new ValidacaoEstruturaParam
@@ -256,8 +254,8 @@ namespace Consumer.Services.V20.Pedidos
 
                 #region " COMMON SERVICES "
 
-                var svcPedido = options.CriarPedidoService();
-                var svcCmmPedido = options.CriarComumPedidoService();
+                var svcPedido = Factory.CriarPedidoService(options);
+                var svcCmmPedido = Factory.CriarComumPedidoService(options);
 
                 #endregion
 
@@ -377,8 +375,8 @@ namespace Consumer.Services.V20.Pedidos
 
                 #region " COMMON SERVICES "
 
-                var svcPedido = options.CriarPedidoService();
-                var svcCmmPedido = options.CriarComumPedidoService();
+                var svcPedido = Factory.CriarPedidoService(options);
+                var svcCmmPedido = Factory.CriarComumPedidoService(options);
 
                 #endregion
 
@@ -480,9 +478,9 @@ namespace Consumer.Services.V20.Pedidos
             {
                 options = UnitUtils.Create(this.Logger, this.DbSettings);
 
-                var svcPedido = options.CriarPedidoService();
-                var svcItemPedido = options.CriarItemPedidoService();
-                var svcCmmPedido = options.CriarComumPedidoService();
+                var svcPedido = Factory.CriarPedidoService(options);
+                var svcItemPedido = Factory.CriarItemPedidoService(options);
+                var svcCmmPedido = Factory.CriarComumPedidoService(options);
 
                 #region " PARAM VALIDATION "
 

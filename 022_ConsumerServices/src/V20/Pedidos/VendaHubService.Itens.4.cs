@@ -4,7 +4,6 @@ using Consumer.CommonObjects.Logging;
 using Consumer.CommonObjects.Responses;
 using Consumer.Db.Firebird.EF;
 using Consumer.ServiceAbstractions.Services;
-using Consumer.ServiceAbstractions.Services.Comum;
 using Consumer.ServiceAbstractions.Services.Fiscal.FiscalModels;
 using Consumer.ServiceAbstractions.Services.Pedidos;
 using Consumer.ServiceAbstractions.Services.Pedidos.ItemPedidoModels;
@@ -13,16 +12,11 @@ using Consumer.ServiceAbstractions.Services.Pedidos.VendaModels;
 using Consumer.ServiceAbstractions.Services.Produtos;
 using Consumer.ServiceAbstractions.Services.Produtos.ProdutoInfoModels;
 using Consumer.ServiceAbstractions.Services.Produtos.ProdutoModels;
-using Consumer.Services.V20.Pedidos.Extensoes;
 using Consumer.Services.V20.Pedidos.Mappers;
 using Consumer.Services.V20.Produtos;
 using Consumer.Utils.Extensions.Logging;
 using Consumer.Utils.Extensions.Responses;
 using CALVONO.Common;
-using CALVONO.Consumer.Business.Logicas;
-using CALVONO.Consumer.Common.Modulos.Exceptions;
-using CALVONO.Consumer.Common.Modulos.Exceptions.Anotacoes;
-using CALVONO.Consumer.Common.Validadores;
 using CALVONO.Consumer.Data.Entities;
 
 namespace Consumer.Services.V20.Pedidos

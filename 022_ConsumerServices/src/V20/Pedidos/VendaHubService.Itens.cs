@@ -5,7 +5,6 @@ using Consumer.CommonObjects.Responses;
 using Consumer.ServiceAbstractions.Services;
 using Consumer.ServiceAbstractions.Services.Pedidos.ItemPedidoModels;
 using Consumer.ServiceAbstractions.Services.Produtos;
-using Consumer.Services.Db;
 using Consumer.Utils.Extensions.Logging;
 using System;
 using System.Collections.Generic;

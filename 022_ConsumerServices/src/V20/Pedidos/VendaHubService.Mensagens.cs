@@ -1,12 +1,11 @@
+using Consumer.Utils.Extensions.Logging;
 using System;
 using Consumer.Abstractions.Data.V2;
 using Consumer.Common.Db;
 using Consumer.CommonObjects;
 using Consumer.CommonObjects.Logging;
 using Consumer.CommonObjects.Responses;
-using Consumer.Db.Firebird.UnitOfWork;
 using Consumer.ServiceAbstractions.Services;
-using Consumer.ServiceAbstractions.Services.Pedidos.MensagemItemPDVModels;
 using Consumer.ServiceAbstractions.Services.Pedidos.PedidoModels;
 using Consumer.Utils.Extensions.Responses;
 

@@ -8,19 +8,15 @@ using Consumer.Utils.Extensions.Logging;
 using Consumer.Utils.Extensions.Responses;
 using System.Threading.Tasks;
 using System;
-using Consumer.ServiceAbstractions.Services.Pedidos.ProdutoPedidoModels;
 using Consumer.ServiceAbstractions.Services;
 using Consumer.Abstractions.Data.V2.Repositories.Crud;
 using CALVONO.Consumer.Data.Entities;
 using Consumer.CommonObjects;
 using Consumer.Resources.Services;
-using Consumer.ServiceAbstractions.Services.Origens;
 using Consumer.ServiceAbstractions.Services.Pedidos.DeliveryModels;
-using Consumer.Services.V20.Pedidos.Extensoes;
 using Consumer.ServiceAbstractions.Services.Pedidos.ComumPedidoModels;
 using Consumer.Services.V20.Pedidos.Mappers;
 using CALVONO.Common;
-using Consumer.ServiceAbstractions.Services.Pedidos.FideliDescontoModels;
 
 namespace Consumer.Services.V20.Pedidos
 {

@@ -1,25 +1,21 @@
-using Consumer.CommonObjects.Entries;
+using Consumer.Services.Extensoes;
+using Consumer.ServiceAbstractions.Services.Regras;
 using Consumer.CommonObjects.Responses;
 using Consumer.Db.Firebird.EF;
 using Consumer.Resources.App.Forms;
 using Consumer.ServiceAbstractions.Services;
 using Consumer.ServiceAbstractions.Services.Financas;
-using Consumer.ServiceAbstractions.Services.Forms.PedidoModels;
 using Consumer.ServiceAbstractions.Services.Geral;
 using Consumer.ServiceAbstractions.Services.Geral.LogGeralModels;
 using Consumer.ServiceAbstractions.Services.Pedidos;
-using Consumer.ServiceAbstractions.Services.Pedidos.ItensPedidoModels;
 using Consumer.ServiceAbstractions.Services.Pedidos.PedidoModels;
 using Consumer.ServiceAbstractions.Services.Pedidos.VendaModels;
 using Consumer.ServiceAbstractions.Services.Produtos;
 using Consumer.ServiceAbstractions.Services.Produtos.ProdutoModels;
-using Consumer.Services.V20.Pedidos.Extensoes;
-using Consumer.Utils.Extensions.DataEntities;
 using Consumer.Utils.Extensions.Logging;
 using Consumer.Utils.Extensions.Responses;
 using CALVONO.Common;
 using CALVONO.Common.Data.EF.Patterns.V2.Repositories;
-using CALVONO.Consumer.Data.Enums;
 using System;
 using System.Linq;
 

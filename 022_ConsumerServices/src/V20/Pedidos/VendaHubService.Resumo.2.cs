@@ -11,7 +11,6 @@ using Consumer.ServiceAbstractions.Services.Pedidos.VendaModels;
 using Consumer.Utils.Extensions.Logging;
 using Consumer.Utils.Extensions.Responses;
 using DeliveryIntegration.Domain.Entities;
-using DeliveryIntegration.Service.Extensions.Mapper;
 using CALVONO.Common;
 using System;
 using System.Collections.Generic;
@@ -201,11 +200,11 @@ namespace Consumer.Services.V20.Pedidos
                     FormaPagamento = null,
                     Observacao = pedido.Observacao,
                     ValorItens = pedido.ValorTotalItens ?? 0,
-                    ValorServico = pedido.ValorServico,
+                    ValorServico = pedido.ValorServico ?? 0,
                     ValorEntrega = pedido.ValorEntrega,
                     ValorIva = pedido.ValorIva,
-                    ValorDesconto = pedido.ValorDesconto,
-                    ValorDescontoIcmsDeson = pedido.ValorDescontoIcmsDeson,
+                    ValorDesconto = pedido.ValorDesconto ?? 0,
+                    ValorDescontoIcmsDeson = pedido.ValorDescontoIcmsDeson ?? 0,
                     ValorTotal = pedido.ValorTotal ?? 0
                 };
                 // When the order has a password number, that number is printed as the order code

@@ -10,9 +10,6 @@ using Consumer.Utils.Extensions.Logging;
 using Consumer.Utils.Extensions.Responses;
 using System.Diagnostics;
 using CALVONO.Common;
-using Consumer.Hubs.Services.Modifiers;
-using Consumer.ModifierAbstractions.Models.Produto;
-using Consumer.ModifierAbstractions.Models;
 
 namespace Consumer.Services.V20.Pedidos
 {

@@ -1,7 +1,6 @@
 using Consumer.Abstractions.Services;
 using Consumer.CommonObjects.Responses;
 using Consumer.Common.Misc.Sequences;
-using Consumer.Db.Firebird.Repositories;
 using Consumer.ServiceAbstractions.Services.Configuracoes.ConfiguracaoModels;
 using Consumer.ServiceAbstractions.Services.Pedidos;
 using Consumer.ServiceAbstractions.Services.Pedidos.ItemPedidoModels;

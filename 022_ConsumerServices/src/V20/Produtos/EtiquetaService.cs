@@ -52,7 +52,7 @@ namespace Consumer.Services.V20.Produtos
                 if (VerificarExistencia(dto.Codigo, dto.Descricao))
                 {
                     Logger?.WriteAlert($"Nome já existe: {dto.Descricao}");
-                    return new SingleResponse<int?>(false, string.Format(Resources.JaExisteUmaCategoriaComNome, dto.Descricao));
+                    return new SingleResponse<int?>(false, string.Format(Consumer.Resources.Services.EtiquetaServiceRes.JaExisteUmaCategoriaComNome, dto.Descricao));
                 }
 
                 int? codigoCriado;

@@ -1,5 +1,4 @@
 using Consumer.ServiceAbstractions.Services.Produtos.PerguntaModels;
-using Consumer.Data.Entities;
 using CALVONO.Consumer.Data.Entities;
 using CALVONO.Common.Extensions;
 

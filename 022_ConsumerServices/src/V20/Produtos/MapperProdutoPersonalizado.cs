@@ -1,7 +1,6 @@
 using Consumer.ServiceAbstractions.Services.Produtos.ProdutoPersonalizadoModels;
 using CALVONO.Common.Extensions;
 using CALVONO.Consumer.Data.Entities;
-using CALVONO.Services.Model.Framework.ExtensionMethods;
 
 namespace Consumer.Services.V20.Produtos
 {

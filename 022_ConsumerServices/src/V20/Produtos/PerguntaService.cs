@@ -2,10 +2,10 @@ using Consumer.CommonObjects;
 using Consumer.CommonObjects.Logging;
 using Consumer.CommonObjects.Responses;
 using Consumer.Common.Db;
-using Consumer.Core.Filters;
 using Consumer.ServiceAbstractions;
 using Consumer.ServiceAbstractions.Repositories.WizardModels;
 using Consumer.ServiceAbstractions.Services.Geral;
+using FilaSincronizacaoModels = Consumer.ServiceAbstractions.Services.Geral.FilaSincronizacaoModels;
 using Consumer.ServiceAbstractions.Services.Produtos;
 using Consumer.ServiceAbstractions.Services.Produtos.PerguntaModels;
 using Consumer.ServiceAbstractions.Services.Produtos.ProdutoModels;
@@ -451,7 +451,7 @@ namespace Consumer.Services.V20.Produtos
                 string pluralMax = "item";
                 if (model.QtdRespostasMax > 1) pluralMax = "itens";
                 //
-                int escolhidos = (respostasEscolhidas != null) ? respostasEscolhidas.Count(r => (r.Quantidade == null) || ((r.Quantidade ?? 0) > 0)) : 0;
+                int escolhidos = (respostasEscolhidas != null) ? respostasEscolhidas.Count(r => (r.Quantidade == null) || (((decimal?)r.Quantidade ?? 0) > 0)) : 0;
                 //
                 int qtdTotal = (respostasEscolhidas != null) ? respostasEscolhidas.Sum(r => r.Quantidade.ToInt32OrNull() ?? 1) : 0;
                 //

@@ -1,6 +1,3 @@
-using Consumer.CommonObjects.Infos.Configuracao;
-using Consumer.CommonObjects.Infos.IDPay;
-using Consumer.CommonObjects.Infos.Wizard;
 using Consumer.CommonObjects.Responses;
 using Consumer.ServiceAbstractions.Services.Produtos;
 using Consumer.ServiceAbstractions.Services.Produtos.ProdutoInfoModels;
@@ -10,13 +7,11 @@ using CALVONO.Common;
 using CALVONO.Common.Data.EF.Patterns.V2.Repositories;
 using CALVONO.Common.Extensions;
 using CALVONO.Consumer.Data.Entities;
-using CALVONO.Consumer.Data.Repositories.EntitySelectParam;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Consumer.Abstractions.Data.V2.Repositories;
 using Consumer.CommonObjects;
-using Consumer.CommonObjects.Infos;
 using CALVONO.Consumer.Data.Context;
 
 namespace Consumer.Services.V20.Produtos

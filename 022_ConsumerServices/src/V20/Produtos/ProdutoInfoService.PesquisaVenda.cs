@@ -1,4 +1,3 @@
-using Consumer.CommonObjects.Infos.Wizard;
 using Consumer.CommonObjects.Responses;
 using Consumer.ServiceAbstractions.Services.Produtos;
 using Consumer.ServiceAbstractions.Services.Produtos.ProdutoInfoModels;
@@ -11,11 +10,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Consumer.Abstractions.Data.V2.Repositories;
 using Consumer.CommonObjects;
-using Consumer.CommonObjects.ExtensionsMethods;
-using Consumer.CommonObjects.Infos.Configuracao;
-using Consumer.CommonObjects.Infos.IDPay;
 using Consumer.Common.Db;
-using Consumer.CommonObjects.Helpers;
 using Consumer.ServiceAbstractions.Services.Configuracoes.ConfiguracaoModels;
 using CALVONO.Common.Extensions;
 

@@ -4,6 +4,7 @@ using Consumer.Utils.Extensions.Logging;
 using Consumer.Utils.Extensions.Responses;
 using Newtonsoft.Json;
 using CALVONO.Common;
+using CALVONO.Common.Extensions;
 
 namespace Consumer.Services.V20.Produtos
 {

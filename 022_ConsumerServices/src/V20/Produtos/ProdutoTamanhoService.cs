@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using CALVONO.Common.Data.EF.Patterns.V2.Repositories;
 using CALVONO.Consumer.Data.Context;
 using CALVONO.Consumer.Data.Entities;
@@ -5,15 +8,12 @@ using CALVONO.Common;
 using CALVONO.Common.Extensions;
 using Consumer.ServiceAbstractions.Services.Produtos.ProdutoTamanhoModels;
 using Consumer.CommonObjects;
-using Consumer.CommonObjects.Domain;
 using Consumer.CommonObjects.Responses;
 using Consumer.Common.Db;
-using Consumer.Common.Exceptions;
 using Consumer.ServiceAbstractions.Services.Produtos;
 using Consumer.Services.V20.Produtos.Mappers;
 using Consumer.Utils.Extensions.Logging;
 using Consumer.Utils.Extensions.Responses;
-using Consumer.Utils.Extensions.Services;
 using Consumer.ServiceAbstractions.Services.Geral.FilaSincronizacaoModels;
 using Newtonsoft.Json;
 

@@ -17,6 +17,17 @@ namespace Consumer.ServiceAbstractions.Services.Geral.FilaMensagemModels
 		/// Processamento no cancelamento do pedido
 		/// </summary>
 		Cancelamento,
+		/// <summary>
+		/// Sincronizacao do pedido online
+		/// </summary>
+		PedidoSincronizacao,
+		/// <summary>
+		/// Todas as mudancas do pedido
+		/// </summary>
+		ALL,
+
+		// Other name the callers use for the same value.
+		Finalizado = Finalizacao,
 	}
 
 }

@@ -32,6 +32,12 @@ namespace Consumer.ServiceAbstractions.Services.Pedidos.DeliveryModels
         public bool InserirMensagem { get; set; } = true;
 
         /// <summary>
+        /// Whether the new status also goes to the other orders of the order's delivery group
+        /// (Smart Delivery route); false when the caller already walks the whole group.
+        /// </summary>
+        public bool ReplicarNoGrupo { get; set; } = true;
+
+        /// <summary>
         /// The compiler fills the caller attributes, so RotuloOrigem records the calling member,
         /// file and line without the caller passing them.
         /// </summary>

@@ -8,7 +8,7 @@ namespace Consumer.ServiceAbstractions.Services.Pedidos.ItemPedidoModels
         public int? CodigoColaborador { get; set; }
         public int CodigoProdutoDetalhe { get; set; }
         public string Nome { get; set; }
-        public PedidoOrigens Origem { get; set; }
+        public PedidoOrigens? Origem { get; set; }
         public decimal Quantidade { get; set; }
         public PedidoItemTipos? Tipo { get; set; }
         public ValorEstruturaParam Valor { get; set; }

@@ -6,7 +6,7 @@ namespace Consumer.ServiceAbstractions.Services.Pedidos.ItemPedidoModels
     /// <summary>
     /// An order item as a tree: the main group and the groups of its optional children.
     /// </summary>
-    public class ItemEstruturaModel
+    public class ItemEstruturaModel : IItemEstrutura<ItemGrupoModel>
     {
         public ItemEstruturaModel()
         {

@@ -22,4 +22,15 @@ public class ItemGrupoModel: IItemComplemento<ItemModel>
     {
         Item = item;
     }
+
+    /// <summary>
+    /// Copy whose item and complements can be changed without touching this group.
+    /// </summary>
+    public ItemGrupoModel Clone()
+    {
+        var copia = new ItemGrupoModel(Item?.Clone());
+        if (Complementos != null)
+            copia.Complementos = new SequenceList32<ItemModel>(System.Linq.Enumerable.Select(Complementos, c => new Sequence32<ItemModel>(c.Content?.Clone()) { Sequence = c.Sequence, IsNew = c.IsNew, Removed = c.Removed }));
+        return copia;
+    }
 }

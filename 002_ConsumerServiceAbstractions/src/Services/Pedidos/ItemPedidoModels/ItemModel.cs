@@ -4,7 +4,7 @@ using Consumer.ServiceAbstractions.Services.Produtos.ProdutoInfoModels;
 
 namespace Consumer.ServiceAbstractions.Services.Pedidos.ItemPedidoModels
 {
-    public class ItemModel
+    public class ItemModel : IItemValor
     {
         public int Codigo { get; set; }
         public int? CodigoColaborador { get; set; }
@@ -17,7 +17,7 @@ namespace Consumer.ServiceAbstractions.Services.Pedidos.ItemPedidoModels
         public List<ItemExibicaoInt32> ItensFichaRemocao { get; set; }
         public string NomeProduto { get; set; }
         public ItemObservacaoModel Observacao { get; set; }
-        public PedidoOrigens OrigemEnum { get; set; }
+        public PedidoOrigens? OrigemEnum { get; set; }
         public decimal PrecoCusto { get; set; }
         public decimal Quantidade { get; set; }
         public PedidoItemTipos TipoItem { get; set; }
@@ -33,6 +33,28 @@ namespace Consumer.ServiceAbstractions.Services.Pedidos.ItemPedidoModels
         public void AplicarPromocao(int codPromocao)
         {
             CodigoPromocao = codPromocao;
+        }
+
+        /// <summary>Drops the promotion; with limparValorUnitario the promotional unit price goes too.</summary>
+        public void RemoverPromocao(bool limparValorUnitario)
+        {
+            CodigoPromocao = null;
+            if (limparValorUnitario) ValorUnitario = null;
+        }
+
+        /// <summary>Clears the calculated values so they are worked out again; the unit price only on request.</summary>
+        public void LimparValores(bool limparValorUnitario)
+        {
+            ValorItem = null;
+            ValorComplemento = null;
+            ValorFilho = null;
+            ValorTotal = null;
+            if (limparValorUnitario) ValorUnitario = null;
+        }
+
+        public void LimparImpressao()
+        {
+            ImpressaoRealizada = false;
         }
 
         public ItemModel Clone()

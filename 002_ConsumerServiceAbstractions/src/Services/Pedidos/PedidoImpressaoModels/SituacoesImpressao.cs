@@ -9,5 +9,8 @@ namespace Consumer.ServiceAbstractions.Services.Pedidos.PedidoImpressaoModels
         Cadastrado = 1,
         Autorizado = 2,
         Processado = 3,
+        // Other names the order services use for the same stored values.
+        NaoIniciado = Cadastrado,
+        Concluido = Processado
     }
 }

@@ -11,6 +11,13 @@ namespace Consumer.ServiceAbstractions.Services.Pedidos.PedidoImpressaoModels
         Cozinha = 1,
 
         [Display(Name = "Fechamento de conta")]
-        FechamentoConta = 2
+        FechamentoConta = 2,
+
+        /// <summary>Every kind of print of the order.</summary>
+        Todas = 3,
+
+        // Other names the order services use for the same stored values.
+        Conta = FechamentoConta,
+        Cliente = FechamentoConta
     }
 }

@@ -15,6 +15,6 @@ namespace Consumer.ServiceAbstractions.Services.Pedidos.PedidoModels
         public Intervalo<DateTime> Periodo { get; set; }
         public SituacoesPedidoParam Situacao { get; set; }
         public int? Take { get; set; }
-        public PedidosTipo Tipo { get; set; }
+        public PedidosTipo? Tipo { get; set; }
     }
 }

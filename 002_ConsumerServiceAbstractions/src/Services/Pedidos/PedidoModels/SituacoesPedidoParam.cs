@@ -14,5 +14,8 @@ namespace Consumer.ServiceAbstractions.Services.Pedidos.PedidoModels
         Fechado,
 
         Excluido,
+        // Other names the order services use for the same stored values.
+        Finalizado = Fechado,
+        Cancelado = Excluido
     }
 }

@@ -7,7 +7,7 @@ namespace Consumer.ServiceAbstractions.Services.Pedidos.VendaModels
 {
     public class ResumoVendaModel
     {
-        public List<ItemEstruturaModel> Itens { get; set; }
+        public List<PedidoItemVisaoEstrutura> Itens { get; set; }
         public List<PedidoPagamentoVisaoModel> Pagamentos { get; set; }
         public bool PrecisaCalcular { get; set; }
         public int SomaItensConferida { get; set; }

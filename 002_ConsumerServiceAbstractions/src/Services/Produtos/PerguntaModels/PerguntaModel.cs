@@ -8,8 +8,8 @@ namespace Consumer.ServiceAbstractions.Services.Produtos.PerguntaModels
         public string Cor { get; set; }
         public string Descricao { get; set; }
         public string Instrucoes { get; set; }
-        public int QtdItensMax { get; set; }
-        public int QtdItensMin { get; set; }
+        public decimal QtdItensMax { get; set; }
+        public decimal QtdItensMin { get; set; }
         public int QtdRespostasMax { get; set; }
         public int QtdRespostasMin { get; set; }
         public WizardTiposRespostas TipoResposta { get; set; }

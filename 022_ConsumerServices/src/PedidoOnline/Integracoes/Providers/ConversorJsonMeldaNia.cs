@@ -43,7 +43,7 @@ namespace Consumer.Services.PedidoOnline.Integracoes.Providers
 
                 // Flat items are regrouped into parent and child lists first; the loops below rely
                 // on that nesting.
-                MdPedidoItemDto[] itensAgrupados = MeldaNiaItensHierarquia.AgruparPorCodigoPai(pedidoFromJson.MdItensDto);
+                List<MdPedidoItemDto> itensAgrupados = MeldaNiaItensHierarquia.AgruparPorCodigoPai(pedidoFromJson.MdItensDto);
                 foreach (var item in itensAgrupados)
                 {
                     string txt = "";
@@ -136,7 +136,7 @@ namespace Consumer.Services.PedidoOnline.Integracoes.Providers
                 dtItens.Columns.Add("tipo", typeof(string));
 
 
-                MdPedidoItemDto[] itensAgrupados = MeldaNiaItensHierarquia.AgruparPorCodigoPai(pedidoFromJson.MdItensDto);
+                List<MdPedidoItemDto> itensAgrupados = MeldaNiaItensHierarquia.AgruparPorCodigoPai(pedidoFromJson.MdItensDto);
                 foreach (var item in itensAgrupados)
                 {
                     decimal? valor = null;

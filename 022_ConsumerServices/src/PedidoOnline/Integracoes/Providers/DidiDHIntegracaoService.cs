@@ -1,13 +1,10 @@
 using Consumer.CommonObjects.Logging;
 using Consumer.CommonObjects.Responses;
 using Consumer.Common.Versoes;
-using Consumer.Domain.Models;
 using Consumer.Resources.Services;
 using Consumer.Utils.Extensions.Logging;
 using Consumer.Utils.Extensions.Responses;
-using Consumer.Business.Blocos;
 using Consumer.Services;
-using Consumer.Business.Models;
 using DeliveryIntegration.Domain.Enumerators;
 using DeliveryIntegration.Domain.Models;
 using CALVONO.Common.Extensions;

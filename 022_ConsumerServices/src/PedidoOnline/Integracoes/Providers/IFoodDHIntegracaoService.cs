@@ -1,14 +1,12 @@
 using CALVONO.Consumer.Data.Context;
 using CALVONO.Common;
 using CALVONO.Common.Extensions;
-using CALVONO.Common.Ifood;
 using DeliveryIntegration.Domain.Models;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Newtonsoft.Json;
-using DeliveryIntegration.Infra.CrossCutting.Utils;
 using Consumer.CommonObjects.Logging;
 using static CALVONO.Common.clsAutorizacao;
 using DeliveryIntegration.Domain.Enumerators;
@@ -16,6 +14,7 @@ using Consumer.Utils.Extensions.Logging;
 using System.Net;
 using Consumer.Utils.Extensions.Responses;
 using Consumer.CommonObjects.Responses;
+using Consumer.ServiceAbstractions.Services.Pedidos.IntegracaoPedidoModels;
 
 namespace Consumer.Services.PedidoOnline.Integracoes.Providers
 {

@@ -1,7 +1,5 @@
-using Consumer.CommonObjects.Collections;
 using Consumer.CommonObjects.Logging;
 using Consumer.CommonObjects.Responses;
-using Consumer.Services.PedidoOnline.Integracoes.Filters;
 using Consumer.Utils.Extensions.Logging;
 using DeliveryIntegration.Domain.Enumerators;
 using DeliveryIntegration.Domain.Models;

@@ -5,7 +5,6 @@ using Consumer.Utils.Extensions.Logging;
 using DeliveryIntegration.Domain.Enumerators;
 using DeliveryIntegration.Domain.Models;
 using DeliveryIntegration.Domain.Models.OpenDelivery;
-using DeliveryIntegration.Service.Models;
 using System;
 using System.Collections.Generic;
 using System.Linq;

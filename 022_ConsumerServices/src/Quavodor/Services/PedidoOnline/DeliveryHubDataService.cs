@@ -1,8 +1,9 @@
-using Quavodor.CommonObjects;
-using Quavodor.CommonObjects.Logging;
-using Quavodor.CommonObjects.Responses;
-using Quavodor.Services;
-using Quavodor.Utils.Extensions.Logging;
+using Consumer.CommonObjects;
+using Consumer.CommonObjects.Logging;
+using Consumer.CommonObjects.Responses;
+using Consumer.Services;
+using Consumer.Services.PedidoOnline;
+using Consumer.Utils.Extensions.Logging;
 using DeliveryIntegration.Domain.Entities;
 using DeliveryIntegration.Domain.Enumerators;
 using DeliveryIntegration.Domain.Interfaces;

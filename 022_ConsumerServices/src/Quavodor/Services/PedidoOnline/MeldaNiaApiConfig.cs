@@ -20,7 +20,7 @@ namespace Quavodor.Services.PedidoOnline
                 {
                     // Reads MeldaNiaApiSettings.config from the CALVONO Tecnologia\CreateInstall
                     // folder under the user's local application data.
-                    return Core.Json.JsonConverter.Deserialize<MeldaNiaSettings>(File.ReadAllText(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "CALVONO Tecnologia\\CreateInstall", "MeldaNiaApiSettings.config")));
+                    return Consumer.Core.Json.JsonConverter.Deserialize<MeldaNiaSettings>(File.ReadAllText(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "CALVONO Tecnologia\\CreateInstall", "MeldaNiaApiSettings.config")));
                 }
                 catch (Exception)
                 {

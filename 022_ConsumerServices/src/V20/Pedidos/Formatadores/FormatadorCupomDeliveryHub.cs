@@ -6,7 +6,6 @@ using System.Linq;
 using CALVONO.Common;
 using CALVONO.Common.Extensions;
 using DeliveryIntegration.Domain.Models;
-using DeliveryIntegration.Infra.CrossCutting.Utils;
 using DeliveryIntegration.Domain.Enumerators;
 using System.Collections.Generic;
 

@@ -1,5 +1,4 @@
 using Consumer.ServiceAbstractions.RepositoriesCmd.Cliente;
-using Consumer.ServiceAbstractions.Services.Cliente.EnderecoModels;
 using Consumer.ServiceAbstractions.Services.Pedidos.ClienteModels;
 using CALVONO.Common.Extensions;
 using CALVONO.Consumer.Data.Entities;

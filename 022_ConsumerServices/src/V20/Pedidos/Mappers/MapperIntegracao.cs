@@ -1,6 +1,3 @@
-using Consumer.CommonObjects.Classes.CommonModels;
-using Consumer.ServiceAbstractions.Services.Monitoramento.ApiDeliveryModels;
-using Consumer.ServiceAbstractions.Services.Online;
 using Consumer.ServiceAbstractions.Services.Pedidos.IntegracaoPedidoModels;
 using Consumer.ServiceAbstractions.Services.Pedidos.PedidoModels;
 using Consumer.ServiceAbstractions.Services.Pedidos.VendaModels;
@@ -35,7 +32,7 @@ namespace Consumer.Services.V20.Pedidos.Mappers
             return modelRetorno;
         }
 
-        public static ItemNaoIntegradoModel MapItemNaoIntegrado(this DeliveryIntegration.Domain.Entities.OrderIntegrationFaultItem source)
+        public static ItemNaoIntegradoModel MapItemNaoIntegrado(this DeliveryIntegration.Domain.Entities.OrderIntegrationFaultItems source)
         {
             // Name, quantity, price, review flag, update time and fault details are set explicitly
             // because their names differ between entity and model.

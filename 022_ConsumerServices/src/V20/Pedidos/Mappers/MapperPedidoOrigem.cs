@@ -1,6 +1,5 @@
 using Consumer.ServiceAbstractions.Services.Pedidos.PedidoOrigemModels;
 using CALVONO.Common.Extensions;
-using CALVONO.Common.FilterConfigurations;
 using CALVONO.Consumer.Data.Entities;
 
 namespace Consumer.Services.V20.Pedidos.Mappers
