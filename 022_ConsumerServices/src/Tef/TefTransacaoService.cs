@@ -10,15 +10,11 @@ using Consumer.Resources.Services;
 using Consumer.ServiceAbstractions.Services;
 using Consumer.ServiceAbstractions.Services.Financas.PagamentoModels;
 using Consumer.Services.Financeiro;
-using Consumer.Services.Financeiro.Enums;
-using Consumer.Services.Financeiro.TabelaPreco.Models;
-using Consumer.Services.Financeiro.TefAdmCart;
 using Consumer.TefAbstractions;
 using Consumer.Utils.Extensions.Responses;
 using CALVONO.Common;
 using CALVONO.Common.Extensions;
 using CALVONO.Consumer.Data.Entities;
-using CALVONO.Providers.Consumer;
 
 namespace Consumer.Services.Tef
 {
