@@ -8,7 +8,6 @@ using System.Data;
 using System.Linq;
 using Newtonsoft.Json;
 using Consumer.CommonObjects.Logging;
-using static CALVONO.Common.clsAutorizacao;
 using DeliveryIntegration.Domain.Enumerators;
 using Consumer.Utils.Extensions.Logging;
 using System.Net;
@@ -776,7 +775,7 @@ namespace Consumer.Services.PedidoOnline.Integracoes.Providers
                     var pedidoEntregaModel = new PedidoEntregaModel()
                     {
                         codigoPedido = pedidoDb.CODIGO,
-                        cliente = new Cliente()
+                        cliente = new DeliveryIntegration.Domain.Models.Cliente()
                         {
                             nome = deliveryDb.NOME,
                             telefone = new Telefone()
@@ -824,7 +823,7 @@ namespace Consumer.Services.PedidoOnline.Integracoes.Providers
                     pedidoEntregaModel.items = new List<ItemPedido>(itens);
                     if (formaPagamento != null && !string.IsNullOrEmpty(formaPagamento.metodo))
                     {
-                        pedidoEntregaModel.pagamento = new Pagamento()
+                        pedidoEntregaModel.pagamento = new DeliveryIntegration.Domain.Models.Pagamento()
                         {
                             metodos = new List<Metodo>() {
                                 new Metodo()

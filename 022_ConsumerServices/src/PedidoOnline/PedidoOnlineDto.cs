@@ -1,0 +1,10 @@
+namespace Consumer.Services.PedidoOnline
+{
+    /// <summary>
+    /// Pedido online da fila levado ao fluxo completo de atendimento (AtenderPedido do
+    /// PedidoOnlineService.3): os mesmos dados do PedidoOnlineViewModel, que o retorno guarda.
+    /// </summary>
+    public class PedidoOnlineDto : PedidoOnlineViewModel
+    {
+    }
+}
