@@ -25,6 +25,19 @@ namespace Consumer.Core.Json
         }
 
         /// <summary>
+        /// Copy of the object: through its own public Clone() when the type has one, else a JSON round trip.
+        /// </summary>
+        public static T Clone<T>(this T obj)
+        {
+            if (obj == null)
+                return default;
+            var metodo = obj.GetType().GetMethod("Clone", Type.EmptyTypes);
+            if (metodo != null && typeof(T).IsAssignableFrom(metodo.ReturnType))
+                return (T)metodo.Invoke(obj, null);
+            return obj.Serialize().Deserialize<T>();
+        }
+
+        /// <summary>
         /// Serialize object to JSON.
         /// </summary>
         public static string ToJson(this object obj)

@@ -36,5 +36,15 @@ namespace CALVONO.Common
         /// </summary>        
         [Description("Integração MeldaNia-Marketplace")]
         MeldaNiaMarketplace = 13,
+
+        // Other names the callers use.
+        [Description("Integração MeldaNia")]
+        MeldaNiaOnline = MeldaNia,
+        [Description("Integração iFood")]
+        IfoodDelivery = IFood,
+        [Description("Integração 99Food")]
+        NoventaNoveFoodDelivery = Didi,
+        [Description("Integração 99Food")]
+        DidiFood = Didi,
     }
 }

@@ -16,6 +16,14 @@ namespace CALVONO.Common
         /// <summary>
         /// Funcão extra do colaborador, que normalmente não esta no caixa central, neste caso ele atende nos dois caixas.
         /// </summary>
-        Entregador = 3
+        Entregador = 3,
+        /// <summary>
+        /// Garçom: colaborador que atende mesas e comandas.
+        /// </summary>
+        ColaboradorGarcom = 4,
+        /// <summary>
+        /// Promotor de vendas: colaborador que atende no balcão.
+        /// </summary>
+        ColaboradorPromotoria = 5
     }
 }

@@ -344,7 +344,7 @@ namespace CALVONO.Common
         }
 
         /// <summary>Digits of the national number: without country code 55 and trunk prefix 0.</summary>
-        private static string NumerosTelefoneNacional(string telefone)
+        internal static string NumerosTelefoneNacional(string telefone)
         {
             var numeros = RetornaNumerosApenas(telefone);
             if (numeros.Length > 11 && numeros.StartsWith("55"))

@@ -187,6 +187,9 @@ namespace CALVONO.Common
         public static readonly ParametrosEnum CobrarTaxaServicoPedidoBalcao = new ParametrosEnum("CobrarTaxaServicoPedidoBalcao", "Pedido Balcão - Cobrar Taxa de Serviço em Pedidos Balcão", "true", typeof(bool), "Pedidos");
         public static readonly ParametrosEnum CancelarPedidoSemAbrirTela = new ParametrosEnum("CancelarPedidoSemAbrirTela", "Pedido Delivery - Cancelar pedido sem abertura de tela", "true", typeof(bool), "Delivery");
         public static readonly ParametrosEnum CodigoEntregadorPadraoDelivery = new ParametrosEnum("CodigoEntregadorPadraoDelivery", "Identifica o código do entregador usado como padrão no Delivery", "0", typeof(int), "Delivery");
+        public static readonly ParametrosEnum ItemFechado = new ParametrosEnum("ItemFechado", "Estabelecimento fechado para pedidos online", "false", typeof(bool), "Delivery");
+        public static readonly ParametrosEnum MensagemFechamento = new ParametrosEnum("MensagemFechamento", "Mensagem do fechamento do estabelecimento para pedidos online", "", typeof(string), "Delivery");
+        public static readonly ParametrosEnum MotivoFechamento = new ParametrosEnum("MotivoFechamento", "Motivo do fechamento do estabelecimento para pedidos online", "", typeof(string), "Delivery");
         public static readonly ParametrosEnum MdPublicarCardapioQR = new ParametrosEnum("MdPublicarCardapioQR", "MeldaNia - Publicar cardápio QR na mesa", "false", typeof(bool), "Meldania");
         public static readonly ParametrosEnum MdObrigatorioGoogleMapsApiKey = new ParametrosEnum("MdObrigatorioGoogleMapsApiKey", "MeldaNia - Obrigatório o uso da chave da API do Google Maps correspondente ao estabelecimento", "false", typeof(bool), "Meldania");
         public static readonly ParametrosEnum MdVersaoPublicacao = new ParametrosEnum("MdVersaoPublicacao", "MeldaNia - Versão de Publicação", "1", typeof(int), "Meldania");

@@ -16,6 +16,17 @@ namespace CALVONO.Common
         TamanhoPersonalizado = ProdutoTamanhoPersonalizado,
         Fracionado = ProdutoFracionado,
         COMBO = Combo,
-        COMPLEMENTO = Complemento
+        COMPLEMENTO = Complemento,
+        DetalheProduto = Produto,
+        NovoTamanhoPersonalizado = ProdutoTamanhoPersonalizado,
+        Personalizado = ProdutoTamanhoPersonalizado,
+        TamanhoComplemento = 9,
+        Pizza = TamanhoComplemento,
+        Promocao = 10,
+        Conteudo = 11,
+        Grade = 12,
+        Parte = 13,
+        ParteDesconsiderada = 14,
+        Vasilhame = 15
     }
 }

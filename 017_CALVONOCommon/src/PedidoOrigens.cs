@@ -87,6 +87,12 @@ namespace CALVONO.Common
         [Description("Comanda Mobile")]
         MOBILE = ComandaMobile,
         [Description("MeldaNia - App/Site")]
-        MeldaNia = MeldaNiaAppSite
+        MeldaNia = MeldaNiaAppSite,
+        [Description("Desktop")]
+        Sistema = Desktop,
+        [Description("Desktop")]
+        Balcao = Desktop,
+        [Description("DeliveryHub")]
+        OrderIntegration = DeliveryHub
     }
 }

@@ -28,6 +28,10 @@ namespace CALVONO.Common
         [Description("Mesas/Comandas")]
         MesaOuComanda = MesasComandas,
         [Description("Delivery")]
-        Venda = Delivery
+        Venda = Delivery,
+        [Description("Caixa")]
+        BalcaoTotal = Caixa,
+        [Description("Cartão")]
+        Cartao = 2
     }
 }

@@ -4,6 +4,9 @@ namespace DeliveryIntegration.Domain
     {
         /// <summary>Texto usado quando a informação não está disponível.</summary>
         public const string ND = "N/D";
+
+        /// <summary>Início do nome genérico que o 99Food envia no lugar do nome do consumidor.</summary>
+        public const string NomeClienteMascaradoDidi = "Cliente 99";
     }
 
     /// <summary>Códigos de status HTTP comparados pelas integrações.</summary>

@@ -8,6 +8,6 @@ namespace Consumer.ServiceAbstractions.Repositories
     /// </summary>
     public interface ICampanhaRepository : ICrudRepository<CAMPANHA, int>
     {
-
+        System.Collections.Generic.IEnumerable<int> ListarCodigo(bool apenasAtivos);
     }
 }

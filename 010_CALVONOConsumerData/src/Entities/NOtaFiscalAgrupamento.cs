@@ -349,6 +349,7 @@ namespace CALVONO.Consumer.Data.Entities
 
         public short? WA05_CADMCSAT { get; set; }
 
+        public decimal? YA09_VTROCO { get; set; }
 
         public virtual NFINFO NFINFO { get; set; }
     }

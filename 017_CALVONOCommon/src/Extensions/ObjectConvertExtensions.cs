@@ -11,6 +11,8 @@ namespace CALVONO.Common.Extensions
     {
         public static decimal ToDecimal(this object self) => Helper.ToDecimal(self);
 
+        public static double ToDouble(this object self) => Helper.ToDoubleOrNull(self) ?? 0d;
+
         public static short ToInt16(this object self) => Helper.ToInt16(self);
 
         public static int ToInt32(this object self) => Helper.ToInt32(self);

@@ -16,5 +16,10 @@ namespace CALVONO.Common.Extensions
             isMatchPhone = Regex.IsMatch(phone, @"^\(?[1-9]{2}\)? 9[0-9]{4}\-?[0-9]{4}$");
             return isMatchPhone;
         }
+
+        public static string FormatarTelefone(this string phone) => Helper.FormatarTelefone(phone);
+
+        /// <summary>True when the phone holds a national number with area code (10 or 11 digits).</summary>
+        public static bool TelefoneValido(this string phone) => Helper.NumerosTelefoneNacional(phone).Length is 10 or 11;
     }
 }

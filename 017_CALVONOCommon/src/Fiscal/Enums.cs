@@ -39,7 +39,9 @@ namespace CALVONO.Common.Fiscal
         // Other name the callers use: no document given.
         NaoInformado = Nenhum,
         CPF = Cpf,
-        CNPJ = Cnpj
+        CNPJ = Cnpj,
+        Estrangeiro = IdentificacaoEstrangeira,
+        EstrangeiroSemDocumento = IdentificacaoEstrangeira
     }
 
     /// <summary>

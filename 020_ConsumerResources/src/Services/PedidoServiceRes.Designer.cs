@@ -271,6 +271,18 @@ namespace Consumer.Resources.Services {
             }
         }
         
+        public static string PedidoFinalizadoComSucesso {
+            get {
+                return ResourceManager.GetString("PedidoFinalizadoComSucesso", resourceCulture);
+            }
+        }
+        
+        public static string PedidoJaFinalizado {
+            get {
+                return ResourceManager.GetString("PedidoJaFinalizado", resourceCulture);
+            }
+        }
+        
         public static string PedidoNaoConfiguradoEntregaEndereco {
             get {
                 return ResourceManager.GetString("PedidoNaoConfiguradoEntregaEndereco", resourceCulture);
@@ -456,5 +468,29 @@ namespace Consumer.Resources.Services {
                 return ResourceManager.GetString("VerificacaoRealizadaComSucesso", resourceCulture);
             }
         }
+        public static string ItemDefinidoComSucesso {
+            get {
+                return ResourceManager.GetString("ItemDefinidoComSucesso", resourceCulture);
+            }
+        }
+        
+        public static string ItensGorjetaRemovidosComSucesso {
+            get {
+                return ResourceManager.GetString("ItensGorjetaRemovidosComSucesso", resourceCulture);
+            }
+        }
+        
+        public static string ReaberturaPedidoCaixaFechado {
+            get {
+                return ResourceManager.GetString("ReaberturaPedidoCaixaFechado", resourceCulture);
+            }
+        }
+        
+        public static string ReaberturaPedidoCaixaFechadoSemIdentificacao {
+            get {
+                return ResourceManager.GetString("ReaberturaPedidoCaixaFechadoSemIdentificacao", resourceCulture);
+            }
+        }
+        
     }
 }

@@ -17,6 +17,9 @@ namespace Consumer.Services.Financeiro
         TefPix,
 
         [Description("PIXONLINE")]
-        PixOnline
+        PixOnline,
+
+        [Description("DINHEIRO")]
+        Dinheiro
     }
 }

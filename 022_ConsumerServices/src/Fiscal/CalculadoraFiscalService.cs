@@ -347,7 +347,7 @@ namespace Consumer.Services.Fiscal
                         CalcularPisCofinsNfce(itens);
                         break;
                     case ModelosDocumentoFiscal.CFeSAT:
-                    case ModelosDocumentoFiscal.NFeServ:
+                    case ModelosDocumentoFiscal.MFeSAT:
                         CalcularPisCofinsSat(itens);
                         break;
                 }

@@ -28,6 +28,7 @@ using Consumer.ServiceAbstractions.Services.Fiscal;
 using CYSAREX.Componente.Fiscal;
 using Newtonsoft.Json;
 using Consumer.Services.Fiscal.NFCe;
+using Consumer.Services.Infra.Repositories;
 
 namespace Consumer.Services.Fiscal
 {
@@ -94,8 +95,8 @@ namespace Consumer.Services.Fiscal
             // ConteudoEmissao gives it by default, unless this is a resend.
             if (configNfce.EMITENFVIACOMPONENTE == 1 && param.TipoEmissao == TiposEmissaoNF.Normal)
             {
-                // Model 55 is used for ModelosDocumentoFiscal.NF. Every other model maps to 65.
-                var modelo = param.ModeloFiscal == ModelosDocumentoFiscal.NF ? (short)55 : (short)65;
+                // Model 55 is used for ModelosDocumentoFiscal.NFe. Every other model maps to 65.
+                var modelo = param.ModeloFiscal == ModelosDocumentoFiscal.NFe ? (short)55 : (short)65;
 
                 if (!param.Reenvio)
                 {

@@ -16,6 +16,7 @@ using System.Data.Entity;
 using System.Linq;
 
 using CALVONO.Common;
+using CALVONO.Common.Fiscal;
 using CALVONO.Consumer.Data.CustomQueries.Geral;
 using Consumer.Services.Estoque;
 
@@ -61,17 +62,17 @@ namespace Consumer.Services.Pedido
             {
                 promotor = Db.CONTATOFUNCAO
                     .Any(a => a.CODIGOCONTATO == param.CodigoColaborador.Value && a.CODIGOFUNCAO ==
-                                (int)Funcao.ColaboradorPromotoria);
+                                (int)FuncoesColaborador.ColaboradorPromotoria);
 
                 garcom = Db.CONTATOFUNCAO
                     .Any(a => a.CODIGOCONTATO == param.CodigoColaborador.Value &&
-                                a.CODIGOFUNCAO == (int)Funcao.ColaboradorGarcom);
+                                a.CODIGOFUNCAO == (int)FuncoesColaborador.ColaboradorGarcom);
 
                 // Numero doubles as the order type. A counter order keeps the collaborator only if
                 // they are a promoter; every other type keeps them only if they are a waiter.
                 // Otherwise CODIGOCOLABORADOR stays null. The raw code is still passed on to
                 // AdicionarItemPedido.
-                if (param.Numero == (int)TipoPedido.Balcao)
+                if (param.Numero == (int)PedidosTipo.Balcao)
                 {
                     if (promotor)
                         pedido.CODIGOCOLABORADOR = param.CodigoColaborador;
@@ -89,7 +90,7 @@ namespace Consumer.Services.Pedido
 
             // The service fee percentage is taken from CONFIG only for numbers at or above Mesa.
             // Other types keep the entity default.
-            if (param.Numero >= (int)TipoPedido.Mesa)
+            if (param.Numero >= (int)PedidosTipo.Mesa)
                 pedido.PERCENTUALTAXASERVICO = Db.CONFIG.Select(r => r.TAXASERVICO).FirstOrDefault();
 
             pedido.CODIGOUSUARIOCRIADOR = param.CodigoUsuarioCriador;
@@ -183,10 +184,10 @@ namespace Consumer.Services.Pedido
             // for this order's type.
             if (pedidoSenha.UTILIZAR == "S")
             {
-                if ((pedido.NUMERO > (int)TipoPedido.Balcao && pedidoSenha.MODULOS.Contains("M")) ||
-                    (pedido.NUMERO == (int)TipoPedido.Balcao && pedidoSenha.MODULOS.Contains("D")) ||
-                    (pedido.NUMERO == (int)TipoPedido.Delivery && pedidoSenha.MODULOS.Contains("B")) ||
-                    (pedido.NUMERO == (int)TipoPedido.Carro && pedidoSenha.MODULOS.Contains("C")))
+                if ((pedido.NUMERO > (int)PedidosTipo.Delivery && pedidoSenha.MODULOS.Contains("M")) ||
+                    (pedido.NUMERO == (int)PedidosTipo.Balcao && pedidoSenha.MODULOS.Contains("B")) ||
+                    (pedido.NUMERO == (int)PedidosTipo.Delivery && pedidoSenha.MODULOS.Contains("D")) ||
+                    (pedido.NUMERO == (int)PedidosTipo.Caixa && pedidoSenha.MODULOS.Contains("C")))
                 {
                     // Example: NUMEROINICIAL 1 and NUMEROATUAL null gives 1. NUMEROATUAL 57 gives
                     // 58, or 59 if an open order already holds 58.
@@ -427,9 +428,9 @@ namespace Consumer.Services.Pedido
         {
             // Only these statuses count as a note that settles the order; other statuses leave
             // Model false.
-            List<short?> situacoesbaixapedido = new List<short?>() { (int)EmitirNFOuNfCeSistemaTipoMensagem.AUTORIZADA,
-                                                                     (int)EmitirNFOuNfCeSistemaTipoMensagem.CANCELADA,
-                                                                     (int)EmitirNFOuNfCeSistemaTipoMensagem.SKIPED};
+            List<short?> situacoesbaixapedido = new List<short?>() { (int)SituacoesNFCe.Autorizada,
+                                                                     (int)SituacoesNFCe.Cancelada,
+                                                                     (int)SituacoesNFCe.Inutilizada};
             SingleResponse<bool> response;
 
             try

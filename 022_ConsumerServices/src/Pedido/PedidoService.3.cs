@@ -117,7 +117,7 @@ namespace Consumer.Services.Pedido
 
             try
             {
-                var itens = Db.ITENSPEDIDO.ListarPorPedido(codigoPedido).Where(i => i.CODIGOITEMPEDIDOTIPO != (short)ItensPedidoTipos.Item);
+                var itens = Db.ITENSPEDIDO.ListarPorPedido(codigoPedido).Where(i => i.CODIGOITEMPEDIDOTIPO != (short)PedidoItemTipos.Complemento);
 
                 // Soma dos itens igual a zero (não faz sentido fechar o pedido)
                 var sumQtd = (itens.Count() > 0) ? itens.Sum(i => i.QUANTIDADE ?? 0) : 0;
@@ -129,7 +129,7 @@ namespace Consumer.Services.Pedido
                 }
 
                 // Itens de Combos sem Itens vinculados
-                if (itens.Where(i => i.CODIGOITEMPEDIDOTIPO == (short)ItensPedidoTipos.Combo && i.ITENSPEDIDOFILHOS.Where(f => f.DATADELETE == null).Count() == 0).Count() > 0)
+                if (itens.Where(i => i.CODIGOITEMPEDIDOTIPO == (short)PedidoItemTipos.Combo && i.ITENSPEDIDOFILHOS.Where(f => f.DATADELETE == null).Count() == 0).Count() > 0)
                 {
                     // Only children without DATADELETE count, so a combo whose children were all
                     // soft-deleted fails here.
@@ -137,7 +137,7 @@ namespace Consumer.Services.Pedido
                 }
 
                 // Itens de produtos fracionados sem Itens vinculados
-                if (itens.Where(i => i.CODIGOITEMPEDIDOTIPO == (short)ItensPedidoTipos.Fracionado && i.ITENSPEDIDOFILHOS.Where(f => f.DATADELETE == null).Count() == 0).Count() > 0)
+                if (itens.Where(i => i.CODIGOITEMPEDIDOTIPO == (short)PedidoItemTipos.Fracionado && i.ITENSPEDIDOFILHOS.Where(f => f.DATADELETE == null).Count() == 0).Count() > 0)
                 {
                     msgs.Add(PedidoServiceRes.PedidoComProdutosFracionadosSemItens);
                 }
@@ -261,8 +261,8 @@ namespace Consumer.Services.Pedido
                 // of the ItemCombo or Item type. At least one active link for the product detail
                 // is also required.
                 if (novoItem.QUANTIDADE > 0 && novoItem.VALORUNITARIO > 0 &&
-                    (novoItem.CODIGOITEMPEDIDOTIPO != (short)ItensPedidoTipos.ItemCombo && novoItem.CODIGOITEMPEDIDOTIPO != (short)ItensPedidoTipos.Item) &&
-                    (produtoDetalhe.PRODUTOS.CODIGOPRODUTOTIPO == (int)ProdutosTipos.Pizza || produtoDetalhe.PRODUTOS.CODIGOPRODUTOTIPO == (int)ProdutosTipos.Esfiha)
+                    (novoItem.CODIGOITEMPEDIDOTIPO != (short)PedidoItemTipos.ItemCombo && novoItem.CODIGOITEMPEDIDOTIPO != (short)PedidoItemTipos.Complemento) &&
+                    (produtoDetalhe.PRODUTOS.CODIGOPRODUTOTIPO == (int)ProdutoTipos.ProdutoTamanho || produtoDetalhe.PRODUTOS.CODIGOPRODUTOTIPO == (int)ProdutoTipos.ProdutoComum)
                     &&
                     Db.PROMOCAOPRODUTODETALHE.Any(r => r.CODIGOPRODUTODETALHE == produtoDetalhe.CODIGO && r.DATADELETE == null
                                                     && r.PROMOCAO.STATUS == "Ativa" && r.PROMOCAO.DATADELETE == null)
@@ -338,7 +338,7 @@ namespace Consumer.Services.Pedido
                         IEnumerable<ITENSPEDIDO> itensPedido = new List<ITENSPEDIDO>();
                         //SI-41635 - ITEM GRATIS EM PIZZA FRACIONADA
                         //SUBTOTAL ZERADO, FRACIONADO E AS SUAS OPÇÕES PARA O SABOR SELECIONADO NÃO TEM PROMO ITEM GRÁTIS (ZERADA TBM)
-                        if (novoItem.ITEMPEDIDOPAI?.CODIGOITEMPEDIDOTIPO == (short)ItensPedidoTipos.Fracionado && novoItem.ITEMPEDIDOPAI?.QUANTIDADE == 0)
+                        if (novoItem.ITEMPEDIDOPAI?.CODIGOITEMPEDIDOTIPO == (short)PedidoItemTipos.Fracionado && novoItem.ITEMPEDIDOPAI?.QUANTIDADE == 0)
                         {
                             itensPedido = Db.ITENSPEDIDO.ListarItensAnterioresParaPromocaoItemGratisFracionado(codigoPedido,
                                 novoItem.CODIGO, novoItem.PRODUTODETALHE.CODIGOPRODUTOTAMANHO, promocaoPD.CODIGOPROMOCAO,

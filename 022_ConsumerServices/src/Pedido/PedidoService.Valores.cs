@@ -100,8 +100,8 @@ namespace Consumer.Services.Pedido
                     // Items of these two types are charged service only when their parent product
                     // is not exempt either. A missing parent yields a null flag, which is not Nao,
                     // so no fee is charged.
-                    if (item.TipoItem == (int)ItemTipo.ItemPrincipal
-                        || item.TipoItem == (int)ItemTipo.CodigoItemPedidoTipo)
+                    if (item.TipoItem == (int)PedidoItemTipos.Complemento
+                        || item.TipoItem == (int)PedidoItemTipos.ItemCombo)
                     {
                         if (item.IsentoPaiTaxaServico == CommonObjects.OpcoesSN.Nao)
                             calcularTaxaServico = true;
@@ -323,7 +323,7 @@ namespace Consumer.Services.Pedido
                 PEDIDOS pedido = SelecionarPedidoAlteracaoInternal(codPedido);
 
                 //Não deve calcular taxa de serviço em Take Out e Delivery independente da config da tela
-                if (pedido.Tipo == PedidosTipo.Pedido.ToString() || pedido.Tipo == PedidosTipo.RetiraNaEmpresa.ToString())
+                if (pedido.NUMERO == (int)PedidosTipo.Delivery || pedido.NUMERO == (int)PedidosTipo.Balcao)
                     taxas.PercentualTaxaServico = null;
 
                 //Calcula a Taxa de Serviço

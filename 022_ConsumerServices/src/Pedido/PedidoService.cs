@@ -259,7 +259,7 @@ public partial class PedidoService : ServiceContext
         // message with Sucesso false and changes nothing.
         var operacao = new ResultadoOperacao(false);
 
-        if (!Db.ACESSO.VerificaPermissao(codigoUsuario, Permissoes.EstornarPagamentos, this.Db))
+        if (!Db.ACESSO.VerificaPermissao(codigoUsuario, Permissoes.ExcluirRecebimentos, this.Db))
         {
             operacao.Mensagem = PedidoServiceRes.UsuarioSemPermissaoParaEstornoExclusoPagamentos;
             return operacao;

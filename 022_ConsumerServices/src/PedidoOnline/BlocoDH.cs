@@ -1,4 +1,5 @@
 using Consumer.CommonObjects.Logging;
+using Consumer.Services.PedidoOnline.Integracoes.Providers;
 using DeliveryIntegration.Service;
 using Quavodor.Services.PedidoOnline;
 
@@ -21,6 +22,12 @@ namespace Consumer.Services.PedidoOnline
         /// <summary>The iFood setting "do not auto-cancel finished orders".</summary>
         public bool DesativarAutoCancelarPedidosFinalizados { get; private set; }
 
+        /// <summary>The iFood provider set up for automatic cancellation (null until set up).</summary>
+        public IFoodDHIntegracaoService ServicoCancelamentoAutomatico { get; private set; }
+
+        /// <summary>Whether automatic cancellation of iFood orders is on.</summary>
+        public bool CancelamentoPedidoAutomaticoAtivo { get; private set; }
+
         public BlocoDH(ILogger logger, IDHServiceFactory factory)
         {
             DeliveryHub = new DeliveryHubService(logger, factory);
@@ -31,6 +38,12 @@ namespace Consumer.Services.PedidoOnline
         {
             DesativarAutoCancelarFilaCozinha = desativarAutoCancelarFilaCozinha;
             DesativarAutoCancelarPedidosFinalizados = desativarAutoCancelarPedidosFinalizados;
+        }
+
+        public void InicializarCancelamentoPedidoAutomatico(IFoodDHIntegracaoService servicoIfood, bool ativarCancelamentoAutomatico)
+        {
+            ServicoCancelamentoAutomatico = servicoIfood;
+            CancelamentoPedidoAutomaticoAtivo = ativarCancelamentoAutomatico;
         }
     }
 }

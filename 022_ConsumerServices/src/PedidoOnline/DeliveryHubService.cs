@@ -44,7 +44,7 @@ namespace Consumer.Services.PedidoOnline
             _integrationMerchantService = factory.CreateIntegrationMerchantService();
             _shippingOrderService = factory.CreateShippingOrderService();
             _integrationReviewsService = factory.CreateIntegrationReviewsService();
-            _keetaAuthService = factory.CreateAuthKeetaService();
+            _keetaAuthService = (factory as IKeetaDHServiceFactory)?.CreateAuthKeetaService();
             _integrationProviderService = factory.CreateIntegrationProviderService();
             _integrationHandshakeService = factory.CreateIntegrationHandshakeService();
         }
@@ -92,7 +92,7 @@ namespace Consumer.Services.PedidoOnline
         /// Returns null for any provider other than iFood or Keeta. The subProvider argument is not
         /// used. For Keeta, solicitacaoLink must be non-null because its redirect link is read.
         /// </summary>
-        internal async Task<string> SolicitarLinkIntegracao(OrderOriginProvider provider, OpenDeliveryOriginProvider? subProvider, Modelos.SolicitacaoLinkParam solicitacaoLink)
+        internal async Task<string> SolicitarLinkIntegracao(OrderOriginProvider provider, OpenDeliveryOriginProvider? subProvider = null, Modelos.SolicitacaoLinkParam solicitacaoLink = null)
         {
             string url = null;
 
@@ -128,7 +128,7 @@ namespace Consumer.Services.PedidoOnline
         /// Unknown provider ids return false. The Keeta path ignores authorizationCode and relies
         /// on data saved earlier by SalvarDadosAutorizacao.
         /// </summary>
-        public async Task<bool> AutorizarTokenAcesso(int providerId, string authorizationCode)
+        public async Task<bool> AutorizarTokenAcesso(int providerId, string authorizationCode = null)
         {
             bool retorno = false;
             if (providerId == (int)OrderOriginProvider.Ifood)

@@ -212,7 +212,7 @@ namespace Consumer.Services.PedidoOnline
                     sucesso = false;
                     errorMessages.Add(ex.Message);
                     retorno.Exception = ex;
-                    retorno.Model.Area = retorno.Model.Area == AreaPedidoOnline.Sucesso ? AreaPedidoOnline.ErroDeliveryIntegration : AreaPedidoOnline.Todos;
+                    retorno.Model.Area = retorno.Model.Area == AreaPedidoOnline.Sucesso ? AreaPedidoOnline.ErroApiTerceiro : AreaPedidoOnline.Todos;
                     Logger?.WriteException(ex);
                 }
             }

@@ -24,6 +24,7 @@ using Consumer.Services.Estoque;
 using Consumer.Services.Pedido;
 using Consumer.ServiceAbstractions.Services;
 using Consumer.ServiceAbstractions.Services.Pedidos.VendaModels;
+using Consumer.Services.PedidoOnline.Extensions;
 using Consumer.Services.PedidoOnline.Integracoes.Providers;
 using Consumer.Services.V20;
 
@@ -467,17 +468,17 @@ namespace Consumer.Services.PedidoOnline
                         // and the MeldaNia origin mark this as an online order.
                         pedido = pedidoService.CriarNovoPedido
                         (
-                            codigo: 0,
-                            tabPreco: "",
-                            codigoContatoCliente: cliente.CODIGO,
-                            codigoEntregadorDelivery: codigoEntregador,
-                            origemPedi: PedidoOrigens.MeldaNia,
-                            tipo: 1,
-                            itensPedido: null,
+                            numero: 0,
+                            nome: null,
+                            codigoCliente: cliente.CODIGO,
+                            codigoColaborador: codigoEntregador,
+                            origem: PedidoOrigens.MeldaNia,
+                            qtdPessoas: 1,
+                            items: null,
                             codigoUsuario: Settings.CodigoUsuario,
-                            statusPedido: "D",
+                            tag: "D",
                             itensSemEstoque: null,
-                            maquinaIdFull: Settings.ObterIdentificadorCompletoMaquina
+                            maquinaId: Settings.ObterIdentificadorCompletoMaquina
                         );
 
                         // Address fields are filled only for delivery type 1. Other types get
@@ -888,12 +889,9 @@ namespace Consumer.Services.PedidoOnline
                                             var erros = pedidoService.AdicionarItemPedido(itensPedidoParaPedido,
                                                     quantidade: mdItemPrincipal.Quantidade,
                                                     codigoPedido: pedido.CODIGO,
-                                                    mesa: null,
-                                                    porKg: clsParametros.AgruparItens == "S",
-                                                    codigoUsuario: Settings.CodigoUsuario,
-                                                    observacao: null,
-                                                    avisaAndamento: true,
-                                                    cardapioDigital: true)!;
+                                                    codigoColaborador: null,
+                                                    agruparItens: clsParametros.AgruparItens == "S",
+                                                    codigoUsuario: Settings.CodigoUsuario)!;
 
                                             // Items without stock are collected even when the call
                                             // reports success.
@@ -1461,17 +1459,17 @@ namespace Consumer.Services.PedidoOnline
                                 {
                                     // id lançado não é um número de mesa em aberto, será criado
                                     orderConsumer = pedidoService.CriarNovoPedido(
-                                        codigo: mesaIndoor,
-                                        tabPreco: "",
-                                        codigoContatoCliente: pedidoFromJsonDeliveryHub.Customer?.LocalId ?? contato?.CODIGO,
-                                        codigoEntregadorDelivery: codigoEntregador,
-                                        origemPedi: PedidoOrigens.DeliveryHub,
-                                        tipo: 1,
-                                        itensPedido: null,
+                                        numero: mesaIndoor,
+                                        nome: null,
+                                        codigoCliente: pedidoFromJsonDeliveryHub.Customer?.LocalId ?? contato?.CODIGO,
+                                        codigoColaborador: codigoEntregador,
+                                        origem: PedidoOrigens.DeliveryHub,
+                                        qtdPessoas: 1,
+                                        items: null,
                                         codigoUsuario: Settings.CodigoUsuario,
-                                        statusPedido: "D",
+                                        tag: "D",
                                         itensSemEstoque: null,
-                                        maquinaIdFull: Settings.ObterIdentificadorCompletoMaquina
+                                        maquinaId: Settings.ObterIdentificadorCompletoMaquina
                                     );
                                 }
 
@@ -1485,17 +1483,17 @@ namespace Consumer.Services.PedidoOnline
                             if (orderConsumer == null)
                             {
                                 orderConsumer = pedidoService.CriarNovoPedido(
-                                        codigo: 0,
-                                        tabPreco: "",
-                                        codigoContatoCliente: pedidoFromJsonDeliveryHub.Customer?.LocalId ?? contato?.CODIGO,
-                                        codigoEntregadorDelivery: codigoEntregador,
-                                        origemPedi: PedidoOrigens.DeliveryHub,
-                                        tipo: 1,
-                                        itensPedido: null,
+                                        numero: 0,
+                                        nome: null,
+                                        codigoCliente: pedidoFromJsonDeliveryHub.Customer?.LocalId ?? contato?.CODIGO,
+                                        codigoColaborador: codigoEntregador,
+                                        origem: PedidoOrigens.DeliveryHub,
+                                        qtdPessoas: 1,
+                                        items: null,
                                         codigoUsuario: Settings.CodigoUsuario,
-                                        statusPedido: "D",
+                                        tag: "D",
                                         itensSemEstoque: null,
-                                        maquinaIdFull: Settings.ObterIdentificadorCompletoMaquina
+                                        maquinaId: Settings.ObterIdentificadorCompletoMaquina
                                 );
 
                                 // Delivery do pedido
@@ -2043,12 +2041,9 @@ namespace Consumer.Services.PedidoOnline
                                                     itensPedido, 
                                                     quantidade: valorUnico, 
                                                     codigoPedido: orderConsumer.CODIGO, 
-                                                    mesa: null, 
-                                                    porKg: clsParametros.AgruparItens == "S", 
-                                                    codigoUsuario: Settings.CodigoUsuario, 
-                                                    observacao: null, 
-                                                    avisaAndamento: true,
-                                                    cardapioDigital: false)!.Model!);
+                                                    codigoColaborador: null, 
+                                                    agruparItens: clsParametros.AgruparItens == "S", 
+                                                    codigoUsuario: Settings.CodigoUsuario)!.Model!);
                                             }
                                             else
                                             {

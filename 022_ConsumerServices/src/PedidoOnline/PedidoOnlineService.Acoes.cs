@@ -4,6 +4,7 @@ namespace Consumer.Services.PedidoOnline
     using Consumer.CommonObjects.Responses;
     using Consumer.ServiceAbstractions.Services;
     using Consumer.ServiceAbstractions.Services.Promocoes;
+    using Consumer.ServiceAbstractions.Services.Promocoes.FidelidadeModels;
     using Consumer.Services.Pedido;
     using Consumer.Services.PedidoOnline.Integracoes;
     using Consumer.Services.PedidoOnline.Integracoes.Providers;

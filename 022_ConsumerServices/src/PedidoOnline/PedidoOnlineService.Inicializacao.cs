@@ -15,6 +15,7 @@ namespace Consumer.Services.PedidoOnline
     using FirebirdSql.Data.FirebirdClient;
     using System.Data.Entity;
     using System.Data.SqlClient;
+    using System.ServiceModel;
     using Consumer.CommonObjects.Logging;
 
     /// <summary>
@@ -31,7 +32,7 @@ namespace Consumer.Services.PedidoOnline
         {
             var result = new SingleResponse<bool>();
 
-            IntegracaoIfoodService servicoIfood = null;
+            IFoodDHIntegracaoService servicoIfood = null;
 
             if (Settings != null)
             {
@@ -58,7 +59,7 @@ namespace Consumer.Services.PedidoOnline
                             // below.
                             if (ConfiguracaoIntegracaoIfood.IntegracaoIfoodV2)
                             {
-                                servicoIfood = new IntegracaoIfoodService(configuracaoService, Logger, SrvFactory);
+                                servicoIfood = IFood;
                                 Bloco.InicializarCancelamentoPedidoAutomatico(servicoIfood, ativarCancelamentoAutomatico);
                             }
                             else
@@ -155,6 +156,44 @@ namespace Consumer.Services.PedidoOnline
             result.Model = false;
 
             return result;
+        }
+
+        /// <summary>
+        /// Reads this machine's online-order service (APPDELIVERYCONFIG). statusAtendimento is true
+        /// while the service is attending (ONLINE). The establishment counts as closed while the
+        /// service is off or, at a Consumer start-up, when it is not set to start online.
+        /// </summary>
+        private (bool statusAtendimento, bool estabelecimentoFechado) VerificaStatusAtendimentoDosSistemasDeIfood(bool verificacaoInicioConsumer)
+        {
+            using var db = new ConsumerContext(Settings.Conexao);
+
+            var appDeliveryConfig = db.APPDELIVERYCONFIG.PesquisarPorMaquinaId(Settings.SerialHDeCPUeMAC);
+            var statusAtendimento = appDeliveryConfig?.ONLINE ?? false;
+            var estabelecimentoFechado = verificacaoInicioConsumer ? !(appDeliveryConfig?.INICIARONLINE ?? false) : !statusAtendimento;
+
+            return (statusAtendimento, estabelecimentoFechado);
+        }
+
+        /// <summary>
+        /// What a period without service means for iFood. Open: the availability text comes back
+        /// as the message (store available on iFood). Closed while the local flag is still open:
+        /// close locally, with a message and a reason. Already closed locally: a blank message
+        /// (store unavailable on iFood).
+        /// </summary>
+        private (bool fecharEstabelecimento, string mensagemFechamento, string motivoClosed) VerificaPeriodoSemAtendimentoIfood(IFoodDHIntegracaoService servicoIfood, bool verificacaoInicioConsumer, bool estabelecimentoFechado)
+        {
+            if (!estabelecimentoFechado)
+            {
+                return (false, IntegracaoIfoodResources.AtualizacaoStatusAtendimentoDisponivel, null);
+            }
+
+            if (Settings.EstaFechado)
+            {
+                return (false, null, null);
+            }
+
+            var motivo = verificacaoInicioConsumer ? "Consumer iniciado sem o atendimento de pedidos online." : "Atendimento de pedidos online desligado no Consumer.";
+            return (true, $"Estabelecimento fechado para pedidos do {servicoIfood.ProviderName}.", motivo);
         }
 
         /// <summary>

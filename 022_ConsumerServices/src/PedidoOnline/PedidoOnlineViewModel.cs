@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using Consumer.Logs.Observability;
 using Consumer.Services.Estoque;
+using CALVONO.Common.Extensions;
 using DeliveryIntegration.Domain.Models;
 using DeliveryIntegration.Infra.CrossCutting.ExtensionMethods;
 using MeldaNia.Dto;

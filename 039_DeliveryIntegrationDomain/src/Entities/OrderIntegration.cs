@@ -28,6 +28,7 @@ namespace DeliveryIntegration.Domain.Entities
         public bool ISCANCELED { get; set; }
         public DateTime INSERTEDAT { get; set; }
         public DateTime? UPDATEDAT { get; set; }
+        public DateTime? DELETEDAT { get; set; }
 
         [ForeignKey(nameof(PROVIDERORIGIN))]
         public virtual DELIVERYHUBPROVIDER DELIVERYHUBPROVIDER { get; set; }
@@ -75,6 +76,7 @@ namespace DeliveryIntegration.Domain.Entities
         public string FAULTDETAILS { get; set; }
         public bool REVIEWED { get; set; }
         public DateTime INSERTEDAT { get; set; }
+        public DateTime? UPDATEDAT { get; set; }
     }
 
     /// <summary>Vínculo entre o pedido integrado e o pedido local.</summary>

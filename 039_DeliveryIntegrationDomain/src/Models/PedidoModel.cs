@@ -70,6 +70,7 @@ namespace DeliveryIntegration.Domain.Models
     {
         public string Mode { get; set; }
         public DateTime? TakeoutDateTime { get; set; }
+        public string Observations { get; set; }
     }
 
     public class Indoor
@@ -77,6 +78,7 @@ namespace DeliveryIntegration.Domain.Models
         public string Mode { get; set; }
         public string Table { get; set; }
         public DateTime? DeliveryDateTime { get; set; }
+        public string Observations { get; set; }
     }
 
     public class DineIn
@@ -101,6 +103,7 @@ namespace DeliveryIntegration.Domain.Models
         public int? LocalId { get; set; }
         public string Name { get; set; }
         public string Phone { get; set; }
+        public string Email { get; set; }
         public string Localizer { get; set; }
         public string DocumentType { get; set; }
         public string DocumentNumber { get; set; }
@@ -126,6 +129,7 @@ namespace DeliveryIntegration.Domain.Models
         public decimal Value { get; set; }
         public Cash Cash { get; set; }
         public Card Card { get; set; }
+        public OpenDelivery.PaymentTransaction Transaction { get; set; }
     }
 
     public class Cash

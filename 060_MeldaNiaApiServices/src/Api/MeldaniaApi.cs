@@ -43,5 +43,29 @@ namespace MeldaNia.ApiServices.Api
         {
             return Task.FromResult(Enumerable.Empty<MdMetodoPagamentoDto>());
         }
+
+        /// <summary>Whether the establishment has a published menu; always a failed response here.</summary>
+        public Task<SingleResponse<bool>> CardapioExiste()
+        {
+            return Task.FromResult(new SingleResponse<bool>(false, MensagemIndisponivel));
+        }
+
+        /// <summary>One order in full, by its id; none here.</summary>
+        public Task<MdPedidoDto> ObterPedidoEspecifico(System.Guid id)
+        {
+            return Task.FromResult<MdPedidoDto>(null);
+        }
+
+        /// <summary>The orders in the given status; always a failed response here.</summary>
+        public Task<ListResponse<MdPedidoDto>> ObterPedidosPorStatusMd(MeldaNia.Common.MdPedidoStatusEnum status)
+        {
+            return Task.FromResult(new ListResponse<MdPedidoDto>(false, MensagemIndisponivel));
+        }
+
+        /// <summary>The current status code of one order; always a failed response here.</summary>
+        public Task<SingleResponse<int>> ObterPedidoStatus(System.Guid id)
+        {
+            return Task.FromResult(new SingleResponse<int>(false, MensagemIndisponivel));
+        }
     }
 }

@@ -7,7 +7,7 @@ namespace Consumer.ServiceAbstractions.RepositoriesCmd.VendaCmd
     public class FinalizacaoVendaParam
     {
         public int? CodigoUsuario { get; set; }
-        public PagamentoFiadoParam Fiado { get; set; }
+        public Consumer.ServiceAbstractions.Services.Financas.ContaCorrenteModels.LancamentoParam Fiado { get; set; }
         public FinalizacaoPedidoParam FinalizacaoPedido { get; set; }
         public bool FinalizarStatusDelivery { get; set; }
         public bool GerarExcecao { get; set; }

@@ -6,6 +6,8 @@ namespace Consumer.ServiceAbstractions.Services.All
     public enum OpcoesSenha
     {
         Mesa,
-        Comanda
+        Comanda,
+        NumeroMesa = Mesa,
+        NumeroMesaComanda = Mesa
     }
 }

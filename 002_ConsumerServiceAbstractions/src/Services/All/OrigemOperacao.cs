@@ -10,6 +10,7 @@ namespace Consumer.ServiceAbstractions.Services.All
         ComandaMobile = 2,
         Agent = 3,
         SmartDelivery = 4,
+        Usuario = Desktop,
     }
     /// <summary>
     /// Internal, so origin plus station name is only visible inside this assembly.
@@ -26,6 +27,8 @@ namespace Consumer.ServiceAbstractions.Services
     public enum TiposOperacao
     {
         Automatica,
-        Manual
+        Manual,
+        Local = Manual,
+        Normal
     }
 }

@@ -78,7 +78,8 @@ namespace Consumer.ServiceAbstractions.Services.Pedidos
 		Remocao = Itens,
 		REABERTURA = Status,
 		Canceled = Exclusao,
-		DataOrAmount = ValorTotal
+		DataOrAmount = ValorTotal,
+		DadosPedidoAlterado = Outros
 	}
 
 }

@@ -9,5 +9,7 @@ namespace Consumer.ServiceAbstractions.Services.Produtos
     public interface IProdutoService
     {
         ListResponse<ProdutoDetalheSelectViewModel> ListarPorTipoProduto(PesquisaListaTipoProdutoParam param);
+
+        ListResponse<int> RetornarCodigoDetalheGorjeta();
     }
 }

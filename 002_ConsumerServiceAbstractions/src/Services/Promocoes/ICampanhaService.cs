@@ -13,5 +13,7 @@ namespace Consumer.ServiceAbstractions.Services.Promocoes
         ListResponse<ResumoCampanhaContato> SelecionarResumosPorTipo(int codCliente, TiposCampanhaFidelidade tipo);
 
         SingleResponse<bool> VerificarCashbackCampanha(int codPedido);
+
+        ListResponse<int> SelecionarCampanhaAtiva();
     }
 }

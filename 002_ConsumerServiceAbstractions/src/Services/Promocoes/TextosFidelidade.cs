@@ -5,5 +5,7 @@ namespace Consumer.ServiceAbstractions.Services.Promocoes
     {
         /// <summary>Status of a running campaign (the same text ComandaApp reads).</summary>
         public const string CampanhaAtiva = "Ativa";
+        /// <summary>TIPO of a cashback campaign.</summary>
+        public const string CampanhaCashback = "Cashback";
     }
 }

@@ -777,7 +777,7 @@ namespace Consumer.Services.Fiscal.NFCe
                 // Only in the homologation or unknown environment, and only for cash, a random
                 // serial from 1000 to 9998 is stored in OBSERVACAO as "SerialPOS". Random.Next
                 // excludes its upper bound, so 9999 never occurs.
-                if (confignfce.AMBIENTE.In((short)Ambientes.Homologacao, (short)Ambientes.Desconhecido) &&
+                if (confignfce.AMBIENTE.In((short)CALVONO.Common.Fiscal.TiposAmbiente.Homologacao, (short)CALVONO.Common.Fiscal.TiposAmbiente.Desenvolvimento) &&
                     meio == MeiosPagamento.Dinheiro)
                 {
                     var random = new Random();

@@ -494,7 +494,7 @@ namespace Consumer.Services.Fiscal.NFCe
                         NFXml nfxml = new NFXml()
                         {
                             CodigoEstacao = codigoEstacao,
-                            ModeloDocumentoFiscal = Helper.ToInt16(ModelosDocFiscal.NFe_NFCe_Paulista_65),
+                            ModeloDocumentoFiscal = Helper.ToInt16(ModelosDocFiscal.NFCe),
                             SituacaoNF = Helper.ToInt16(situacaonf),
                             CodigoPedido = Helper.ToInt32(conteudo.CodigoPedido),
                         };

@@ -125,8 +125,8 @@ namespace Consumer.Services.Fiscal.NFCe
                     case ModelosDocumentoFiscal.NFCe:
                         cancelamentopermitido = iRetorno.CodigoStatus == 135;
                         break;
-                    case ModelosDocumentoFiscal.SATX:
-                    case ModelosDocumentoFiscal.SATXN:
+                    case ModelosDocumentoFiscal.CFeSAT:
+                    case ModelosDocumentoFiscal.MFeSAT:
                         cancelamentopermitido = iRetorno.CodigoStatus == 7000;
                         // Only SAT asks the registration to finalize the cancellation itself. NFCe
                         // instead refreshes its status from the authority below.
@@ -159,7 +159,7 @@ namespace Consumer.Services.Fiscal.NFCe
                         var nfXml = new NFXml()
                         {
                             CodigoEstacao = codigoEstacao,
-                            ModeloDocumentoFiscal = (short?)ModelosDocFiscal.NFCe.ToInt16(),
+                            ModeloDocumentoFiscal = ModelosDocFiscal.NFCe.ToInt16(),
                             SituacaoNF = SituacoesNFCe.Cancelada.ToInt16(),
                             CodigoPedido = (int?)nota.PEDIDO
                         };

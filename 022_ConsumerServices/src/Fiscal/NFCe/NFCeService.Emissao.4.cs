@@ -108,7 +108,7 @@ namespace Consumer.Services.Fiscal.NFCe
                             var nfxml = new NFXml()
                             {
                                 CodigoEstacao = this.codigoEstacao,
-                                ModeloDocumentoFiscal = ModelosDocFiscal.Nfce.ToInt16(),
+                                ModeloDocumentoFiscal = ModelosDocFiscal.NFCe.ToInt16(),
                                 SituacaoNF = ((SituacoesNFCe)SituacoesNFCe.Inutilizada).ToInt16()
                             };
 

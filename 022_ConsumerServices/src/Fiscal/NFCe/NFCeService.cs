@@ -253,7 +253,7 @@ namespace Consumer.Services.Fiscal.NFCe
                             Tipo = r.Tipo,
                             Status = r.Status
                         }
-                );
+                ).ToList();
             }
             catch (Exception e)
             {

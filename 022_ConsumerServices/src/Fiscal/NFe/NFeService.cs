@@ -366,7 +366,7 @@ namespace Consumer.Services.Fiscal.NFe
                             throw new ResponseException($"Nota fiscal Rejeitada: {respTratamento.Model.CodigoStatus} - {respTratamento.Model.Mensagem}. Por favor, verifique o motivo, realize a correção e tente novamente.");
                     }
 
-                    if ((int)response.Model.Situacao == (int)RetornoStatusSituacao.TimeOut)
+                    if ((int)response.Model.Situacao == (int)CodigosControleInternoNF.SemRetornoSefaz)
                     {
                         if (respTratamento.Model.Mensagem.ToLower().Contains("conexão com servidor de licença"))
                         {
@@ -380,7 +380,7 @@ namespace Consumer.Services.Fiscal.NFe
 
                     if (emiteNFViaComponente)
                     {
-                        if (response.Model.Situacao == SituacoesNFCe.Autorizada || (int)response.Model.Situacao == (int)RetornoStatusSituacao.EmProcessamento)
+                        if (response.Model.Situacao == SituacoesNFCe.Autorizada || (int)response.Model.Situacao == (int)RetornosStatusSefaz.LoteEmProcessamento)
                         {
                             using (var factory = new ServiceFactory(Logger, DbSettings))
                             {
@@ -391,7 +391,7 @@ namespace Consumer.Services.Fiscal.NFe
                                 var parxml = new NFXml
                                 {
                                     CodigoEstacao = this.codigoEstacao,
-                                    ModeloDocumentoFiscal = ((ModelosDocFiscal)CALVONO.Common.Constantes.ModeloDocumento.MOD_NFE).ToInt16(),
+                                    ModeloDocumentoFiscal = ModelosDocFiscal.NFe.ToInt16(),
                                     SituacaoNF = response.Model.Situacao.ToInt16(),
                                     CodigoPedido = conteudo.CodigoPedido.ToInt32()
                                 };
@@ -842,7 +842,7 @@ namespace Consumer.Services.Fiscal.NFe
 
             var situacao = CupomFiscalHelper.VerificarAutorizacao(retorno.CodigoStatus.ToInt16(), retorno.Mensagem, ModelosDocumentoFiscal.NFe);
 
-            if (situacao == SituacoesNFCe.Cancelada || (int)situacao == (int)RetornoStatusSituacao.Canceled)
+            if (situacao == SituacoesNFCe.Cancelada || (int)situacao == (int)RetornosStatusSefaz.Cancelada)
             {
 
                 nota.CODIGOSITUACAO = (short)(emiteNFViaComponente ? SituacoesNFCe.Cancelada : situacao);
@@ -985,7 +985,7 @@ namespace Consumer.Services.Fiscal.NFe
                     var parxml = new NFXml
                     {
                         CodigoEstacao = this.codigoEstacao,
-                        ModeloDocumentoFiscal = ((ModelosDocFiscal)CALVONO.Common.Constantes.ModeloDocumento.MOD_NFE).ToInt16(),
+                        ModeloDocumentoFiscal = ModelosDocFiscal.NFe.ToInt16(),
                         SituacaoNF = SituacoesNFCe.Cancelada.ToInt16(),
                         CodigoPedido = codPedido.ToInt32()
                     };
@@ -1353,7 +1353,7 @@ namespace Consumer.Services.Fiscal.NFe
                         var param = new NFXml  
                         {
                             CodigoEstacao = this.codigoEstacao,
-                            ModeloDocumentoFiscal = ((ModelosDocFiscal)CALVONO.Common.Constantes.ModeloDocumento.MOD_NFE).ToInt16(),
+                            ModeloDocumentoFiscal = ModelosDocFiscal.NFe.ToInt16(),
                             SituacaoNF = SituacoesNFCe.Inutilizada.ToInt16()
                         };
 
@@ -1699,7 +1699,7 @@ namespace Consumer.Services.Fiscal.NFe
                         var parxml = new NFXml
                         {
                             CodigoEstacao = this.codigoEstacao,
-                            ModeloDocumentoFiscal = ((ModelosDocFiscal)CALVONO.Common.Constantes.ModeloDocumento.MOD_NFE).ToInt16(),
+                            ModeloDocumentoFiscal = ModelosDocFiscal.NFe.ToInt16(),
                             SituacaoNF = situacao.ToInt16(),
                             CodigoPedido = nota.CODIGOPEDIDO
                         };

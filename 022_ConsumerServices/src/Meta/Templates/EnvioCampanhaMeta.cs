@@ -67,11 +67,11 @@ namespace Consumer.Services.Meta.Templates
 
             // The button goes out only when both the code and the button index are present. The
             // code is trimmed and uppercased, so " volta10 " becomes "VOLTA10".
-            if (!string.IsNullOrWhiteSpace(campanha.CodigoCupom) && campanha.IndiceBotaoCupom.HasValue)
+            if (campanha.CodigoCupom.HasValue && campanha.IndiceBotaoCupom.HasValue)
             {
                 componentes.Add(WhatsAppTemplateComponent.CreateCopyCodeButton(
                     (int)campanha.IndiceBotaoCupom.Value,
-                    campanha.CodigoCupom.Trim().ToUpperInvariant()));
+                    campanha.CodigoCupom.Value.ToString().Trim().ToUpperInvariant()));
             }
 
             // The phone number is converted to E.164, with Brazil as the region.

@@ -51,6 +51,15 @@ namespace Consumer.Services.Extensoes
         public static MensagemNotificacaoParam CriarMensagemNotificacao(this VendaEdicaoItemParam param, AlteracoesPedido alteracao)
             => Criar(alteracao);
 
+        public static MensagemNotificacaoParam CriarMensagemNotificacao(this VendaExclusaoItemParam param, AlteracoesPedido alteracao)
+            => Criar(alteracao);
+
+        public static MensagemNotificacaoParam CriarMensagemNotificacao(this DefinicaoStatusFechamentoParam param, AlteracoesPedido alteracao)
+            => Criar(alteracao, param.OrigemOperacao);
+
+        public static MensagemNotificacaoParam CriarMensagemNotificacao(this Consumer.ServiceAbstractions.Services.Pedidos.DeliveryModels.AtualizacaoStatusParam param, AlteracoesPedido alteracao)
+            => Criar(alteracao, param.OrigemOperacao, param.NomeEstacao);
+
         public static MensagemNotificacaoParam CriarMensagemNotificacao(this VendaAlteracaoQuantidadeItemParam param, AlteracoesPedido alteracao)
             => Criar(alteracao);
 

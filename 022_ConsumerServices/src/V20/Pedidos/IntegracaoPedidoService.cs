@@ -19,10 +19,12 @@ using Newtonsoft.Json.Linq;
 using CALVONO.Common;
 using CALVONO.Common.Data.EF.Patterns.V2.Repositories;
 using CALVONO.Consumer.Data.Entities;
+using CALVONO.Consumer.Data.Context;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
 using ConsumerResource = Consumer.Resources.App.Forms.PedidoEditRes;
+using PEDIDOS = CALVONO.Consumer.Data.Entities.PEDIDOS;
 
 namespace Consumer.Services.V20.Pedidos
 {

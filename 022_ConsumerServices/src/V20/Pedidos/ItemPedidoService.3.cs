@@ -12,6 +12,7 @@ using Consumer.Services.Infra.Filters.PedidoItens;
 using Consumer.Services.V20.Pedidos.Mappers;
 using Consumer.Utils.Extensions.Logging;
 using Consumer.Utils.Extensions.Responses;
+using CALVONO.Common;
 using CALVONO.Common.Extensions;
 using System;
 using System.Collections.Generic;
@@ -96,6 +97,37 @@ namespace Consumer.Services.V20.Pedidos
                 Logger?.WriteException(ex);
                 return new SingleResponse<bool>(ex);
             }
+        }
+
+        /// <summary>
+        /// Returns why the item cannot be copied, or null when it can: its product must still exist,
+        /// not be discontinued nor paused, and be sold on the platform the copy goes to. Items
+        /// without a product pass.
+        /// </summary>
+        private string ValidarCopiaItemInternal(ItemValorModel item, ValidacaoItemCopiaInternaParam param)
+        {
+            if (item?.CodigoProdutoDetalhe == null)
+                return null;
+
+            var detalhe = Options.Unit.ProdutoDetalhe.Find(item.CodigoProdutoDetalhe.Value);
+            if (detalhe == null || detalhe.DATADELETE != null || detalhe.PRODUTOS?.DESCONTINUADO == "S")
+                return $"O produto {item.CodigoProdutoDetalhe} do item {item.Codigo} não está mais disponível.";
+
+            if (detalhe.DATAPAUSADO != null)
+                return $"O produto {detalhe.NomeExtendido} está pausado.";
+
+            bool vendido;
+            switch (param.Plataforma)
+            {
+                case PlataformaVendaProdutos.DesktopPdv: vendido = detalhe.DESKTOP; break;
+                case PlataformaVendaProdutos.ComandaMobile: vendido = detalhe.COMANDAMOBILE; break;
+                case PlataformaVendaProdutos.CardapioDigital: vendido = detalhe.CARDAPIODIGITAL; break;
+                case PlataformaVendaProdutos.Online: vendido = detalhe.MELDANIA; break;
+                case PlataformaVendaProdutos.Totem: vendido = detalhe.TOTEM; break;
+                default: vendido = true; break;
+            }
+
+            return vendido ? null : $"O produto {detalhe.NomeExtendido} não está disponível para venda em {param.Plataforma}.";
         }
 
         /// <summary>

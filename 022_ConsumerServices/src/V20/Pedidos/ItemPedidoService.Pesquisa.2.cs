@@ -101,7 +101,7 @@ namespace Consumer.Services.V20.Pedidos
 
                 IRetryExecutor retryExecutor = new RetryExecutor(Logger);
 
-                retryExecutor.Execute(retryStrategy, errorDetectionStrategy, action: () =>
+                retryExecutor.Execute(retryStrategy, errorDetectionStrategy, operation: () =>
                 {
                     // The result is assigned inside the delegate, which is why itens is declared
                     // before the try.

@@ -35,7 +35,7 @@ namespace Consumer.Services.V20.Pedidos
         {
             try
             {
-                var param = new FiltroItem(apenasAtivos, false);
+                var param = new FiltroItem(apenasAtivos, false, false);
 
                 var itens = Options.Unit.PedidoItem.ListarPorPedido(codPedido, param);
                 var lista = new List<PedidoItemDto>();

@@ -6,6 +6,7 @@ using Consumer.Services.V20.Pedidos.Mappers;
 using Consumer.Utils.Extensions.Logging;
 using Consumer.Utils.Extensions.Responses;
 using System;
+using CALVONO.Common.Extensions;
 using System.Collections.Generic;
 using System.Linq;
 using CALVONO.Consumer.Data.Entities;
@@ -170,7 +171,7 @@ namespace Consumer.Services.V20.Pedidos
                 {
                     Chave = remocao.CODIGOPRODUTODETALHE,
 
-                    Descricao = RSR.Constants.CONSTANTE_VAZIA
+                    Descricao = string.Empty
                 };
 
                 properties.Add(itemExibicao);

@@ -1,3 +1,4 @@
+using System.Linq;
 using Consumer.Utils.Extensions.Responses;
 using Consumer.ServiceAbstractions.Services.Produtos.EstoqueModels;
 using Consumer.ServiceAbstractions.Services.Pedidos.ItemPedidoModels;

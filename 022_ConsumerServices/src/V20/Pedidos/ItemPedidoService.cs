@@ -120,7 +120,7 @@ public partial class ItemPedidoService
     /// <param name="usarQtdPai">Indica se deve usar quantidade de pai nos complementos.</param>
     /// <param name="qtdPaiExterna">Quantidade externa de pai, quando informada.</param>
     /// <returns>Estrutura calculada.</returns>
-    private TEstrutura CalcularEstruturaGenericaInternal<TEstrutura, TGrupo, TItem>(TEstrutura estrutura, bool usarQtdPai, decimal? qtdPaiExterna) where TEstrutura : IItemEstrutura<TGrupo> where TGrupo : IItemComplemento<TItem> where TItem : IItemValor
+    private TEstrutura CalcularEstruturaGenericaInternal<TEstrutura, TGrupo, TItem>(TEstrutura estrutura, bool usarQtdPai = true, decimal? qtdPaiExterna = null) where TEstrutura : IItemEstrutura<TGrupo> where TGrupo : IItemComplemento<TItem> where TItem : IItemValor
     {
         // Parent quantity floor: an external value of 1 or less (e.g. 0.5) is raised to 1, so
         // children are never scaled down.

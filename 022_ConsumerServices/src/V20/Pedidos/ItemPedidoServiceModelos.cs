@@ -29,6 +29,8 @@ namespace Consumer.Services.V20.Pedidos
         public decimal? ValorComplemento { get; set; }
         public decimal? ValorFilho { get; set; }
         public decimal? ValorTotal { get; set; }
+
+        internal ItemValorBase MemberwiseCloneItem() => (ItemValorBase)MemberwiseClone();
     }
 
     public class ItemValorModel : ItemValorBase, IItemSalvo
@@ -42,17 +44,41 @@ namespace Consumer.Services.V20.Pedidos
     {
         public ItemValorModel Item { get; set; }
         public SequenceList32<ItemValorModel> Complementos { get; set; }
+
+        public ItemPedidoGrupo Clone()
+        {
+            var copia = new ItemPedidoGrupo { Item = (ItemValorModel)Item?.MemberwiseCloneItem() };
+            if (Complementos != null)
+                copia.Complementos = new SequenceList32<ItemValorModel>(System.Linq.Enumerable.Select(Complementos, c => new Sequence32<ItemValorModel>((ItemValorModel)c.Content?.MemberwiseCloneItem()) { Sequence = c.Sequence, IsNew = c.IsNew, Removed = c.Removed }));
+            return copia;
+        }
     }
 
     public class ItemPedidoEstrutura : IItemEstrutura<ItemPedidoGrupo>
     {
         public ItemPedidoGrupo Principal { get; set; }
         public SequenceList32<ItemPedidoGrupo> Filhos { get; set; }
+
+        public ItemPedidoEstrutura Clone()
+        {
+            var copia = new ItemPedidoEstrutura { Principal = Principal?.Clone() };
+            if (Filhos != null)
+                copia.Filhos = new SequenceList32<ItemPedidoGrupo>(System.Linq.Enumerable.Select(Filhos, f => new Sequence32<ItemPedidoGrupo>(f.Content?.Clone()) { Sequence = f.Sequence, IsNew = f.IsNew, Removed = f.Removed }));
+            return copia;
+        }
     }
 
     public class VisaoItemModel : ItemBase
     {
         public string Observacao { get; set; }
+    }
+
+    /// <summary>Checks of an item to be copied: the platform it goes to and, for add-ons and group items, its parent.</summary>
+    internal class ValidacaoItemCopiaInternaParam
+    {
+        public PlataformaVendaProdutos Plataforma { get; set; }
+        public int? CodigoItemPai { get; set; }
+        public int? CodigoProdutoDetalhePai { get; set; }
     }
 
     /// <summary>A free-item promotion split: the principal at its price and the free units apart.</summary>
@@ -89,5 +115,6 @@ namespace Consumer.Services.V20.Pedidos
     {
         public bool PossuiItens { get; set; }
         public bool RequerConfirmacaoPagamento { get; set; }
+        public bool PermiteExcluir => !PossuiItens && !RequerConfirmacaoPagamento;
     }
 }

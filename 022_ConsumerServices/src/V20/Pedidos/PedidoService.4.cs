@@ -1,3 +1,4 @@
+using CALVONO.Common.Extensions;
 using Consumer.Abstractions.Data.V2.Repositories.Crud;
 using Consumer.Abstractions.RetryPattern;
 using Consumer.Common.Db;
@@ -565,7 +566,7 @@ namespace Consumer.Services.V20.Pedidos
                 // With 2 retries and a 5-second delay, the order can be attempted up to 3 times,
                 // waiting about 10 seconds in all. The Firebird error strategy decides which
                 // exceptions are retried.
-                var retry = new FixedStrategy(retryCount: 2, retryDelay: TimeSpan.FromSeconds(5));
+                var retry = new FixedStrategy(2, TimeSpan.FromSeconds(5));
                 var errorDetect = new Consumer.Db.Firebird.EF.EFFbErrorDetectionStrategy();
 
                 // 2. Crie o executor de resiliência
@@ -666,7 +667,7 @@ namespace Consumer.Services.V20.Pedidos
             try {
                 // Same retry policy as AlterarObservacao: up to 3 attempts, 5 seconds apart, each
                 // reloading the order.
-                var retry = new FixedStrategy(retryCount: 2, retryDelay: TimeSpan.FromSeconds(5));
+                var retry = new FixedStrategy(2, TimeSpan.FromSeconds(5));
                 var errorDetect = new Consumer.Db.Firebird.EF.EFFbErrorDetectionStrategy();
 
                 // 2. Crie o executor de resiliência

@@ -1,3 +1,4 @@
+using CALVONO.Common.Extensions;
 using CALVONO.Common.Data.EF.Patterns.V2.Repositories;
 using Consumer.Utils.Extensions.Logging;
 using Consumer.Utils.Extensions.Responses;
@@ -85,7 +86,7 @@ namespace Consumer.Services.V20.Pedidos
                         {
                             CodigoPedido = pedido.CODIGO,
                             MesaComanda = $"{desc} {pedido.NUMERO}",
-                            NomeCliente = pedido.CONTATOS?.PrimeiroNome ?? Resources.App.Mensagens.NaoInformado,
+                            NomeCliente = pedido.CONTATOS?.PrimeiroNome ?? Resources.App.Forms.AtenderPedidoRes.NaoInformado,
                             Senha = senha
                         });
                     }
@@ -308,7 +309,7 @@ namespace Consumer.Services.V20.Pedidos
                     resposta = new SingleResponse<bool>(realizarValidacao);
                     return resposta;
                 }
-                var tipo = PedidoUtils.RetornarTipo(pedido);
+                var tipo = pedido.RetornarTipo();
 
                 realizarValidacao = VerificarModuloSenhaInternal(tipo);
 

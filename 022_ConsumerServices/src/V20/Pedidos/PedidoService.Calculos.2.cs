@@ -52,7 +52,7 @@ namespace Consumer.Services.V20.Pedidos
         {
             // Courtesy and child items are both included, so the total covers each item with its
             // children.
-            var filtro = new Consumer.ServiceAbstractions.Repositories.Models.FiltroItem(itemCortesia: true, itemFilhos: true, naoTransporteEspelho: false);
+            var filtro = new Consumer.ServiceAbstractions.Repositories.Models.FiltroItem(false, false, true);
 
             var itens = Options.Unit.PedidoItem.ListarPorPedido(codPedido, filtro);
             var pedido = Options.Unit.Pedido.Find(codPedido);

@@ -24,7 +24,7 @@ namespace Consumer.Services.V20.Pedidos
         /// returns the percentage that value is of the base. The percentage wins when both are set;
         /// null when neither is set.
         /// </summary>
-        private decimal? CalcularInternal(decimal baseCalculo, decimal? perc, decimal? val)
+        private decimal? CalcularInternal(decimal baseCalculo, decimal? perc, decimal? val = null)
         {
             decimal? retValor = null;
             if (perc != null)
@@ -64,7 +64,7 @@ namespace Consumer.Services.V20.Pedidos
                 retorno.ValorTotalItensIncuindoGorjeta += itemPedidoPai.ValorTotal;
 
                 // Only items flagged to discount exempted ICMS on the invoice add to that total.
-                if (itemPedidoPai.ICMSDESONDESCNF.ToInt() == 1)
+                if (itemPedidoPai.ICMSDESONDESCNF.ToInt32() == 1)
                 {
                     retorno.ValorTotalIcmsDeson += itemPedidoPai.VALORICMSDESON.ToDecimal();
                 }
@@ -76,7 +76,7 @@ namespace Consumer.Services.V20.Pedidos
                 //for true que seria neste caso o campo "ISENTOTAXASERVICO" = "N", será considerado.
                 if (itemPedidoPai.PRODUTODETALHE.PRODUTOS.ISENTOTAXASERVICO == OpcoesSN.Nao)
                 {
-                    switch (itemPedidoPai.CODIGOITEMPEDIDOTIPO.ToInt())
+                    switch (itemPedidoPai.CODIGOITEMPEDIDOTIPO.ToInt32())
                     {
                         //Quando tiver modificadores, ele verifica a configuração do item pai
                         case 2:

@@ -1,3 +1,4 @@
+using CALVONO.Common.Extensions;
 using Consumer.Common.Filters;
 using Consumer.Utils.Extensions.Logging;
 namespace Consumer.Services.V20.Pedidos
@@ -85,7 +86,7 @@ namespace Consumer.Services.V20.Pedidos
         private void ValidarAlteracaoValoresInternal(PEDIDOS pedido)
         {
             var datafechamento = pedido.DATAFECHAMENTO;
-            var notaEmitida = pedido.NOTAEMITIDA?.ToInt() == 1;
+            var notaEmitida = pedido.NOTAEMITIDA?.ToInt32() == 1;
             var validateMessage = RegraValoresPedido.ValidarAlteracao(pedido.CODIGO, datafechamento, notaEmitida);
             if (validateMessage != null)
             {

@@ -35,7 +35,7 @@ namespace Consumer.Services.V20.Pedidos
                     Order = r => r.OrderByDescending(s => s.CODIGO),
                     SelectOptions = new EFSelectOptions<PEDIDOS>
                     {
-                        Includes = new List<System.Linq.Expressions.Expression<Func<PEDIDOS, object>>>
+                        Includes =
                         {
                             r => r.CONTATOSCOLABORADOR,
                             r => r.CONTATOS,

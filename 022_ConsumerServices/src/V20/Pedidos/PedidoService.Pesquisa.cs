@@ -255,7 +255,7 @@ namespace Consumer.Services.V20.Pedidos
                 // and reaches the catch blocks below.
                 IRetryStrategy retryStrategy = new FixedStrategy(2, TimeSpan.FromSeconds(5));
                 IErrorDetectionStrategy errorDetectionStream = new FbErrorDetectionStrategy();
-                IRetryExecutor retryExecutor = new RetryExecutor(Logger);
+                RetryExecutor retryExecutor = new RetryExecutor(Logger);
 
                 // Built outside the retry delegate, so every attempt reuses the same includes.
                 EFSelectOptions<PEDIDOS> selectopt = new(false);

@@ -27,7 +27,7 @@ namespace Consumer.Services.V20.Pedidos
         {
             try
             {
-                IList<IFilterItem> filters = new List<IFilterItem>();
+                List<IFilterItem> filters = new List<IFilterItem>();
 
 
                 //***************************

@@ -10,6 +10,20 @@ namespace Consumer.Services.V20.Pedidos
     public static class PedidoServiceExtentensions
     {
         /// <summary>
+        /// Texto de DETALHES do item: as observações da lista (pela descrição) e depois o texto
+        /// livre, separados por vírgula; vazio quando não há observação.
+        /// </summary>
+        public static string FormatarObservacao(this Consumer.ServiceAbstractions.Services.Pedidos.ItemPedidoModels.ItemModel self)
+        {
+            var partes = new System.Collections.Generic.List<string>();
+            if (self.Observacao?.Lista != null)
+                partes.AddRange(System.Linq.Enumerable.Select(self.Observacao.Lista, r => r.Descricao));
+            if (!string.IsNullOrWhiteSpace(self.Observacao?.Livre))
+                partes.Add(self.Observacao.Livre);
+            return string.Join(",", System.Linq.Enumerable.Where(partes, r => !string.IsNullOrWhiteSpace(r)));
+        }
+
+        /// <summary>
         /// Soma os valores do pedido
         /// </summary>
         public static decimal SomarValoresPedido(this PEDIDOS self)

@@ -40,6 +40,10 @@ namespace Consumer.Services.V20.Pedidos
         public static PedidosTipo RetornarTipo(this PEDIDOS self)
             => PedidoFuncoes.RetornarTipo(self.NUMERO);
 
+        /// <summary>A delivery row without a type counts as delivery to the address.</summary>
+        public static EntregaTipos RetornarTipoEntrega(this DELIVERY self)
+            => (EntregaTipos)(self.CODIGOTIPOENTREGA ?? (int)EntregaTipos.Delivery);
+
         /// <summary>True for orders that came from a delivery integration (iFood, Rappi, ClickRetire).</summary>
         public static bool IsOnline(this PEDIDOS self)
             => PedidoFuncoes.VerificarIntegracao(PedidoFuncoes.RetornarOrigem(self.CODIGOPEDIDOORIGEM));

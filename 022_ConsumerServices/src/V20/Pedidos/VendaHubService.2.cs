@@ -35,7 +35,7 @@ namespace Consumer.Services.V20.Pedidos
         {
             decimal? taxa = default;
             var pedidoConfig = ConfiguracaoFlyweight.GetPedidoConfig();
-            if (tipo == PedidosTipo.Balcao || (tipo == PedidosTipo.NaoIdentificado && pedidoConfig.CobrarTaxaServicoPedidoBalcao))
+            if (tipo == PedidosTipo.Balcao || (tipo == PedidosTipo.Caixa && pedidoConfig.CobrarTaxaServicoPedidoBalcao))
             {
                 if (taxaAtual != null)
                 {
@@ -259,7 +259,7 @@ namespace Consumer.Services.V20.Pedidos
                 IFidelidadeService fidelidadeService = Factory.CriarFidelidadeService(options);
                 IComumPedidoService comumPedidoService = Factory.CriarComumPedidoService(options);
                 IValidacaoService validacaoService = Factory.CriarValidacaoService(options);
-                var validExcParam = new ValidarEdicaoPedidoParam();
+                var validExcParam = new ValidarEdicaoPedidoParam(false);
                 pedidoService.ValidarEdicao(codPedido, validExcParam).ThrowWhenFalse();
                 pedidoService.VerificarStatusDelivery(codPedido).ThrowWhenFalse();
                 pedidoService.ValidarExclusao(codPedido).ThrowWhenFalse();

@@ -98,7 +98,7 @@ namespace Consumer.Services.V20.Pedidos
                 if (!response.Success) mensagens.AddRange(response.ErrorMessages);
             }
             // Validações origem Smartphone
-            if (param.Origem == OrigemOperacao.CONSUMER_MOBILE)
+            if (param.Origem == OrigemOperacao.ComandaMobile)
             {
                 // The mobile checks run only when the close comes from the phone app: where the
                 // close may happen, pending phone processing, and pending printing.
@@ -407,7 +407,7 @@ namespace Consumer.Services.V20.Pedidos
                 if (fiscalConfig.Ativo)
                 {
                     // Atribuindo Tag na Nota Fiscal identificando o fechamento no Mobile
-                    if (param.OrigemOperacao == OrigemOperacao.CONSUMER_MOBILE)
+                    if (param.OrigemOperacao == OrigemOperacao.ComandaMobile)
                     {
                         service.AtribuirTag(codPedido, "M-CP").ThrowWhenFalse();
                     }

@@ -555,7 +555,7 @@ namespace Consumer.Services.V20.Pedidos
                     resp = srvItem.MarcarItemComoImpresso(itemCount, param.MarcarComoProduzidoEntregue);
                     // Only a database update error triggers a retry. Other failures move straight
                     // on to the next item.
-                    if (!resp.Success && resp.Exception.IsDbUpdateException())
+                    if (!resp.Success && resp.Exception is System.Data.Entity.Infrastructure.DbUpdateException)
                     {
                         // The retry waits 3 seconds and then runs once on a new unit of work with
                         // its own connection. This keeps it independent of the connection where

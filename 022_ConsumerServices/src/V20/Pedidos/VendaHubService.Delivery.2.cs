@@ -181,7 +181,7 @@ namespace Consumer.Services.V20.Pedidos
                 // Totals are recomputed after the fee changes, inside the same transaction. A
                 // failure here rolls back the fee change as well.
                 pedidoService.AtualizarValores(codPedido).ThrowWhenFalse();
-                result = new SingleResponse<string>(Message: mensagem);
+                result = new SingleResponse<string>(true, mensagem);
             }
             catch (ResponseException respEx)
             {
@@ -242,7 +242,7 @@ namespace Consumer.Services.V20.Pedidos
                     EntregaTipos tipoEntrega = delivery.RetornarTipoEntrega();
                     necessita = tipoEntrega == EntregaTipos.RetiradaRestaurante;
                 }
-                else if (tipo == PedidosTipo.EfetivarVei)
+                else if (tipo == PedidosTipo.Balcao)
                 {
                     necessita = true;
                 }

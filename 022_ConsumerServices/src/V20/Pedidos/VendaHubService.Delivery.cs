@@ -53,7 +53,7 @@ namespace Consumer.Services.V20.Pedidos
 
                 // Provider and marketplace data are filled only for provider-origin orders. For
                 // other origins, ProvedorOrigem stays unset and IsMarketplace keeps its default.
-                if (origem.Model == PedidoOrigens.Provedor)
+                if (origem.Model == PedidoOrigens.DeliveryHub)
                 {
                     model.ProvedorOrigem = new ProvedorOrigemModel()
                     {
@@ -138,7 +138,7 @@ namespace Consumer.Services.V20.Pedidos
                 // CRM message is created in both cases.
                 if (param.IncluirDelivery)
                 {
-                    serviceDelivery.VincularCliente(codPedido, param.CodigoCliente).ThrowWhenFalse();
+                    serviceDelivery.VincularCliente(codPedido, param.CodigoCliente.Value).ThrowWhenFalse();
                     // The queue is managed after the delivery customer is linked, so the queued
                     // data reflects the new customer.
                     serviceComumPedido.GerenciarFilaEnvio(codPedido).ThrowWhenFalse();                    

@@ -40,7 +40,7 @@ namespace Consumer.Services.V20.Pedidos
             // conditions hold: the main quantity is above 1, the item is a RODIZIO, and its
             // product is sold by kg or litre.
             if (estrutura.Principal.Item.Quantidade > 1 &&
-                estrutura.Principal.Item.TipoItem == PedidoItemTipos.RODIZIO &&
+                estrutura.Principal.Item.TipoItem == PedidoItemTipos.Produto &&
                 options.Unit.Produto.SelecionarPorDetalhe(estrutura.Principal.Item.CodigoProdutoDetalhe).PorKgOuLt)
             {
                 isPorKgOuLtPigue = false;
@@ -311,7 +311,7 @@ namespace Consumer.Services.V20.Pedidos
                 }
 
                 // The mobile tag is updated only for the two mobile origins.
-                if (param.Origem == PedidoOrigens.MOBILE || param.Origem == PedidoOrigens.MOBILE_XMOBILE)
+                if (param.Origem == PedidoOrigens.MOBILE || param.Origem == PedidoOrigens.CardapioDigital)
                 {
                     svcPedido.AtualizarTagMobileNovoItem(codPedido).ThrowWhenFalse();
                 }
@@ -514,7 +514,7 @@ namespace Consumer.Services.V20.Pedidos
                     throw new RuleValidationException(rItem.Message);
                 }
 
-                var rItemEstr = svcItemPedido.CopiarItemEstruturaModel(codPedidoItem);
+                var rItemEstr = svcItemPedido.CopiarItemEstruturaModel(codPedidoItem, false);
                 rItemEstr.ThrowWhenFalse();
                 var estr = rItemEstr.Model;
 
@@ -581,7 +581,7 @@ namespace Consumer.Services.V20.Pedidos
                     #endregion
                 }
 
-                if (param.Origem == PedidoOrigens.MOBILE || param.Origem == PedidoOrigens.MOBILE_XMOBILE)
+                if (param.Origem == PedidoOrigens.MOBILE || param.Origem == PedidoOrigens.CardapioDigital)
                 {
                     svcPedido.AtualizarTagMobileNovoItem(param.CodigoPedidoDestino).ThrowWhenFalse();
                 }

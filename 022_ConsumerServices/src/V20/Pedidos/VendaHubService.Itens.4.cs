@@ -89,7 +89,7 @@ namespace Consumer.Services.V20.Pedidos
                 NomeProduto = produtoDetalhe.NomeExtendido,
                 Quantidade = param.Quantidade,
                 PrecoCusto = produtoDetalhe.PRECOCUSTO.GetValueOrDefault(),
-                OrigemEnum = param.Origem.GetValueOrDefault(PedidoOrigens.CONSUMER),
+                OrigemEnum = param.Origem.GetValueOrDefault(PedidoOrigens.Desktop),
                 CodigoColaborador = param.CodigoColaborador,
             };
 
@@ -112,23 +112,20 @@ namespace Consumer.Services.V20.Pedidos
                 // become a main item.
                 switch ((CALVONO.Common.ProdutoTipos)produtoDetalhe.PRODUTOS.CODIGOPRODUTOTIPO.Value)
                 {
-                    case CALVONO.Common.ProdutoTipos.COMBO:
+                    case CALVONO.Common.ProdutoTipos.Combo:
                         item.TipoItem = PedidoItemTipos.COMBO;
                         break;
-                    case CALVONO.Common.ProdutoTipos.COMPLEMENTO:
+                    case CALVONO.Common.ProdutoTipos.Complemento:
                         item.TipoItem = PedidoItemTipos.COMPLEMENTO;
                         break;
-                    case CALVONO.Common.ProdutoTipos.TAMANHO:
+                    case CALVONO.Common.ProdutoTipos.ProdutoTamanho:
                         item.TipoItem = PedidoItemTipos.TAMANHO;
                         // Size items use the size-specific extended name. This overrides a
                         // caller-supplied name, because it runs after the name check above.
                         item.NomeProduto = produtoDetalhe.NomeExtendidoTamanho;
                         break;
-                    case CALVONO.Common.ProdutoTipos.COMBODINAMICO:
-                        item.TipoItem = PedidoItemTipos.COMBODINAMICO;
-                        break;
                     default:
-                        item.TipoItem = PedidoItemTipos.PRINCIPAL;
+                        item.TipoItem = PedidoItemTipos.Produto;
                         break;
                 }
             }

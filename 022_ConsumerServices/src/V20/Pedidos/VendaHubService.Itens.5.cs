@@ -45,7 +45,7 @@ namespace Consumer.Services.V20.Pedidos
 
                 // The order's closing state is checked inside the transaction, before anything is
                 // written, so a rejected order leaves no log entry behind.
-                this.ValidarEstadoFechamentoInternal(options, codPedido);
+                this.ValidarEstadoFechamentoInternal(options, codPedido, true);
 
                 var novoLog = new NovoLogParam() {
                     Origem = "Pedido",

@@ -146,11 +146,11 @@ namespace Consumer.Services.V20.Pedidos
         private bool VerificarEstruturaPergunta(ItemEstruturaModel estrutura)
         {
             bool retorno = false;
-            if (!(estrutura.Principal.Item.TipoItem == PedidoItemTipos.ItemProduto && estrutura.Principal.Item.Quantidade <= 1))
+            if (!(estrutura.Principal.Item.TipoItem == PedidoItemTipos.Produto && estrutura.Principal.Item.Quantidade <= 1))
             {
                 return retorno;
             }
-            if (estrutura.Filhos.Any(r => r.Content.Item.TipoItem == PedidoItemTipos.ItemProduto))
+            if (estrutura.Filhos.Any(r => r.Content.Item.TipoItem == PedidoItemTipos.Produto))
             {
                 retorno = true;
             }
@@ -178,7 +178,7 @@ namespace Consumer.Services.V20.Pedidos
 
             foreach (var filho in estrutura.Filhos) 
             {
-                var filhoClone = filho.Clone();
+                var filhoClone = new Sequence32<ItemGrupoModel>(filho.Content.Clone());
                 if (filhoClone.Content.Complementos == null)
                     filhoClone.Content.Complementos = new SequenceList32<ItemModel>();
 
@@ -228,7 +228,7 @@ namespace Consumer.Services.V20.Pedidos
             decimal? NovaQtdique = null;
             bool isPorKOuLt = false;
 
-            if (estrutura.Principal.Item.TipoItem == PedidoItemTipos.ComboPlus || estrutura.Principal.Item.TipoItem == PedidoItemTipos.ComboDigitado)
+            if (estrutura.Principal.Item.TipoItem == PedidoItemTipos.Combo)
             {
                 loop = Helper.ToInt32(estrutura.Principal.Item.Quantidade);
                 // Zero is written onto the main item of every combo copy.

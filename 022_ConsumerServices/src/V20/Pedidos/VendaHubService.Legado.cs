@@ -171,7 +171,7 @@ public partial class VendaHubService
         foreach (var codigoItemPri in itensPrincipal.Model)
         {
             // Copiar Estrutura do Pedido de Origem
-            var responseItemPedido = svcItemPedido.CopiarItemEstruturaModel(codigoItemPri);
+            var responseItemPedido = svcItemPedido.CopiarItemEstruturaModel(codigoItemPri, true);
             responseItemPedido.ThrowWhenFalse();
 
             var copia = responseItemPedido.Model;

@@ -57,9 +57,10 @@ namespace Consumer.Services.V20.Pedidos
                 ValidarEdicao = true,
                 IniciarTransacao = false,
                 RegistrarLogsInfo = true,
-                CalculoItens = new OpcoesCalculoItem
+                CalculoItens = new CalculoItensParam
                 {
-                    TipoCalculo = TiposCalculoItem.CalcularValorComposicao
+                    Calcular = true,
+                    TipoCalculo = TiposCalculoItem.Todos
                 }
             };
             var mensagemNotificacaoParam = param.CriarMensagemNotificacao();

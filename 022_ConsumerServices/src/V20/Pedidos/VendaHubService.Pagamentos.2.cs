@@ -168,22 +168,22 @@ namespace Consumer.Services.V20.Pedidos
             
             switch (formaPagamento)
             {
-                case FormasPagamento.DINHEIRO:
+                case FormasPagamento.Dinheiro:
                     return "CASH";
 
-                case FormasPagamento.CARTAO_CREDITO:
+                case FormasPagamento.CartaoCredito:
                     return "CREDIT";
 
-                case FormasPagamento.CARTAO_DEBITO:
+                case FormasPagamento.CartaoDebito:
                     return "DEBIT";
 
-                case FormasPagamento.VALE_ALIMENTACAO:
+                case FormasPagamento.ValeAlimentacao:
                     return "FOOD_VOUCHER";
 
-                case FormasPagamento.VALE_REFEICAO:
+                case FormasPagamento.ValeRefeicao:
                     return "MEAL_VOUCHER";
                     
-                case FormasPagamento.PIX:
+                case FormasPagamento.PixPagtoInstantaneo:
                     return "PIX";
                     
                 default:

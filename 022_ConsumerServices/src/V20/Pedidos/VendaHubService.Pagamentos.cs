@@ -304,7 +304,7 @@ namespace Consumer.Services.V20.Pedidos
 
                 ModificacaoDescontoParam modificacaoDescontoParam =
                     new ModificacaoDescontoParam {
-                        Opcao = OpcoesDesconto.Valor,
+                        Opcao = OpcoesDesconto.Aplicar,
                         Valor = descontoResponse.Model
                     };
 
@@ -358,7 +358,7 @@ namespace Consumer.Services.V20.Pedidos
 
                 ModificacaoDescontoParam modificacaoDescontoParam =
                     new ModificacaoDescontoParam {
-                        Opcao = OpcoesDesconto.Cashback,
+                        Opcao = OpcoesDesconto.Remover,
                         Valor = estornoResponse.Model
                     };
 

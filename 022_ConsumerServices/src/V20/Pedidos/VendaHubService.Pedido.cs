@@ -93,7 +93,7 @@ namespace Consumer.Services.V20.Pedidos
 
 
                 // Only delivery orders get integration data attached.
-                if (pedidoVisao.OrigemEnum == PedidoOrigens.Delivery)
+                if (pedidoVisao.OrigemEnum == PedidoOrigens.DeliveryHub)
                 {
                     var respDelivery = this.GetServiceCreator().CriarDeliveryHubDataService().BuscarOrderIntegrationPorPedido(codPedido);
                     // A failed integration lookup is only logged. The view is still returned, just

@@ -53,7 +53,7 @@ namespace Consumer.Services.V20.Pedidos
 
                 // Only open orders qualify, meaning no close date and no delete date. If several
                 // share the number, the highest CODIGO wins.
-                var pedidoDestinoParam = new EFSelectParam<CALVONO.Consumer.Data.Entities.PEDIDOS>(x => x.NUMERO == numeroPedidoDestino && x.DATAFECHAMENTO == null && x.DATADELETE == null, x => x.OrderByDescending(y => y.CODIGO));
+                var pedidoDestinoParam = new EFSelectParam<CALVONO.Consumer.Data.Entities.PEDIDOS> { Filter = x => x.NUMERO == numeroPedidoDestino && x.DATAFECHAMENTO == null && x.DATADELETE == null, Order = x => x.OrderByDescending(y => y.CODIGO) };
                 var pedidoDestino = unitOptions.Unit.Pedido.FindFirst(pedidoDestinoParam);
                 if (pedidoDestino == null)
                 {
@@ -63,7 +63,7 @@ namespace Consumer.Services.V20.Pedidos
                     var novoPedidoParam = new NovoPedidoParam()
                     {
                         Tipo = tipoPedido,
-                        Origem = PedidoOrigens.PdvMobile,
+                        Origem = PedidoOrigens.ComandaMobile,
                         NumeroMesaComanda = numeroPedidoDestino,
                         QtdPessoas = 1,
                         PercentualTaxaServico = null,

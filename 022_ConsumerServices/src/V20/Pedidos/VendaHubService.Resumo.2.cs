@@ -96,11 +96,11 @@ namespace Consumer.Services.V20.Pedidos
                 // differently from active ones.
                 ConferirDivergenciaTotaisInternal(resumo, pedido.Resumo.SituacaoEnum == PedidoSituacoes.Cancelado);
 
-                response = new CarregarVendaModel()
+                response = new SingleResponse<CarregarVendaModel>(new CarregarVendaModel()
                 {
                     Visao = pedido.Visao,
                     Resumo = resumo
-                }.ToSingleResponse();
+                });
             }
             catch (ResponseException re)
             {
@@ -311,7 +311,7 @@ namespace Consumer.Services.V20.Pedidos
                     resumo.Pedido.FormaPagamento = pagamento1.FormaPagamento;
                 }
 
-                response = resumo.ToSingleResponse();
+                response = new SingleResponse<ResumoImpressao>(resumo);
             }
             catch (ResponseException re)
             {

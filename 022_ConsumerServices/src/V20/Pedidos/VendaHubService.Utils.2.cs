@@ -55,7 +55,7 @@ namespace Consumer.Services.V20.Pedidos
                 {
                     model.RequerConfirmacaoPagamento = true;
 
-                    acessoService.VerificarPermissaoOuAdmin(codUsuario, Permissoes.PDV_PedidoExcVendaExcAdmin).ThrowWhenFalse();
+                    acessoService.VerificarPermissaoOuAdmin(codUsuario, Permissoes.ExcluirPedido).ThrowWhenFalse();
                 }
 
                 model.RequerConfirmacaoPagamento = false;
@@ -93,7 +93,7 @@ namespace Consumer.Services.V20.Pedidos
                 var pagamentoService = Factory.CriarPagamentoService(options);
                 // Payments are read before the transaction starts. Only active ones are deleted,
                 // so inactive payments stay as they are.
-                var pagamentos = options.Unit.Pagamento.ListarPedido(codPedido, ativo: true);
+                var pagamentos = options.Unit.Pagamento.ListarPedido(codPedido, apenasAtivos: true);
 
                 // The transaction starts only after the services and payment list are ready. If
                 // anything earlier throws, guid stays null and nothing is committed or rolled
@@ -179,7 +179,7 @@ namespace Consumer.Services.V20.Pedidos
                 if (dadosModel.PossuiItens)
                 {
                     // Having items is not an error. The call succeeds and nothing is deleted.
-                    return new SingleResponse<bool>(true, "Pedido possui itens.", isWarning: false);
+                    return new SingleResponse<bool>(true, "Pedido possui itens.", false);
                 }
 
                 if (!dadosModel.PermiteExcluir)
@@ -208,7 +208,7 @@ namespace Consumer.Services.V20.Pedidos
                     comumPedidoService.CriarMensagemNotificacao(codPedido, mensagemModel).ThrowWhenFalse();
                 }
 
-                return new SingleResponse<bool>(true, PedidosDeliveryRes.PedidoVazioExcluidoAutomaticamente, isWarning: true);
+                return new SingleResponse<bool>(true, PedidosDeliveryRes.PedidoVazioExcluidoAutomaticamente, true);
             }
             catch (ResponseException ex)
             {
@@ -357,7 +357,7 @@ namespace Consumer.Services.V20.Pedidos
                     {
                         // A time-based recalculation needs both the matching type and a start
                         // instant. If InseridosPartirDe has no value, all items are recalculated.
-                        if (param.CalculoItens.TipoCalculo == TiposCalculoItem.ItensInseridosPartirDe
+                        if (param.CalculoItens.TipoCalculo == TiposCalculoItem.PartirDe
                             && param.CalculoItens.InseridosPartirDe.HasValue)
                         {
                             descExecucaoItens = "Tempo";
@@ -393,7 +393,7 @@ namespace Consumer.Services.V20.Pedidos
 
                     // Seconds are truncated to an integer, so runs under one second are logged as
                     // 0.
-                    Logger?.WriteInfo($"Tempo de processamento do pedido {codPedido}: {ts.TotalSeconds.ToInt32()} segundos ({descExecucaoItens})");
+                    Logger?.WriteInfo($"Tempo de processamento do pedido {codPedido}: {Helper.ToInt32(ts.TotalSeconds)} segundos ({descExecucaoItens})");
                 }
             }
             catch (ResponseException ex)

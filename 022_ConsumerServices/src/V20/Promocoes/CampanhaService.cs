@@ -72,7 +72,8 @@ namespace Consumer.Services.V20.Promocoes
         {
             try
             {
-                var tipoTexto = tipo.ToString();
+                // The loyalty balance (Fidelidade) is the one of the cashback campaigns.
+                var tipoTexto = tipo == TiposCampanhaFidelidade.Fidelidade ? TextosFidelidade.CampanhaCashback : tipo.ToString();
                 var param = new EFSelectParam<CAMPANHACONTATO>
                 {
                     Filter = r => r.CODIGOCONTATO == codCliente && r.DATADELETE == null
@@ -114,6 +115,22 @@ namespace Consumer.Services.V20.Promocoes
             {
                 Logger?.WriteException(ex);
                 return new SingleResponse<bool>(ex);
+            }
+        }
+
+        /// <summary>
+        /// Codes of the live campaigns with the active status, ascending.
+        /// </summary>
+        public ListResponse<int> SelecionarCampanhaAtiva()
+        {
+            try
+            {
+                return new ListResponse<int>(Options.Unit.Campanha.ListarCodigo(true).ToList());
+            }
+            catch (Exception ex)
+            {
+                Logger?.WriteException(ex);
+                return new ListResponse<int>(ex);
             }
         }
     }

@@ -74,6 +74,11 @@ namespace Consumer.Common.Misc.Sequences
             lista = list.ToList();
         }
 
+        public SequenceList32<TType> Clone()
+        {
+            return new SequenceList32<TType>(lista.Select(s => new Sequence32<TType>(s.Content) { Sequence = s.Sequence, IsNew = s.IsNew, Removed = s.Removed }));
+        }
+
         public bool MoveNext()
         {
             position++;

@@ -46,9 +46,10 @@ namespace DeliveryIntegration.Domain.Interfaces.Services
     }
 
     /// <summary>
-    /// Handshake with the platforms when linking (no operation is called through it yet).
+    /// Handshake with the platforms: the orders still in negotiation (dispute) with a provider.
     /// </summary>
     public interface IIntegrationHandshakeService
     {
+        System.Collections.Generic.List<Entities.OrderIntegration> ListarNegociacoesPendentes(short providerId);
     }
 }

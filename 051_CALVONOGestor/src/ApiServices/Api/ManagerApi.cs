@@ -21,5 +21,11 @@ namespace CALVONO.Gestor.ApiServices.Api
         {
             Options = options;
         }
+
+        /// <summary>The server's clock; null here, as the server is never reached.</summary>
+        public System.Threading.Tasks.Task<System.DateTime?> GetCurrentDateTimeFromServerAsync()
+        {
+            return System.Threading.Tasks.Task.FromResult<System.DateTime?>(null);
+        }
     }
 }

@@ -15,5 +15,7 @@ namespace Consumer.ServiceAbstractions.Services.Geral.FilaMensagemModels
 
         public int CodigoPedido { get; set; }
         public TiposMudancaPedidoFila TipoMudanca { get; set; }
+        /// <summary>Reason sent to the platform when the change is a cancellation.</summary>
+        public string Motivo { get; set; }
     }
 }

@@ -31,6 +31,8 @@ namespace Consumer.ServiceAbstractions.Services.Pedidos.DeliveryModels
         /// </summary>
         public bool InserirMensagem { get; set; } = true;
 
+        public bool InserirMensagemNotificacao { get; set; }
+
         /// <summary>
         /// Whether the new status also goes to the other orders of the order's delivery group
         /// (Smart Delivery route); false when the caller already walks the whole group.

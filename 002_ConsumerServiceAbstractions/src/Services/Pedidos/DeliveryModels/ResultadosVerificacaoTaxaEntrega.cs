@@ -11,5 +11,10 @@ namespace Consumer.ServiceAbstractions.Services.Pedidos.DeliveryModels
         Diferente,
         OrigemNula,
         ValorDivergente,
+        OK = Igual,
+        Erro = NaoEncontrado,
+        MapeamentoLimpou = OrigemNula,
+        MapeamentoAlterou = Diferente,
+        ValorTaxaAlterou = ValorDivergente,
     }
 }

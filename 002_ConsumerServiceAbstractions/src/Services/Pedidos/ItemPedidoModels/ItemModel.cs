@@ -4,7 +4,7 @@ using Consumer.ServiceAbstractions.Services.Produtos.ProdutoInfoModels;
 
 namespace Consumer.ServiceAbstractions.Services.Pedidos.ItemPedidoModels
 {
-    public class ItemModel : IItemValor
+    public class ItemModel : IItemSalvo
     {
         public int Codigo { get; set; }
         public int? CodigoColaborador { get; set; }
@@ -13,7 +13,7 @@ namespace Consumer.ServiceAbstractions.Services.Pedidos.ItemPedidoModels
         public int CodigoProduto { get; set; }
         public int CodigoProdutoDetalhe { get; set; }
         public int? CodigoPromocao { get; set; }
-        public bool ImpressaoRealizada { get; set; }
+        public bool? ImpressaoRealizada { get; set; }
         public List<ItemExibicaoInt32> ItensFichaRemocao { get; set; }
         public string NomeProduto { get; set; }
         public ItemObservacaoModel Observacao { get; set; }

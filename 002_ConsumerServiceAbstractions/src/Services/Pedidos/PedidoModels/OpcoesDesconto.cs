@@ -6,6 +6,7 @@ namespace Consumer.ServiceAbstractions.Services.Pedidos.PedidoModels
     public enum OpcoesDesconto
     {
         Aplicar,
-        Remover
+        Remover,
+        Soma = Aplicar
     }
 }

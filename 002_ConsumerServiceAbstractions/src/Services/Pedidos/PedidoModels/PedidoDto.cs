@@ -3,9 +3,12 @@ using CALVONO.Common;
 
 namespace Consumer.ServiceAbstractions.Services.Pedidos.PedidoModels
 {
-    public class PedidoDto : PedidoBase
+    public class PedidoDto : PedidoBase, IPedidoMinimo
     {
         public int Codigo { get; set; }
+        public int? Numero { get; set; }
+        public int? CodigoUsuarioCriador { get; set; }
+        public int? CodigoColaborador { get; set; }
         public int? CodigoContatoCliente { get; set; }
         public int? CodigoContatoFiado { get; set; }
         public int CodigoGrupoEntrega { get; set; }

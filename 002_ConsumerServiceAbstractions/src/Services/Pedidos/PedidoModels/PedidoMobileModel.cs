@@ -2,7 +2,7 @@ using CALVONO.Common;
 
 namespace Consumer.ServiceAbstractions.Services.Pedidos.PedidoModels
 {
-    public class PedidoMobileModel
+    public class PedidoMobileModel : IPedidoMinimo
     {
         public string CardapioDigitalSenha { get; set; }
         public bool ClienteIncluidoMobile { get; set; }
@@ -16,5 +16,10 @@ namespace Consumer.ServiceAbstractions.Services.Pedidos.PedidoModels
         public string Observacao { get; set; }
         public int QuantidadePessoas { get; set; }
         public PedidosTipo TipoEnum { get; set; }
+        public PedidoOrigens OrigemEnum { get; set; }
+        public int? CodigoUsuarioCriador { get; set; }
+        public int? CodigoColaborador { get; set; }
+        public string Tag { get; set; }
+        public int? Senha { get; set; }
     }
 }

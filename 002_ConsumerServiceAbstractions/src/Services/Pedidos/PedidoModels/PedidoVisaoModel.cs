@@ -9,5 +9,6 @@ namespace Consumer.ServiceAbstractions.Services.Pedidos.PedidoModels
         public bool Editavel { get; set; }
         public int? Numero { get; set; }
         public bool OrigemIntegracao { get; set; }
+        public IntegracaoPedidoModels.IntegracaoInfoModel Integracao { get; set; }
     }
 }

@@ -14,8 +14,7 @@ namespace Consumer.ServiceAbstractions.Services.Pedidos.PedidoModels
         Fechado,
 
         Excluido,
-        // Other names the order services use for the same stored values.
-        Finalizado = Fechado,
-        Cancelado = Excluido
+        Finalizado,
+        Cancelado
     }
 }

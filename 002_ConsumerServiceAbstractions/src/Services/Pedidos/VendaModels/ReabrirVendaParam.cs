@@ -1,11 +1,8 @@
 namespace Consumer.ServiceAbstractions.Services.Pedidos.VendaModels
 {
-    public class ReabrirVendaParam
+    public class ReabrirVendaParam : Consumer.ServiceAbstractions.Services.All.OrigemBaseParam
     {
-        public int? CodigoUsuario { get; set; }
         public bool GerarExcecao { get; set; }
         public bool InserirMensagemNotificacao { get; set; }
-        public string NomeEstacao { get; set; }
-        public TiposOperacao TipoOperacao { get; set; }
     }
 }

@@ -10,7 +10,7 @@ namespace Consumer.ServiceAbstractions.Services.Pedidos.VendaModels
         public List<PedidoItemVisaoEstrutura> Itens { get; set; }
         public List<PedidoPagamentoVisaoModel> Pagamentos { get; set; }
         public bool PrecisaCalcular { get; set; }
-        public int SomaItensConferida { get; set; }
+        public decimal SomaItensConferida { get; set; }
         public string Tag { get; set; }
         public ValolesVendaModel Totais { get; set; }
         public bool TotaisDivergentes { get; set; }

@@ -10,7 +10,7 @@ namespace Consumer.ServiceAbstractions.Services.Pedidos.WizardModels
         public string Descricao { get; set; }
         public bool ItemPai { get; set; }
         public string ObservacaoCupom { get; set; }
-        public decimal Quantidade { get; set; }
+        public decimal? Quantidade { get; set; }
         public WizardTiposRespostas TipoResposta { get; set; }
         public decimal ValorUnitario { get; set; }
     }

@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Newtonsoft.Json;
+using Consumer.CommonObjects;
 using Consumer.CommonObjects.Logging;
 using DeliveryIntegration.Domain.Enumerators;
 using Consumer.Utils.Extensions.Logging;
@@ -47,6 +48,7 @@ namespace Consumer.Services.PedidoOnline.Integracoes.Providers
 
             DeliveryHubConfigModel = BlocoDH.DeliveryHubData.Ler((short)OrderOriginProvider.iFood);
             if (!string.IsNullOrEmpty(DeliveryHubConfigModel?.IfoodConfig?.AccessToken)) { carregar = true; }
+            ConfiguracaoIntegracaoIfood.IntegracaoIfoodV2 = carregar;
             return carregar;
         }
 
@@ -427,6 +429,25 @@ namespace Consumer.Services.PedidoOnline.Integracoes.Providers
             return result;
         }
 
+        /// <summary>
+        /// Marks the store available (true) or unavailable on iFood through the DeliveryHub. False
+        /// when the hub refuses or the call fails (a thrown error is logged; the caller decides
+        /// whether a refusal is worth an alert).
+        /// </summary>
+        public bool IfoodMerchantsAvailablesAtualizarStatus(bool disponivel)
+        {
+            try
+            {
+                var result = BlocoDH.DeliveryHub.AlterarStatusLojaAsync(OrderOriginProvider.iFood, disponivel).GetAwaiter().GetResult();
+                return result?.Success == true;
+            }
+            catch (Exception ex)
+            {
+                Logger?.WriteException(ex);
+                return false;
+            }
+        }
+
         public async System.Threading.Tasks.Task<SingleResponse<string>> SolicitarLinkIntegracaoAsync()
         {
             SingleResponse<string> result = new SingleResponse<string>() { Success = false };
@@ -765,7 +786,7 @@ namespace Consumer.Services.PedidoOnline.Integracoes.Providers
                 // address and apportioned items.
                 if (pedidoDb.CODIGOPEDIDOORIGEM == 7)
                 {
-                    response.Model = await BlocoDH.DeliveryHub.SolicitarEntregador((short)OrderOriginProvider.iFood, codPedido, codUsuario, formaPagamento, log);
+                    response.Model = await BlocoDH.DeliveryHub.SolicitarEntregador(OrderOriginProvider.iFood, codPedido, codUsuario, formaPagamento, log);
                 }
                 else
                 {

@@ -31,6 +31,7 @@ using Consumer.Services.Config;
 using Consumer.Services.V20;
 using Consumer.Utils.Extensions.Logging;
 using Consumer.Utils.Extensions.Responses;
+using Quavodor.Services.PedidoOnline;
 
 namespace Consumer.Services.PedidoOnline.Integracoes.Providers
 {

@@ -21,5 +21,8 @@ namespace DeliveryIntegration.Domain.Interfaces.Services.IntegrationOrder
         Task<LiberacaoDeliveryModel> ObterLiberacaoDelivery(OrderOriginProvider provider, int localOrderId, OpenDeliveryOriginProvider? subProvider);
         /// <summary>True when the platform's courier was cancelled.</summary>
         Task<bool> CancelarEntregador(OrderOriginProvider provider, int orderIntegrationId);
+        Task<RetornoSolicitacaoDeliveryModel> SolicitarEntregaDelivery(OrderOriginProvider provider, PedidoEntregaModel order, LogSobDemandaModel log);
+        Task<RetornoSolicitacaoDeliveryModel> SolicitarEntregador(OrderOriginProvider provider, int localOrderId, int localUserId, FormaPagamentoEntrega formaPagamento, LogSobDemandaModel log, OpenDeliveryOriginProvider? subProvider);
+        Task<Consumer.ServiceAbstractions.Services.Pedidos.IntegracaoPedidoModels.RastreamentoPedidoResponseModel> RastrearPedido(OrderOriginProvider provider, int localOrderId);
     }
 }

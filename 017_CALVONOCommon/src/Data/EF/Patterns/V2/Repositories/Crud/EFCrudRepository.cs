@@ -76,7 +76,17 @@ namespace CALVONO.Common.Data.EF.Patterns.V2.Repositories.Crud
         {
             var entry = Db.Entry(entity);
             if (entry.State == EntityState.Detached)
-                entry.State = EntityState.Modified;
+            {
+                // A copy read without tracking while the context tracks the same record (e.g. one
+                // added earlier): its values go onto the tracked one.
+                var contexto = ((IObjectContextAdapter)Db).ObjectContext;
+                var conjunto = contexto.CreateObjectSet<TEntity>().EntitySet;
+                var chave = contexto.CreateEntityKey(conjunto.EntityContainer.Name + "." + conjunto.Name, entity);
+                if (contexto.ObjectStateManager.TryGetObjectStateEntry(chave, out var rastreada))
+                    Db.Entry(rastreada.Entity).CurrentValues.SetValues(entity);
+                else
+                    entry.State = EntityState.Modified;
+            }
 
             return SaveChanges();
         }
