@@ -3,6 +3,7 @@ using Consumer.Common.Db;
 using Consumer.Common.Logs;
 using Consumer.CommonObjects.Responses;
 using Consumer.Services;
+using Consumer.Services.V20;
 
 namespace ServiceFactoryExample
 {
@@ -19,7 +20,12 @@ namespace ServiceFactoryExample
             var connectionString = args.Length > 0 ? args[0] : Environment.GetEnvironmentVariable("ConnectionStrings__FirebirdConnection");
             var codUsuario = args.Length > 1 ? int.Parse(args[1]) : 1;
 
-            using (var factory = new ServiceFactory(AppLogging.CreateTest(null), new DbAccessSettings(connectionString) { WriteLog = false }))
+            var logger = AppLogging.CreateTest(null);
+            var settings = new DbAccessSettings(connectionString) { WriteLog = false };
+            // The POS hands the services' shared settings cache the same logger and database at start.
+            ConfiguracaoFlyweight.Initialize(logger, settings);
+
+            using (var factory = new ServiceFactory(logger, settings))
             {
                 var estabelecimento = factory.CriarConfiguracaoService().RetornarConfigEstabelecimento();
                 if (!Escrever("Configuração", estabelecimento))

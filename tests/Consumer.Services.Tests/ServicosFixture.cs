@@ -4,6 +4,7 @@ using Consumer.Common.Db;
 using Consumer.CommonObjects;
 using Consumer.CommonObjects.Logging;
 using Consumer.CommonObjects.Responses;
+using Consumer.Services.V20;
 using Tests.Shared;
 using Xunit;
 
@@ -25,6 +26,20 @@ namespace Consumer.Services.Tests
 
         public ServiceFactory Fabrica(string connectionString = null) =>
             new ServiceFactory(Log, new DbAccessSettings(connectionString ?? ConnectionString) { WriteLog = false });
+
+        /// <summary>
+        /// What the POS does at start before a sale: the configuration cache points at the database, the
+        /// parameters exist, and the single-row settings (CONFIG, CONFIGNFCE, PEDIDOSENHA) have their row.
+        /// </summary>
+        public void IniciarComoPdv()
+        {
+            if (!ConfiguracaoFlyweight.IsInitialized)
+                ConfiguracaoFlyweight.Initialize(Log, new DbAccessSettings(ConnectionString) { WriteLog = false });
+            using (var fabrica = Fabrica()) Ok(fabrica.CriarConfiguracaoService().CriarParametros());
+            if (Convert.ToInt32(Sql("SELECT COUNT(*) FROM CONFIG")) == 0) Sql("INSERT INTO CONFIG (NOMEESTABELECIMENTO) VALUES ('Casa')");
+            if (Convert.ToInt32(Sql("SELECT COUNT(*) FROM CONFIGNFCE")) == 0) Sql("INSERT INTO CONFIGNFCE (UTILIZANFCE, REGIMETRIBUTARIO) VALUES (0, 1)");
+            if (Convert.ToInt32(Sql("SELECT COUNT(*) FROM PEDIDOSENHA")) == 0) Sql("INSERT INTO PEDIDOSENHA (UTILIZAR, MODULOS) VALUES ('N', '')");
+        }
 
         /// <summary>Runs an INSERT and returns the CODIGO of the new row.</summary>
         public int Inserir(string sql, params object[] values) => Convert.ToInt32(Sql(sql + " RETURNING CODIGO", values));

@@ -11,21 +11,22 @@ namespace CALVONO.Consumer.Data.Business
     public class PedidoFuncoes
     {
         /// <summary>
-        /// Maps the number to an order type. -2 is counter, -1 is tab, 0 is table, and anything
-        /// else, including null, is delivery.
+        /// Maps the number to an order type. -2 is the till, -1 is counter, 0 (or null) is
+        /// delivery, and any other number is a table or tab.
         /// </summary>
         public static PedidosTipo RetornarTipo(int? numero)
         {
             switch (numero)
             {
                 case -2:
-                    return PedidosTipo.Balcao;
+                    return PedidosTipo.Caixa;
                 case -1:
-                    return PedidosTipo.Comanda;
+                    return PedidosTipo.Balcao;
+                case null:
                 case 0:
-                    return PedidosTipo.Mesa;
-                default:
                     return PedidosTipo.Delivery;
+                default:
+                    return PedidosTipo.Mesa;
             }
         }
         /// <summary>

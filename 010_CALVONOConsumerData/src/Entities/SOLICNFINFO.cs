@@ -16,7 +16,10 @@ namespace CALVONO.Consumer.Data.Entities
         /// record exists.
         /// </summary>
         public long CODNFINFO { get; set; }
-        [Required]
+        /// <summary>
+        /// Empty for requests without a specific action (AcoesNF.Nenhuma, e.g. a first NF-e send).
+        /// </summary>
+        [Required(AllowEmptyStrings = true)]
         [StringLength(10)]
         public string ACAO { get; set; }
         public DateTime? PROCESSADOEM { get; set; }

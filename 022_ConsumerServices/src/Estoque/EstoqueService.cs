@@ -280,11 +280,13 @@ namespace Consumer.Services.Estoque
                                       .ToList());
         }
 
-        /// <summary>Drops movements added but not saved (a refused unit exit).</summary>
+        /// <summary>Drops movements added but not saved (a refused unit exit) and the stock they changed.</summary>
         private void DescartarPendentes()
         {
             foreach (var entry in Db.ChangeTracker.Entries<ESTOQUEMOVIMENTACAO>().Where(e => e.State == System.Data.Entity.EntityState.Added).ToList())
                 entry.State = System.Data.Entity.EntityState.Detached;
+            foreach (var entry in Db.ChangeTracker.Entries<PRODUTODETALHE>().Where(e => e.State == System.Data.Entity.EntityState.Modified).ToList())
+                entry.Reload();
         }
 
         #endregion

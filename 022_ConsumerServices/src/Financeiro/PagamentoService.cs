@@ -42,7 +42,7 @@ namespace Consumer.Services.Financeiro
                     ADQUIRENTEMFE = model.Adquirente,
                     BANDEIRAMFE = model.Bandeira,
                     PREPAGO = model.PrePago ? "S" : "N",
-                    INTEGRADOAUTOMACAO = model.IntegradoAutomacao ? "S" : "N",
+                    INTEGRADOAUTOMACAO = model.IntegradoAutomacao ? "1" : "0",
                 };
 
                 Db.PAGAMENTOS.Add(entity);

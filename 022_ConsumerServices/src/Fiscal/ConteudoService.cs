@@ -62,10 +62,10 @@ namespace Consumer.Services.Fiscal
             var nfInfoRepository = new NFInfoRepository(Db);
             Logger?.WriteInfo($"Início - NFInfo {codNFInfo}");
             var nfinfo = Db.NFINFO.Where(r => r.CODIGO == codNFInfo).FirstOrDefault();
-            Db.RefreshEntity(nfinfo);
 
             if (nfinfo == null)
                 throw new RuleValidationException($"NFInfo não localizada {codNFInfo}");
+            Db.RefreshEntity(nfinfo);
 
             // A single timestamp is used for both emission and exit dates, so the two always
             // match.

@@ -17,7 +17,9 @@ namespace Consumer.Services.Pedido
         public decimal ValorTotalDesconto { get; set; }
         public decimal? PercentualServico { get; set; }
         public decimal ValorTotalServico { get; set; }
-        public decimal ValorTotalPedido { get; set; }
-        public decimal ValorRestantePagar { get; set; }
+        /// <summary>Items (no tip items) + service + delivery + VAT - discount - ICMS relief, as CalcularTotalPagar adds the stored values.</summary>
+        public decimal ValorTotalPedido => (Itens?.ValorTotalItensNaoGorjeta ?? 0) + ValorTotalServico + ValorTotalEntrega + ValorTotalIva - ValorTotalDesconto - ValorTotalDescontoIcmsDeson;
+        /// <summary>Negative when the order is overpaid.</summary>
+        public decimal ValorRestantePagar => ValorTotalPedido - ValorTotalPago;
     }
 }

@@ -50,8 +50,8 @@ namespace Consumer.Services.V20.Pedidos
         /// </summary>
         private void SomarItensInternal(int codPedido)
         {
-            // Courtesy and child items are both included, so the total covers each item with its
-            // children.
+            // Courtesy and child items are both listed; each main item's total already covers its
+            // children, so only main items are summed.
             var filtro = new Consumer.ServiceAbstractions.Repositories.Models.FiltroItem(false, false, true);
 
             var itens = Options.Unit.PedidoItem.ListarPorPedido(codPedido, filtro);
@@ -60,7 +60,7 @@ namespace Consumer.Services.V20.Pedidos
                 throw new Consumer.Common.Db.DBKeyNotFoundException(codPedido);
 
             // Truncated, not rounded, to two places: 10.239 becomes 10.23.
-            pedido.VALORTOTALITENS = itens.Sum(r => r.ValorTotalIncluindoFilhos).Truncar(2);
+            pedido.VALORTOTALITENS = itens.Where(r => r.CODIGOPAI == null).Sum(r => r.ValorTotalIncluindoFilhos).Truncar(2);
             // Only items flagged ICMSDESONDESCNF == 1 add their deson value to the order discount.
             pedido.TOTALDESCONTOICMSDESON = itens
                 .Where(p => p.ICMSDESONDESCNF == 1)

@@ -32,18 +32,19 @@ namespace Consumer.Services.V20.Pedidos
         private ItemEstruturaModel AjustarQtdFilhoComplementoInternal(IUnitOptions options, ItemEstruturaModel estrutura)
         {
             var estruturaAlt = estrutura.Clone();
-            var isPorKgOuLtPigue = true;
+            var isPorKgOuLtPigue = false;
 
             #region " PIGUE "
 
-            // The rule that raises add-on and child quantities is skipped only when all three
-            // conditions hold: the main quantity is above 1, the item is a RODIZIO, and its
-            // product is sold by kg or litre.
+            // The rule that raises add-on and child quantities applies only when all three
+            // conditions hold: the main quantity is above 1, the item is a plain product, and its
+            // product is sold by kg or litre. Elsewhere add-on and child quantities are per main
+            // unit (e.g. pizza halves at 0.5), and the value calculation multiplies them.
             if (estrutura.Principal.Item.Quantidade > 1 &&
                 estrutura.Principal.Item.TipoItem == PedidoItemTipos.Produto &&
                 options.Unit.Produto.SelecionarPorDetalhe(estrutura.Principal.Item.CodigoProdutoDetalhe).PorKgOuLt)
             {
-                isPorKgOuLtPigue = false;
+                isPorKgOuLtPigue = true;
             }
 
             // Quantities are only raised here, never lowered. For example, with a main quantity of
@@ -69,7 +70,7 @@ namespace Consumer.Services.V20.Pedidos
 
             #endregion
 
-            // This runs even when the main-item rule above is skipped. It uses the child
+            // This runs whether or not the main-item rule above applied. It uses the child
             // quantities that rule may already have raised.
             foreach (var itemFilho in estruturaAlt.Filhos)
             {

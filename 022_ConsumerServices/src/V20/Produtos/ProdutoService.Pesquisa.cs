@@ -658,7 +658,8 @@ namespace Consumer.Services.V20.Produtos
                         produto.PRECOCUSTO = precoCusto;
                         produto.DATAUPDATE = momento;                        
                         
-                        Options.Unit.ProdutoDetalhe.Modify(produto);
+                        // Saved without its loaded recipe lines, which the context may already track.
+                        Options.Unit.ProdutoDetalhe.Modify(produto.ClonarPropriedadesSimples());
 
                         var execResp = SrvFactory.CriarFilaSincronizacaoService(Options).RegistrarAlteracao<CALVONO.Consumer.Data.Entities.PRODUTODETALHE>(codPai, new RegistroAlteracao<CALVONO.Consumer.Data.Entities.PRODUTODETALHE>(TabelasCatalogoOnline.ProdutoDetalhe, produto.CODIGOGUID, clone, produto, momento));
                         if (!execResp.Success)

@@ -5,7 +5,7 @@ namespace Consumer.ServiceAbstractions.Services.Pedidos.ItemPedidoModels
 {
     public class ItemObservacaoModel
     {
-        public List<ItemExibicaoInt32> Lista { get; set; }
-        public string Livre { get; set; }
+        public List<ItemExibicaoInt32> Lista { get; set; } = new List<ItemExibicaoInt32>();
+        public string Livre { get; set; } = string.Empty;
     }
 }

@@ -17,6 +17,6 @@ namespace Consumer.ServiceAbstractions.Services.Pedidos.ItemPedidoModels
         public bool JuncaoMesa { get; set; }
         public PedidoOrigens? Origem { get; set; }
         public OrigemOperacao OrigemOperacao { get; set; }
-        public ValorEstruturaParam Valor { get; set; }
+        public ValorEstruturaParam Valor { get; set; } = new ValorEstruturaParam();
     }
 }

@@ -4,7 +4,7 @@ namespace Consumer.ServiceAbstractions.Services.Pedidos.VendaModels
 {
     public class AtualizacaoValorParam
     {
-        public CalculoItensParam CalculoItens { get; set; }
+        public CalculoItensParam CalculoItens { get; set; } = new CalculoItensParam();
         public bool IniciarTransacao { get; set; }
         public bool InserirMensagemNotificacao { get; set; }
         public string NomeEstacao { get; set; }

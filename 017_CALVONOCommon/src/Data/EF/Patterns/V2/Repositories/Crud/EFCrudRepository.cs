@@ -83,12 +83,17 @@ namespace CALVONO.Common.Data.EF.Patterns.V2.Repositories.Crud
                 var conjunto = contexto.CreateObjectSet<TEntity>().EntitySet;
                 var chave = contexto.CreateEntityKey(conjunto.EntityContainer.Name + "." + conjunto.Name, entity);
                 if (contexto.ObjectStateManager.TryGetObjectStateEntry(chave, out var rastreada))
-                    Db.Entry(rastreada.Entity).CurrentValues.SetValues(entity);
+                {
+                    entry = Db.Entry((TEntity)rastreada.Entity);
+                    entry.CurrentValues.SetValues(entity);
+                }
                 else
                     entry.State = EntityState.Modified;
             }
 
-            return SaveChanges();
+            // A tracked record with no value changed is not written again; it still counts as the
+            // one row an UPDATE with the same values reports, so callers do not take it as lost.
+            return entry.State == EntityState.Unchanged ? Math.Max(SaveChanges(), 1) : SaveChanges();
         }
 
         public int Remove(TKey id)
