@@ -40,7 +40,9 @@ namespace CALVONO.Common
         [Description("Produto por Tamanho")]
         Especial = ProdutoTamanho,
         [Description("Complemento")]
-        Bebida = Complemento
+        Bebida = Complemento,
+        [Description("Produto por Tamanho")]
+        Personalizado = ProdutoTamanho
     }
 
     /// <summary>

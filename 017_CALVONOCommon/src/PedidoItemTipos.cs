@@ -27,6 +27,10 @@ namespace CALVONO.Common
         Grade = 12,
         Parte = 13,
         ParteDesconsiderada = 14,
-        Vasilhame = 15
+        Vasilhame = 15,
+        // Other names the mobile app uses for the same stored values.
+        Normal = Produto,
+        ProdutoPrincipal = Produto,
+        ComplementoPedido = Complemento
     }
 }

@@ -93,6 +93,11 @@ namespace CALVONO.Common
         [Description("Desktop")]
         Balcao = Desktop,
         [Description("DeliveryHub")]
-        OrderIntegration = DeliveryHub
+        OrderIntegration = DeliveryHub,
+        // Other names the mobile app uses for the same stored values.
+        [Description("Comanda Mobile")]
+        Mobile = ComandaMobile,
+        [Description("Comanda Mobile")]
+        ConsumerAppLIO = ComandaMobile
     }
 }

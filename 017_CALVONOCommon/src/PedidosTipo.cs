@@ -32,6 +32,9 @@ namespace CALVONO.Common
         [Description("Caixa")]
         BalcaoTotal = Caixa,
         [Description("Cartão")]
-        Cartao = 2
+        Cartao = 2,
+        // Other names the mobile app uses for the same stored values.
+        [Description("Mesas/Comandas")]
+        ComandaIndividual = MesasComandas
     }
 }

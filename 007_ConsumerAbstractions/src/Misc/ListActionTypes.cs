@@ -11,5 +11,11 @@ namespace Consumer.Abstractions.Misc
         CreateNew = 3,
         CreateNewRemovePrevious = 4,
         Remove = 5,
+        Clear = 6,
+
+        // Other names the callers use for the same stored values.
+        Clone = Increase,
+        Subtract = Decrease,
+        Add = CreateNew,
     }
 }

@@ -76,5 +76,13 @@ namespace CALVONO.Consumer.Data.Enumeradores
         PedidosAgendados = 61,
         SemPagamentoSobDemanda = 62,
         MeuDelivery = 63,
+
+        // Other names the callers use for the same stored values.
+        Caixa = AbrirFecharCaixa,
+        MistoCaixa = AbrirFecharCaixaRestrito,
+        AdminCaixa = FecharCaixaDivergente,
+        PermitirFechamentoPedido = ComandaMobileFinalizarPedido,
+        OperarModuloFiscal = GerenciadorNotaFiscal,
+        Smartdelivery_PDV = AcessarSmartDelivery,
     }
 }

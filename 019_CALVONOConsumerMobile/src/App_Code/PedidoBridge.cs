@@ -5,7 +5,6 @@ using System.Linq;
 using Consumer.Abstractions.Misc;
 using Consumer.Common;
 using Consumer.Common.Db;
-using Consumer.Common.Formatters;
 using Consumer.Common.Misc.Sequences;
 using Consumer.CommonObjects;
 using Consumer.CommonObjects.Responses;
@@ -22,9 +21,10 @@ using Consumer.ServiceAbstractions.Services.Produtos.ProdutoInfoModels;
 using Consumer.Services.V20;
 using Consumer.Services.V20.Pedidos;
 using Consumer.Utils.Extensions.Responses;
+using Consumer.Utils.Extensions.Logging;
 using Microsoft.Owin;
 using Newtonsoft.Json;
-using CALVONO.Commom;
+using Consumer.ServiceAbstractions.RepositoriesCmd.VendaCmd;
 using CALVONO.Common;
 using CALVONO.Common.Extensions;
 using CALVONO.Consumer.Data.Entities;
@@ -119,7 +119,7 @@ namespace CALVONO.Consumer.Mobile.App_Code {
                 // A product with no combo slots is not a combo, and it is rejected with the
                 // NaoCombo message.
                 if (!responseItens.Model.Any())
-                    throw new RuleValidationException(Consumer.Resources.Mobile.Comanda.Controllers.PedidoControllerRes.NaoCombo);
+                    throw new RuleValidationException(global::Consumer.Resources.Mobile.Comanda.Controllers.PedidoControllerRes.NaoCombo);
 
 
                 AddComboViewModel comboModel = new AddComboViewModel() {
@@ -279,7 +279,7 @@ namespace CALVONO.Consumer.Mobile.App_Code {
                 // A product with no active questions has no wizard, so this stops with the
                 // SemWizard message instead of showing an empty wizard.
                 if (!codperguntas.Any())
-                    throw new RuleValidationException(Consumer.Resources.Mobile.Comanda.Controllers.WizardControllerRes.SemWizard);
+                    throw new RuleValidationException(global::Consumer.Resources.Mobile.Comanda.Controllers.WizardControllerRes.SemWizard);
 
                 // The photo is looked up by detail code on disk. When the file is missing, the
                 // default product photo is used, so UrlImage is never left unset.
@@ -332,8 +332,8 @@ namespace CALVONO.Consumer.Mobile.App_Code {
                         CodigoPergunta = dtoPergunta.Codigo,
                         Descricao = dtoPergunta.Descricao,
                         Instrucao = dtoPergunta.Instrucoes,
-                        QtdRespostaMin = dtoPergunta.QtdRespostasMin,
-                        QtdRespostaMax = dtoPergunta.QtdRespostasMax,
+                        QtdRespostaMin = (short)dtoPergunta.QtdRespostasMin,
+                        QtdRespostaMax = (short)dtoPergunta.QtdRespostasMax,
                         QtdItensMin = dtoPergunta.QtdItensMin,
                         QtdItensMax = dtoPergunta.QtdItensMax,
                         TipoResposta = dtoPergunta.TipoResposta,
@@ -475,7 +475,7 @@ namespace CALVONO.Consumer.Mobile.App_Code {
                         CodigoProduto = codigoProduto,
                         Quantidade = qtde,
                         CalcularTotais = true,
-                        Origem = origem
+                        Origem = origem.Value
                     };
                     var response = srv.CriarNovaEstrutura(itemParam);
                     response.ThrowWhenFalse();
@@ -662,7 +662,7 @@ namespace CALVONO.Consumer.Mobile.App_Code {
                 if (model.SelectedPartes != null) {
                     selecionadosPartes = model.SelectedPartes.Where(r => r > 0).ToArray();
                     if (produtoTamanhoDetalhePrincipal.QuantidadeMaximaPartes < selecionadosPartes.Length) {
-                        throw new RuleValidationException(string.Format(Consumer.Resources.Mobile.Comanda.Controllers.PedidoControllerRes.QtdePartesMax, selecionadosPartes.Length + 1, produtoTamanhoDetalhePrincipal.QuantidadeMaximaPartes));
+                        throw new RuleValidationException(string.Format(global::Consumer.Resources.Mobile.Comanda.Controllers.PedidoControllerRes.QtdePartesMax, selecionadosPartes.Length + 1, produtoTamanhoDetalhePrincipal.QuantidadeMaximaPartes));
                     }
                 }
 
@@ -675,7 +675,7 @@ namespace CALVONO.Consumer.Mobile.App_Code {
                     // Every part must share the principal's size, so a mixed-size item is rejected
                     // before the structure is built.
                     if (produtoTamanhoDetalhePrincipal.CodigoTamanho != produtoTamanhoDetalheSecundario.CodigoTamanho) {
-                        throw new RuleValidationException(string.Format(Consumer.Resources.Mobile.Comanda.Controllers.PedidoControllerRes.ParteDiferente, produtoTamanhoDetalheSecundario.NomeExtendido, produtoTamanhoDetalhePrincipal.NomeExtendido));
+                        throw new RuleValidationException(string.Format(global::Consumer.Resources.Mobile.Comanda.Controllers.PedidoControllerRes.ParteDiferente, produtoTamanhoDetalheSecundario.NomeExtendido, produtoTamanhoDetalhePrincipal.NomeExtendido));
                     }
 
                     p.SaboresSelecionados.Add(produtoTamanhoDetalheSecundario);
@@ -718,7 +718,7 @@ namespace CALVONO.Consumer.Mobile.App_Code {
 
                 if (selecionadosObs != null && selecionadosObs.Any()) {
                     var responseObs = prodsrv.ListarObservacao(new PesquisaObservacaoParam() {
-                        CodigosSelecionados = model.SelectedObservacoes,
+                        CodigosSelecionados = model.SelectedObservacoes.ToList(),
                     });
                     responseObs.ThrowWhenFalse();
                     estrutura.Principal.Item.Observacao.Lista = responseObs.Model.ToList();
@@ -1014,7 +1014,7 @@ namespace CALVONO.Consumer.Mobile.App_Code {
 
                 if (selecionados != null && selecionados.Any()) {
                     var responseObs = srv.ListarObservacao(new PesquisaObservacaoParam() {
-                        CodigosSelecionados = model.SelectedObservacoes,
+                        CodigosSelecionados = model.SelectedObservacoes.ToList(),
                     });
                     responseObs.ThrowWhenFalse();
                     modelResponse.Item.Observacao.Lista = responseObs.Model.ToList();

@@ -58,9 +58,9 @@ namespace CALVONO.Consumer.Mobile.Controllers
         /// <summary>
         /// Alerta na cor verde
         /// </summary>
-        public void Success(string message, bool dismissable = false, int timeout = 5000)
+        public void Success(string message, bool dismissable = false, int timeout = 5000, bool overwriteCurrentToast = false)
         {
-            AddAlert(alertStyle: "success bg-success-light", alertIcon: "fa fa-check-circle", message, dismissable, timeout);
+            AddAlert(alertStyle: "success bg-success-light", alertIcon: "fa fa-check-circle", message, dismissable, timeout, overwriteCurrentToast);
         }
 
         /// <summary>
@@ -75,24 +75,28 @@ namespace CALVONO.Consumer.Mobile.Controllers
         /// <summary>
         /// Alerta na cor amarela
         /// </summary>
-        public void Warning(string message, bool dismissable = false, int timeout = 5000)
+        public void Warning(string message, bool dismissable = false, int timeout = 5000, bool overwriteCurrentToast = false)
         {
-            AddAlert(alertStyle: "warning bg-warning-light", alertIcon: "fa fa-exclamation-triangle", message, dismissable, timeout);
+            AddAlert(alertStyle: "warning bg-warning-light", alertIcon: "fa fa-exclamation-triangle", message, dismissable, timeout, overwriteCurrentToast);
         }
 
         /// <summary>
         /// Alerta na cor vermelha
         /// </summary>
-        public void Danger(string message, bool dismissable = false, int timeout = 5000)
+        public void Danger(string message, bool dismissable = false, int timeout = 5000, bool overwriteCurrentToast = false)
         {
-            AddAlert(alertStyle: "danger bg-danger-light", alertIcon: "fa fa-times-circle", message, dismissable, timeout);
+            AddAlert(alertStyle: "danger bg-danger-light", alertIcon: "fa fa-times-circle", message, dismissable, timeout, overwriteCurrentToast);
         }
 
         #endregion
 
-        private void AddAlert(string alertStyle, string alertIcon, string message, bool dismissable, int timeout)
+        /// <summary>
+        /// With overwriteCurrentToast the alerts still waiting to be shown are dropped, so only this
+        /// one is shown.
+        /// </summary>
+        private void AddAlert(string alertStyle, string alertIcon, string message, bool dismissable, int timeout, bool overwriteCurrentToast = false)
         {
-            var alerts = TempData.ContainsKey("TempDataAlerts")
+            var alerts = TempData.ContainsKey("TempDataAlerts") && !overwriteCurrentToast
                 ? (List<Alert>)TempData["TempDataAlerts"]
                 : new List<Alert>();
 

@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.Threading;
+using Consumer.Utils.Extensions.Logging;
 
 namespace CALVONO.Consumer.Mobile.Helpers
 {
@@ -54,6 +55,14 @@ namespace CALVONO.Consumer.Mobile.Helpers
       Thread.CurrentThread.CurrentCulture = cultura.Formato;
       Thread.CurrentThread.CurrentUICulture = cultura.Idioma;
       AtualizarCookieQuandoDivergente(cultura.Cookie);
+    }
+
+    /// <summary>
+    /// The next request reads the region culture from the database again.
+    /// </summary>
+    public static void Recarregar()
+    {
+      Interlocked.Exchange(ref _proximaLeituraTicksUtc, DateTime.MinValue.Ticks);
     }
 
     private static CulturaCarregada? ObterCulturaCacheada()

@@ -9,7 +9,6 @@ using Consumer.Logs.Observability;
 using Consumer.Resources.Mobile.Comanda.App.Shared;
 using Consumer.Services.V20;
 using Consumer.Utils.Extensions.Logging;
-using Microsoft.AspNet.Identity.Owin;
 using Microsoft.Owin.Security;
 using CALVONO.Common;
 using CALVONO.Common.Extensions;

@@ -33,5 +33,7 @@ namespace Consumer.Services.Config
         public SingleResponse<AppEntregadorConfig> ObterConfiguracoesAppEntregador() => V20Service().RetornarConfigAppEntregador();
 
         public SingleResponse<IvaConfig> ObterConfiguracoesIva() => V20Service().RetornarConfigIva();
+
+        public SingleResponse<RegiaoConfig> ObterConfiguracoesRegiao() => V20Service().RetornarConfigRegiao();
     }
 }

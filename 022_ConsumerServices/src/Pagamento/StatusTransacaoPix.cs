@@ -24,6 +24,10 @@ namespace Consumer.Services.Pagamento
         Estornado,
 
         [Description("ManualReconciliation")]
-        Reconciliado
+        Reconciliado,
+
+        // Other names the callers use for the same stored values.
+        [Description("Confirmed")]
+        Aprovado = Confirmado
     }
 }

@@ -54,6 +54,9 @@ namespace Consumer.Services.SmartDelivery
                 var grupoDistanciaMaximaEmMetros = configuracaoService.RetornarConfiguracao<int>(ParametrosEnum.SdGrupoDistanciaMaximaEmMetros).Model;
                 var grupoDistanciaUnificarEmMetros = configuracaoService.RetornarConfiguracao<int>(ParametrosEnum.SdGrupoDistanciaUnificarEmMetros).Model;
                 var grupoQtdPedidosPadrao = configuracaoService.RetornarConfiguracao<int>(ParametrosEnum.SdGrupoQtdPedidosPadrao).Model;
+                var momentoImpressao = configuracaoService.RetornarConfiguracao<string>(ParametrosEnum.SdMomentoImpressao).Model;
+                var rotaProvider = configuracaoService.RetornarConfiguracao<string>(ParametrosEnum.SdRotaProvider).Model;
+                var agruparSomenteProntos = configuracaoService.RetornarConfiguracao<bool>(ParametrosEnum.SdAgruparSomenteProntos).Model;
                 // The central map point comes from the first CONFIG row; a null LAT or LON becomes
                 // 0.
                 var config = Db.CONFIG.FirstOrDefault();
@@ -69,7 +72,10 @@ namespace Consumer.Services.SmartDelivery
                     GrupoSugerirPor = grupoSugerirPor,
                     GrupoDistanciaMaximaEmMetros = grupoDistanciaMaximaEmMetros,
                     GrupoDistanciaUnificarEmMetros = grupoDistanciaUnificarEmMetros,
-                    GrupoQtdPedidosPadrao = grupoQtdPedidosPadrao
+                    GrupoQtdPedidosPadrao = grupoQtdPedidosPadrao,
+                    MomentoImpressao = momentoImpressao,
+                    RotaProvider = rotaProvider,
+                    AgruparSomenteProntos = agruparSomenteProntos
                 };
 
                 response.Model = model;
@@ -107,6 +113,9 @@ namespace Consumer.Services.SmartDelivery
                 configuracaoService.Salvar(ParametrosEnum.SdGrupoDistanciaMaximaEmMetros, model.GrupoDistanciaMaximaEmMetros.ToString());
                 configuracaoService.Salvar(ParametrosEnum.SdGrupoDistanciaUnificarEmMetros, model.GrupoDistanciaUnificarEmMetros.ToString());
                 configuracaoService.Salvar(ParametrosEnum.SdGrupoQtdPedidosPadrao, model.GrupoQtdPedidosPadrao.ToString());
+                configuracaoService.Salvar(ParametrosEnum.SdMomentoImpressao, model.MomentoImpressao);
+                configuracaoService.Salvar(ParametrosEnum.SdRotaProvider, model.RotaProvider);
+                configuracaoService.Salvar(ParametrosEnum.SdAgruparSomenteProntos, model.AgruparSomenteProntos);
 
                 // The log notes only the active state and the user who saved the settings.
                 Logger?.WriteInfo(model.Ativo ? "Ativo" : "Inativo", usuario);

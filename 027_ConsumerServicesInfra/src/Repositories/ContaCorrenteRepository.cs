@@ -70,13 +70,15 @@ namespace Consumer.Services.Infra.Repositories
 
             if(dataIni != null)
             {
-                query = query.Where(cc => cc.DATAHORA >= dataIni.Value.Date);
+                var inicio = dataIni.Value.Date;
+                query = query.Where(cc => cc.DATAHORA >= inicio);
             }
             if(dataFim != null)
             {
                 // Makes the end date cover the whole day. For example, dataFim 10 Mar 15:00
                 // becomes < 11 Mar 00:00, so anything on 10 Mar up to 23:59:59 is kept.
-                query = query.Where(cc => cc.DATAHORA < dataFim.Value.Date.AddDays(1));
+                var fim = dataFim.Value.Date.AddDays(1);
+                query = query.Where(cc => cc.DATAHORA < fim);
             }
 
             // Sorting newest first before Take keeps the last N entries rather than the first N.

@@ -11,6 +11,9 @@ namespace Consumer.ServiceAbstractions.Services.All
         Agent = 3,
         SmartDelivery = 4,
         Usuario = Desktop,
+        // Other names the callers use for the same stored values.
+        Mobile = ComandaMobile,
+        ConsumerApp = ComandaMobile,
     }
     /// <summary>
     /// Internal, so origin plus station name is only visible inside this assembly.

@@ -21,10 +21,6 @@ namespace Consumer.Services.SmartDeliveryV2.Models
         public int GrupoDistanciaUnificarEmMetros { get; set; } = 300;
         public int GrupoQtdPedidosPadrao { get; set; } = 3;
         public bool AgruparSomenteProntos { get; set; }
-        /// <summary>
-        /// MomentoImpressao and RotaProvider are neither read from nor saved to storage by the
-        /// settings service.
-        /// </summary>
         public string MomentoImpressao { get; set; } = "ImprimirImediato";
         public string RotaProvider { get; set; } = "Local";
     }

@@ -1270,6 +1270,37 @@ namespace Consumer.Services.V20.Configuracoes
                 unitOptions?.Disconnect();
             }
         }
+
+        public SingleResponse<RegiaoConfig> RetornarConfigRegiao()
+        {
+            IUnitOptions unitOptions = null;
+
+            try
+            {
+                unitOptions = UnitUtils.Create(Logger, DbSettings);
+
+                var model = new RegiaoConfig();
+
+                model.Formato = RetornarConfiguracaoInternal<string>(unitOptions, ParametrosEnum.CulturaFormato);
+                model.Interface = RetornarConfiguracaoInternal<string>(unitOptions, ParametrosEnum.CulturaInterface);
+
+                return new SingleResponse<RegiaoConfig>(model);
+            }
+            catch (DataException ex)
+            {
+                Logger?.WriteException(ex);
+
+                return DbErrorHandler.HandleException(ex).ToSingleResponse<RegiaoConfig>();
+            }
+            catch (Exception ex)
+            {
+                return new SingleResponse<RegiaoConfig>(ex);
+            }
+            finally
+            {
+                unitOptions?.Disconnect();
+            }
+        }
         #endregion
 
         #region LicencaConfig

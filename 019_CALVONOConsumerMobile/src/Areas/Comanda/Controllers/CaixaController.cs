@@ -272,7 +272,7 @@ namespace CALVONO.Consumer.Mobile.Areas.Comanda.Controllers
 
             // The model tells the view whether this installation works with tables or with order
             // tickets.
-            var mesaoucomanda = new ItemService(db: db).ConfigMesaOuComanda();
+            var mesaoucomanda = db.CONFIG.Select(c => c.MESAOUCOMANDA).FirstOrDefault();
 
             return new CaixaViewModel
             {

@@ -1,4 +1,5 @@
 using CALVONO.Common;
+using CALVONO.Common.Extensions;
 using CALVONO.Consumer.Mobile.App_Code;
 using CALVONO.Consumer.Mobile.Areas.Comanda.Models;
 using CALVONO.Consumer.Mobile.Controllers;
@@ -21,6 +22,7 @@ using Consumer.ServiceAbstractions.Services.Geral.LogGeralModels;
 using Consumer.ServiceAbstractions.Services.Pedidos;
 using Consumer.ServiceAbstractions.Services.Pedidos.ClienteModels;
 using Consumer.ServiceAbstractions.Services.Pedidos.VendaModels;
+using Consumer.ServiceAbstractions.RepositoriesCmd.VendaCmd;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -68,7 +70,7 @@ namespace CALVONO.Consumer.Mobile.Areas.Comanda.Controllers
                 CodigoFormaPagto = formaPagamento,
                 ValorRestante = dados.ValorRestantePagar,
                 ValorTotal = dados.ValorTotal,
-                QtdPessoas = dados.QuantidadePessoas
+                QtdPessoas = dados.QuantidadePessoas ?? 0
             };
 
             //Forma Pagamento

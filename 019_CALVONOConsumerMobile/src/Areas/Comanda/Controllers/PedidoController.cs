@@ -2,7 +2,6 @@ using Consumer.Common.Misc.Sequences;
 using Consumer.CommonObjects;
 using Consumer.CommonObjects.Logging;
 using Consumer.CommonObjects.Responses;
-using Consumer.Db.Firebird.EF.Enumeracoes;
 using Consumer.Utils.Extensions.Logging;
 using Consumer.Resources.Mobile.Comanda.Controllers;
 using Consumer.ServiceAbstractions.Services;
@@ -415,7 +414,7 @@ namespace CALVONO.Consumer.Mobile.Areas.Comanda.Controllers
 
             // For a child item, the lookup key is the parent code and CodigoItem identifies the
             // child within it.
-            int codigo = model.CodigoItem.Value;
+            int codigo = model.CodigoItem;
             int? codigoFilho = null;
             if (model.CodigoItemPai != null)
             {

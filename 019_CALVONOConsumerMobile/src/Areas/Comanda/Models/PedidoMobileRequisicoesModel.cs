@@ -5,6 +5,7 @@ using Consumer.Common.Misc.Sequences;
 using Consumer.ServiceAbstractions.Services.Pedidos.ItemPedidoModels;
 using Consumer.ServiceAbstractions.Services.Pedidos.PedidoModels;
 using Consumer.ServiceAbstractions.Services.Pedidos.VendaModels;
+using Consumer.ServiceAbstractions.Services.Produtos.ProdutoInfoModels;
 
 using CALVONO.Common;
 using CALVONO.Consumer.Data.DbClient;

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 
 using Consumer.Resources.Mobile.Comanda;
+using Consumer.ServiceAbstractions.Services.Produtos.ProdutoInfoModels;
 
 using CALVONO.Common;
 using CALVONO.Consumer.Mobile.Models;

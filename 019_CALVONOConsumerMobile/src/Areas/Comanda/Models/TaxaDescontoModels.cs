@@ -11,7 +11,6 @@ using Consumer.ServiceAbstractions.Services.Pedidos.PedidoModels;
 using Consumer.ServiceAbstractions.Services.Pedidos.VendaModels;
 using Consumer.Services.Config;
 using Consumer.Services.Pedido;
-using Consumer.Services.Vendas;
 using Consumer.Utils.Extensions.Responses;
 using CALVONO.Consumer.Data.Context;
 using CALVONO.Consumer.Data.DbClient;

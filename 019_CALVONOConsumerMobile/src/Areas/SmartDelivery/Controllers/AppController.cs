@@ -1,9 +1,7 @@
 using Consumer.CommonObjects.Responses;
 using Consumer.Services.Config;
 using Consumer.Services.SmartDelivery;
-using Microsoft.AspNet.Identity;
 using CALVONO.Common;
-using CALVONO.Consumer.Data.Cached;
 using CALVONO.Consumer.Data.Enumeradores;
 using CALVONO.Consumer.Mobile.Areas.SmartDelivery.ViewModel;
 using CALVONO.Consumer.Mobile.Controllers;
@@ -117,7 +115,7 @@ namespace CALVONO.Consumer.Mobile.Areas.SmartDelivery.Controllers
 
                 // AutoAgrupamentoAposSelecionar is stored as 0 when auto-grouping is off, so 0 is
                 // the "disabled" value. PontoCentral is not copied from the form.
-                var settings = new Consumer.Services.SmartDelivery.Models.SdSettingsResponse()
+                var settings = new global::Consumer.Services.SmartDeliveryV2.Models.SdSettingsResponse()
                 {
                     Ativo = model.Ativo,
                     AutoAgrupamentoAposSelecionar = model.AutoAgrupamentoAtivo ? model.AutoAgrupamentoAposSelecionar : 0,

@@ -1,4 +1,3 @@
-using Microsoft.AspNet.Identity.Owin;
 using Microsoft.Owin.Security;
 using Newtonsoft.Json;
 using CALVONO.Common;

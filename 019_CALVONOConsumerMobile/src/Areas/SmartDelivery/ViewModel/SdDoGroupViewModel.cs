@@ -1,4 +1,3 @@
-using CALVONO.Common.Configuration;
 using Consumer.Resources.Mobile.SmartDelivery.ViewModel;
 using CALVONO.Common.Mapas;
 using System.Web;

@@ -1,4 +1,4 @@
-using Consumer.Services.SmartDelivery.Models;
+using Consumer.Services.SmartDeliveryV2.Models;
 using System;
 using System.Web;
 

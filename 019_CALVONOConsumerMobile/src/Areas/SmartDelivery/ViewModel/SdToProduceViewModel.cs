@@ -1,11 +1,10 @@
-using CALVONO.Common.Configuration;
 using Consumer.Resources.Mobile.SmartDelivery.ViewModel;
 using CALVONO.Common.Mapas;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web;
-using Consumer.Services.SmartDelivery.Models;
+using Consumer.Services.SmartDeliveryV2.Models;
 using System.ComponentModel.DataAnnotations;
 
 namespace CALVONO.Consumer.Mobile.Areas.SmartDelivery.ViewModel

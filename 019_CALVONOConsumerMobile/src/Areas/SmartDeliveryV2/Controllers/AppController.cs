@@ -8,6 +8,7 @@ using Consumer.Utils.Extensions.Logging;
 using Consumer.Utils.Extensions.Responses;
 using EntregadorApi;
 using CALVONO.Common;
+using CALVONO.Common.Extensions;
 using CALVONO.Consumer.Data.Entities;
 using CALVONO.Consumer.Mobile.Areas.SmartDeliveryV2.ViewModel;
 using CALVONO.Consumer.Mobile.App_Code;
