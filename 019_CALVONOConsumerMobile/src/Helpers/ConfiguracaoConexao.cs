@@ -25,6 +25,12 @@ namespace CALVONO.Consumer.Mobile.Helpers
     /// </summary>
     private static volatile string? _connStringCache;
 
+    /// <summary>
+    /// Connection string desta máquina (variável de ambiente ConnectionStrings__FirebirdConnection);
+    /// quando definida, vale no lugar da montada a partir do fbconfig.json.
+    /// </summary>
+    private static readonly string? _connStringAmbiente = Environment.GetEnvironmentVariable("ConnectionStrings__FirebirdConnection");
+
     public static ConexaoConfig? Atual => _atual;
 
     /// <summary>
@@ -37,6 +43,9 @@ namespace CALVONO.Consumer.Mobile.Helpers
       {
         // Read once into a local so the null check and the return see the same value even if
         // Aplicar runs meanwhile.
+        if (!string.IsNullOrWhiteSpace(_connStringAmbiente))
+          return _connStringAmbiente!;
+
         var cache = _connStringCache;
         if (cache != null)
           return cache;
@@ -57,7 +66,7 @@ namespace CALVONO.Consumer.Mobile.Helpers
     }
 
     public static bool EstaValida()
-      => _atual != null;
+      => _atual != null || !string.IsNullOrWhiteSpace(_connStringAmbiente);
 
     /// <summary>
     /// Sem configuração aplicada, relê o arquivo e descarrega o AppDomain quando ele

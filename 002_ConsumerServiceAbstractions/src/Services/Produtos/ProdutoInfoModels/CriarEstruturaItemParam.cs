@@ -10,7 +10,7 @@ namespace Consumer.ServiceAbstractions.Services.Produtos.ProdutoInfoModels
         public int? CodigoProdutoDetalhe { get; set; }
         public PedidoOrigens Origem { get; set; }
         public decimal Quantidade { get; set; }
-        public ValorEstruturaParam Valor { get; set; }
+        public ValorEstruturaParam Valor { get; set; } = new ValorEstruturaParam();
         public decimal? ValorItem { get; set; }
         public decimal? ValorUnitario { get; set; }
     }
