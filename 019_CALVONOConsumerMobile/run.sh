@@ -9,7 +9,6 @@ cd "$(dirname "$0")"
 porta="${1:-8089}"
 
 dotnet build CALVONO.Consumer.Mobile.csproj
-dotnet build ../stubs/Xsp4Host/Xsp4Host.csproj
 
 set -a
 . /etc/comanda/firebird.env
@@ -18,4 +17,5 @@ set +a
 if xsp4 --version >/dev/null 2>&1; then
   exec xsp4 --port "$porta" --address 127.0.0.1 --nonstop
 fi
+dotnet build ../stubs/Xsp4Host/Xsp4Host.csproj
 exec mono ../stubs/Xsp4Host/bin/Debug/net48/Xsp4Host.exe --root . --port "$porta" --address 127.0.0.1

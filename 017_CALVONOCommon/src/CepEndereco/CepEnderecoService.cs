@@ -1,7 +1,6 @@
 using System;
 using System.Configuration;
-using System.Net.Http;
-using System.Runtime.Serialization.Json;
+using CALVONO.Common.Http;
 using Consumer.CommonObjects.Responses;
 
 namespace CALVONO.Common.CepEndereco
@@ -13,8 +12,6 @@ namespace CALVONO.Common.CepEndereco
     public class CepEnderecoService
     {
         public const string ChaveUrl = "CepEnderecoUrl";
-
-        private static readonly HttpClient httpClient = new HttpClient { Timeout = TimeSpan.FromSeconds(15) };
 
         public SingleResponse<EnderecoWsModel> RetornaEnderecoPorCep(string cep)
         {
@@ -29,14 +26,7 @@ namespace CALVONO.Common.CepEndereco
                 if (string.IsNullOrWhiteSpace(url))
                     return new SingleResponse<EnderecoWsModel>(false, "Consulta de CEP não configurada.");
 
-                var response = httpClient.GetAsync(string.Format(url, digitos)).GetAwaiter().GetResult();
-                if (!response.IsSuccessStatusCode)
-                    return new SingleResponse<EnderecoWsModel>(false, "CEP não encontrado.");
-
-                EnderecoWsModel endereco;
-                using (var stream = response.Content.ReadAsStreamAsync().GetAwaiter().GetResult())
-                    endereco = (EnderecoWsModel)new DataContractJsonSerializer(typeof(EnderecoWsModel)).ReadObject(stream);
-
+                var endereco = ConsultaJsonHttp.ObterAsync<EnderecoWsModel>(string.Format(url, digitos)).GetAwaiter().GetResult();
                 if (endereco == null || endereco.Erro || (string.IsNullOrWhiteSpace(endereco.UF) && string.IsNullOrWhiteSpace(endereco.Cidade)))
                     return new SingleResponse<EnderecoWsModel>(false, "CEP não encontrado.");
 

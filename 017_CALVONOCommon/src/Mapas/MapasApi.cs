@@ -1,10 +1,9 @@
 using System;
 using System.Configuration;
 using System.Linq;
-using System.Net.Http;
 using System.Runtime.Serialization;
-using System.Runtime.Serialization.Json;
 using System.Threading.Tasks;
+using CALVONO.Common.Http;
 using Consumer.CommonObjects.Responses;
 
 namespace CALVONO.Common.Mapas
@@ -16,8 +15,6 @@ namespace CALVONO.Common.Mapas
     public class MapasApi
     {
         public const string ChaveUrl = "MapasGeocodeUrl";
-
-        private static readonly HttpClient httpClient = new HttpClient { Timeout = TimeSpan.FromSeconds(15) };
 
         private readonly string chaveApi;
 
@@ -42,14 +39,7 @@ namespace CALVONO.Common.Mapas
                     string.Join(", ", new[] { logradouro, numero }.Where(p => !string.IsNullOrWhiteSpace(p))),
                     bairro, cidade, uf, cep }.Where(p => !string.IsNullOrWhiteSpace(p)));
 
-                var response = await httpClient.GetAsync(string.Format(url, Uri.EscapeDataString(endereco), Uri.EscapeDataString(chaveApi ?? ""))).ConfigureAwait(false);
-                if (!response.IsSuccessStatusCode)
-                    return new SingleResponse<GeocodeResultado>(false, "Endereço não localizado.");
-
-                GeocodeResposta resposta;
-                using (var stream = await response.Content.ReadAsStreamAsync().ConfigureAwait(false))
-                    resposta = (GeocodeResposta)new DataContractJsonSerializer(typeof(GeocodeResposta)).ReadObject(stream);
-
+                var resposta = await ConsultaJsonHttp.ObterAsync<GeocodeResposta>(string.Format(url, Uri.EscapeDataString(endereco), Uri.EscapeDataString(chaveApi ?? ""))).ConfigureAwait(false);
                 var resultado = resposta?.results?.FirstOrDefault();
                 if (resultado?.geometry?.location == null)
                     return new SingleResponse<GeocodeResultado>(false, "Endereço não localizado.");

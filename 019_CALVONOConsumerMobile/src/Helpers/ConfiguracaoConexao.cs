@@ -41,11 +41,11 @@ namespace CALVONO.Consumer.Mobile.Helpers
     {
       get
       {
-        // Read once into a local so the null check and the return see the same value even if
-        // Aplicar runs meanwhile.
         if (!string.IsNullOrWhiteSpace(_connStringAmbiente))
           return _connStringAmbiente!;
 
+        // Read once into a local so the null check and the return see the same value even if
+        // Aplicar runs meanwhile.
         var cache = _connStringCache;
         if (cache != null)
           return cache;

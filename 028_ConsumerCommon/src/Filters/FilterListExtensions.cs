@@ -18,9 +18,6 @@ namespace Consumer.Common.Filters
                 filtros.Add(item);
         }
 
-        public static void AddFilter(this List<IFilterItem> filtros, ITableColumn coluna, FilterOperators operador, object valor = null)
-            => AddFilter((IList<IFilterItem>)filtros, coluna, operador, valor);
-
         /// <summary>The column within the period: from its start to its end, both included.</summary>
         public static void AddFilter(this IList<IFilterItem> filtros, ITableColumn coluna, Intervalo<DateTime> periodo)
         {
@@ -28,8 +25,5 @@ namespace Consumer.Common.Filters
             AddFilter(filtros, coluna, FilterOperators.GreaterThanOrEqualTo, periodo.Inicio);
             AddFilter(filtros, coluna, FilterOperators.LessThanOrEqualTo, periodo.Termino);
         }
-
-        public static void AddFilter(this List<IFilterItem> filtros, ITableColumn coluna, Intervalo<DateTime> periodo)
-            => AddFilter((IList<IFilterItem>)filtros, coluna, periodo);
     }
 }

@@ -65,13 +65,13 @@ namespace Consumer.Services.Meta.Templates
                 componentes.Add(WhatsAppTemplateComponent.CreateBody(parametros));
             }
 
-            // The button goes out only when both the code and the button index are present. The
-            // code is trimmed and uppercased, so " volta10 " becomes "VOLTA10".
+            // The button goes out only when both the coupon code and the button index are present;
+            // the campaign's coupon code is the text the button copies.
             if (campanha.CodigoCupom.HasValue && campanha.IndiceBotaoCupom.HasValue)
             {
                 componentes.Add(WhatsAppTemplateComponent.CreateCopyCodeButton(
                     (int)campanha.IndiceBotaoCupom.Value,
-                    campanha.CodigoCupom.Value.ToString().Trim().ToUpperInvariant()));
+                    campanha.CodigoCupom.Value.ToString()));
             }
 
             // The phone number is converted to E.164, with Brazil as the region.

@@ -32,23 +32,9 @@ namespace Consumer.Services.V20.Promocoes
         /// </summary>
         public IExecutionResponse EstornarResgatePedidoCancelado(int codPedido, EstornoExtratoParam param)
         {
-            try
-            {
-                var lancamentos = ListarLancamentosInternal(r => r.CODIGOPEDIDO == codPedido && r.DATADELETE == null);
-                var motivo = string.IsNullOrWhiteSpace(param?.Motivo) ? $"Pedido {codPedido} cancelado" : param.Motivo;
-                EstornarLancamentosInternal(lancamentos, codPedido, motivo, param?.PermiteEstornoDebito ?? false);
-
-                return new ExecutionResponse();
-            }
-            catch (RuleValidationException ex)
-            {
-                return new ExecutionResponse(false, ex.Message);
-            }
-            catch (Exception ex)
-            {
-                Logger?.WriteException(ex);
-                return new ExecutionResponse(ex);
-            }
+            var motivo = string.IsNullOrWhiteSpace(param?.Motivo) ? $"Pedido {codPedido} cancelado" : param.Motivo;
+            return Executar(() => EstornarLancamentosInternal(ListarLancamentosInternal(r => r.CODIGOPEDIDO == codPedido && r.DATADELETE == null),
+                codPedido, motivo, param?.PermiteEstornoDebito ?? false));
         }
 
         /// <summary>

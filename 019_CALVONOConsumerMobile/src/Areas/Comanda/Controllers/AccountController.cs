@@ -14,7 +14,7 @@ namespace CALVONO.Consumer.Mobile.Areas.Comanda.Controllers
 {
     /// <summary>
     /// Manual login of the Comanda and of the Smart Delivery (LoginController and the PdvAuth
-    /// fallback send the user here), and its logout.
+    /// fallback send the user here).
     /// </summary>
     [AllowAnonymous]
     public class AccountController : BaseController
