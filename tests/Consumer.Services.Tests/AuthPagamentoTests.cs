@@ -27,7 +27,6 @@ namespace Consumer.Services.Tests
         private readonly ServicosFixture _db;
         public AuthPagamentoTests(ServicosFixture db) { _db = db; }
 
-        private ServiceCreator Criador() => new ServiceCreator(_db.Log, new DbAccessSettings(_db.ConnectionString) { WriteLog = false });
 
         private string Texto(string parametro) => _db.Sql("SELECT VALOR FROM CONFIGURACAOTEXTO WHERE PARAMETRO = @p0", parametro)?.ToString();
 
@@ -78,7 +77,7 @@ namespace Consumer.Services.Tests
             using (var api = new LoopbackServer())
             using (new SandboxLocal(api.BaseAddress))
             {
-                var auth = Criador().CriarAuthService();
+                var auth = _db.Criador().CriarAuthService();
                 try
                 {
                     _db.Ok(auth.SaveCredentials(new ConsumerAuthSettings { User = "caixa6500", Password = "senha6500", Code = 6500 }));
@@ -98,7 +97,7 @@ namespace Consumer.Services.Tests
                     Assert.NotEqual(acesso, Texto("ConsumerAuthAccessToken"));
 
                     // Another service of the program gets the same valid token without a new sign-in.
-                    Assert.Equal(acesso, _db.Ok(Criador().CriarAuthService().GetRefreshedAccessTokenAsync().GetAwaiter().GetResult()).Model);
+                    Assert.Equal(acesso, _db.Ok(_db.Criador().CriarAuthService().GetRefreshedAccessTokenAsync().GetAwaiter().GetResult()).Model);
                     Assert.True(auth.ValidateAccessToken(acesso));
                     Assert.False(auth.ValidateAccessToken(Jwt("6500", -1)));
 
@@ -121,7 +120,7 @@ namespace Consumer.Services.Tests
             using (var api = new LoopbackServer())
             using (new SandboxLocal(api.BaseAddress))
             {
-                var auth = Criador().CriarAuthService();
+                var auth = _db.Criador().CriarAuthService();
                 try
                 {
                     auth.Logout("inicio 6510");
@@ -139,7 +138,7 @@ namespace Consumer.Services.Tests
 
                     // The new pair was stored: a refresh now sends the new refresh token.
                     api.Reply(200, Tokens(Jwt("6512", 30), novoRefresh));
-                    _db.Ok(Criador().CriarAuthService().AuthByRefreshTokenAsync().GetAwaiter().GetResult());
+                    _db.Ok(_db.Criador().CriarAuthService().AuthByRefreshTokenAsync().GetAwaiter().GetResult());
                     Assert.Equal("Bearer " + novoRefresh, api[2].Header("Authorization"));
                 }
                 finally { auth.Logout("fim 6510"); }
@@ -152,7 +151,7 @@ namespace Consumer.Services.Tests
             using (var api = new LoopbackServer())
             using (new SandboxLocal(api.BaseAddress))
             {
-                var auth = Criador().CriarAuthService();
+                var auth = _db.Criador().CriarAuthService();
                 try
                 {
                     auth.Logout("inicio 6520");

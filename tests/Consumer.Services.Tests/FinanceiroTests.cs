@@ -39,7 +39,6 @@ namespace Consumer.Services.Tests
             _db.IniciarComoPdv();
         }
 
-        private ServiceCreator Criador() => new ServiceCreator(_db.Log, new DbAccessSettings(_db.ConnectionString) { WriteLog = false });
 
         private int Forma(string descricao, int fiscal = 0) =>
             _db.Inserir("INSERT INTO FORMASPAGAMENTO (DESCRICAO, ATIVO, CODIGOFISCAL) VALUES (@p0, 1, @p1)", descricao, fiscal);
@@ -88,10 +87,9 @@ namespace Consumer.Services.Tests
             using (var fabrica = _db.Fabrica())
             {
                 var hub = fabrica.CriarVendaHubService();
-                _db.Ok(fabrica.CriarCaixaService(null).Abrir(new AberturaCaixaParam { CodigoUsuario = usuario, SaldoInicial = 0m }));
-                var caixa = _db.Ok(hub.VerificarCaixaAberto(usuario)).Model.Value;
+                var caixa = _db.AbrirCaixa(fabrica, usuario);
                 var pedido = PedidoDe50(fabrica, 7001, usuario);
-                _db.Ok(Criador().CriarPagamentoService().AdicionarPagamento(new PagamentoInfoModel
+                _db.Ok(_db.Criador().CriarPagamentoService().AdicionarPagamento(new PagamentoInfoModel
                     { CodigoPedido = pedido, CodigoCaixa = caixa, Valor = 30m, CodigoFormaPagamento = Forma("Dinheiro 7001") }));
 
                 _db.Ok(hub.Finalizar(pedido, new FinalizacaoVendaParam { CodigoUsuario = usuario, FinalizacaoPedido = new FinalizacaoPedidoParam(),
@@ -102,14 +100,14 @@ namespace Consumer.Services.Tests
                 Assert.Equal(20m, Saldo(cliente));
                 Assert.Equal(cliente, Convert.ToInt32(_db.Sql("SELECT CODIGOCONTATOFIADO FROM PEDIDOS WHERE CODIGO = @p0", pedido)));
                 Assert.Equal(50m, _db.Ok(hub.CalcularTotalPago(pedido)).Model);
-                Assert.Equal(50m, Criador().CriarPedidoService().CalcularTotalPago(pedido)); // legacy sum: payments + tab of the order
+                Assert.Equal(50m, _db.Criador().CriarPedidoService().CalcularTotalPago(pedido)); // legacy sum: payments + tab of the order
 
                 _db.Ok(hub.Reabrir(pedido, new ReabrirVendaParam { CodigoUsuario = usuario }));
                 var estorno = Linha("SELECT SALDOINICIAL, CREDITO, DEBITO, SALDOFINAL, CODIGOCONTAESTORNADA FROM CONTACORRENTE WHERE CODIGOPEDIDO = @p0 AND DEBITO IS NOT NULL", pedido);
                 Assert.Equal(new object[] { 20m, DBNull.Value, -20m, 0m, _db.Sql("SELECT CODIGO FROM CONTACORRENTE WHERE CODIGOPEDIDO = @p0 AND CREDITO IS NOT NULL", pedido) }, estorno);
                 Assert.Equal(0m, Saldo(cliente));
                 Assert.Equal(0m, _db.Ok(fabrica.CriarContaCorrenteService(null).SomarLancamentoPedido(pedido)).Model);
-                Assert.Equal(30m, Criador().CriarPedidoService().CalcularTotalPago(pedido));
+                Assert.Equal(30m, _db.Criador().CriarPedidoService().CalcularTotalPago(pedido));
 
                 // A second reversal of the same charge adds nothing; an order without charge neither.
                 _db.Ok(fabrica.CriarContaCorrenteService(null).EstornarPedido(pedido, new ReabrirVendaParam { CodigoUsuario = usuario }));
@@ -130,8 +128,7 @@ namespace Consumer.Services.Tests
             using (var fabrica = _db.Fabrica())
             {
                 var cc = fabrica.CriarContaCorrenteService(null);
-                _db.Ok(fabrica.CriarCaixaService(null).Abrir(new AberturaCaixaParam { CodigoUsuario = usuario, SaldoInicial = 0m }));
-                var caixa = _db.Ok(fabrica.CriarVendaHubService().VerificarCaixaAberto(usuario)).Model.Value;
+                var caixa = _db.AbrirCaixa(fabrica, usuario);
 
                 // A manual charge (no payment row), then a card payment of part of it.
                 var compra = _db.Ok(cc.LancarPagamentoFiado(new LancamentoFiadoParam { CodigoCliente = cliente, LancarValorNegativo = true, Valor = 150m, Observacao = "Compra <7010>", CodigoFormaPagamento = cartao, CodigoUsuario = usuario })).Model;
@@ -211,7 +208,7 @@ namespace Consumer.Services.Tests
                 Assert.Equal(new[] { (visa, 30, 3m), (amex, 2, 1.5m) }.OrderBy(v => v.Item1), vinculos.Select(v => ((short)v.CodigoOperadoraCartao, v.PrazoDias, v.Taxa)));
                 Assert.Equal(new[] { "Amex 7020", "Visa 7020" }, _db.Ok(servico.ListarOperadorasPorForma(forma)).Model.Select(o => o.Nome));
                 Assert.Equal(new[] { "Amex 7020", "Visa 7020" }, _db.Ok(fabrica.CriarOperadoraCartaoService(null).ListarSelecao(forma)).Model.Select(o => o.Value));
-                Assert.Equal(new[] { (int)amex, visa }, _db.Ok(Criador().CriarOperadoraCartaoService().ListarSelecao(forma)).Model.Select(o => o.Key));
+                Assert.Equal(new[] { (int)amex, visa }, _db.Ok(_db.Criador().CriarOperadoraCartaoService().ListarSelecao(forma)).Model.Select(o => o.Key));
 
                 // Listing: excluded codes, online methods, and the soft delete that also drops the links.
                 var online = Forma("Pix online 7020");
@@ -246,7 +243,7 @@ namespace Consumer.Services.Tests
                 Assert.False(servico.Selecionar(-7030).Success || servico.Alterar(-7030, "x", 1).Success || servico.Excluir(-7030).Success);
 
                 // The legacy lookup by name (trimmed, any case), and its creation of a missing operator.
-                var legado = Criador().CriarOperadoraCartaoService();
+                var legado = _db.Criador().CriarOperadoraCartaoService();
                 Assert.Equal((short)elo, _db.Ok(legado.RetornarCodigoOperadoraCartao("  elo mais 7030 ", false)).Model);
                 Assert.False(legado.RetornarCodigoOperadoraCartao("Hiper 7030", false).Success);
                 var hiper = _db.Ok(legado.RetornarCodigoOperadoraCartao(" Hiper 7030 ", true)).Model.Value;
@@ -267,7 +264,7 @@ namespace Consumer.Services.Tests
 
                 // The acquirer (as the iFood import finds it) by its CNPJ, with or without punctuation.
                 var adq = Convert.ToInt16(_db.Inserir("INSERT INTO CREDENCIADORACARTAO (CNPJ, NOME) VALUES ('70300000000130', 'Adq 7030')"));
-                var credenciadoras = new CredenciadoraCartaoService(null, Criador().Db);
+                var credenciadoras = new CredenciadoraCartaoService(null, _db.Criador().Db);
                 Assert.Equal(adq, _db.Ok(credenciadoras.RetornaCredenciadora("70.300.000/0001-30")).Model);
                 Assert.False(credenciadoras.RetornaCredenciadora("70.300.000/0001-31").Success);
             }
@@ -301,7 +298,7 @@ namespace Consumer.Services.Tests
             ItemFiscal(minimo, "Bala 7041", 0.5m);
             ItemFiscal(minimo, "Doce 7041", 2m);
 
-            var calculadora = Criador().CriarCalculadoraFiscalService();
+            var calculadora = _db.Criador().CriarCalculadoraFiscalService();
             _db.Ok(calculadora.CalcularImpostos(pedido, ModelosDocumentoFiscal.NFCe));
             Assert.Equal(new[]
             {
@@ -311,7 +308,7 @@ namespace Consumer.Services.Tests
             }, Rateio(pedido));
             Assert.Equal(15m, Convert.ToDecimal(_db.Sql("SELECT TOTALACRESCIMO FROM PEDIDOS WHERE CODIGO = @p0", pedido)));
 
-            _db.Ok(Criador().CriarCalculadoraFiscalService().CalcularImpostos(minimo, ModelosDocumentoFiscal.NFCe));
+            _db.Ok(_db.Criador().CriarCalculadoraFiscalService().CalcularImpostos(minimo, ModelosDocumentoFiscal.NFCe));
             Assert.Equal(new[] { new[] { 0.5m, 0m, 0.49m, 0.01m }, new[] { 2m, 0m, 1.99m, 0.01m } }, Rateio(minimo));
 
             // The calculator alone: without a base it spreads over the sum of the items; surcharge and discount net out.
@@ -350,14 +347,14 @@ namespace Consumer.Services.Tests
         [Fact]
         public void Estacao_pelo_nome_e_manutencao_do_backup_sincronizacao_avisos_e_limpeza()
         {
-            var estacoes = Criador().CriarEstacaoService();
+            var estacoes = _db.Criador().CriarEstacaoService();
             var caixa = _db.Ok(estacoes.SelecionarOuCadastrar("Caixa-7050")).Model;
             Assert.Equal("caixa-7050", caixa.NOME);
-            Assert.Equal(caixa.CODIGO, _db.Ok(Criador().CriarEstacaoService().SelecionarOuCadastrar("CAIXA-7050")).Model.CODIGO);
+            Assert.Equal(caixa.CODIGO, _db.Ok(_db.Criador().CriarEstacaoService().SelecionarOuCadastrar("CAIXA-7050")).Model.CODIGO);
             Assert.Equal(1, Convert.ToInt32(_db.Sql("SELECT COUNT(*) FROM ESTACAO WHERE NOME = 'caixa-7050'")));
             Assert.Null(estacoes.Selecionar("Nenhuma-7050"));
 
-            var manutencao = Criador().CriarManutencaoBDService();
+            var manutencao = _db.Criador().CriarManutencaoBDService();
             var nuvem = new UploadServiceViewModel { ServiceName = "Nuvem 7050", FileType = TiposArquivoUpload.DbBackup };
             var arquivo = new UploadFileViewModel { FilePath = "/backup/7050.fbk" };
             _db.Ok(manutencao.AtualizarSituacaoUpload(nuvem, arquivo, new ExecutionResponse(false, "sem rede")));
@@ -383,7 +380,7 @@ namespace Consumer.Services.Tests
             Assert.True(aviso.Model.ErroExecucao && aviso.Model.DiasSemExecucao);
             Assert.Contains(aviso.Model.Mensagens, m => m.Contains("Nuvem 7050") && m.Contains("/backup/7050.fbk"));
             _db.Sql("UPDATE SITUACAOBACKUP SET NUMEROERROSPOSULTIMOSUCESSO = 3, ULTIMATENTATIVAEM = CURRENT_TIMESTAMP");
-            Assert.Null(_db.Ok(Criador().CriarManutencaoBDService().VerificarSucessoBackup()).Model);
+            Assert.Null(_db.Ok(_db.Criador().CriarManutencaoBDService().VerificarSucessoBackup()).Model);
 
             // Cleanup keeps every backup of the newest day and the last one of each of the N days before it.
             var pasta = Path.Combine(Path.GetTempPath(), "fin7050-" + Guid.NewGuid().ToString("N"));
@@ -395,7 +392,7 @@ namespace Consumer.Services.Tests
                 File.WriteAllText(Path.Combine(pasta, $"b{i}.fbk"), "x");
                 return _db.Inserir("INSERT INTO HISTORICOBACKUP (ARQUIVO, DATAHORA, PASTA, STATUS) VALUES (@p0, @p1, @p2, 'BackupCompleted')", $"b{i}.fbk", d, pasta);
             }).ToArray();
-            _db.Ok(Criador().CriarManutencaoBDService().ExcluirBackupsAntigos(1));
+            _db.Ok(_db.Criador().CriarManutencaoBDService().ExcluirBackupsAntigos(1));
             var ficaram = codigos.Where(c => Convert.ToInt32(_db.Sql("SELECT COUNT(*) FROM HISTORICOBACKUP WHERE CODIGO = @p0", c)) == 1);
             Assert.Equal(new[] { codigos[3], codigos[4], codigos[5] }, ficaram);
             Assert.Equal(new[] { "b3.fbk", "b4.fbk", "b5.fbk" }, Directory.GetFiles(pasta).Select(Path.GetFileName).OrderBy(n => n));

@@ -22,7 +22,6 @@ namespace Consumer.Services.Tests
         public MetaTefTests(ServicosFixture db) { _db = db; }
 
         /// <summary>The services the POS reaches through ServiceCreator (TEF, Smart Delivery, auth).</summary>
-        private ServiceCreator Criador() => new ServiceCreator(_db.Log, new DbAccessSettings(_db.ConnectionString) { WriteLog = false });
 
         private static RascunhoTemplateMeta Rascunho(string nome) => new RascunhoTemplateMeta
         {
@@ -150,7 +149,7 @@ namespace Consumer.Services.Tests
         {
             var pedido = _db.Inserir("INSERT INTO PEDIDOS (NUMERO, DATAABERTURA, NOME, TAG) VALUES (6010, CURRENT_TIMESTAMP, 'TEF 6010', 'B')");
             var forma = _db.Inserir("INSERT INTO FORMASPAGAMENTO (DESCRICAO, ATIVO) VALUES ('Cartão 6010', 1)");
-            using (var tef = Criador().CriarTefTransacaoService())
+            using (var tef = _db.Criador().CriarTefTransacaoService())
             {
                 var codigo = _db.Ok(tef.Inserir(Transacao("PDV6010", "LOC6010"))).Model;
                 Assert.Equal("REDE6000", _db.Sql("SELECT SIGLA FROM TEFADQUIRENTE WHERE CODIGO = (SELECT CODIGOADQUIRENTE FROM TEFTRANPAYGO WHERE CODIGO = @p0)", codigo));
@@ -174,7 +173,7 @@ namespace Consumer.Services.Tests
         {
             var pedido = _db.Inserir("INSERT INTO PEDIDOS (NUMERO, DATAABERTURA, NOME, TAG) VALUES (6020, CURRENT_TIMESTAMP, 'TEF 6020', 'B')");
             var forma = _db.Inserir("INSERT INTO FORMASPAGAMENTO (DESCRICAO, ATIVO) VALUES ('Pix 6020', 1)");
-            using (var tef = Criador().CriarTefTransacaoService())
+            using (var tef = _db.Criador().CriarTefTransacaoService())
             {
                 var venda = _db.Ok(tef.Inserir(Transacao("PDV6020", "LOC6020"))).Model;
                 var cancelamento = _db.Ok(tef.Inserir(Transacao("PDV6020", "LOC6021", "CANCELAMENTO"))).Model;

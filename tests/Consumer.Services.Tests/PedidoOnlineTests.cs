@@ -278,7 +278,7 @@ namespace Consumer.Services.Tests
         }
     }
 
-    /// <summary>The delivery hub played in memory: its queue entries and what the POS asked of it.</summary>
+    /// <summary>The delivery hub played in memory: its queue entries and what the POS asked of it. With Falha set, its calls and lookups fail.</summary>
     public sealed class HubFalso : IDHServiceFactory, IAppSettingsService, IIntegrationOrderDataService, IShippingOrderDataService, IIntegrationOrderService,
         IShippingOrderService, IIfoodService, IIntegrationMerchantService, IIntegrationReviewsService, IIntegrationProviderService, IIntegrationHandshakeService
     {
@@ -298,6 +298,8 @@ namespace Consumer.Services.Tests
         public Exception Falha { get; set; }
 
         private Task<T> Responder<T>(T valor) => Falha != null ? Task.FromException<T>(Falha) : Task.FromResult(valor);
+        private OrderIntegration Achar(int id) => Falha != null ? throw Falha : Pedidos.TryGetValue(id, out var p) ? p : null;
+        private OrderIntegration PorLocal(int local) => PorPedido.TryGetValue(local, out var id) ? Achar(id) : Achar(-1);
 
         public CustomApiProvider CustomApiProvider => null;
         public IAppSettingsService CreateAppSettingsService() => this;
@@ -326,14 +328,14 @@ namespace Consumer.Services.Tests
         // Queue entries.
         public List<OrderIntegration> ListaOrderIntegration(short providerId, StatusOrderIntegration status) => Pedidos.Values.ToList();
         public List<OrderIntegration> ListarPedidosPendentes(short providerId) => Pedidos.Values.Where(p => !p.ISINTEGRATED).ToList();
-        public OrderIntegration SelectWithIncludes(int orderIntegrationId) => Pedidos.TryGetValue(orderIntegrationId, out var p) ? p : null;
-        public OrderIntegration SelectPorPedido(int localOrderId) => PorPedido.TryGetValue(localOrderId, out var id) ? Pedidos[id] : null;
-        public OrderIntegration SelectPorPedidoWithIncludes(int localOrderId) => SelectPorPedido(localOrderId);
-        public OrderIntegration SelectPorPedidoWithProvider(int localOrderId) => SelectPorPedido(localOrderId);
-        public OrderIntegration SelectPorPedidoWithFaultItems(int localOrderId) => SelectPorPedido(localOrderId);
+        public OrderIntegration SelectWithIncludes(int orderIntegrationId) => Achar(orderIntegrationId);
+        public OrderIntegration SelectPorPedido(int localOrderId) => PorLocal(localOrderId);
+        public OrderIntegration SelectPorPedidoWithIncludes(int localOrderId) => PorLocal(localOrderId);
+        public OrderIntegration SelectPorPedidoWithProvider(int localOrderId) => PorLocal(localOrderId);
+        public OrderIntegration SelectPorPedidoWithFaultItems(int localOrderId) => PorLocal(localOrderId);
         public StatusOrderIntegration ObterUltimoPedidoStatus(int orderIntegrationId) => Pedidos[orderIntegrationId].STATUSORDER;
-        public bool ResolverPedido(int orderIntegrationId) => Pedidos.Remove(orderIntegrationId);
-        public bool RevisarFaultItem(int localOrderId, int faultItemId) => true;
+        public bool ResolverPedido(int orderIntegrationId) => Achar(orderIntegrationId) != null && Pedidos.Remove(orderIntegrationId);
+        public bool RevisarFaultItem(int localOrderId, int faultItemId) => PorLocal(localOrderId) != null;
         public bool DesfazerAtendimentoPedido(int localOrderId, int orderIntegrationId) { Desfeitos.Add((localOrderId, orderIntegrationId)); return true; }
         public bool ConfirmarPedidoSemNotificarProvider(int orderIntegrationId, int localOrderId, int localUserId, string machine) { ConfirmadosLocal.Add((orderIntegrationId, localOrderId)); return true; }
         OrderShipping IShippingOrderDataService.SelectPorPedido(int localOrderId) => null;

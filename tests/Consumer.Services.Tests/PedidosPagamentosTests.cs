@@ -63,17 +63,11 @@ namespace Consumer.Services.Tests
 
         /// <summary>A payment as the POS registers it: in the user's open register, through the legacy payment writer.</summary>
         private int Pagar(int codPedido, int codCaixa, decimal valor, string forma) =>
-            _db.Ok(new ServiceCreator(_db.Log, new DbAccessSettings(_db.ConnectionString) { WriteLog = false }).CriarPagamentoService().AdicionarPagamento(new PagamentoInfoModel
+            _db.Ok(_db.Criador().CriarPagamentoService().AdicionarPagamento(new PagamentoInfoModel
             {
                 CodigoPedido = codPedido, CodigoCaixa = codCaixa, Valor = valor,
                 CodigoFormaPagamento = _db.Inserir("INSERT INTO FORMASPAGAMENTO (DESCRICAO, ATIVO) VALUES (@p0, 1)", forma)
             })).Model;
-
-        private int AbrirCaixa(ServiceFactory fabrica, int codUsuario)
-        {
-            _db.Ok(fabrica.CriarCaixaService(null).Abrir(new AberturaCaixaParam { CodigoUsuario = codUsuario, SaldoInicial = 0m }));
-            return _db.Ok(fabrica.CriarVendaHubService().VerificarCaixaAberto(codUsuario)).Model.Value;
-        }
 
         [Fact]
         public void Aplica_taxa_de_servico_e_desconto_e_totaliza()
@@ -192,7 +186,7 @@ namespace Consumer.Services.Tests
             using (var fabrica = _db.Fabrica())
             {
                 var hub = fabrica.CriarVendaHubService();
-                var caixa = AbrirCaixa(fabrica, usuario);
+                var caixa = _db.AbrirCaixa(fabrica, usuario);
                 var codPedido = PedidoDe50(fabrica, 3505, usuario);
 
                 var excesso = hub.PermitirPagamento(codPedido, 60m);
@@ -232,7 +226,7 @@ namespace Consumer.Services.Tests
             using (var fabrica = _db.Fabrica())
             {
                 var hub = fabrica.CriarVendaHubService();
-                var caixa = AbrirCaixa(fabrica, usuario);
+                var caixa = _db.AbrirCaixa(fabrica, usuario);
                 var codPedido = PedidoDe50(fabrica, 3506, usuario);
                 Pagar(codPedido, caixa, 30m, "Dinheiro 3506");
                 var finalizacao = new FinalizacaoVendaParam { CodigoUsuario = usuario, FinalizacaoPedido = new FinalizacaoPedidoParam() };

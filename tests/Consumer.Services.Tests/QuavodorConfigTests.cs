@@ -25,7 +25,7 @@ namespace Consumer.Services.Tests
     public class QuavodorConfigTests
     {
         private readonly ServicosFixture _db;
-        private readonly HubDados _hub = new HubDados();
+        private readonly HubFalso _hub = new HubFalso(); // only its data side
 
         public QuavodorConfigTests(ServicosFixture db)
         {
@@ -35,7 +35,6 @@ namespace Consumer.Services.Tests
             ServiceProxy.CriarDHDataFactoryCallback = (log, conexao) => _hub;
         }
 
-        private ServiceCreator Criador() => new ServiceCreator(_db.Log, new DbAccessSettings(_db.ConnectionString) { WriteLog = false });
 
         /// <summary>An open delivery order (type 1) whose address has the given coordinates (null = not geocoded).</summary>
         private int Entrega(int numero, double? lat, string status = "I", DateTime? abertura = null, int? entregador = null)
@@ -78,7 +77,7 @@ namespace Consumer.Services.Tests
             var cancelado = Entrega(7502, -23.52, "C");
             var item = _db.Inserir("INSERT INTO ITENSPEDIDO (CODIGOPEDIDO, NOMEPRODUTO, QUANTIDADE, VALORUNITARIO) VALUES (@p0, 'Pizza Q', 2, 15)", aberto);
             _db.Sql("INSERT INTO ITENSPEDIDO (CODIGOPEDIDO, CODIGOPAI, NOMEPRODUTO, QUANTIDADE, VALORUNITARIO) VALUES (@p0, @p1, 'Borda Q', 1, 5)", aberto, item);
-            using (var sd = Criador().CriarSmartDeliveryV2Service())
+            using (var sd = _db.Criador().CriarSmartDeliveryV2Service())
             {
                 var painel = _db.Ok(sd.ListarPedidosPainel()).Model;
                 var linha = painel.Single(p => p.orderId == aberto);
@@ -101,7 +100,7 @@ namespace Consumer.Services.Tests
             using (Parametros((ParametrosEnum.SdAtivo, "false"), (ParametrosEnum.SdTempoLimiteEmMinutos, "15"), (ParametrosEnum.SdPinSize, "md"),
                 (ParametrosEnum.SdRotaProvider, "Local"), (ParametrosEnum.SdAgruparSomenteProntos, "false"), (ParametrosEnum.SdMomentoImpressao, "ImprimirImediato"),
                 (ParametrosEnum.SdGrupoSugerirPor, "DistanciaEntrePedidos")))
-            using (var sd = Criador().CriarSmartDeliveryV2Service())
+            using (var sd = _db.Criador().CriarSmartDeliveryV2Service())
             {
                 var servico = new SdConfigurarV2Service(_db.Log, sd.Db);
                 var novo = new SmartDeliveryV2.Models.SdSettingsResponse
@@ -133,14 +132,14 @@ namespace Consumer.Services.Tests
             using (Parametros((ParametrosEnum.SdTempoLimiteEmMinutos, (20 * 365 * 24 * 60).ToString())))
             {
                 using (Parametros((ParametrosEnum.SdAgruparSomenteProntos, "true")))
-                using (var sd = Criador().CriarSmartDeliveryV2Service())
+                using (var sd = _db.Criador().CriarSmartDeliveryV2Service())
                 {
                     _db.Ok(sd.AgruparPedidosExpirados().GetAwaiter().GetResult());
                     Assert.Equal(new int?[] { null, null }, new[] { Sequencia(expirado), Sequencia(pronto) });
                     // Only ready orders may be put in a route.
                     Assert.Contains("ainda não está Pronto", sd.AgruparPedidosManual(new[] { recente }, _db.Usuario("quav7520"), null).GetAwaiter().GetResult().ErrorMessage);
                 }
-                using (var sd = Criador().CriarSmartDeliveryV2Service())
+                using (var sd = _db.Criador().CriarSmartDeliveryV2Service())
                 {
                     _db.Ok(sd.AgruparPedidosExpirados().GetAwaiter().GetResult());
                     var grupos = new[] { expirado, pronto }.Select(p => Convert.ToInt32(_db.Sql("SELECT CODIGOGRUPOENTREGA FROM PEDIDOGRUPOENTREGA WHERE CODIGOPEDIDO = @p0", p))).ToList();
@@ -162,7 +161,7 @@ namespace Consumer.Services.Tests
             var avulso = Entrega(7533, -23.53);
             var usuario = _db.Usuario("quav7530");
             int grupo;
-            using (var sd = Criador().CriarSmartDeliveryV2Service())
+            using (var sd = _db.Criador().CriarSmartDeliveryV2Service())
             {
                 _db.Ok(sd.AlterarStatusPedido(avulso, "A", usuario)); // a step may be skipped forward
                 Assert.Equal("A", Status(avulso));
@@ -176,7 +175,7 @@ namespace Consumer.Services.Tests
                 _db.Ok(sd.AlterarStatusPedido(b, "A", usuario));
             }
             // Each screen request gets its own service, as the panel does.
-            using (var sd = Criador().CriarSmartDeliveryV2Service())
+            using (var sd = _db.Criador().CriarSmartDeliveryV2Service())
             {
                 Assert.DoesNotContain(_db.Ok(sd.ListarGruposComPedidosComItemParaImpressao().GetAwaiter().GetResult()).Model, g => g.groupId == grupo);
 
@@ -197,14 +196,14 @@ namespace Consumer.Services.Tests
             using (Parametros((ParametrosEnum.SdRotaProvider, "Google"), (ParametrosEnum.ChaveLocalGoogleMapsApi, "")))
             {
                 Loja(0, 0);
-                using (var sd = Criador().CriarSmartDeliveryV2Service())
+                using (var sd = _db.Criador().CriarSmartDeliveryV2Service())
                     _db.Ok(sd.AgruparPedidosManual(new[] { longe, semGeo, perto }, usuario, null).GetAwaiter().GetResult());
                 Assert.Equal(new int?[] { 1, 2, 3 }, new[] { Sequencia(longe), Sequencia(semGeo), Sequencia(perto) });
 
                 Loja(-23.5, -46.6);
                 var outro = Entrega(7544, -23.55);
                 var grupo = Convert.ToInt32(_db.Sql("SELECT CODIGOGRUPOENTREGA FROM PEDIDOGRUPOENTREGA WHERE CODIGOPEDIDO = @p0", longe));
-                using (var sd = Criador().CriarSmartDeliveryV2Service())
+                using (var sd = _db.Criador().CriarSmartDeliveryV2Service())
                 {
                     _db.Ok(sd.AgruparPedidosManual(new[] { outro }, usuario, grupo).GetAwaiter().GetResult());
                     Assert.Equal(new int?[] { 1, 2, 3, 4 }, new[] { Sequencia(perto), Sequencia(outro), Sequencia(longe), Sequencia(semGeo) });
@@ -222,7 +221,7 @@ namespace Consumer.Services.Tests
             try
             {
                 _db.Sql("UPDATE CONFIGNFCE SET UTILIZANFCE = 1, FORMACALCICMSDESON = 'Q7550', HABILITAITEMGORJETA = 1, PRODUTOGORJETA = 7550, PRODUTOGORJETAEXCEDENTE = NULL, LIMITEPERCENTUALGORJETA = 12");
-                var servico = Criador().CriarConfigNFCeService();
+                var servico = _db.Criador().CriarConfigNFCeService();
                 Assert.True(servico.ObterConfigNFCe().Ativo);
                 Assert.Equal("Q7550", servico.ObterConfigNF().FormaCalcIcmsDeson);
                 var gorjeta = servico.ObterConfigGorjeta();
@@ -241,7 +240,7 @@ namespace Consumer.Services.Tests
             using (Parametros((ParametrosEnum.AppEntregadorAtivo, "false"), (ParametrosEnum.AppEntregadorImprimirQRcode, "false"), (ParametrosEnum.AppEntregadorRestaurantId, ""),
                 (ParametrosEnum.IvaHabilitado, "false"), (ParametrosEnum.IvaPercentual, "10")))
             {
-                var servico = Criador().CriarConfiguracaoService();
+                var servico = _db.Criador().CriarConfiguracaoService();
                 _db.Ok(servico.Salvar(ParametrosEnum.AppEntregadorAtivo, true));
                 _db.Ok(servico.Salvar(ParametrosEnum.AppEntregadorRestaurantId, "rest-7560"));
                 _db.Ok(servico.Salvar(ParametrosEnum.IvaHabilitado, true));
@@ -304,47 +303,6 @@ namespace Consumer.Services.Tests
 
             ServiceProxy.CriarOnlineSettingsCallback = null;
             Assert.Null(DadosHub());
-        }
-
-        /// <summary>The delivery hub's data side, handed in by the host through ServiceProxy; played in memory.</summary>
-        public sealed class HubDados : IDHDataFactory, IAppSettingsService, IIntegrationOrderDataService, IShippingOrderDataService
-        {
-            public Dictionary<int, OrderIntegration> Pedidos { get; } = new Dictionary<int, OrderIntegration>();
-            public Dictionary<int, int> PorPedido { get; } = new Dictionary<int, int>();
-            public Exception Falha { get; set; }
-
-            private OrderIntegration Achar(int id) => Falha != null ? throw Falha : Pedidos.TryGetValue(id, out var p) ? p : null;
-            private OrderIntegration PorLocal(int local) => PorPedido.TryGetValue(local, out var id) ? Achar(id) : Achar(-1);
-
-            public IAppSettingsService CreateAppSettingsService() => this;
-            public IIntegrationOrderDataService CreateIntegrationOrderDataService() => this;
-            public IShippingOrderDataService CreateShippingOrderDataService() => this;
-
-            public OrderIntegration SelectWithIncludes(int orderIntegrationId) => Achar(orderIntegrationId);
-            public OrderIntegration SelectPorPedido(int localOrderId) => PorLocal(localOrderId);
-            public OrderIntegration SelectPorPedidoWithIncludes(int localOrderId) => PorLocal(localOrderId);
-            public OrderIntegration SelectPorPedidoWithProvider(int localOrderId) => PorLocal(localOrderId);
-            public OrderIntegration SelectPorPedidoWithFaultItems(int localOrderId) => PorLocal(localOrderId);
-            public bool ResolverPedido(int orderIntegrationId) => Achar(orderIntegrationId) != null && Pedidos.Remove(orderIntegrationId);
-            public bool RevisarFaultItem(int localOrderId, int faultItemId) => PorLocal(localOrderId) != null;
-            OrderShipping IShippingOrderDataService.SelectPorPedido(int localOrderId) => null;
-
-            // Not used by these jobs.
-            public List<OrderIntegration> ListaOrderIntegration(short providerId, StatusOrderIntegration status) => throw new NotSupportedException();
-            public List<OrderIntegration> ListarPedidosPendentes(short providerId) => throw new NotSupportedException();
-            public StatusOrderIntegration ObterUltimoPedidoStatus(int orderIntegrationId) => throw new NotSupportedException();
-            public bool DesfazerAtendimentoPedido(int localOrderId, int orderIntegrationId) => throw new NotSupportedException();
-            public bool ConfirmarPedidoSemNotificarProvider(int orderIntegrationId, int localOrderId, int localUserId, string machine) => throw new NotSupportedException();
-            public AppSettingsModel Ler(short providerId, short? subProviderId = null) => throw new NotSupportedException();
-            public IExecutionResponse SalvarConfig(short providerId, AppSettingsModel model) => throw new NotSupportedException();
-            public IExecutionResponse Configurar(short providerId, short? subProviderId = null) => throw new NotSupportedException();
-            public void Excluir(short providerId, short? subProviderId = null) => throw new NotSupportedException();
-            public void RegistrarDesconexao(short providerId, DesconexaoModel desconexao) => throw new NotSupportedException();
-            public void LimparDesconexao(short providerId, string origem) => throw new NotSupportedException();
-            public ListResponse<OpenDeliveryOriginProvider> ListarProvidersLogisticaAtivos(short providerId) => throw new NotSupportedException();
-            public SingleResponse<ProviderInfo> SelecionarProvider(short providerId) => throw new NotSupportedException();
-            public SingleResponse<short?> SalvarProvider(ProviderUpdateParam param) => throw new NotSupportedException();
-            public short? ObterPrimeiraIntegracaoDeliveryCustom() => throw new NotSupportedException();
         }
     }
 }

@@ -4,6 +4,7 @@ using Consumer.Common.Db;
 using Consumer.CommonObjects;
 using Consumer.CommonObjects.Logging;
 using Consumer.CommonObjects.Responses;
+using Consumer.ServiceAbstractions.Services.Financas.CaixaModels;
 using Consumer.Services.V20;
 using Tests.Shared;
 using Xunit;
@@ -26,6 +27,9 @@ namespace Consumer.Services.Tests
 
         public ServiceFactory Fabrica(string connectionString = null) =>
             new ServiceFactory(Log, new DbAccessSettings(connectionString ?? ConnectionString) { WriteLog = false });
+
+        /// <summary>The inner service creator, for the services the factory does not hand out.</summary>
+        public ServiceCreator Criador() => new ServiceCreator(Log, new DbAccessSettings(ConnectionString) { WriteLog = false });
 
         /// <summary>
         /// What the POS does at start before a sale: the configuration cache points at the database, the
@@ -52,6 +56,13 @@ namespace Consumer.Services.Tests
         public int Usuario(string login, string senha = "segredo", string tipo = "Atendente", string ativo = "S") =>
             Inserir("INSERT INTO USUARIOS (LOGIN, SENHA, TIPO, ATIVO, CODIGOCONTATO) VALUES (@p0, @p1, @p2, @p3, @p4)",
                 login, senha, tipo, ativo, Inserir("INSERT INTO CONTATOS (NOME, TIPO) VALUES (@p0, 'AA')", "Operador " + login));
+
+        /// <summary>Opens a register for the user with no opening balance; returns its code.</summary>
+        public int AbrirCaixa(ServiceFactory fabrica, int codUsuario)
+        {
+            Ok(fabrica.CriarCaixaService(null).Abrir(new AberturaCaixaParam { CodigoUsuario = codUsuario, SaldoInicial = 0m }));
+            return Ok(fabrica.CriarVendaHubService().VerificarCaixaAberto(codUsuario)).Model.Value;
+        }
 
         /// <summary>Asserts that the call succeeded; otherwise shows its message and the last log lines.</summary>
         public T Ok<T>(T resposta) where T : IExecutionResponse

@@ -16,7 +16,6 @@ namespace Consumer.Services.Tests
             _db.IniciarComoPdv();
         }
 
-        private ServiceCreator Criador() => new ServiceCreator(_db.Log, new DbAccessSettings(_db.ConnectionString) { WriteLog = false });
 
         /// <summary>The store stands at -23.5,-46.6 (the first CONFIG row is the store).</summary>
         private void Loja()
@@ -44,7 +43,7 @@ namespace Consumer.Services.Tests
             var longe = Entrega(6101, -23.60);
             var perto = Entrega(6102, -23.51);
             var usuario = _db.Usuario("sd6100");
-            using (var sd = Criador().CriarSmartDeliveryV2Service())
+            using (var sd = _db.Criador().CriarSmartDeliveryV2Service())
             {
                 Assert.Contains(_db.Ok(sd.ListarPedidosParaProduzir()).Model, p => p.orderId == longe);
 
@@ -78,7 +77,7 @@ namespace Consumer.Services.Tests
             var cancelado = Entrega(6113, -23.54, "C");
             var usuario = _db.Usuario("sd6110");
             int grupo;
-            using (var sd = Criador().CriarSmartDeliveryV2Service())
+            using (var sd = _db.Criador().CriarSmartDeliveryV2Service())
             {
                 Assert.False(sd.AgruparPedidosManual(new[] { cancelado }, usuario, null).GetAwaiter().GetResult().Success);
                 grupo = _db.Ok(sd.AgruparPedidosManual(new[] { pedido, pronto }, usuario, null).GetAwaiter().GetResult()).Model;
@@ -102,7 +101,7 @@ namespace Consumer.Services.Tests
                 Assert.Equal(new[] { pedido, pronto }.OrderBy(p => Sequencia(p)), confirmado.dispatchedOrders);
                 Assert.Equal(("S", "S"), (Status(pedido), Status(pronto)));
             }
-            using (var sd = Criador().CriarSmartDeliveryV2Service()) // a new request sees the dispatched route
+            using (var sd = _db.Criador().CriarSmartDeliveryV2Service()) // a new request sees the dispatched route
             {
                 Assert.False(sd.DesagruparPedido(pronto, usuario).GetAwaiter().GetResult().Success);
                 Assert.Equal(2, Convert.ToInt32(_db.Sql("SELECT COUNT(*) FROM PEDIDOGRUPOENTREGA WHERE CODIGOPEDIDO IN (@p0, @p1)", pedido, pronto)));
