@@ -118,7 +118,7 @@ echo "SELECT 1 FROM RDB\$DATABASE;" | isql "localhost:$DB" >/dev/null || die "ca
 # 5. Connection string for the apps (contains the password: root-only file, never printed).
 conn="DataSource=localhost;Port=3050;Database=$DB;User=$ISC_USER;Password=$ISC_PASSWORD;Charset=UTF8;Dialect=3"
 quote() { printf "'%s'" "${1//\'/\'\\\'\'}"; }
-install -d -m 0755 "$(dirname "$ENV_FILE")"
+[ -d "$(dirname "$ENV_FILE")" ] || install -d -m 0755 "$(dirname "$ENV_FILE")"
 (
     umask 077
     {
