@@ -417,19 +417,14 @@ namespace Consumer.Logs.Text
             ListResponse<ILogEntry> response = null;
             var lst = new System.Collections.Generic.List<ILogEntry>();
 
-            int length = DateTime.Now.ToStringUniversal().Length;
             try
             {
                 // No lock is taken here, so a rename or a cleanup can run while the file is being
                 // read.
-                var query = File.ReadLines(FileNamePath).Where(r =>
-                     {
-                         DateTime dt = Helper.ToDateTime(r.Substring(0, length));
-                         return dt >= start && dt <= end;
-                     });
-                // rowCount limits the matching lines counted before parsing, so lines skipped by
-                // Transform are still counted.
-                var lines = query.Take(rowCount);
+                // Each line is read back by the formatter before its date is compared, so lines
+                // that hold no entry (such as the brackets of a JSON list) are skipped and rowCount
+                // counts entries only.
+                var lines = File.ReadLines(FileNamePath).TakeWhile(r => lst.Count < rowCount);
                 foreach (var line in lines)
                 {
                     ILogEntry item;
@@ -441,7 +436,7 @@ namespace Consumer.Logs.Text
                     {
                         item = null;
                     }
-                    if (item != null)
+                    if (item != null && item.OcccuredAt >= start && item.OcccuredAt <= end)
                     {
                         lst.Add(item);
                     }

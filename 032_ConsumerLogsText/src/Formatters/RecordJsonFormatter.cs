@@ -1,7 +1,9 @@
 using Consumer.CommonObjects;
 using Consumer.CommonObjects.Logging;
 using Consumer.Logs.Common;
+using CALVONO.Common;
 using CALVONO.Common.Extensions;
+using Newtonsoft.Json.Linq;
 using System;
 
 namespace Consumer.Logs.Text.Formatters
@@ -36,10 +38,27 @@ namespace Consumer.Logs.Text.Formatters
             return Newtonsoft.Json.JsonConvert.SerializeObject(record) + ",";
         }
 
+        /// <summary>
+        /// Reads a record written by <see cref="Format"/>, with its trailing comma; null for the
+        /// lines that open or close the list.
+        /// </summary>
         public ILogEntry Transform(string source)
         {
-            // Returns an empty entry, so Select yields blank entries for JSON files.
-            return new LogEntry();
+            string linha = source?.Trim().TrimEnd(',');
+            if (string.IsNullOrEmpty(linha) || linha[0] != '{')
+            {
+                return null;
+            }
+            var record = JObject.Parse(linha);
+            return new LogEntry
+            {
+                OcccuredAt = (DateTime)record["Date"],
+                Status = Helper.ToEnum<EntryStatus>((string)record["Status"]),
+                Source = (string)record["Source"],
+                Message = (string)record["Message"],
+                Exception = (string)record["Exception"],
+                User = (string)record["User"],
+            };
         }
     }
 }
