@@ -1,7 +1,11 @@
+using System;
+
 namespace Consumer.ServiceAbstractions.Services.Credenciais.ContatoModels
 {
-    public class ContatoDetalheModel
+    /// <summary>A contact in full, as the edit screen loads it and saves it back.</summary>
+    public class ContatoDetalheModel : ContatoDto
     {
-
+        public DateTime? DataInsert { get; set; }
+        public DateTime? DataDelete { get; set; }
     }
 }

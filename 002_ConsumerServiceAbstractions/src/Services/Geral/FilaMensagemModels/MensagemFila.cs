@@ -1,7 +1,8 @@
 namespace Consumer.ServiceAbstractions.Services.Geral.FilaMensagemModels
 {
-    public class MensagemFila
+    /// <summary>A queued message as the queue listing shows it, with the note left when it expired.</summary>
+    public class MensagemFila : MensagemInfo
     {
-
+        public string Observacao { get; set; }
     }
 }

@@ -1,7 +1,8 @@
 namespace Consumer.ServiceAbstractions.Services.Geral.ManutencaoBDModels
 {
-    public class HistoricoBackupDto
+    /// <summary>A stored HISTORICOBACKUP row.</summary>
+    public class HistoricoBackupDto : NovoHistoricoBackupDto
     {
-
+        public int Codigo { get; set; }
     }
 }

@@ -1,7 +1,10 @@
+using System;
+
 namespace Consumer.ServiceAbstractions.Services.Geral.ManutencaoBDModels
 {
-    public class InfoExecucaoDto
+    /// <summary>The SITUACAOBACKUP row: the last runs' outcome and the last warning e-mail.</summary>
+    public class InfoExecucaoDto : ExecucaoBackupParam
     {
-
+        public DateTime? UltimoEmailEnviadoEm { get; set; }
     }
 }

@@ -1,7 +1,11 @@
+using System;
+
 namespace Consumer.ServiceAbstractions.Services.Geral.NotificacaoModels
 {
-    public class NotificacaoInfo
+    /// <summary>A stored NOTIFICACAO.</summary>
+    public class NotificacaoInfo : NovaNotificacaoInfo
     {
-
+        public int Codigo { get; set; }
+        public DateTime InseridaEm { get; set; }
     }
 }

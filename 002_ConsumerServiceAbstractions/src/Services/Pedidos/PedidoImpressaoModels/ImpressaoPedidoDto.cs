@@ -1,7 +1,9 @@
 namespace Consumer.ServiceAbstractions.Services.Pedidos.PedidoImpressaoModels
 {
-    public class ImpressaoPedidoDto
+    /// <summary>The whole PEDIDOIMPRESSAO row of one print job.</summary>
+    public class ImpressaoPedidoDto : ImpressaoPedidoModel
     {
-
+        public int? CodigoContatoLogado { get; set; }
+        public string Observacao { get; set; }
     }
 }
