@@ -58,11 +58,12 @@ namespace Consumer.Services.Tests
                 var codigo = _db.Ok(servico.InserirHistorico(new NovoHistoricoBackupDto
                     { Arquivo = "bd-1912.fbk", Pasta = "/var/backups", Status = BackupStatusOptions.BackupCompleted.ToString(), Versao = "1.9.1.2" })).Model;
 
-                var ultimo = _db.Ok(servico.SelecionarUltimoHistorico()).Model;
-                Assert.Equal((codigo.Value, "bd-1912.fbk", "/var/backups"), (ultimo.Codigo, ultimo.Arquivo, ultimo.Pasta));
-                Assert.Equal(codigo, _db.Ok(servico.SelecionarUltimoHistoricoValido(new Version(1, 9, 1, 2))).Model.Codigo);
+                var lido = _db.Ok(servico.SelecionarUltimoHistoricoValido(new Version(1, 9, 1, 2))).Model;
+                Assert.Equal((codigo.Value, "bd-1912.fbk", "/var/backups", "1.9.1.2"), (lido.Codigo, lido.Arquivo, lido.Pasta, lido.Versao));
                 Assert.Null(_db.Ok(servico.SelecionarUltimoHistoricoValido(new Version(0, 1))).Model);
 
+                // The one state row, under the key FinanceiroTests gives it, so the report updates it.
+                _db.Sql("UPDATE OR INSERT INTO SITUACAOBACKUP (CODIGO) VALUES (1) MATCHING (CODIGO)");
                 _db.Ok(servico.ReportarExecucaoBackup(new ExecucaoBackupParam { ResultadoUltimaTentativa = "Erro 1912", NumeroErrosPosUltimoSucesso = 2 }));
                 var info = _db.Ok(servico.ObterInfoExecucao()).Model;
                 Assert.Equal(("Erro 1912", 2), (info.ResultadoUltimaTentativa, info.NumeroErrosPosUltimoSucesso));
