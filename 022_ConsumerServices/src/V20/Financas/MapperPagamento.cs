@@ -17,6 +17,7 @@ namespace Consumer.Services.V20.Financas
             dto.DataFechamentoCaixa = source.CAIXA?.DATAFECHAMENTO;
             dto.NomeUsuarioCaixa = source.CAIXA?.USUARIOS?.CONTATOS?.NOME;
             dto.FormaPagamento = source.FormaPagamentoOperadoraCartao;
+            dto.ValorPago = source.VALOR;
             // Online is true only when ONLINE equals 1; a missing payment method or any other
             // value gives false.
             dto.Online = source.FORMASPAGAMENTO?.ONLINE == 1;

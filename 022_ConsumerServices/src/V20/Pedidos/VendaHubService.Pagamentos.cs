@@ -212,7 +212,25 @@ namespace Consumer.Services.V20.Pedidos
         /// <inheritdoc />
         public ListResponse<PagamentoDto> ListarPagamentos(int codPedido, bool apenasAtivos)
         {
-            return new ListResponse<PagamentoDto>();
+            ListResponse<PagamentoDto> response;
+            IUnitOptions options = null;
+
+            try
+            {
+                options = UnitUtils.Create(Logger, DbSettings);
+                response = Factory.CriarPagamentoService(options).ListarPedido(codPedido, apenasAtivos);
+            }
+            catch (Exception ex)
+            {
+                Logger?.WriteException(ex);
+                response = new ListResponse<PagamentoDto>(ex);
+            }
+            finally
+            {
+                options?.Disconnect();
+            }
+
+            return response;
         }
 
         /// <inheritdoc />
