@@ -15,6 +15,6 @@ namespace Consumer.ServiceAbstractions.Services.Pedidos.ItemPedidoModels
         public PedidoOrigens? Origem { get; set; }
         public OrigemOperacao OrigemOperacao { get; set; }
         public bool RecalcularPedido { get; set; }
-        public ValorEstruturaParam Valor { get; set; }
+        public ValorEstruturaParam Valor { get; set; } = new ValorEstruturaParam();
     }
 }

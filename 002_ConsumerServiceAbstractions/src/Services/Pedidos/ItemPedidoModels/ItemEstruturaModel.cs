@@ -20,7 +20,7 @@ namespace Consumer.ServiceAbstractions.Services.Pedidos.ItemPedidoModels
         public int? CodigoCampanhaContato { get; set; }
         public int? CodigoItemPai { get; set; }
         public string ErroEnvio { get; set; }
-        public SequenceList32<ItemGrupoModel> Filhos { get; set; }
+        public SequenceList32<ItemGrupoModel> Filhos { get; set; } = new SequenceList32<ItemGrupoModel>();
         public ItemGrupoModel Principal { get; set; }
 
         /// <summary>

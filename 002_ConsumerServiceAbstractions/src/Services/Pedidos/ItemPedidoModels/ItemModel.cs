@@ -16,7 +16,7 @@ namespace Consumer.ServiceAbstractions.Services.Pedidos.ItemPedidoModels
         public bool? ImpressaoRealizada { get; set; }
         public List<ItemExibicaoInt32> ItensFichaRemocao { get; set; }
         public string NomeProduto { get; set; }
-        public ItemObservacaoModel Observacao { get; set; }
+        public ItemObservacaoModel Observacao { get; set; } = new ItemObservacaoModel();
         public PedidoOrigens? OrigemEnum { get; set; }
         public decimal PrecoCusto { get; set; }
         public decimal Quantidade { get; set; }

@@ -8,6 +8,6 @@ namespace Consumer.ServiceAbstractions.Services.Pedidos.ItemPedidoModels
     public class PedidoItemVisaoEstrutura : IItemEstrutura<PedidoItemVisaoGrupo>
     {
         public PedidoItemVisaoGrupo Principal { get; set; }
-        public SequenceList32<PedidoItemVisaoGrupo> Filhos { get; set; }
+        public SequenceList32<PedidoItemVisaoGrupo> Filhos { get; set; } = new SequenceList32<PedidoItemVisaoGrupo>();
     }
 }
