@@ -96,8 +96,9 @@ namespace Xsp4Host
         public override void SendUnknownResponseHeader(string name, string value)
         {
             if (name == "Content-Length") return;
+            // Headers.Add keeps every value of a repeated header (AddHeader keeps only the last Set-Cookie).
             if (name == "Location") _contexto.Response.RedirectLocation = value;
-            else _contexto.Response.AddHeader(name, value);
+            else _contexto.Response.Headers.Add(name, value);
         }
 
         public override void SendResponseFromMemory(byte[] data, int length) => _resposta.Write(data, 0, length);
