@@ -1,22 +1,28 @@
+using System;
 using System.Collections.Generic;
-using System.Linq;
+using System.Net.Http;
 using System.Threading.Tasks;
 using Consumer.CommonObjects.Responses;
+using Consumer.Core.Json;
+using Consumer.Core.Providers.Customizations;
+using Consumer.Providers.Application.Models;
+using Consumer.Providers.Application.Services;
 using MeldaNia.Dto;
 
 namespace MeldaNia.ApiServices.Api
 {
     /// <summary>
     /// Client of the MeldaNia platform API (the establishment's online menu in the marketplace
-    /// cloud). The platform is an outside service that this installation does not reach, so the
-    /// client answers every call as unavailable: the menu comes back as a failed response and the
-    /// lists come back empty. Nothing is made up in their place.
+    /// cloud): GET calls under <c>{BaseAddress}/mdcardapio/...</c> with the options' access token as
+    /// bearer, sent and read through the providers' BaseService. An HTTP error or an unreachable
+    /// server gives a failed response with the server's message; the calls that answer a bare list
+    /// or order throw it instead, as their callers catch it.
     /// </summary>
     public class MeldaniaApi
     {
-        public const string MensagemIndisponivel = "A API da plataforma MeldaNia não está disponível nesta instalação.";
-
         public MeldaniaApiOptions Options { get; }
+
+        private readonly Cliente _cliente = new Cliente();
 
         /// <summary>Address of the MeldaNia platform API (the menu service).</summary>
         public static string GetApiUrl() => "https://meldania-api.quavodorapis.example/api/v1";
@@ -26,46 +32,75 @@ namespace MeldaNia.ApiServices.Api
             Options = options;
         }
 
-        /// <summary>The published menu of the establishment; always a failed response here.</summary>
-        public Task<SingleResponse<MdCardapioDto>> ObterCardapioNovo()
+        /// <summary>The published menu of the establishment.</summary>
+        public Task<SingleResponse<MdCardapioDto>> ObterCardapioNovo() => Obter<MdCardapioDto>(new RequisicaoMd("mdcardapio"));
+
+        /// <summary>The menu's opening periods.</summary>
+        public async Task<IEnumerable<MdHorarioFuncionamentoDto>> ObterHorarioFuncionamentoMd() =>
+            ModeloOuFalha(await Obter<List<MdHorarioFuncionamentoDto>>(new RequisicaoMd("mdcardapio/horarios-funcionamento")));
+
+        /// <summary>The payment methods the menu accepts.</summary>
+        public async Task<IEnumerable<MdMetodoPagamentoDto>> ObterMdMetodosPagamentos() =>
+            ModeloOuFalha(await Obter<List<MdMetodoPagamentoDto>>(new RequisicaoMd("mdcardapio/metodos-pagamento")));
+
+        /// <summary>Whether the establishment has a published menu.</summary>
+        public Task<SingleResponse<bool>> CardapioExiste() => Obter<bool>(new RequisicaoMd("mdcardapio/existe"));
+
+        /// <summary>One order in full, by its id.</summary>
+        public async Task<MdPedidoDto> ObterPedidoEspecifico(Guid id) =>
+            ModeloOuFalha(await Obter<MdPedidoDto>(new RequisicaoMd($"mdcardapio/pedidos/{id}")));
+
+        /// <summary>The orders in the given status (its number goes in the query).</summary>
+        public async Task<ListResponse<MdPedidoDto>> ObterPedidosPorStatusMd(MeldaNia.Common.MdPedidoStatusEnum status)
         {
-            return Task.FromResult(new SingleResponse<MdCardapioDto>(false, MensagemIndisponivel));
+            var resposta = await Obter<List<MdPedidoDto>>(new RequisicaoMd("mdcardapio/pedidos") { Status = (int)status });
+            return resposta.Success ? new ListResponse<MdPedidoDto>(resposta.Model ?? new List<MdPedidoDto>()) : new ListResponse<MdPedidoDto>(false, resposta.ErrorMessage);
         }
 
-        /// <summary>The menu's opening periods; none here.</summary>
-        public Task<IEnumerable<MdHorarioFuncionamentoDto>> ObterHorarioFuncionamentoMd()
+        /// <summary>The current status code of one order.</summary>
+        public Task<SingleResponse<int>> ObterPedidoStatus(Guid id) => Obter<int>(new RequisicaoMd($"mdcardapio/pedidos/{id}/status"));
+
+        private async Task<SingleResponse<T>> Obter<T>(RequisicaoMd requisicao)
         {
-            return Task.FromResult(Enumerable.Empty<MdHorarioFuncionamentoDto>());
+            try
+            {
+                requisicao.ResourceUrl = $"{Options.BaseAddress?.TrimEnd('/')}/{requisicao.Rota}";
+                requisicao.AddBearerAuthentication(Options.AccessToken);
+
+                var resposta = await _cliente.RequestAsync<RequisicaoMd, Response>(requisicao);
+                if (resposta.HasError())
+                    return new SingleResponse<T>(false, string.IsNullOrEmpty(resposta.ErrorMessage) ? $"HTTP {(int)resposta.StatusCode} {resposta.StatusCode}" : resposta.ErrorMessage);
+
+                return new SingleResponse<T>(string.IsNullOrEmpty(resposta.JsonResponse) ? default : resposta.JsonResponse.Deserialize<T>());
+            }
+            catch (Exception ex)
+            {
+                return new SingleResponse<T>(ex);
+            }
         }
 
-        /// <summary>The payment methods the menu accepts; none here.</summary>
-        public Task<IEnumerable<MdMetodoPagamentoDto>> ObterMdMetodosPagamentos()
+        private static T ModeloOuFalha<T>(SingleResponse<T> resposta) =>
+            resposta.Success ? resposta.Model : throw new HttpRequestException(resposta.ErrorMessage, resposta.Exception);
+
+        /// <summary>A GET of the platform API; Status, when set, goes in the query.</summary>
+        private sealed class RequisicaoMd : Request
         {
-            return Task.FromResult(Enumerable.Empty<MdMetodoPagamentoDto>());
+            [System.Text.Json.Serialization.JsonIgnore]
+            public string Rota { get; }
+
+            public int? Status { get; set; }
+
+            public RequisicaoMd(string rota)
+            {
+                ContentType = ContentType.FormUrlEncoded;
+                Method = RequestMethod.GET;
+                Rota = rota;
+            }
         }
 
-        /// <summary>Whether the establishment has a published menu; always a failed response here.</summary>
-        public Task<SingleResponse<bool>> CardapioExiste()
+        private sealed class Cliente : BaseService
         {
-            return Task.FromResult(new SingleResponse<bool>(false, MensagemIndisponivel));
-        }
-
-        /// <summary>One order in full, by its id; none here.</summary>
-        public Task<MdPedidoDto> ObterPedidoEspecifico(System.Guid id)
-        {
-            return Task.FromResult<MdPedidoDto>(null);
-        }
-
-        /// <summary>The orders in the given status; always a failed response here.</summary>
-        public Task<ListResponse<MdPedidoDto>> ObterPedidosPorStatusMd(MeldaNia.Common.MdPedidoStatusEnum status)
-        {
-            return Task.FromResult(new ListResponse<MdPedidoDto>(false, MensagemIndisponivel));
-        }
-
-        /// <summary>The current status code of one order; always a failed response here.</summary>
-        public Task<SingleResponse<int>> ObterPedidoStatus(System.Guid id)
-        {
-            return Task.FromResult(new SingleResponse<int>(false, MensagemIndisponivel));
+            public Cliente() : base(new CustomHttpClientFactory(), new CustomNullLogger<MeldaniaApi>()) { }
         }
     }
 }
