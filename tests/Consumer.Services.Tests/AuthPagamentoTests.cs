@@ -31,20 +31,20 @@ namespace Consumer.Services.Tests
         private string Texto(string parametro) => _db.Sql("SELECT VALOR FROM CONFIGURACAOTEXTO WHERE PARAMETRO = @p0", parametro)?.ToString();
 
         /// <summary>An unsigned JWT whose "exp" lies the given minutes from now (negative: expired).</summary>
-        private static string Jwt(string sub, int minutos)
+        internal static string Jwt(string sub, int minutos)
         {
             string B64(string s) => Convert.ToBase64String(Encoding.UTF8.GetBytes(s)).TrimEnd('=').Replace('+', '-').Replace('/', '_');
             var exp = DateTimeOffset.UtcNow.AddMinutes(minutos).ToUnixTimeSeconds();
             return B64("{\"alg\":\"none\",\"typ\":\"JWT\"}") + "." + B64($"{{\"sub\":\"{sub}\",\"exp\":{exp}}}") + ".";
         }
 
-        private static string Tokens(string acesso, string refresh) => $"{{\"accessToken\":\"{acesso}\",\"refreshToken\":\"{refresh}\",\"tokenType\":\"Bearer\"}}";
+        internal static string Tokens(string acesso, string refresh) => $"{{\"accessToken\":\"{acesso}\",\"refreshToken\":\"{refresh}\",\"tokenType\":\"Bearer\"}}";
 
         /// <summary>
         /// Sandbox mode with the code's own local settings files (auth and payment hub) pointing at the
         /// loopback server; on dispose the files are removed (or given back) and the flag restored.
         /// </summary>
-        private sealed class SandboxLocal : IDisposable
+        internal sealed class SandboxLocal : IDisposable
         {
             private readonly bool _sandbox = Sandbox.IsSandbox;
             private readonly string _pasta = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), @"CALVONO Tecnologia\CreateInstall");
@@ -57,7 +57,7 @@ namespace Consumer.Services.Tests
                 Directory.CreateDirectory(_pasta);
                 _arquivos = new[] { "MeldaNiaApiSettings.config", "PaymentHubApi.config" }
                     .Select(n => Path.Combine(_pasta, n)).Select(c => (c, File.Exists(c) ? File.ReadAllText(c) : null)).ToArray();
-                File.WriteAllText(_arquivos[0].Caminho, $"{{\"AuthApiAddress\":\"{endereco}/api/v1\"}}");
+                File.WriteAllText(_arquivos[0].Caminho, $"{{\"AuthApiAddress\":\"{endereco}/api/v1\",\"SalesApiAddress\":\"{endereco}/sales\"}}");
                 File.WriteAllText(_arquivos[1].Caminho, endereco + "/api/v2");
                 Sandbox.IsSandbox = true;
             }

@@ -31,7 +31,7 @@ namespace Consumer.Services.Tests
     /// the hub's queue entries and records what the POS sends it.
     /// </summary>
     [Collection(ServicosCollection.Name)]
-    public class PedidoOnlineTests
+    public partial class PedidoOnlineTests
     {
         private readonly ServicosFixture _db;
         private readonly HubFalso _hub = new HubFalso();

@@ -1,0 +1,99 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Consumer.ServiceAbstractions.Services.Auth.AuthModels;
+using Consumer.Services.PedidoOnline;
+using MeldaNia.ApiServices.Api;
+using MeldaNia.Dto;
+using Newtonsoft.Json;
+using Tests.Shared;
+using Xunit;
+
+namespace Consumer.Services.Tests
+{
+    /// <summary>
+    /// Orders and menu of the own web menu (MeldaNia), with the platform's API (MeldaniaApi, set as
+    /// the host sets it through ApiHelper) and its sales API played by the loopback server.
+    /// </summary>
+    public partial class PedidoOnlineTests
+    {
+        private static MdPedidoDto PedidoMd(long codigo, int detalhe, decimal quantidade, decimal preco) => new MdPedidoDto
+        {
+            Codigo = codigo, CodigoGuid = Guid.NewGuid(), CodigoConsumidor = codigo, CodigoTipoEntrega = 2, DataInsert = DateTime.Now,
+            ValorItens = quantidade * preco, ValorTotal = quantidade * preco,
+            MdClienteDto = new MdClienteDto { Nome = "Cliente " + codigo, Telefone01 = "41999885570" },
+            MdItensDto = new List<MdPedidoItemDto> { new MdPedidoItemDto { Codigo = 1, CodigoProdutoDetalhe = detalhe, NomeProduto = "Pizza", Quantidade = quantidade, ValorUnitario = preco } }
+        };
+
+        private static void Plataforma(string endereco) =>
+            ApiHelper.InicializarMeldaNiaApiClient(new MeldaniaApiOptions { BaseAddress = endereco + "/api/v1", AccessToken = "tok-5570" }, restart: true);
+
+        [Fact]
+        public async Task Fila_do_MeldaNia_guarda_os_pendentes_e_atender_um_cria_o_pedido_com_itens()
+        {
+            var pizza = Produto("Pizza 5570", 40m);
+            var (primeiro, segundo) = (PedidoMd(5570, pizza, 2, 40m), PedidoMd(5571, pizza, 1, 40m));
+            var auth = _db.Criador().CriarAuthService();
+            using (var api = new LoopbackServer())
+            using (new AuthPagamentoTests.SandboxLocal(api.BaseAddress))
+            {
+                // The platform: pending orders, their status (3, waiting to be served), the sign-in and the sales API.
+                for (var i = 0; i < 6; i++)
+                    api.Reply(r => r.Path.EndsWith("/mdcardapio/pedidos") ? (200, JsonConvert.SerializeObject(new[] { primeiro, segundo }), "application/json")
+                        : r.Path.EndsWith("/auth") ? (200, AuthPagamentoTests.Tokens(AuthPagamentoTests.Jwt("5570", 30), ""), "application/json")
+                        : r.Method == "GET" && r.Path.EndsWith("/status") ? (200, "3", "application/json")
+                        : (200, "{}", "application/json"));
+                try
+                {
+                    Plataforma(api.BaseAddress);
+                    auth.Logout("inicio 5570");
+                    _db.Ok(auth.SaveCredentials(new ConsumerAuthSettings { User = "caixa5570", Password = "senha5570", Code = 5570 }));
+                    var servico = Servico();
+
+                    Assert.Equal(2, _db.Ok(await servico.MeldaNia.ChecarEProcessarFilaPedidosAsync()).Model.Count);
+                    Assert.Equal(("GET", "/api/v1/mdcardapio/pedidos", "?status=0", "Bearer tok-5570"), (api[0].Method, api[0].Path, api[0].Query, api[0].Header("Authorization")));
+                    Assert.Equal(2, Contar("SELECT COUNT(*) FROM MELDANIAPEDIDO WHERE CODIGOPEDIDOMELDANIA IN (5570, 5571) AND CODIGOPEDIDOCONSUMER IS NULL"));
+
+                    var dto = new PedidoOnlineDto { OrigemPedido = OrigemPedidoOnline.MeldaNia, CodigoPedido = primeiro.CodigoGuid.ToString(),
+                        Json = (string)_db.Sql("SELECT JSON FROM MELDANIAPEDIDO WHERE CODIGOPEDIDOMELDANIA = 5570") };
+                    var codigo = _db.Ok(await servico.AtenderPedido(dto, null, 5500, autoImprimirCozinha: true)).Model.CodigoPedidoIntegrado;
+
+                    Assert.True(codigo > 0, _db.Log.ToString());
+                    Assert.Equal(2m, Convert.ToDecimal(_db.Sql("SELECT SUM(QUANTIDADE) FROM ITENSPEDIDO WHERE CODIGOPEDIDO = @p0 AND CODIGOPRODUTODETALHE = @p1", codigo, pizza)));
+                    Assert.Equal(codigo, Contar("SELECT CODIGOPEDIDOCONSUMER FROM MELDANIAPEDIDO WHERE CODIGOPEDIDOMELDANIA = 5570"));
+                    Assert.Equal(1, Contar("SELECT COUNT(*) FROM MELDANIAPEDIDO WHERE CODIGOPEDIDOMELDANIA = 5571 AND CODIGOPEDIDOCONSUMER IS NULL"));
+                    Assert.Contains(api.Requests, r => r.Method == "PUT" && r.Path == $"/sales/orders/{primeiro.CodigoGuid}/status");
+                }
+                finally
+                {
+                    auth.Logout("fim 5570");
+                    ApiHelper.InicializarMeldaNiaApiClient(new MeldaniaApiOptions(), restart: true);
+                }
+            }
+        }
+
+        [Fact]
+        public async Task Cardapio_do_MeldaNia_e_lido_e_erro_da_plataforma_volta_com_a_mensagem_dela()
+        {
+            using (var api = new LoopbackServer())
+            {
+                try
+                {
+                    Plataforma(api.BaseAddress);
+                    var meldaNia = Servico().MeldaNia;
+                    api.Reply(200, "true").Reply(200, JsonConvert.SerializeObject(new MdCardapioDto { Url = "bar-5575", Nome = "Bar 5575", Codigo = 5575, MeldaniaVersao = 2, DataUltimaPublicacao = DateTime.Now }));
+                    Assert.True(_db.Ok(await meldaNia.VerificarConfiguracaoAsync()).Model);
+                    Assert.Equal(("/api/v1/mdcardapio/existe", "/api/v1/mdcardapio"), (api[0].Path, api[1].Path));
+                    Assert.Equal("bar-5575", _db.Sql("SELECT VALOR FROM CONFIGURACAO WHERE PARAMETRO = 'EnderecoMeldania'"));
+
+                    // A server error (retried as a GET, then given up) comes back with the server's own message.
+                    for (var i = 0; i < 4; i++)
+                        api.Reply(500, "Plataforma 5575 fora do ar", "text/plain");
+                    var falha = await meldaNia.ChecarEProcessarFilaPedidosAsync();
+                    Assert.Equal((false, "Plataforma 5575 fora do ar"), (falha.Success, falha.Message));
+                }
+                finally { ApiHelper.InicializarMeldaNiaApiClient(new MeldaniaApiOptions(), restart: true); }
+            }
+        }
+    }
+}
