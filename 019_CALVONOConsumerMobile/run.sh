@@ -1,7 +1,8 @@
 #!/usr/bin/env bash
 # Builds the web app and serves this folder with xsp4 on loopback (or, where this machine's xsp4 cannot
 # start, with its stand-in stubs/Xsp4Host). The database connection comes
-# from this machine's /etc/comanda/firebird.env (ConnectionStrings__FirebirdConnection), which
+# from this machine's /etc/comanda/firebird.env, or the env file that database/setup.sh wrote to
+# COMANDA_ENV_FILE (ConnectionStrings__FirebirdConnection), which
 # ConfiguracaoConexao uses in place of fbconfig.json; no password is written to any file here.
 # Usage: bash 019_CALVONOConsumerMobile/run.sh [port]   (default 8089)
 set -euo pipefail
@@ -11,7 +12,7 @@ porta="${1:-8089}"
 dotnet build CALVONO.Consumer.Mobile.csproj
 
 set -a
-. /etc/comanda/firebird.env
+. "${COMANDA_ENV_FILE:-/etc/comanda/firebird.env}"
 set +a
 
 if xsp4 --version >/dev/null 2>&1; then

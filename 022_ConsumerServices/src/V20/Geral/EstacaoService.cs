@@ -147,7 +147,8 @@ namespace Consumer.Services.V20.Geral
                 {
                     entity = new ESTACAO
                     {
-                        NOME = nome
+                        NOME = nome,
+                        DATAINSERT = DateTime.Now
                     };
 
                     codigo = Options.Unit.Estacao.Add(entity);
