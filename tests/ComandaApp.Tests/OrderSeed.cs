@@ -12,9 +12,9 @@ namespace ComandaApp.Tests;
 public static class OrderSeed
 {
     /// <summary>
-    /// The rows read with First/FirstAsync or joined as required: the single CONFIG row (tables up to 200, service
-    /// fee 10 %), CONFIGNFCE (NFC-e off), the password counter, the order origins, this machine's station, the
-    /// "other" card operator and four payment methods.
+    /// The rows read with First/FirstAsync or joined as required that the schema does not bring: the single CONFIG
+    /// row (tables up to 200, service fee 10 %), this machine's station, the "other" card operator and four payment
+    /// methods.
     /// </summary>
     public static void Config(this ApiFactory db, int serviceFee = 10, string tableOrCommand = "M")
     {
@@ -27,14 +27,8 @@ public static class OrderSeed
                  REMOVEROBSERVACOESCUPOM, ATRIBUIRUSUNOVOPEDENTREGADOR, IMPORTARPRODUTO)
                  VALUES (1, 'RESTAURANTE', @p0, 200, @p1, 'SP', '', '', '', '', 'S', '', 'S', 'N', 'N', 'S', 'N', 'S', 'PIZZA',
                  'S', '', '', 'S', 'N', 'N', 'N', 'N', 'N', 'N', 'N', 'N')", tableOrCommand, serviceFee);
-        db.Sql("INSERT INTO PEDIDOSENHA (NUMEROINICIAL, NUMEROATUAL, MODULOS, UTILIZAR, CUPOM, CUPOMNF) VALUES (1, 0, '', 'N', 'N', 'N')");
-        db.Sql("INSERT INTO PEDIDOORIGEM (CODIGO, DESCRICAO, DATAINSERT) VALUES (1, 'DESKTOP', CURRENT_TIMESTAMP)");
-        db.Sql("INSERT INTO PEDIDOORIGEM (CODIGO, DESCRICAO, DATAINSERT) VALUES (2, 'COMANDA MOBILE', CURRENT_TIMESTAMP)");
         db.Sql("INSERT INTO ESTACAO (NOME, DATAINSERT) VALUES (@p0, CURRENT_TIMESTAMP)", Environment.MachineName);
         db.Sql("INSERT INTO OPERADORACARTAO (CODIGO, CODIGOFISCAL, NOME) VALUES (99, 99, 'OUTROS')");
-        db.Sql(@"INSERT INTO CONFIGNFCE (CODIGO, UTILIZANFCE, REGIMETRIBUTARIO, HABILITAITEMGORJETA, UTILIZANFE, GRAVACPFCNPJPEDIDO,
-                 EMITENFVIACOMPONENTE, AMBIENTE, MODELODOCUMENTOFISCAL, LIMITEPERCENTUALGORJETA, FUSOHORARIOAUTOMATICO, AMBIENTENFE,
-                 EMITENFAUTOMATICO) VALUES (1, 0, 1, 0, 0, 0, 0, 2, 1, 10, 1, 2, 1)");
         foreach (var (id, name, fiscal) in new[] { (1, "DINHEIRO", 1), (3, "CARTAO CREDITO", 3), (4, "CARTAO DEBITO", 4), (18, "PIX", 17) })
             db.Sql("INSERT INTO FORMASPAGAMENTO (CODIGO, ATIVO, DESCRICAO, CODIGOFISCAL, ONLINE) VALUES (@p0, 1, @p1, @p2, 0)", id, name, fiscal);
     }

@@ -34,13 +34,11 @@ namespace Consumer.Mobile.Tests
 
         public MobileHost() : base("consumer-mobile-test")
         {
-            // As the POS does at start: the settings cache, the parameter rows and the single-row settings.
+            // As the POS does at start: the settings cache, the parameter rows and the establishment's row.
             Consumer.Services.V20.ConfiguracaoFlyweight.Initialize(null, new DbAccessSettings(ConnectionString) { WriteLog = false });
             using (var fabrica = new ServiceFactory(null, new DbAccessSettings(ConnectionString) { WriteLog = false }))
                 Assert.True(fabrica.CriarConfiguracaoService().CriarParametros().Success);
             Sql("INSERT INTO CONFIG (NOMEESTABELECIMENTO, LAT, LON) VALUES ('Casa', -23.5, -46.6)");
-            Sql("INSERT INTO CONFIGNFCE (UTILIZANFCE, REGIMETRIBUTARIO) VALUES (0, 1)");
-            Sql("INSERT INTO PEDIDOSENHA (UTILIZAR, MODULOS) VALUES ('N', '')");
             var contato = Inserir("INSERT INTO CONTATOS (NOME, TIPO) VALUES ('Garçom', 'AA')");
             Usuario = Inserir("INSERT INTO USUARIOS (LOGIN, SENHA, TIPO, ATIVO, CODIGOCONTATO) VALUES (@p0, @p1, 'Atendente', 'S', @p2)", Login, SenhaUtils.Encriptar(Senha), contato);
             Sql("INSERT INTO ACESSO (USUARIO, PERMISSAO) VALUES (@p0, 53)", Usuario); // AcessarComandaMobile

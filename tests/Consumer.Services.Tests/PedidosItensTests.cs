@@ -221,7 +221,7 @@ namespace Consumer.Services.Tests
         {
             var prato = Produto("Prato 3060", 35m);
             var arroz = Produto("Arroz 3060", 0m, ProdutoTipos.Complemento);
-            var pergunta = _db.Inserir("INSERT INTO WIZARDPERGUNTAS (DESCRICAO, QTDRESPOSTASMIN, QTDRESPOSTASMAX, DATAINSERT) VALUES ('Acompanhamento 3060', 1, 1, CURRENT_TIMESTAMP)");
+            var pergunta = _db.Inserir("INSERT INTO WIZARDPERGUNTAS (DESCRICAO, QTDRESPOSTASMIN, QTDRESPOSTASMAX, QTDITENSMIN, QTDITENSMAX, DATAINSERT) VALUES ('Acompanhamento 3060', 1, 1, 0, 1, CURRENT_TIMESTAMP)");
             var opcao = _db.Inserir("INSERT INTO WIZARDOPCOES (CODIGOWIZARDPERGUNTA, CODIGOPRODUTODETALHE, QTDMIN, QTDMAX, MULTIPLODE, DESCRICAO, DATAINSERT) " +
                 "VALUES (@p0, @p1, 0, 1, 1, 'Arroz', CURRENT_TIMESTAMP)", pergunta, arroz);
             using (var fabrica = _db.Fabrica())

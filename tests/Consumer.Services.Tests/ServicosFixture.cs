@@ -33,7 +33,8 @@ namespace Consumer.Services.Tests
 
         /// <summary>
         /// What the POS does at start before a sale: the configuration cache points at the database, the
-        /// parameters exist, and the single-row settings (CONFIG, CONFIGNFCE, PEDIDOSENHA) have their row.
+        /// parameters exist, and the establishment has its CONFIG row (CONFIGNFCE and PEDIDOSENHA come with
+        /// the schema).
         /// </summary>
         public void IniciarComoPdv()
         {
@@ -41,8 +42,6 @@ namespace Consumer.Services.Tests
                 ConfiguracaoFlyweight.Initialize(Log, new DbAccessSettings(ConnectionString) { WriteLog = false });
             using (var fabrica = Fabrica()) Ok(fabrica.CriarConfiguracaoService().CriarParametros());
             if (Convert.ToInt32(Sql("SELECT COUNT(*) FROM CONFIG")) == 0) Sql("INSERT INTO CONFIG (NOMEESTABELECIMENTO) VALUES ('Casa')");
-            if (Convert.ToInt32(Sql("SELECT COUNT(*) FROM CONFIGNFCE")) == 0) Sql("INSERT INTO CONFIGNFCE (UTILIZANFCE, REGIMETRIBUTARIO) VALUES (0, 1)");
-            if (Convert.ToInt32(Sql("SELECT COUNT(*) FROM PEDIDOSENHA")) == 0) Sql("INSERT INTO PEDIDOSENHA (UTILIZAR, MODULOS) VALUES ('N', '')");
         }
 
         /// <summary>Runs an INSERT and returns the CODIGO of the new row.</summary>
