@@ -187,12 +187,13 @@ namespace ComandaApp.Infrastructure.Repositories.Orders
 
         public async Task UpdateOrderFeesAndDiscountAsync(Order order)
         {
-            // Writes only these four columns, so other values on the passed order are ignored.
+            // Writes the four fee and discount columns and the order total, so other values on the passed order are ignored.
             await _dbContext.Orders.Where(o => o.Id == order.Id)
                                    .ExecuteUpdateAsync(s => s.SetProperty(p => p.ServiceTaxPercentage, order.ServiceTaxPercentage)
                                                              .SetProperty(os => os.ServiceFeeTotal, order.ServiceFeeTotal)
                                                              .SetProperty(os => os.DiscountPercentage, order.DiscountPercentage)
-                                                             .SetProperty(os => os.DiscountTotal, order.DiscountTotal));
+                                                             .SetProperty(os => os.DiscountTotal, order.DiscountTotal)
+                                                             .SetProperty(os => os.TotalValue, order.TotalValue));
         }
 
         public async Task<List<Order>> GetOpenOrdersByTableNumberAsync(int tableNumber, int excludeOrderId)
