@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Threading;
@@ -88,7 +89,9 @@ namespace Tests.Shared
 
                 var req = ctx.Request;
                 string body;
-                using (var reader = new StreamReader(req.InputStream, req.ContentEncoding ?? Encoding.UTF8))
+                // Log servers are sent gzip bodies (Content-Encoding: gzip); they are recorded as text.
+                var input = req.Headers["Content-Encoding"] == "gzip" ? new GZipStream(req.InputStream, CompressionMode.Decompress) : req.InputStream;
+                using (var reader = new StreamReader(input, req.ContentEncoding ?? Encoding.UTF8))
                     body = reader.ReadToEnd();
 
                 var recorded = new RecordedRequest
