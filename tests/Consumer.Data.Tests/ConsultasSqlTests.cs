@@ -106,5 +106,30 @@ namespace Consumer.Data.Tests
             Assert.Equal(("Restaurante de Teste", 5, "S"), (config.NomeEstabelecimento, config.NumeroFichas, config.ImprimirContaAoMarcarFechamento));
             Assert.NotNull(config.ObterDataHoraServidor());
         }
+
+        [Fact]
+        public void Itens_de_cozinha_por_imprimir_chegam_ao_produto_pelo_detalhe()
+        {
+            int codigo;
+            using (var ctx = Contexto())
+            {
+                // The API and the Mobile app record an item by its product detail only.
+                var prato = Semente.Produto(Semente.Categoria("Pratos"), "Tilapia", (int)ProdutoTipos.Simples, true, true);
+                prato.PRODUTOS.ITEMCOZINHA = "S";
+                prato.PRODUTOS.COZINHAS = new COZINHAS { DESCRICAO = "Cozinha quente" };
+                ctx.PRODUTODETALHE.Add(prato);
+                ctx.SaveChanges();
+                var pedido = Semente.Pedido(new DateTime(2044, 4, 4, 20, 0, 0), 7, (prato.CODIGO, 1m, 30m));
+                ctx.PEDIDOS.Add(pedido);
+                ctx.SaveChanges();
+                codigo = pedido.CODIGO;
+            }
+
+            var itens = new clsItensPedido(_db.ConnectionString);
+            var pendente = itens.ListarTodos(codigo, true, false).Rows.Cast<DataRow>().Single();
+            Assert.Equal(("Tilapia", "Cozinha quente"), ((string)pendente["Nome"], (string)pendente["DescricaoCozinha"]));
+            itens.AlterarItemImpresso(Convert.ToInt32(pendente["Codigo"]), "S");
+            Assert.Empty(itens.ListarTodos(codigo, true, false).Rows);
+        }
     }
 }
