@@ -8,9 +8,14 @@ using System.Text;
 /// </summary>
 public class FormattedDbEntityValidationException : Exception
 {
-    public FormattedDbEntityValidationException(DbEntityValidationException innerException) : base(null, innerException) { }
+    public FormattedDbEntityValidationException(DbEntityValidationException innerException) : base(null, innerException) { message = Formatted; }
 
-    public override string Message
+    // Made when thrown: a refused entity leaves the context after the failed save (EFCrudRepository.Add).
+    private readonly string message;
+
+    public override string Message => message;
+
+    private string Formatted
     {
         get
         {

@@ -19,14 +19,16 @@ namespace Consumer.Services.Estoque
     /// Stock movements of order items (ESTOQUEMOVIMENTACAO) and the current stock of the variants
     /// (PRODUTODETALHE.ESTOQUEATUAL). A sale takes the item's variant out when its stock is
     /// controlled, and each ingredient of its recipe (PRODUTOFICHA) that is controlled and was not
-    /// removed from the item (ITEMPEDIDOFICHA); a return puts the same back. Types: "S" sale, "D"
-    /// return. Created either with an EF context shared with the caller (the legacy services,
-    /// which save and commit) or by the ServiceFactory on a unit (then each call saves).
+    /// removed from the item (ITEMPEDIDOFICHA); a return puts the same back; a stock in adds to the
+    /// variant alone. Types: "S" sale, "D" return, "E" stock in. Created either with an EF context
+    /// shared with the caller (the legacy services, which save and commit) or by the ServiceFactory
+    /// on a unit (then each call saves).
     /// </summary>
     public class EstoqueService : ServiceUnit, IEstoqueService
     {
         private const string TipoSaida = "S";
         private const string TipoDevolucao = "D";
+        private const string TipoEntrada = "E";
 
         private readonly ConsumerContext context;
         private EstoqueConfigLocal config;
@@ -88,8 +90,23 @@ namespace Consumer.Services.Estoque
 
         public IExecutionResponse LancarEntrada(LancamentoEstoqueEntradaParam param)
         {
-            // The parameter carries no variant nor quantity, so there is nothing to post.
-            return new ExecutionResponse(false, "Lançamento de entrada sem produto e quantidade.");
+            try
+            {
+                if (param == null || param.Quantidade == 0)
+                    return new ExecutionResponse(false, "Lançamento de entrada sem produto e quantidade.");
+                if (Db.PRODUTODETALHE.Find(param.CodigoProdutoDetalhe) == null)
+                    return new ExecutionResponse(false, $"Produto {param.CodigoProdutoDetalhe} não localizado.");
+
+                Movimentar(null, param.CodigoProdutoDetalhe, Math.Abs(param.Quantidade), param.Observacao, param.CodigoUsuario, null);
+
+                Db.SaveChanges();
+                return new ExecutionResponse();
+            }
+            catch (Exception ex)
+            {
+                Logger?.WriteException(ex);
+                return new ExecutionResponse(ex);
+            }
         }
 
         public SingleResponse<EstoqueSaidaResposta> LancarSaida(int codItemPedido, LancamentoEstoqueParam param)
@@ -175,8 +192,9 @@ namespace Consumer.Services.Estoque
         /// <summary>
         /// Posts <paramref name="quantidade"/> (negative: out, positive: back) for the variant when
         /// its stock is controlled, and quantity × recipe quantity for each controlled ingredient
-        /// not removed from the item. With <paramref name="faltas"/> given, an exit the stock
-        /// cannot cover (negative stock not allowed) is listed there and not posted.
+        /// not removed from the item (a stock in has no item: the variant alone). With
+        /// <paramref name="faltas"/> given, an exit the stock cannot cover (negative stock not
+        /// allowed) is listed there and not posted.
         /// </summary>
         private void Movimentar(ITENSPEDIDO item, int? codProdutoDetalhe, decimal quantidade, string observacao, int? codigoUsuario, List<ItemSemEstoque> faltas, bool estorno = false)
         {
@@ -189,6 +207,8 @@ namespace Consumer.Services.Estoque
 
             if (produtoDetalhe.ESTOQUECONTROLADO)
                 MovimentarVariante(item, produtoDetalhe, quantidade, observacao, codigoUsuario, faltas, estorno);
+            if (item == null)
+                return;
 
             var removidos = IngredientesRemovidos(item);
             var fichas = Db.PRODUTOFICHA
@@ -236,16 +256,16 @@ namespace Consumer.Services.Estoque
                 QTDINICIAL = atual,
                 QTD = quantidade,
                 QTDFINAL = atual + quantidade,
-                TIPO = quantidade < 0 ? TipoSaida : TipoDevolucao,
+                TIPO = quantidade < 0 ? TipoSaida : item == null ? TipoEntrada : TipoDevolucao,
                 OBSERVACAO = observacao?.Length > 255 ? observacao.Substring(0, 255) : observacao,
                 DATAINSERT = DateTime.Now
             };
 
             // An item not saved yet has no code: the link goes through the navigation.
-            if (item.CODIGO == 0)
+            if (item?.CODIGO == 0)
                 mov.ITENSPEDIDO = item;
             else
-                mov.CODIGOITEMPEDIDO = item.CODIGO;
+                mov.CODIGOITEMPEDIDO = item?.CODIGO;
 
             if (estorno && item.CODIGO != 0)
             {

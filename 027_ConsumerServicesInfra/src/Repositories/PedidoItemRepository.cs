@@ -97,7 +97,7 @@ namespace Consumer.Services.Infra.Repositories
         {
             var consulta = Db.ITENSPEDIDO.Where(r => r.CODIGOPAI == null && r.DATADELETE == null
                 && r.DATAHORACADASTRO >= inicioEm && r.PEDIDOS.DATADELETE == null
-                && r.PRODUTOS.CODIGOCOZINHA == codCozinha);
+                && r.PRODUTODETALHE.PRODUTOS.CODIGOCOZINHA == codCozinha);
 
             if (produzido.HasValue)
                 consulta = produzido.Value ? consulta.Where(r => r.DATAHORAPRODUZIDO != null) : consulta.Where(r => r.DATAHORAPRODUZIDO == null);
@@ -111,7 +111,7 @@ namespace Consumer.Services.Infra.Repositories
         public IEnumerable<int> ListarCodigoCozinhaFilhos(int codItemPai, int codCozinha)
         {
             return Db.ITENSPEDIDO
-                .Where(r => r.CODIGOPAI == codItemPai && r.DATADELETE == null && r.PRODUTOS.CODIGOCOZINHA == codCozinha)
+                .Where(r => r.CODIGOPAI == codItemPai && r.DATADELETE == null && r.PRODUTODETALHE.PRODUTOS.CODIGOCOZINHA == codCozinha)
                 .OrderBy(r => r.CODIGO)
                 .Select(r => r.CODIGO)
                 .ToList();
@@ -250,7 +250,7 @@ namespace Consumer.Services.Infra.Repositories
         public bool VerificarImpressaoPrincipalOuFilhos(int codItem)
         {
             return Db.ITENSPEDIDO.Any(r => (r.CODIGO == codItem || (r.CODIGOPAI == codItem && r.DATADELETE == null))
-                && r.PRODUTOS.CODIGOCOZINHA != null);
+                && r.PRODUTODETALHE.PRODUTOS.CODIGOCOZINHA != null);
         }
     }
 }

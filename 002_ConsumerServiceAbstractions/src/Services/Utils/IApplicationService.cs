@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using Consumer.CommonObjects.Responses;
+
 namespace Consumer.ServiceAbstractions.Services.Utils
 {
     /// <summary>
@@ -5,5 +8,7 @@ namespace Consumer.ServiceAbstractions.Services.Utils
     /// </summary>
     public interface IApplicationService
     {
+        /// <summary>The CefSharp settings stored as a JSON list of key/value pairs (empty when none).</summary>
+        SingleResponse<Dictionary<string, string>> GetCefSharpSettings();
     }
 }

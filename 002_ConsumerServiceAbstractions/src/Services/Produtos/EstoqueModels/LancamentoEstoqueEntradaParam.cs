@@ -1,7 +1,10 @@
 namespace Consumer.ServiceAbstractions.Services.Produtos.EstoqueModels
 {
-    public class LancamentoEstoqueEntradaParam
+    /// <summary>Stock in of a variant (PRODUTODETALHE): the quantity that comes in and the note of the movement.</summary>
+    public class LancamentoEstoqueEntradaParam : LancamentoEstoqueParam
     {
-
+        public int CodigoProdutoDetalhe { get; set; }
+        public decimal Quantidade { get; set; }
+        public string Observacao { get; set; }
     }
 }

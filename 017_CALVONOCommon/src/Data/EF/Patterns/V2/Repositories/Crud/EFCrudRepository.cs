@@ -66,7 +66,16 @@ namespace CALVONO.Common.Data.EF.Patterns.V2.Repositories.Crud
         public TKey Add(TEntity entity)
         {
             Set.Add(entity);
-            SaveChanges();
+            try
+            {
+                SaveChanges();
+            }
+            catch
+            {
+                // A refused record leaves the context, or every later save would fail with it.
+                Db.Entry(entity).State = EntityState.Detached;
+                throw;
+            }
 
             var chave = ((IObjectContextAdapter)Db).ObjectContext.ObjectStateManager.GetObjectStateEntry(entity).EntityKey;
             return (TKey)chave.EntityKeyValues[0].Value;
