@@ -10,7 +10,10 @@ using Xunit;
 
 namespace Consumer.Services.Tests
 {
-    /// <summary>Stock in of a variant, the preparation monitor clearing a kitchen, and a save after a refused one.</summary>
+    /// <summary>
+    /// Stock in of a variant, the preparation monitor clearing a kitchen, the kitchens' printers, the
+    /// services the factory hands out called through their interfaces, and a save after a refused one.
+    /// </summary>
     [Collection(ServicosCollection.Name)]
     public class EstoqueMonitorTests
     {
@@ -68,6 +71,35 @@ namespace Consumer.Services.Tests
                 string Carimbos(int item) => Convert.ToString(_db.Sql("SELECT IIF(DATAHORAPRODUZIDO IS NULL, 'N', 'S') || IIF(DATAHORAENTREGUE IS NULL, 'N', 'S') FROM ITENSPEDIDO WHERE CODIGO = @p0", item));
                 Assert.Equal("SS", Carimbos(itemCozinha));
                 Assert.Equal("NN", Carimbos(itemBar));
+            }
+        }
+
+        [Fact]
+        public void Cozinhas_com_impressora_listam_seus_dados()
+        {
+            var cozinha = _db.Inserir("INSERT INTO COZINHAS (DESCRICAO, IMPRESSORA, PORTA, IP) VALUES ('Forno 9104', 'Termica 9104', '9100', '127.0.0.1')");
+            _db.Inserir("INSERT INTO COZINHAS (DESCRICAO) VALUES ('Sem impressora 9104')");
+            using (var fabrica = _db.Fabrica())
+            {
+                var cozinhas = _db.Ok(fabrica.CriarImpressaoService(null).ListarComImpressao()).Model;
+                var forno = cozinhas.Single(c => c.Codigo == cozinha);
+                Assert.Equal(("Forno 9104", "Termica 9104", "9100", "127.0.0.1"), (forno.Descricao, forno.Impressora, forno.Porta, forno.IP));
+                Assert.DoesNotContain(cozinhas, c => c.Descricao == "Sem impressora 9104");
+            }
+        }
+
+        [Fact]
+        public void Servicos_da_fabrica_atendem_pela_interface()
+        {
+            using (var fabrica = _db.Fabrica())
+            {
+                var observacoes = fabrica.CriarObservacaoService(null);
+                var codigo = _db.Ok(observacoes.Inserir("Sem cebola 9105", null)).Model;
+                Assert.Equal(codigo, _db.Ok(observacoes.BuscarPorDescricao("Sem cebola 9105")).Model.Codigo);
+                Assert.Empty(_db.Ok(fabrica.CriarApplicationService(null).GetCefSharpSettings()).Model);
+                Assert.False(_db.Ok(fabrica.CriarSincronizacaoCatalogoService(null).VerificarHabilitada()).Model);
+                Assert.False(fabrica.CriarEtiquetaService(null).Selecionar(-9105).Success);
+                Assert.Empty(_db.Ok(fabrica.CriarProdutoTamanhoService(null).ListarPorTipo(-9105)).Model);
             }
         }
 
