@@ -182,6 +182,19 @@ namespace Consumer.Logs.Text
             catch { }
         }
 
+        /// <summary>Ler a entrada de uma linha pelo formatador; null para as linhas sem entrada.</summary>
+        private ILogEntry TransformLine(string line)
+        {
+            try
+            {
+                return Formatter.Transform(line);
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+
         #endregion METHODS
 
         #region INSERSIONS
@@ -324,18 +337,15 @@ namespace Consumer.Logs.Text
         {
             SingleResponse<LogProviderInfo> response;
             var info = new LogProviderInfo();
-            // The width of the timestamp prefix is taken from the current date's format, on the
-            // assumption that every line starts with a timestamp of that width.
-            int length = DateTime.Now.ToStringUniversal().Length;
             try
             {
                 lock (sincronia)
                 {
                     var tempFile = Path.GetTempFileName();
-                    // A line shorter than the prefix, or one that does not parse, throws; the file
-                    // is then left unchanged and ClearError is returned.
+                    // Lines that hold no entry (such as the opening bracket of a JSON list) are
+                    // kept, so the file still reads back.
                     var lines = File.ReadLines(FileNamePath)
-                        .Where(r => Helper.ToDateTime(r.Substring(0, length)) >= start);
+                        .Where(r => { var item = TransformLine(r); return item == null || item.OcccuredAt >= start; });
                     File.WriteAllLines(tempFile, lines);
                     // Delete then Move leaves a short gap in which the log file does not exist.
                     File.Delete(FileNamePath);
@@ -427,16 +437,8 @@ namespace Consumer.Logs.Text
                 var lines = File.ReadLines(FileNamePath).TakeWhile(r => lst.Count < rowCount);
                 foreach (var line in lines)
                 {
-                    ILogEntry item;
-                    try
-                    {
-                        item = Formatter.Transform(line);
-                    }
-                    catch (Exception)
-                    {
-                        item = null;
-                    }
-                    if (item != null && item.OcccuredAt >= start && item.OcccuredAt <= end)
+                    ILogEntry item = TransformLine(line);
+                    if (item != null && item.OcccuredAt >= start && item.OcccuredAt <= end && (!status.HasValue || item.Status == status.Value))
                     {
                         lst.Add(item);
                     }

@@ -24,8 +24,7 @@ namespace Consumer.Logs.Text.Formatters
                 detail = exception.RetornaExcecaoDetalhadaComInner();
             }
             StringBuilder sb = new StringBuilder();
-            // The timestamp must come first, because ClearDataBefore reads a fixed-width date
-            // prefix from each line.
+            // The timestamp must come first, because Transform reads the date from the first field.
             sb.Append(DateTime.Now.ToStringUniversal() + ";");
             sb.Append($"{status};");
             sb.Append(source + ";");

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using Consumer.CommonObjects;
+using Consumer.Logs.LogProvider;
 using Consumer.Logs.Text;
 using Xunit;
 
@@ -46,6 +47,29 @@ namespace Consumer.Base.Tests.Logs
 
             var recentes = provider.Select(DateTime.Today, DateTime.Now.AddMinutes(1), 10, null).Model;
             Assert.Equal(new[] { "pedido 10 atrasado", "pedido 10 não fechou" }, recentes.Select(e => e.Message).ToArray());
+        }
+
+        [Fact]
+        public void Json_SelectFiltersByStatus_AndClearDataBeforeKeepsTheList()
+        {
+            var provider = new TextFileLogProvider(new TextFileLoggerSettings("app", "app", pasta) { ContentType = TextContentTypes.Json });
+            provider.Logger.WriteLog(EntryStatus.Exception, "Caixa", "caixa antigo", null, null);
+            provider.Logger.WriteLog(EntryStatus.Information, "Pedido", "pedido 10 aberto", null, null);
+            provider.Logger.WriteLog(EntryStatus.Exception, "Pedido", "pedido 10 não fechou", null, null);
+            var linhas = File.ReadAllLines(provider.FileNamePath);
+            int i = Array.FindIndex(linhas, l => l.Contains("caixa antigo"));
+            linhas[i] = linhas[i].Replace(DateTime.Now.ToString("yyyy-"), "2020-");
+            File.WriteAllLines(provider.FileNamePath, linhas);
+
+            var erros = provider.Select(DateTime.MinValue, DateTime.MaxValue, 10, EntryStatus.Exception).Model;
+            Assert.Equal(new[] { "caixa antigo", "pedido 10 não fechou" }, erros.Select(e => e.Message).ToArray());
+
+            var resposta = provider.ClearDataBefore(DateTime.Today);
+
+            Assert.Equal(ProviderStatusOptions.Success, resposta.Model.StatusOption);
+            Assert.Equal("[", File.ReadLines(provider.FileNamePath).First());
+            var restantes = provider.Select(DateTime.MinValue, DateTime.MaxValue, 10, null).Model;
+            Assert.Equal(new[] { "pedido 10 aberto", "pedido 10 não fechou" }, restantes.Select(e => e.Message).ToArray());
         }
     }
 }
