@@ -87,8 +87,12 @@ namespace PosServer
                     continue;
 
                 var linhas = new List<string> { string.Format("=== {0} - pedido {1} - {2:dd/MM/yyyy HH:mm:ss}", pedido["TituloPedido"], codigo, DateTime.Now) };
+                // The items the API and the services save carry their observations as plain text, which
+                // FormatarDescricaoProdutoNew reads (ListarTodosNew, which uses it, cannot filter the printed
+                // ones here: its CodigoPedidoOrigem is ambiguous between ItensPedido and Pedidos).
                 foreach (DataRow item in pendentes.Rows)
-                    linhas.Add(string.Format("{0:0.###} x {1}  [{2}]", item["Quantidade"], item["DescricaoProduto"], item["DescricaoCozinha"]));
+                    linhas.Add(string.Format("{0:0.###} x {1}  [{2}]", item["Quantidade"],
+                        itens.FormatarDescricaoProdutoNew(item["Detalhes"].ToString(), item["Nome"].ToString(), false, true), item["DescricaoCozinha"]));
                 File.AppendAllLines(Path.Combine(pasta, "pedido-" + codigo + ".txt"), linhas);
 
                 foreach (DataRow item in pendentes.Rows)

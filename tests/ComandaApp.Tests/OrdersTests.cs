@@ -108,6 +108,17 @@ public class OrdersTests : IClassFixture<ApiFactory>
     }
 
     [Fact]
+    public async Task An_order_sent_with_one_item_line_is_among_the_pos_open_orders_with_a_tag_it_processes()
+    {
+        var client = await _db.AuthorizedClientAsync();
+        var (soup, soupD) = _db.Product("CALDO VERDE", 12m, _db.Category());
+        var order = await _db.OpenOrderAsync(client, 21, Item(soup, soupD, 1m));
+
+        // The tag condition of 010's clsPedidos.ListarPedidosAbertos, which leaves out a NULL tag.
+        Assert.Equal("M-P2", _db.Sql("SELECT TRIM(TAG) FROM PEDIDOS WHERE CODIGO = @p0 AND TAG NOT IN('M-NV', 'M-C')", order));
+    }
+
+    [Fact]
     public async Task Adding_to_the_open_order_and_cloning_an_item_update_the_totals()
     {
         var client = await _db.AuthorizedClientAsync();

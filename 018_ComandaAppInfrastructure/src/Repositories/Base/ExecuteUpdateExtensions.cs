@@ -5,9 +5,9 @@ using Microsoft.EntityFrameworkCore.Query;
 namespace ComandaApp.Infrastructure.Repositories;
 
 /// <summary>
-/// ExecuteUpdate that also hands back the value written to one column, in the manner of
-/// Firebird's UPDATE ... RETURNING: the rows affected plus the new value, or the default value when
-/// no row was updated.
+/// ExecuteUpdate that also hands back the value written to one column: the rows affected plus the
+/// value its SetProperty call writes, also when the filter left no row to update (so the caller can
+/// write it itself).
 /// </summary>
 public static class ExecuteUpdateExtensions
 {
@@ -19,10 +19,8 @@ public static class ExecuteUpdateExtensions
     {
         var apply = setPropertyCalls.Compile();
         var rowsAffected = await source.ExecuteUpdateAsync(setters => apply(setters), cancellationToken);
-        if (rowsAffected == 0)
-            return (0, default!);
 
-        // The returned column's new value is the one its SetProperty call wrote.
+        // The returned column's new value is the one its SetProperty call writes.
         var member = (StripConvert(returning.Body) as MemberExpression)?.Member;
         foreach (var call in SetPropertyCalls(setPropertyCalls.Body))
         {

@@ -157,7 +157,7 @@ namespace ComandaApp.Infrastructure.Repositories.Orders
             if (updateTag.rowsAffected == 0)
             {
                 // Runs when the guarded update changed no rows, writing back the value returned by
-                // the tagged update rather than newTag.
+                // the tagged update (the value it writes, newTag).
                 await _dbContext.Orders.Where(o => o.Id == orderId).ExecuteUpdateAsync(s => s.SetProperty(p => p.Tag, updateTag.updateTag));
             }
         }
