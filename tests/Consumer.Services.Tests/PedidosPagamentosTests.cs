@@ -10,6 +10,7 @@ using Consumer.ServiceAbstractions.Services.Financas.PagamentoModels;
 using Consumer.ServiceAbstractions.Services.Pedidos.ItemPedidoModels;
 using Consumer.ServiceAbstractions.Services.Pedidos.PedidoModels;
 using Consumer.ServiceAbstractions.Services.Pedidos.VendaModels;
+using Consumer.ServiceAbstractions.Services.Resumos;
 using Consumer.Services.V20;
 using Xunit;
 
@@ -87,6 +88,31 @@ namespace Consumer.Services.Tests
                 Assert.Equal(93.5m, Valor(codPedido, "VALORTOTAL"));
                 var resumo = _db.Ok(fabrica.CriarVendaHubService().ResumirPagamento(codPedido)).Model;
                 Assert.Equal(93.5m, resumo.ValorRestantePagar);
+            }
+        }
+
+        [Fact]
+        public void Com_senha_ligada_os_pedidos_recebem_1_e_2_e_a_conta_mostra_a_senha()
+        {
+            var usuario = _db.Usuario("pedB3511");
+            _db.Sql("UPDATE PEDIDOSENHA SET UTILIZAR = 'S', MODULOS = 'M', NUMEROATUAL = NULL");
+            ConfiguracaoFlyweight.GetPedidoConfig(true);
+            try
+            {
+                using (var fabrica = _db.Fabrica())
+                {
+                    var primeiro = Pedido(fabrica, PedidosTipo.Mesa, usuario, 3511);
+                    var segundo = Pedido(fabrica, PedidosTipo.Mesa, usuario, 3512);
+                    Assert.Equal(1, Convert.ToInt32(Campo(primeiro, "SENHA")));
+                    Assert.Equal(2, Convert.ToInt32(Campo(segundo, "SENHA")));
+                    var conta = _db.Ok(fabrica.CriarResumoCupomService(null).CriarResumoConta(segundo, new ResumoContaParam())).Model.Pedido;
+                    Assert.Equal(("2", "2"), (conta.Senha, conta.SenhaOuNumero)); // not the table number 3512
+                }
+            }
+            finally
+            {
+                _db.Sql("UPDATE PEDIDOSENHA SET UTILIZAR = 'N'");
+                ConfiguracaoFlyweight.GetPedidoConfig(true);
             }
         }
 

@@ -183,7 +183,7 @@ namespace DeliveryIntegration.Domain.Models
         public decimal SubTotal { get; set; }
         public decimal? DeliveryFee { get; set; }
         public decimal Benefits { get; set; }
-        public decimal AdditionalFees { get; set; }
+        public decimal? AdditionalFees { get; set; }
         public decimal OrderAmount { get; set; }
     }
 }

@@ -7,7 +7,7 @@ namespace Consumer.ServiceAbstractions.Services.Geral.FilaMensagemModels
     {
         public TiposExpiracao Expiracao { get; set; }
         public string[] Filas { get; set; }
-        public Intervalo<DateTime> Periodo { get; set; }
+        public Intervalo<DateTime?> Periodo { get; set; }
         public string Tag { get; set; }
     }
 }

@@ -19,7 +19,7 @@ namespace Consumer.ServiceAbstractions.Services.Pedidos.PedidoModels
         public OrigemOperacao OrigemOperacao { get; set; }
         public decimal? PercentualTaxaServico { get; set; }
         public int QtdPessoas { get; set; }
-        public int Senha { get; set; }
+        public int? Senha { get; set; }
         public string Tag { get; set; }
         public PedidosTipo Tipo { get; set; }
     }
