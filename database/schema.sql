@@ -3363,4 +3363,8 @@ INSERT INTO PEDIDOORIGEM (CODIGO, DESCRICAO, DATAINSERT) VALUES (10, 'Click Reti
  * Simples Nacional (017 RegimesTributarios), the other columns at their defaults */
 INSERT INTO CONFIGNFCE (UTILIZANFCE, REGIMETRIBUTARIO) VALUES (0, 1);
 
+/* CONNECTCONFIG -- the single Connect settings row (022 ConfiguracaoService.RetornarConfigConnect,
+ * ConnectService, 027 ConnectConfigRepository and ConnectQuery): its key alone, no database id yet */
+INSERT INTO CONNECTCONFIG (CODIGO) VALUES (1);
+
 COMMIT;
