@@ -74,15 +74,15 @@ namespace Consumer.ServiceAbstractions.Services.Pedidos.ClienteModels
                     
                 string info = "<b>" + Nome + "</b>" + cpfecnpj;
 
-                // Trim is called on the phone fields with no null guard, so a null phone throws
-                // here; the other fields are compared directly.
-                if (FonePrincipal.Trim() != "")
+                // Phone fields are treated as empty when null before Trim is called;
+                // the other fields are compared directly.
+                if (FonePrincipal.ToStringOrEmptyString().Trim() != "")
                     info = info + "\r\nFone Principal: <b>" + FonePrincipal + "</b>";
 
-                if (FoneCelular.Trim() != "")
+                if (FoneCelular.ToStringOrEmptyString().Trim() != "")
                     info = info + "\r\nCelular: " + FoneCelular + " ";
 
-                if (FoneRecados.Trim() != "")
+                if (FoneRecados.ToStringOrEmptyString().Trim() != "")
                     info = info + "\r\nRecados: " + FoneRecados + " ";
 
                 // A null address is not equal to "" and so is still appended.
