@@ -74,8 +74,8 @@ namespace EntregadorApi
             }
             catch (RuleValidationException customEx)
             {
-                // Unlike the other catches, this one calls the logger without a null check.
-                logger.WriteError(customEx.Message);
+                // Like the other catches, this one calls the logger with a null check.
+                logger?.WriteError(customEx.Message);
 
                 return new SingleResponse<PerfilRestauranteResponse>(false, customEx.Message);
             }
