@@ -98,8 +98,8 @@ namespace Consumer.Providers.Tests
                 var sent = server.Single();
                 Assert.Equal("GET", sent.Method);
                 Assert.Equal("/payment-methods", sent.Path);
-                // The query builder lowercases keys and values.
-                Assert.Equal("?provider=pagseguro&type=pix&enabled=true", sent.Query);
+                // The query builder lowercases keys and true/false, not text.
+                Assert.Equal("?provider=PagSeguro&type=pix&enabled=true", sent.Query);
 
                 Assert.False(response.HasError());
                 Assert.Equal(2, response.Count);

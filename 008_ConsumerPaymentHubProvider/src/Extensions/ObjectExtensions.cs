@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
+using System.Text.Json;
 using Consumer.Core.Json;
 
 namespace Consumer.PaymentHub.Provider.Extensions
@@ -19,12 +20,12 @@ namespace Consumer.PaymentHub.Provider.Extensions
 		}
 
 		/// <summary>
-		/// A null value in the dictionary makes ToString throw here; the query string overloads
-		/// filter nulls first.
+		/// A null value in the dictionary becomes a null string here; the query string overloads
+		/// drop nulls instead.
 		/// </summary>
 		public static IEnumerable<KeyValuePair<string, string>> ToKeyValuePairList(this object obj)
         {
-           var list = obj.ToDictionary().Select(v => new KeyValuePair<string, string>(v.Key, v.Value.ToString()));
+           var list = obj.ToDictionary().Select(v => new KeyValuePair<string, string>(v.Key, v.Value?.ToString()));
 
             return list;
 		}
@@ -47,9 +48,9 @@ namespace Consumer.PaymentHub.Provider.Extensions
 
 			var dict = collection.ToDictionary();
 
-			// Both keys and values are lowercased and nothing is URL-escaped, so values containing
-			// '&', '=' or case-sensitive ids change meaning.
-			var strs = dict.Where(x => x.Value != null).Select(x => x.Key.ToLower() + "=" + x.Value.ToString().ToLower());
+			// Keys are lowercased and nothing is URL-escaped, so values containing
+			// '&' or '=' change meaning.
+			var strs = dict.Where(x => x.Value != null).Select(x => x.Key.ToLower() + "=" + x.Value.ToString());
 			return string.Join("&", strs);
 		}
 
@@ -60,9 +61,10 @@ namespace Consumer.PaymentHub.Provider.Extensions
 
 			var dict = obj.ToDictionary();
 
-			// Same rule as the collection overload: null values are dropped, and the rest are
-			// lowercased without escaping.
-			var strs = dict.Where(x => x.Value != null).Select(x => x.Key.ToLower() + "=" + x.Value.ToString().ToLower());
+			// Same rule as the collection overload: null values are dropped, keys are
+			// lowercased and nothing is escaped; text keeps its case, other values (true/false)
+			// are lowercased.
+			var strs = dict.Where(x => x.Value != null).Select(x => x.Key.ToLower() + "=" + (x.Value is JsonElement v && v.ValueKind == JsonValueKind.String ? v.GetString() : x.Value.ToString().ToLower()));
 			return string.Join("&", strs);
 		}
 	}
