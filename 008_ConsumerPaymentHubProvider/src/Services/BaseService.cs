@@ -181,8 +181,12 @@ namespace Consumer.PaymentHub.Provider.Services
                     };
                     return await httpClient.SendAsync(requestMessage, cancellationToken);
                 case RequestMethod.DELETE:
-                    // DeleteAsync sends no body, so content built for DELETE is never used.
-                    return await httpClient.DeleteAsync(request.ResourceUrl, cancellationToken);
+                    // DELETE is built by hand so the content built for it travels as the body.
+                    var deleteMessage = new HttpRequestMessage(HttpMethod.Delete, request.ResourceUrl)
+                    {
+                        Content = content
+                    };
+                    return await httpClient.SendAsync(deleteMessage, cancellationToken);
                 default:
                     return await httpClient.GetAsync(request.ResourceUrl, cancellationToken);
             }
