@@ -202,7 +202,7 @@ namespace Consumer.Data.Tests
                 var mesas = ctx.CONFIG.ListarMesasOuComandas(ctx.PEDIDOS, ctx.MESACOMANDABLOQUEADA);
                 Assert.Equal(new[] { 1, 3, 4, 5 }, mesas.Select(m => m.Numero));
                 Assert.Equal(new int?[] { null, pedido.CODIGO, pedido.CODIGO, null }, mesas.Select(m => m.CodigoPedido));
-                Assert.True(ctx.CONFIGURACAO.TemCredenciaisIfood());      // no iFood rows: All() over nothing
+                Assert.False(ctx.CONFIGURACAO.TemCredenciaisIfood());     // no iFood rows: nothing is configured
                 ctx.CONFIGURACAO.Add(new CONFIGURACAO { PARAMETRO = ParametrosEnum.IfoodUsuario.Parametro.ToString(), VALOR = "", DESCRICAO = "Usuário iFood", TIPO = "System.String", GRUPO = "Ifood", DATAINSERT = DateTime.Now });
                 ctx.SaveChanges();
                 Assert.False(ctx.CONFIGURACAO.TemCredenciaisIfood());

@@ -8,8 +8,7 @@ namespace CALVONO.Consumer.Data.Context
     public static class DbSetConfiguracaoExtensions
     {
         /// <summary>
-        /// Also returns true when neither parameter row exists, because All over an empty set is
-        /// true.
+        /// Returns true only when both parameter rows exist and every one of them has a value.
         /// </summary>
         public static bool TemCredenciaisIfood(this IDbSet<CONFIGURACAO> dbSet)
         {
@@ -17,7 +16,8 @@ namespace CALVONO.Consumer.Data.Context
                 .Where(c =>
                            c.PARAMETRO == ParametrosEnum.IfoodUsuario.Parametro.ToString()
                            || c.PARAMETRO == ParametrosEnum.IfoodSenha.Parametro.ToString())
-                .All(c => !string.IsNullOrEmpty(c.VALOR));
+                .GroupBy(c => c.PARAMETRO)
+                .Count(g => g.All(c => !string.IsNullOrEmpty(c.VALOR))) == 2;
         }
     }
 }
