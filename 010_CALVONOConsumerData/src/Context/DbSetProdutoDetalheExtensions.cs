@@ -338,7 +338,7 @@ namespace CALVONO.Consumer.Data.Context {
 		public static IQueryable<PRODUTODETALHE> ListarFiscal(this IDbSet<PRODUTODETALHE> dbSet,
 			params int?[] codigoProdutoTipo
 		) {
-			return dbSet.ListarTodosParaVendaPorTipo(PlataformaVendaProdutos.Outros)
+			return dbSet.ListarTodosParaVendaPorTipo(PlataformaVendaProdutos.Outros, codigoProdutoTipo, false)
 				.Where(p => p.PRODUTOS.CODIGOPRODUTOTIPO != (int)ProdutoTipos.Kit);
 		}
 		
