@@ -34,7 +34,7 @@ namespace CALVONO.Consumer.Data.CustomQueries.Financeiro.Models
                 {
                     return "Pago";
                 }
-                else if (DateTime.Now > DataVencimento)
+                else if (DateTime.Now.Date > DataVencimento.Date)
                 {
                     return "Atrasado";
                 }
