@@ -41,10 +41,11 @@ namespace CALVONO.Consumer.Data.CustomQueries.Financeiro
                               cast(pg.DataPagamento as date) as Data,
                               pg.Valor as ValorReceber,
                               0 as ValorPagar
-                            from Pagamentos pg inner join PEDIDOS on pg.CODIGOPEDIDO = PEDIDOS.CODIGO AND (PEDIDOS.CODIGO IS NOT NULL AND PEDIDOS.DATADELETE IS NULL) OR (PEDIDOS.CODIGO IS NULL)
+                            from Pagamentos pg left join PEDIDOS on pg.CODIGOPEDIDO = PEDIDOS.CODIGO
                             where 
                             pg.DataPagamento BETWEEN @dataInicial AND @dataFinal and
-                            pg.DataDelete is null
+                            pg.DataDelete is null and
+                            (pg.CODIGOPEDIDO IS NULL OR (PEDIDOS.CODIGO IS NOT NULL AND PEDIDOS.DATADELETE IS NULL))
                             union all
                             select
                               coalesce(cp.DataPagamento, cp.DataVencimento) as Data,
@@ -403,17 +404,17 @@ namespace CALVONO.Consumer.Data.CustomQueries.Financeiro
       LEFT JOIN PEDIDOORIGEM ON PEDIDOORIGEM.CODIGO = PEDIDOS.CODIGOPEDIDOORIGEM 
       LEFT JOIN POS ON PAGAMENTOS.CODIGOPOS = POS.CODIGO ";
 
-            if (esconderPedidosExcluidos)
-            {
-                query += @" AND PEDIDOS.DATADELETE IS NULL ";
-            }
-
             // Joins at most one invoice per order, the one with the highest NFCE code, so a
             // payment row is not repeated for each invoice of its order.
             query += @" LEFT JOIN NFCE ON NFCE.CODIGO = (SELECT MAX(innerNFCE.CODIGO) FROM NFCE AS innerNFCE WHERE INNERNFCE.PEDIDO = PEDIDOS.CODIGO) ";
             query += @" LEFT JOIN OperadoraCartao ON Pagamentos.OperadoraCartao = OperadoraCartao.Codigo
 WHERE 
     PAGAMENTOS.DATADELETE IS NULL ";
+
+            if (esconderPedidosExcluidos)
+            {
+                query += @" AND PEDIDOS.DATADELETE IS NULL ";
+            }
 
             string whereDataPagamento = "PAGAMENTOS.DATAPAGAMENTO";
             // The order-opening filter applies both bounds directly, even when they are null. The
@@ -464,7 +465,7 @@ WHERE
             string query = @"SELECT    ORIGEM, CODIGO, DATAPAGAMENTO, NOMECOLABORADOR, VALORTOTALITENS, TOTALSERVICO, VALORENTREGA, NUMERO, TOTALDESCONTO, TOTALPAGAR, RECEBIDO, NOMECLIENTE, TIPO, CODIGOCONTACORRENTE FROM (
     SELECT
         'Pedidos' AS ORIGEM, f.CODIGO, MAX(DataPagamento) DATAPAGAMENTO, vwP.ATENDENTES AS NOMECOLABORADOR, f.VALORTOTALITENS, f.TOTALSERVICO, f.VALORENTREGA, f.NUMERO, f.TOTALDESCONTO,
-        COALESCE(CAST((f.ValorTotalItens + f.TotalServico + f.ValorEntrega - f.TotalDesconto) AS DECIMAL(16, 4)),0) TOTALPAGAR,
+        COALESCE(CAST((COALESCE(f.ValorTotalItens,0) + COALESCE(f.TotalServico,0) + COALESCE(f.ValorEntrega,0) - COALESCE(f.TotalDesconto,0)) AS DECIMAL(16, 4)),0) TOTALPAGAR,
         COALESCE(CAST(SUM(f.Valor) AS DECIMAL(16, 4)),0) RECEBIDO,
         CASE 
            WHEN c.Nome IS NOT NULL THEN c.Nome 
@@ -797,10 +798,10 @@ WHERE
                         // Each month window starts on the same day of the month as dataInicial.
                         // For example, dataInicial = 2024-01-01 and m = 3 gives 2024-03-01
                         // 00:00:00 to 2024-03-31 23:59:59. If that day does not exist in month m,
-                        // the DateTime constructor throws ArgumentOutOfRangeException, and the
-                        // catch block rolls back. An example is day 31 with m = 4.
-                        DateTime pInicial = new DateTime(dataInicial.Year, m, dataInicial.Day);
-                        DateTime pFinal = new DateTime(dataInicial.Year, m, dataInicial.Day).AddMonths(1).AddSeconds(-1);
+                        // the last day of month m is used instead, and the window runs up to the
+                        // next one. An example is day 31 with m = 4: April 30 to May 30 23:59:59.
+                        DateTime pInicial = dataInicial.Date.AddMonths(m - dataInicial.Month);
+                        DateTime pFinal = dataInicial.Date.AddMonths(m + 1 - dataInicial.Month).AddSeconds(-1);
 
                         // Stops at the first month that starts after the current time, so months
                         // in the future get no DRE rows and show zero cost.
