@@ -30,11 +30,11 @@ namespace CALVONO.Consumer.Data.CustomQueries.Pedidos
         /// <returns> Retrona uma lista do Tipo PedidosPorDia</returns>
         public List<PedidosPorDia> GetVendasDiariasPeriodo(DateTime dataInicial, DateTime dataFinal)
         {
-            // The total per order is items plus service plus delivery minus discount. If any of
-            // the four columns is NULL the whole sum for that order is NULL, and SUM then skips
-            // that order.
+            // The total per order is items plus service plus delivery minus discount. A NULL
+            // service or discount counts as zero; if items or delivery is NULL the whole sum for
+            // that order is NULL, and SUM then skips that order.
             var sql = @"SELECT CAST(VWPEDIDOS.DATAABERTURA AS DATE) AS Data, COALESCE(COUNT(DISTINCT VWPEDIDOS.CODIGO),0) AS Qtd, 
-                            COALESCE(SUM(CAST((VALORTOTALITENS + TotalServico + ValorEntrega - TotalDesconto) AS DECIMAL(16, 4))),0) AS Valor
+                            COALESCE(SUM(CAST((VALORTOTALITENS + COALESCE(TotalServico,0) + ValorEntrega - COALESCE(TotalDesconto,0)) AS DECIMAL(16, 4))),0) AS Valor
                             FROM VWPEDIDOS
                             WHERE VWPEDIDOS.DATAABERTURA BETWEEN @dataInicial AND @dataFinal
                             GROUP BY Data;";
@@ -200,7 +200,7 @@ from
             // Both averages use NULLIF on the divisor, so a period with no orders or no people
             // returns 0.
             var sql = @"SELECT COALESCE(CAST(SUM(PEDIDOS.QUANTIDADEPESSOAS) AS DECIMAL(16, 4)) / NULLIF(CAST(COUNT(DISTINCT PEDIDOS.CODIGO) AS DECIMAL(16, 4)),0),0) AS MediaDePessoasPorPedido,
-                            COALESCE(CAST(SUM(CAST((VALORTOTALITENS + TotalServico + ValorEntrega - TotalDesconto) AS DECIMAL(16, 4))) AS DECIMAL(16, 4)) / NULLIF(CAST(SUM(PEDIDOS.QUANTIDADEPESSOAS) AS DECIMAL(16, 4)),0),0) AS ValorMedioPorPessoa,
+                            COALESCE(CAST(SUM(CAST((VALORTOTALITENS + COALESCE(TotalServico,0) + ValorEntrega - COALESCE(TotalDesconto,0)) AS DECIMAL(16, 4))) AS DECIMAL(16, 4)) / NULLIF(CAST(SUM(PEDIDOS.QUANTIDADEPESSOAS) AS DECIMAL(16, 4)),0),0) AS ValorMedioPorPessoa,
                             COALESCE(COUNT(DISTINCT COALESCE(PEDIDOS.CODIGOCONTATOCLIENTE, PEDIDOS.CODIGO*-1)), 0) + COALESCE(SUM(PEDIDOS.QUANTIDADEPESSOAS-1),0) AS TotalPessoasAtendidas,
                             COALESCE(COUNT(PEDIDOS.CODIGOCONTATOCLIENTE), 0) AS TotalPessoasVinculadas,
                             COALESCE(SUM(PEDIDOS.QUANTIDADEPESSOAS), 0) AS TotalPessoas
@@ -582,7 +582,7 @@ from
             // Both counts are integers, so the division truncates: 7 items over 2 orders gives 3,
             // not 3.5. Deleted orders are not excluded here.
             var sql = @"SELECT COUNT(ite.CODIGO) as QtdeItens, COUNT(DISTINCT ped.CODIGO) as QtdePedidos, 
-                            (COUNT(ite.CODIGO) / COUNT(DISTINCT ped.CODIGO)) as MediaItensPed
+                            COALESCE(COUNT(ite.CODIGO) / NULLIF(COUNT(DISTINCT ped.CODIGO), 0), 0) as MediaItensPed
                            FROM Pedidos ped
                             INNER JOIN ItensPedido ite ON ped.Codigo = ite.CodigoPedido AND ite.DataDelete Is Null
                            WHERE ped.DATAABERTURA BETWEEN @dataInicial AND @dataFinal;";
