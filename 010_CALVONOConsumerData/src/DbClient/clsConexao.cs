@@ -153,9 +153,9 @@ namespace CALVONO.Consumer.Data.DbClient
                 // database they are using.
                 objCommand.CommandText = @"DELETE FROM MON$ATTACHMENTS WHERE MON$ATTACHMENT_ID<>CURRENT_CONNECTION";
                 objConn.Open();
-                // This connection is left open while the restore runs and is never closed by this
-                // method.
+                // This connection is closed before the restore runs.
                 objCommand.ExecuteScalar();
+                objConn.Close();
                 FbConnection.ClearAllPools();
 
                 using (FileStream inFile = File.OpenRead(arquivoBackup))
@@ -180,6 +180,10 @@ namespace CALVONO.Consumer.Data.DbClient
             {
                 return new ExecutionResponse(ex);
             }
+            finally
+            {
+                if (objConn.State == ConnectionState.Open) objConn.Close();
+            }
         }
         public IExecutionResponse RestoreSemOutput(string arquivoBackup, string origem = null, string usuario = null)
         {
@@ -188,6 +192,7 @@ namespace CALVONO.Consumer.Data.DbClient
                 objCommand.CommandText = @"DELETE FROM MON$ATTACHMENTS WHERE MON$ATTACHMENT_ID<>CURRENT_CONNECTION";
                 objConn.Open();
                 objCommand.ExecuteScalar();
+                objConn.Close();
                 FbConnection.ClearAllPools();
 
                 FbRestore rest = new FbRestore();
@@ -208,6 +213,10 @@ namespace CALVONO.Consumer.Data.DbClient
             catch (Exception ex)
             {
                 return new ExecutionResponse(ex);
+            }
+            finally
+            {
+                if (objConn.State == ConnectionState.Open) objConn.Close();
             }
         }
         /// <summary>
