@@ -696,6 +696,7 @@ namespace CALVONO.Consumer.Data.DbClient
 
                 objCommand.Parameters.Add("@SaldoFinal", FbDbType.Double).Value = saldoFinal;
                 objCommand.Parameters.Add("@CodigoContaEstornada", FbDbType.Integer).Value = cc.Codigo;
+                objCommand.Parameters.Add("@CodigoUsuario", FbDbType.Integer).Value = CodigoUsuario;
 
                 // The transaction is attached only here, just before the first statement on this
                 // connection; both writes below run inside it.
