@@ -415,6 +415,7 @@ namespace CALVONO.Consumer.Data.DbClient
                     this.DataInsert = Common.Helper.ToDateTimeOrNull(objReader["DataInsert"]);
                     this.DataDelete = Common.Helper.ToDateTimeOrNull(objReader["DataDelete"]);
                     this.Numero = objReader["Numero"].ToString();
+                    this.ContribuinteIcms = Common.Helper.ToInt16OrNull(objReader["ContribuinteIcms"]);
                     this.ArquivarFiado = Common.Helper.ToChar(objReader["ArquivarFiado"]);
                     this.CodigoMunicipio = Common.Helper.ToInt32OrNull(objReader["CodigoMunicipio"]);
                     this.CodigoTipoDocumentoDestinatario = Common.Helper.ToInt16OrNull(objReader["CodigoTipoDocumentoDestinatario"]);
@@ -484,6 +485,7 @@ namespace CALVONO.Consumer.Data.DbClient
                     this.DataInsert = Common.Helper.ToDateTimeOrNull(objReader["DataInsert"]);
                     this.DataDelete = Common.Helper.ToDateTimeOrNull(objReader["DataDelete"]);
                     this.Numero = objReader["Numero"].ToString();
+                    this.ContribuinteIcms = Common.Helper.ToInt16OrNull(objReader["ContribuinteIcms"]);
                     this.ArquivarFiado = Common.Helper.ToChar(objReader["ArquivarFiado"]);
                     this.CodigoMunicipio = Common.Helper.ToInt32OrNull(objReader["CodigoMunicipio"]);
                     this.CodigoTipoDocumentoDestinatario = Common.Helper.ToInt16OrNull(objReader["CodigoTipoDocumentoDestinatario"]);
