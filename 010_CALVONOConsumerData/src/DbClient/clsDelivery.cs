@@ -69,10 +69,9 @@ namespace CALVONO.Consumer.Data.DbClient
 
             try
             {
-                // Pesquisar overwrites every property with the stored values when it finds a row.
-                // Alterar then writes those stored values back, so the caller's unsaved changes
-                // are lost in the update path.
-                if (!Pesquisar(this.CodigoPedido))
+                // Existe only checks for the row and leaves the properties untouched, so Alterar
+                // writes the caller's current values in the update path.
+                if (!Existe(this.CodigoPedido))
                 {
                     objCommand.CommandText = "INSERT INTO " +
                                                 "Delivery " +
@@ -114,6 +113,20 @@ namespace CALVONO.Consumer.Data.DbClient
             }
             catch (System.Exception ex)
             { throw new System.Exception(ex.Message, ex); }
+            finally
+            { objConn.Close(); }
+        }
+
+        private bool Existe(int codigoPedido)
+        {
+            try
+            {
+                objCommand.CommandText = "SELECT COUNT(*) FROM Delivery WHERE CodigoPedido=@CodigoPedido";
+                objCommand.Parameters.Clear();
+                objCommand.Parameters.Add("@CodigoPedido", FirebirdSql.Data.FirebirdClient.FbDbType.Integer).Value = codigoPedido;
+                objConn.Open();
+                return Convert.ToInt32(objCommand.ExecuteScalar()) > 0;
+            }
             finally
             { objConn.Close(); }
         }
@@ -218,9 +231,7 @@ namespace CALVONO.Consumer.Data.DbClient
                     Cidade = objReader["Cidade"].ToString();
                     Cep = objReader["Cep"].ToString();
                     Uf = objReader["Uf"].ToString();
-                    // Frete is read through an unsigned 32-bit conversion, so any fractional part
-                    // of the stored freight is not kept as a decimal.
-                    Frete = CALVONO.Common.Helper.ToUInt32(objReader["Frete"]);
+                    Frete = CALVONO.Common.Helper.ToDecimal(objReader["Frete"]);
                     Status = objReader["Status"].ToString();
                     Observacao = objReader["Observacao"].ToString();
                     CodigoContato = CALVONO.Common.Helper.ToInt32OrNull(objReader["CodigoContato"]);
