@@ -447,9 +447,9 @@ namespace CALVONO.Consumer.Data.DbClient
 
                             if (CALVONO.Common.clsParametros.DtCozinhas.Select("CODIGO=-1").Length == 0)
                             {
-                                // The row is added with code 0, not -1, so the CODIGO=-1 check
-                                // never becomes true and each call adds another row.
-                                CALVONO.Common.clsParametros.DtCozinhas.Rows.Add(0, "* Totem *", "Mesma do Caixa", "", "");
+                                // The row is added with code -1, matching the CODIGO=-1 check,
+                                // so it is registered only once.
+                                CALVONO.Common.clsParametros.DtCozinhas.Rows.Add(-1, "* Totem *", "Mesma do Caixa", "", "");
                             }
                         }
                     }
@@ -577,7 +577,7 @@ namespace CALVONO.Consumer.Data.DbClient
 
                             if (CALVONO.Common.clsParametros.DtCozinhas.Select("CODIGO=-1").Length == 0)
                             {
-                                CALVONO.Common.clsParametros.DtCozinhas.Rows.Add(0, "* Totem *", "Mesma do Caixa", "", "");
+                                CALVONO.Common.clsParametros.DtCozinhas.Rows.Add(-1, "* Totem *", "Mesma do Caixa", "", "");
                             }
                         }
                     }
@@ -1038,7 +1038,7 @@ namespace CALVONO.Consumer.Data.DbClient
 
                             if (CALVONO.Common.clsParametros.DtCozinhas.Select("CODIGO=-1").Length == 0)
                             {
-                                CALVONO.Common.clsParametros.DtCozinhas.Rows.Add(0, "* Totem *", "Mesma do Caixa", "", "");
+                                CALVONO.Common.clsParametros.DtCozinhas.Rows.Add(-1, "* Totem *", "Mesma do Caixa", "", "");
                             }
                         }
                     }
@@ -1155,7 +1155,7 @@ namespace CALVONO.Consumer.Data.DbClient
 
                             if (CALVONO.Common.clsParametros.DtCozinhas.Select("CODIGO=-1").Length == 0)
                             {
-                                CALVONO.Common.clsParametros.DtCozinhas.Rows.Add(0, "* Totem *", "Mesma do Caixa", "", "");
+                                CALVONO.Common.clsParametros.DtCozinhas.Rows.Add(-1, "* Totem *", "Mesma do Caixa", "", "");
                             }
                         }
                     }
