@@ -150,22 +150,36 @@ namespace CALVONO.Consumer.Data.DbClient
             try
             {
                 this.Pesquisar();
-                // Numbers held by an open order are skipped. For example, with NumeroAtual 41 and
-                // 42 still open, the result is 43. The loop has no upper bound and does not wrap,
-                // so it runs while every next number is in use.
-                int num = this.Inc();
-
-                while (this.EstaAberto(num))
-                    num = this.Inc(num);
-
-                // The search above runs on separate connection opens outside this transaction, so
-                // another caller can choose the same number before the update.
                 this.objConn.Open();
-                var trans = this.objConn.BeginTransaction();
+                var trans = this.objConn.BeginTransaction(new FbTransactionOptions { TransactionBehavior = FbTransactionBehavior.Write | FbTransactionBehavior.ReadCommitted | FbTransactionBehavior.RecVersion | FbTransactionBehavior.Wait });
 
                 try
                 {
                     this.objCommand.Transaction = trans;
+                    this.objCommand.Parameters.Clear();
+                    // Touching the settings row locks it, so concurrent callers choose their number
+                    // one at a time: a second caller waits here and, once the first commits, fails
+                    // with a conflict and starts again below.
+                    this.objCommand.CommandText = "UPDATE PedidoSenha SET NumeroAtual=NumeroAtual";
+                    this.objCommand.ExecuteNonQuery();
+
+                    this.objCommand.CommandText = "SELECT NumeroInicial, NumeroAtual FROM PedidoSenha";
+                    objReader = this.objCommand.ExecuteReader();
+                    if (objReader.Read())
+                    {
+                        NumeroInicial = Convert.ToInt32(objReader["NumeroInicial"]);
+                        NumeroAtual = ReaderToNullInt32(objReader["NumeroAtual"]);
+                    }
+                    objReader.Close();
+
+                    // Numbers held by an open order are skipped. For example, with NumeroAtual 41 and
+                    // 42 still open, the result is 43. The loop has no upper bound and does not wrap,
+                    // so it runs while every next number is in use.
+                    int num = this.Inc();
+
+                    while (this.EstaAberto(num))
+                        num = this.Inc(num);
+
                     this.objCommand.Parameters.Clear();
                     this.objCommand.Parameters.AddWithValue("@CodigoPedido", codigoPedido);
                     this.objCommand.Parameters.AddWithValue("@Senha", num);
@@ -197,6 +211,10 @@ namespace CALVONO.Consumer.Data.DbClient
                     this.objConn.Close();
                 }
             }
+            catch (Exception ex) when ((ex.InnerException as FbException)?.ErrorCode == 335544336)
+            {
+                return this.Incrementar(codigoPedido);
+            }
             catch (Exception ex)
             {
                 throw new Exception(ex.Message, ex);
@@ -219,8 +237,8 @@ namespace CALVONO.Consumer.Data.DbClient
         }
 
         /// <summary>
-        /// Open means neither closed nor deleted. Opening the connection here relies on it being
-        /// closed again before Incrementar opens it.
+        /// Open means neither closed nor deleted. Runs on the connection and transaction already
+        /// opened by Incrementar.
         /// </summary>
         private bool EstaAberto(int numero)
         {
@@ -233,7 +251,6 @@ namespace CALVONO.Consumer.Data.DbClient
                 this.objCommand.Parameters.Clear();
                 this.objCommand.Parameters.AddWithValue("@Senha", numero);
                 
-                this.objConn.Open();
                 objReader = this.objCommand.ExecuteReader();
 
                 if(objReader.Read())
@@ -246,10 +263,6 @@ namespace CALVONO.Consumer.Data.DbClient
             catch (Exception ex)
             {
                 throw new Exception(ex.Message, ex);
-            }
-            finally
-            {
-                this.objConn.Close();
             }
 
             return aberto;
