@@ -376,8 +376,8 @@ namespace CALVONO.Consumer.Data.DbClient
         }
 
         /// <summary>
-        /// Writes collaborator, name and paid subtotal taken from this object's properties for the
-        /// row identified by the Codigo property.
+        /// Writes collaborator, name and paid subtotal taken from this object's properties, plus the
+        /// credit contact, for the row identified by CodigoPedido.
         /// </summary>
         public void MarcarFiado(int CodigoPedido, int CodigoContato)
         {
@@ -386,14 +386,16 @@ namespace CALVONO.Consumer.Data.DbClient
                 objCommand.CommandText = @"UPDATE Pedidos SET 
                                             CodigoColaborador=@CodigoColaborador,
                                             Nome=@Nome,
-                                            SubtotalPago=@SubtotalPago
+                                            SubtotalPago=@SubtotalPago,
+                                            CodigoContatoFiado=@CodigoContatoFiado
                                             WHERE Codigo=@Codigo";
 
                 objCommand.Parameters.Clear();
                 objCommand.Parameters.Add("@CodigoColaborador", FirebirdSql.Data.FirebirdClient.FbDbType.Integer).Value = CodigoColaborador;
                 objCommand.Parameters.Add("@Nome", FirebirdSql.Data.FirebirdClient.FbDbType.VarChar).Value = Nome;
                 objCommand.Parameters.Add("@SubtotalPago", FirebirdSql.Data.FirebirdClient.FbDbType.Decimal).Value = SubtotalPago;
-                objCommand.Parameters.Add("@Codigo", FirebirdSql.Data.FirebirdClient.FbDbType.Integer).Value = Codigo;
+                objCommand.Parameters.Add("@CodigoContatoFiado", FirebirdSql.Data.FirebirdClient.FbDbType.Integer).Value = CodigoContato;
+                objCommand.Parameters.Add("@Codigo", FirebirdSql.Data.FirebirdClient.FbDbType.Integer).Value = CodigoPedido;
 
                 objConn.Open();
                 objCommand.ExecuteNonQuery();
@@ -1732,8 +1734,8 @@ ORDER BY PEDIDOS.DataFechamento, PEDIDOS.Codigo";
             sb.AppendLine("          ELSE 'EA'");
             sb.AppendLine("       END AS STATUS, ");
             sb.AppendLine("       IIF(oi.PROVIDERORIGIN IS NULL, COALESCE(o.DESCRICAO, 'Nao informado'), IIF(NOT dhp.NAME IS NULL, dhp.NAME, 'DH')) AS ORIGEM,  ");
-            sb.AppendLine("       d.OBSERVACAO, cup.NOME as NOMECUPOM, pedidoFull.Nome AS OBSERVACACAOPEDIDO, LIST(DISTINCT FORMASPAGAMENTO.DESCRICAO, ', ') AS DESCRICAOFORMAPAGAMENTO ");
-            sb.AppendLine("       , te.DESCRICAO AS DESCRICAOTIPOENTREGA, LIST(DISTINCT pg.CODIGOCAIXA, ', ') AS CODIGOCAIXA ");
+            sb.AppendLine("       d.OBSERVACAO, cup.NOME as NOMECUPOM, pedidoFull.Nome AS OBSERVACACAOPEDIDO, " + (incluirValorPago ? "LIST(DISTINCT FORMASPAGAMENTO.DESCRICAO, ', ')" : "NULL") + " AS DESCRICAOFORMAPAGAMENTO ");
+            sb.AppendLine("       , te.DESCRICAO AS DESCRICAOTIPOENTREGA, " + (incluirValorPago ? "LIST(DISTINCT pg.CODIGOCAIXA, ', ')" : "NULL") + " AS CODIGOCAIXA ");
             if (incluirValorPago)
                 sb.AppendLine("       , SUM(pg.VALOR) AS TOTALPAGO ");
 
@@ -2269,12 +2271,9 @@ WHERE p.CodigoContatoCliente = @CodigoCliente) AS tmp ";
                     {
                         mensagem = global::Consumer.Resources.App.Forms.PedidosRes.NaoEPossivelRealizarAlteracoesNestePedido;
                     }
-                    else if (numero != null)
+                    else if (numero != null && numero != NumeroPedido)
                     {
-                        if (numero != NumeroPedido)
-                        {
-                            mensagem = global::Consumer.Resources.App.Forms.PedidosRes.NoaEPossivelRealizarAlteracoesNoTipo;
-                        }
+                        mensagem = global::Consumer.Resources.App.Forms.PedidosRes.NoaEPossivelRealizarAlteracoesNoTipo;
                     }
                     else if (NumeroPedido == 0 && verificarStatusDelivery)
                     {
