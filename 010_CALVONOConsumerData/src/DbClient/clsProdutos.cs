@@ -289,33 +289,37 @@ namespace CALVONO.Consumer.Data.DbClient
 
                 objCommand.Parameters.Clear();
                 objCommand.Parameters.Add("@Codigo", FbDbType.Integer).Value = codigoProduto;
-                objCommand.CommandText = "SELECT EstoqueAtual FROM Produtos WHERE Codigo=@Codigo";
+                objCommand.CommandText = "SELECT EstoqueAtual, EstoqueControlado FROM Produtos WHERE Codigo=@Codigo";
                 objConn.Open();
 
-                // If no product has this code, ExecuteScalar returns null and
-                // Convert.ToInt32(null) gives 0. An unknown code therefore behaves as stock 0, and
-                // a positive quantidade still passes the check.
-                var qtdAtual = Convert.ToInt32(objCommand.ExecuteScalar());
+                // If no product has this code, no row is read and the stock is taken as 0. An
+                // unknown code therefore behaves as controlled stock 0, and a positive quantidade
+                // still passes the check.
+                objReader = objCommand.ExecuteReader();
+                var existe = objReader.Read();
+                var qtdAtual = existe ? Convert.ToInt32(objReader["EstoqueAtual"]) : 0;
+                var controlado = !existe || objReader["EstoqueControlado"].ToString() == "S";
+                objReader.Close();
                 var qtdFutura = qtdAtual + quantidade;
 
-                // The check runs even for products without controlled stock. Their stored value is
-                // never updated, yet a decrease larger than it is still refused.
-                if (qtdFutura < 0)
+                // The check runs only for products with controlled stock, since the stored value of
+                // the others is never updated.
+                if (controlado && qtdFutura < 0)
                 {
                     throw new Exception("Estoque insuficiente. Quantidade atual: " + qtdAtual);
                 }
 
                 objCommand.Parameters.Clear();
-                objCommand.Parameters.Add("@QtdFinal", FbDbType.Integer).Value = qtdFutura;
+                objCommand.Parameters.Add("@Quantidade", FbDbType.Integer).Value = quantidade;
                 objCommand.Parameters.Add("@Codigo", FbDbType.Integer).Value = codigoProduto;
                 // Only products with EstoqueControlado='S' are updated. The movement log below is
                 // inserted either way.
-                objCommand.CommandText = "UPDATE Produtos SET EstoqueAtual=@QtdFinal WHERE Codigo=@Codigo AND EstoqueControlado='S'";
+                objCommand.CommandText = "UPDATE Produtos SET EstoqueAtual=EstoqueAtual+@Quantidade WHERE Codigo=@Codigo AND EstoqueControlado='S'";
                 objCommand.ExecuteNonQuery();
 
                 // The read, the update and the log insert run without a transaction. A failure in
-                // Inserir leaves the stock already changed, and a concurrent change between the
-                // SELECT and the UPDATE is overwritten.
+                // Inserir leaves the stock already changed. The update adds to the stored value, so
+                // a concurrent change between the SELECT and the UPDATE is kept.
                 var clsEstoque = new clsEstoque(this.Conexao);
                 clsEstoque.CodigoProduto = codigoProduto;
                 clsEstoque.DataCadastro = DateTime.Now;
