@@ -18,6 +18,7 @@ namespace CALVONO.Consumer.Data.Entities
         }
 
         [Key]
+        [DatabaseGenerated(DatabaseGeneratedOption.None)]
         public Int16 CODIGO { get; set; }
         [StringLength(255)]
         public string DESCRICAO { get; set; }
