@@ -71,10 +71,10 @@ namespace CALVONO.Consumer.Data.Entities
         public short? N18_MODBCST { get; set; }
 
         /// <summary>
-        /// Although this is also a percentage field, MVA margins above 100 would fail this
-        /// validation.
+        /// Although this is also a percentage field, MVA margins can exceed 100, so only the
+        /// lower bound is validated.
         /// </summary>
-        [Range(0, 100)]
+        [Range(0d, double.MaxValue)]
         public decimal? N19_PMVAST { get; set; }
 
 
