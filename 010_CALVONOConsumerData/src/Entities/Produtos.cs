@@ -673,9 +673,8 @@ namespace CALVONO.Consumer.Data.Entities {
                 }else {
 
                     // Range over live, unpaused details whose size is also live, e.g. "25.00 -
-                    // 48.00". Min/Max throw on an empty set unless PRECOVENDA is nullable, in
-                    // which case ToDecimal receives null.
-                    return $"{ this.PRODUTODETALHE.Where( w => w.DATADELETE == null && w.DATAPAUSADO == null && w.PRODUTOTAMANHO.DATADELETE == null ).Min( m => m.PRECOVENDA ).ToDecimal().ToString("n2") } - { this.PRODUTODETALHE.Where( w => w.DATADELETE == null && w.DATAPAUSADO == null && w.PRODUTOTAMANHO.DATADELETE == null ).Max( m => m.PRECOVENDA ).ToDecimal().ToString("n2") }";
+                    // 48.00". An empty set gives 0.00 for both ends of the range.
+                    return $"{ this.PRODUTODETALHE.Where( w => w.DATADELETE == null && w.DATAPAUSADO == null && w.PRODUTOTAMANHO.DATADELETE == null ).Select( m => m.PRECOVENDA ).DefaultIfEmpty().Min().ToDecimal().ToString("n2") } - { this.PRODUTODETALHE.Where( w => w.DATADELETE == null && w.DATAPAUSADO == null && w.PRODUTOTAMANHO.DATADELETE == null ).Select( m => m.PRECOVENDA ).DefaultIfEmpty().Max().ToDecimal().ToString("n2") }";
 
                 }
 
