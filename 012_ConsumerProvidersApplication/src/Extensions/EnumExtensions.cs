@@ -27,7 +27,10 @@ namespace Consumer.Providers.Application.Extensions
 
             var attr = items.FirstOrDefault(x => x.Attribute?.Description == description);
 
-            // When no field matches, attr is null, so only known descriptions may be passed in.
+            // When no field matches, attr is null and an ArgumentException is thrown.
+            if (attr == null)
+                throw new ArgumentException($"No {typeof(TEnum).Name} member has the description '{description}'.", nameof(description));
+
             return (TEnum)(attr.Field.GetValue(null));
         }
     }
