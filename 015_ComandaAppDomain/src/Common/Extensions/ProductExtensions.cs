@@ -133,10 +133,11 @@ namespace ComandaApp.Domain.Common.Extensions
                 };
             }
 
-            // Maps every sibling detail of each detail in the map to its product id; ToDictionary
-            // throws if one detail id turns up twice.
+            // Maps every sibling detail of each detail in the map to its product id; Distinct keeps
+            // one entry when several details of the same product are in the map.
             var productDetailIdToProductId = productDetailsMap
                 .SelectMany(p => p.Value.Product.ProductDetails.Select(d => new { Id = d.Id, ProductId = p.Value.ProductId }))
+                .Distinct()
                 .ToDictionary(x => x.Id, x => x.ProductId);
 
             foreach (var questionId in questionsDict.Keys.ToList())
