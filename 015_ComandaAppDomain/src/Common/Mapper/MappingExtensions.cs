@@ -174,16 +174,15 @@ namespace ComandaApp.Domain.Common.Mapper
             var sb = new StringBuilder();
 
             var separators = new[] { " ", "-", "_", ".", ",", @"\", "/", "'" };
-            // Splits on common separators, then keeps only the first run of digits in each piece,
-            // so in "12a34" the "34" is dropped.
+            // Splits on common separators, then keeps every run of digits in each piece,
+            // so "12a34" gives "1234".
             var partes = value.Split(separators, StringSplitOptions.RemoveEmptyEntries);
 
             var regex = new Regex(@"\d+");
 
             foreach (var parte in partes)
             {
-                var match = regex.Match(parte);
-                if (match.Success)
+                foreach (Match match in regex.Matches(parte))
                 {
                     sb.Append(match.Value);
                 }
