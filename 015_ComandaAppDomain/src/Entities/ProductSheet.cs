@@ -30,10 +30,10 @@ public class ProductSheet
     
     // Navigation properties
     [ForeignKey("ProductDetailCode")]
-    public virtual ProductDetail ProductDetail { get; set; } = new ProductDetail();
+    public virtual ProductDetail ProductDetail { get; set; } = null!;
     
     [ForeignKey("ProductDetailItemCode")]
-    public virtual ProductDetail ProductDetailItem { get; set; } = new ProductDetail();
+    public virtual ProductDetail ProductDetailItem { get; set; } = null!;
     
     public ProductSheet()
     {
