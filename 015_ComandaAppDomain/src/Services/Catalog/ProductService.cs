@@ -28,7 +28,7 @@ public class ProductService : IProductService
     /// </summary>
     public async Task<List<ProductResponseDto>> ListProductsAsync(SalesPlatform platform, int? categoryId = null)
     {
-        var products = await _productRepository.GetAllProducts(SalesPlatform.MobileCommand, categoryId);
+        var products = await _productRepository.GetAllProducts(platform, categoryId);
 
         if (products.Count <= 0)
         {
