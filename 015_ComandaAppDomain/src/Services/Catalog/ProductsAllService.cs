@@ -77,9 +77,9 @@ public class ProductsAllService : IProductsAllService
             return null;
         }
 
-        // Only the first detail is used, so products with several details show just that one's
-        // price and options.
-        ProductDetail? productDetail = product.ProductDetails.FirstOrDefault();
+        // Only the first mobile-enabled detail is used, so products with several details show just
+        // that one's price and options.
+        ProductDetail? productDetail = product.ProductDetails.FirstOrDefault(pd => pd.MobileCommand == 1);
         if (productDetail == null || productDetail.Id <= 0)
         {
             return null;
