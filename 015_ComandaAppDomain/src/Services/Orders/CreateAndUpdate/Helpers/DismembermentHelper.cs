@@ -36,6 +36,8 @@ namespace ComandaApp.Domain.Services.Orders.CreateAndUpdate.Helpers
                 {
                     var normalItem = CloneItem(originalItem);
                     normalItem.Quantity = split.NormalItems;
+                    normalItem.Complements = MultiplyComplementQuantities(originalItem.Complements, split.NormalItems);
+                    normalItem.ChildItems = MultiplyChildItemQuantities(originalItem.ChildItems, split.NormalItems);
                     normalItem.IsPromotionItem = false;
                     itemsToCreate.Add(normalItem);
                 }
@@ -44,6 +46,8 @@ namespace ComandaApp.Domain.Services.Orders.CreateAndUpdate.Helpers
                 {
                     var promoFreeItem = CloneItem(originalItem);
                     promoFreeItem.Quantity = split.FreeItems;
+                    promoFreeItem.Complements = MultiplyComplementQuantities(originalItem.Complements, split.FreeItems);
+                    promoFreeItem.ChildItems = MultiplyChildItemQuantities(originalItem.ChildItems, split.FreeItems);
                     promoFreeItem.IsPromotionItem = true;
                     // Free units are stored at 0.01 rather than 0.
                     promoFreeItem.PromotionPrice = 0.01m;
