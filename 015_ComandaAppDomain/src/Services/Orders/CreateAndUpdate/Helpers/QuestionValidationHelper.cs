@@ -39,6 +39,15 @@ public class QuestionValidationHelper
             .DistinctBy(q => q.Id)
             .ToList();
 
+        // Complementos do wizard e itens filhos devem pertencer a uma pergunta deste produto
+        if (itemDto.Complements.Any(c => c.QuestionId.HasValue && !productDetailQuestions.Any(q => q.Id == c.QuestionId)))
+            throw ConsumerException.BadRequest(
+                string.Format(ResourceErrorMessages.PRODUCT_NO_COMPLEMENT_QUESTIONS, itemDto.ProductName));
+
+        if (itemDto.ChildItems.Any(c => !productDetailQuestions.Any(q => q.Id == c.QuestionId)))
+            throw ConsumerException.BadRequest(
+                string.Format(ResourceErrorMessages.PRODUCT_NO_PRODUCT_QUESTIONS, itemDto.ProductName));
+
         // Parsear respostas de observação do campo FreeObservation
         var allObservationAnswers = ParseObservationAnswers(itemDto.FreeObservation);
 
