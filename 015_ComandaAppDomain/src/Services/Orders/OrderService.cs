@@ -378,6 +378,7 @@ public partial class OrderService : IOrderService
         }
         catch
         {
+            throw;
         }
     }
     
