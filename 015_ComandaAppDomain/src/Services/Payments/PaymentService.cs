@@ -293,7 +293,7 @@ public class PaymentService : IPaymentService
     public async Task<bool> DeletePayment(int paymentId, int orderId, User user)
     {
         var payment = await _paymentRepository.GetPaymentByIdAsync(paymentId);
-        if (payment == null)
+        if (payment == null || payment.OrderId != orderId)
         {
             throw ConsumerException.NotFound(ResourceErrorMessages.PAYMENT_NOT_FOUND);
         }
