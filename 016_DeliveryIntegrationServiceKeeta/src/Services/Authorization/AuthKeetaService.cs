@@ -169,7 +169,7 @@ public class AuthKeetaService : KeetaBaseService, IAuthKeetaService, IAuthentica
             _controleRenovacao.GarantirConectado(appSettings.Desconexao);
 
             if (!forceRefresh
-                && keetaConfig.TokenExpiresIn > DateTime.Now && !string.IsNullOrEmpty(keetaConfig.AuthToken))
+                && keetaConfig.TokenExpiresIn > DateTime.UtcNow && !string.IsNullOrEmpty(keetaConfig.AuthToken))
             {
                 // A saved token is reused only within one day of its creation, even if its expiry
                 // is later.
@@ -296,7 +296,7 @@ public class AuthKeetaService : KeetaBaseService, IAuthKeetaService, IAuthentica
 
         if (!string.IsNullOrEmpty(atual?.AuthToken)
             && atual.AuthToken != lido.AuthToken
-            && atual.TokenExpiresIn > DateTime.Now)
+            && atual.TokenExpiresIn > DateTime.UtcNow)
         {
             _logger?.WriteInfo("[Keeta] Renovação do token recusada, mas outro fluxo já tinha renovado: segue com o token novo.");
             return atual.AuthToken;
