@@ -115,14 +115,14 @@ namespace DeliveryIntegration.Service.Keeta.Services.Orders
 
                 var order = _orderIntegrationRepositorio.SelectPorOriginalId((short)EventSource.Keeta, evento.orderId);
 
-                // Events for unknown orders succeed with a null model. The result of
-                // AlterarStatusPedidoAsync is not checked, so a failed status push still counts as
-                // handled.
+                // Events for unknown orders succeed with a null model. A failed
+                // AlterarStatusPedidoAsync makes the event fail, so it is not acknowledged.
                 if (order != null)
                 {
                     OrderStatusChangeParam param = new OrderStatusChangeParam(status);
 
-                    await AlterarStatusPedidoAsync(order.ID, param);
+                    var resultadoStatus = await AlterarStatusPedidoAsync(order.ID, param);
+                    resultadoStatus.ThrowWhenFalse();
 
                     eventomodel = evento.Criar((short)EventSource.Keeta, status, order.ID);
                 }
