@@ -22,9 +22,10 @@ namespace CALVONO.Common.Attributes
         {
             bool valid = true;
 
-            if (!Enum.IsDefined(this.EnumType, value) && !AllowUnknown)
+            if (value != null && !AllowUnknown)
             {
-                valid = false;
+                object enumValue = value is string ? value : Enum.ToObject(this.EnumType, value);
+                valid = Enum.IsDefined(this.EnumType, enumValue);
             }
 
             return valid;
