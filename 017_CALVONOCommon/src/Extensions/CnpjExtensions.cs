@@ -28,6 +28,9 @@ namespace CALVONO.Common.Extensions
             cnpj = cnpj.Replace(".", "").Replace("-", "").Replace("/", "");
             if (cnpj.Length != 14)
                 return false;
+            foreach (char c in cnpj)
+                if (c < '0' || c > '9')
+                    return false;
 
             string digito, cnpjProvisorio;
             int soma, resto;
