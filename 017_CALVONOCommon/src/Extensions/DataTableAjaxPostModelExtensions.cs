@@ -17,8 +17,7 @@ namespace CALVONO.Common.Extensions
             SortOption sortOption = null;
 
             var order = self.order.FirstOrDefault();
-            // No order entry means no sort; callers of the generic overload will then hit a null
-            // reference.
+            // No order entry means no sort; the generic overload then also returns null.
             if (order == null)
             {
                 return sortOption;
@@ -39,6 +38,10 @@ namespace CALVONO.Common.Extensions
         public static SortOption<T> GetSortOption<T>(this DataTableAjaxPostModel self)
         {
             SortOption so = self.GetSortOption();
+            if (so == null)
+            {
+                return null;
+            }
 
             return new SortOption<T>()
             {
