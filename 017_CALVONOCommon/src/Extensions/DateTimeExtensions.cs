@@ -362,7 +362,7 @@ namespace CALVONO.Common.Extensions
         public static DateTime FromBrasiliaTimeToLocal(this DateTime self, TimeZoneInfo fusoDestino)
         {
             // Convert the instance to utc and then switch to local time.
-            var dataConvertida = TimeZoneInfo.ConvertTimeFromUtc(new DateTimeOffset(self, OffsetBrasilia).UtcDateTime, fusoDestino);
+            var dataConvertida = TimeZoneInfo.ConvertTimeFromUtc(new DateTimeOffset(DateTime.SpecifyKind(self, DateTimeKind.Unspecified), OffsetBrasilia).UtcDateTime, fusoDestino);
 
             // It's unspecified because just don't matter if it's local or utc (that way, not an specific kind of time).
             return DateTime.SpecifyKind(dataConvertida, DateTimeKind.Unspecified);
