@@ -56,11 +56,11 @@ namespace CALVONO.Common.Extensions
 
             try
             {
-                // Numeric text is only accepted if it names a defined member; the cast through
-                // short assumes the enum's underlying type is short.
-                if (short.TryParse(value.ToString(), out var valShort) && Enum.IsDefined(typeof(TEnum), valShort))
+                // Numeric text is only accepted if it names a defined member; the short value is
+                // converted to the enum before the lookup.
+                if (short.TryParse(value.ToString(), out var valShort) && Enum.IsDefined(typeof(TEnum), Enum.ToObject(typeof(TEnum), valShort)))
                 {
-                    return (TEnum)(object)valShort;
+                    return (TEnum)Enum.ToObject(typeof(TEnum), valShort);
                 }
 
                 // Falls back to a case-insensitive name lookup; Enum.TryParse also accepts numbers
