@@ -35,9 +35,8 @@ namespace CALVONO.Common.Extensions
         {
             var ext = Path.GetExtension(originalFile);
 
-            // Path.Combine puts a directory separator between name and extension instead of
-            // joining them.
-            var fileName = Path.Combine(name , ext);
+            // The extension is appended directly to the name.
+            var fileName = name + ext;
 
             return Path.Combine(directory, fileName);
         }
