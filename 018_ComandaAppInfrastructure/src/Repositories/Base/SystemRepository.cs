@@ -47,9 +47,9 @@ namespace ComandaApp.Infrastructure.Repositories.Base
         public async Task<DateTime> GetServerDateTimeCONFIG()
         {
             
-            // The context owns this connection, and await using disposes it when the method ends.
-            // Later use of the context may then need to reopen it.
-            await using var connection = _dbContext.Database.GetDbConnection();
+            // The context owns this connection, so it is not disposed here and stays usable by
+            // the context afterwards.
+            var connection = _dbContext.Database.GetDbConnection();
             
             if (connection.State != System.Data.ConnectionState.Open)
                 await connection.OpenAsync();
@@ -57,6 +57,8 @@ namespace ComandaApp.Infrastructure.Repositories.Base
             await using var command = connection.CreateCommand();
             // Comando compatível com Firebird 4/5 que retorna TIMESTAMP (com time zone)
             command.CommandText = "SELECT CURRENT_TIMESTAMP as DataHora FROM CONFIG";
+            if (_dbContext.Database.CurrentTransaction is not null)
+                command.Transaction = _dbContext.Database.CurrentTransaction.GetDbTransaction();
             
             // Selecting from CONFIG returns one row per row of that table. ExecuteScalar takes the
             // first, and an empty CONFIG makes the result null, which falls back to the local
@@ -80,7 +82,7 @@ namespace ComandaApp.Infrastructure.Repositories.Base
             
             // Same query as GetServerDateTimeCONFIG, but rdb$database always holds exactly one
             // row, so a server value is always produced.
-            await using var connection = _dbContext.Database.GetDbConnection();
+            var connection = _dbContext.Database.GetDbConnection();
             
             if (connection.State != System.Data.ConnectionState.Open)
                 await connection.OpenAsync();
@@ -101,7 +103,7 @@ namespace ComandaApp.Infrastructure.Repositories.Base
             
             if (result != null)
             {
-                if (result is FbZonedDateTime zoned) return zoned.DateTime;
+                if (result is FbZonedDateTime zoned) return zoned.DateTime.ToLocalTime();
                 if (result is DateTime dt) return dt;
                 return DateTime.TryParse(result.ToString(), out var parsed) ? parsed : DateTime.Now;
             }
