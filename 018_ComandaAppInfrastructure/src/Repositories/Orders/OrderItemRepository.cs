@@ -146,7 +146,8 @@ namespace ComandaApp.Infrastructure.Repositories.Orders
             return await _dbContext.OrderItems
                 .Where(oi => oi.OrderId == orderId 
                     && oi.ProductDetailId == productDetailId 
-                    && oi.ParentId == null)
+                    && oi.ParentId == null
+                    && oi.DeleteDate == null)
                 .ToListAsync();
         }
 
