@@ -316,6 +316,11 @@ namespace CALVONO.Consumer.Mobile.App_Code {
                         CodigoTamanho = c.CodigoTamanho,
                         Sigla = c.SiglaTamanho,
                     }).ToList();
+                    foreach (var parte in result2.TodasPartes) {
+                        var responseParte = prodsrv.SelecionarDetalhe(parte.Codigo);
+                        responseParte.ThrowWhenFalse();
+                        parte.CodigoCategoria = responseParte.Model.CodigoCategoria;
+                    }
                     result2.QtdMaximaPartes = dtoProdTam.QtdMaximaPartes;
                 }
 
@@ -543,9 +548,9 @@ namespace CALVONO.Consumer.Mobile.App_Code {
                     seqItem.Content = responseItem.Model;
                 }
 
-                // Remove reaches this point too, so the saved entry it started from is also marked
-                // Removed and set to quantity 0 once its delta entry has been appended.
-                if (action == ListActionTypes.Clear || action == ListActionTypes.Remove) {
+                // Only Clear reaches this point. For Remove, the saved entry it started from keeps
+                // its quantity, and only its delta entry is appended.
+                if (action == ListActionTypes.Clear) {
                     seqItem.Removed = true;
                     // Se nao foi feito nenhum POST no banco ainda
                     if (seqItem.Content.Principal.Item.Codigo == 0) {
