@@ -263,8 +263,8 @@ namespace CALVONO.Consumer.Mobile.Areas.Comanda.Controllers
             var dto = aberto.Model;
             var movResponse = srvcaixa.ListarMovimentacao(dto.Codigo);
             movResponse.ThrowWhenFalse();
-            // Soft-deleted payments and "E" rows are removed before summing here, so SaldoAtual
-            // leaves out "E" entries that CalcularSaldo, used when closing, still counts.
+            // Soft-deleted payments and "E" rows are removed from the listed movements; SaldoAtual
+            // is summed over the full list, the same way CalcularSaldo does when closing.
             var movimentacoes = (movResponse.Model ?? Enumerable.Empty<MovimentacaoCaixaItem>())
                 .Where(m => m.DataDeletePagamento is null && m.Tipo != "E")
                 .OrderByDescending(m => m.DataHora)
@@ -281,7 +281,7 @@ namespace CALVONO.Consumer.Mobile.Areas.Comanda.Controllers
                 Codigo = dto.Codigo,
                 DataAbertura = dto.DataAbertura,
                 SaldoInicial = dto.SaldoInicial,
-                SaldoAtual = dto.SaldoInicial + SomarMovimentacoes(movimentacoes),
+                SaldoAtual = dto.SaldoInicial + SomarMovimentacoes(movResponse.Model),
                 Observacao = dto.Observacao,
                 Movimentacoes = movimentacoes,
                 MesaOuComanda = mesaoucomanda
