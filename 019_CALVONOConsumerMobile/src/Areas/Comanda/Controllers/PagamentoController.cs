@@ -25,6 +25,7 @@ using Consumer.ServiceAbstractions.Services.Pedidos.VendaModels;
 using Consumer.ServiceAbstractions.RepositoriesCmd.VendaCmd;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -373,7 +374,7 @@ namespace CALVONO.Consumer.Mobile.Areas.Comanda.Controllers
                         {
                             formaPagamento = model.CodigoFormaPagto,
                             codigoPedido = model.CodigoPedido,
-                            valorRecebido = model.ValorRecebido.ToString("N"),
+                            valorRecebido = model.ValorRecebido.ToString(CultureInfo.InvariantCulture),
                             gerarQRCodePix = true
                         });
                 }
@@ -731,9 +732,9 @@ namespace CALVONO.Consumer.Mobile.Areas.Comanda.Controllers
                         Warning(string.Format(addPagamentoPixResponse.Message), true, 5000);
                         return Json(new
                         {
-                            icone = response.Success ? "fa fa-info-circle" : "fa fa-times-circle",
+                            icone = "fa fa-times-circle",
                             addPagamentoPixResponse.Message,
-                            response.Success
+                            addPagamentoPixResponse.Success
                         }, JsonRequestBehavior.AllowGet);
                     }
                 }
@@ -794,9 +795,9 @@ namespace CALVONO.Consumer.Mobile.Areas.Comanda.Controllers
                         Warning(string.Format(addPagamentoPixResponse.Message), true, 5000);
                         return Json(new
                         {
-                            icone = cancelarResponse.Success ? "fa fa-info-circle" : "fa fa-times-circle",
+                            icone = "fa fa-times-circle",
                             addPagamentoPixResponse.Message,
-                            cancelarResponse.Success
+                            addPagamentoPixResponse.Success
                         });
                     }
                 }
