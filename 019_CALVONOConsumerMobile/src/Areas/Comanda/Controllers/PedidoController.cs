@@ -542,15 +542,19 @@ namespace CALVONO.Consumer.Mobile.Areas.Comanda.Controllers
                 catch (Exception ex)
                 {
                     Danger(string.Format(PedidoControllerRes.ErroAddPedido, ex.Message));
-                    return RedirectToAction("AddCombo", new { id });
+                    if (pedido == null)
+                    {
+                        return RedirectToAction("Index", "Home");
+                    }
+                    return RedirectToAction("Create", new { numero = pedido.Numero });
                 }
             }
 
             // Empty selections are filled in so the view can bind each slot without null checks.
             foreach (var comboItem in model.ComboItens)
             {
-                comboItem.OpcaoSelecionada = new ComboItemOpcaoSelecionada();
-                comboItem.OpcaoSelecionada.Produto = new ProdutoViewModel();
+                comboItem.OpcaoSelecionada = comboItem.OpcaoSelecionada ?? new ComboItemOpcaoSelecionada();
+                comboItem.OpcaoSelecionada.Produto = comboItem.OpcaoSelecionada.Produto ?? new ProdutoViewModel();
             }
 
             return View(model);
