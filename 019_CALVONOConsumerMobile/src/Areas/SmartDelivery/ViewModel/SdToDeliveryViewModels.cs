@@ -129,11 +129,31 @@ namespace CALVONO.Consumer.Mobile.Areas.SmartDelivery.ViewModel
             hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(groupCreatedBy);
             hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(groupDeliveryManName);
             hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(groupDeliveryManPhone);
-            // Hashes the list reference, so the hash differs on each conversion even for identical
-            // routes.
-            hashCode = hashCode * -1521134295 + EqualityComparer<List<SdToDeliveryItemViewModel>>.Default.GetHashCode(items);
+            // Hashes the item contents, so identical routes give the same hash on each conversion.
+            hashCode = hashCode * -1521134295 + ItemsHashCode(items);
             hashCode = hashCode * -1521134295 + groupQuantityOfOrders.GetHashCode();
             hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(groupCreatedByFormatted);
+            return hashCode;
+        }
+
+        private static int ItemsHashCode(List<SdToDeliveryItemViewModel> list)
+        {
+            if (list == null) return 0;
+            int hashCode = 17;
+            foreach (var item in list)
+            {
+                if (item == null) { hashCode = hashCode * -1521134295; continue; }
+                hashCode = hashCode * -1521134295 + item.orderId.GetHashCode();
+                hashCode = hashCode * -1521134295 + item.sequence.GetHashCode();
+                hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(item.orderDeliveryAddress);
+                hashCode = hashCode * -1521134295 + item.lat.GetHashCode();
+                hashCode = hashCode * -1521134295 + item.lng.GetHashCode();
+                hashCode = hashCode * -1521134295 + item.orderCreatedDateTime.GetHashCode();
+                hashCode = hashCode * -1521134295 + item.orderDispatchDateTime.GetHashCode();
+                hashCode = hashCode * -1521134295 + item.orderDispatchLimitDateTime.GetHashCode();
+                hashCode = hashCode * -1521134295 + item.orderDeliveryDateTime.GetHashCode();
+                hashCode = hashCode * -1521134295 + item.orderDeliveryLimitDateTime.GetHashCode();
+            }
             return hashCode;
         }
     }
