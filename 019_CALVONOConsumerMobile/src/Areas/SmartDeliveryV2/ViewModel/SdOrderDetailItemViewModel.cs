@@ -107,7 +107,7 @@ public class SdOrderDetailItemViewModel
     public static List<SdOrderDetailItemViewModel> ConvertFromList(IEnumerable<SdOrderDetailItemResponse> itensPedido, SdOrderDetailItemResponse pai = null)
     {
         var lista = new List<SdOrderDetailItemViewModel>();
-        foreach (var itemPedido in itensPedido)
+        foreach (var itemPedido in itensPedido ?? Enumerable.Empty<SdOrderDetailItemResponse>())
             lista.Add(ConvertFrom(itemPedido, pai));
         return lista;
     }
