@@ -448,7 +448,8 @@ namespace CYSAREX.Componente.Fiscal.NFCe
                 SingleResponse<string> retornoConsultaReal = null;
 
                 // Each pass converts, signs and sends the receipt; on a retry it first queries the
-                // tax authority. The loop leaves by break, by throwing, or after 3 passes. A pass
+                // tax authority. The loop leaves by break, by throwing, or after 3 passes (one more
+                // when contingency is confirmed on the last pass). A pass
                 // that ends in continue or a sleep goes on to the next, so each retry re-runs
                 // conversion and signing on the current Conteudotx2.
                 for (var i = 1; i <= tentativasMaximas; i++)
@@ -543,6 +544,7 @@ namespace CYSAREX.Componente.Fiscal.NFCe
                                     if (paramEmissaoNFCe.ConfirmarContingencia != null && paramEmissaoNFCe.ConfirmarContingencia(statusSefaz?.ToString() ?? "timeout", "SEFAZ indisponível"))
                                     {
                                         contingenciaDecidida = true;
+                                        if (i == tentativasMaximas) tentativasMaximas++;
                                         // ambiente now holds the failure text.
                                         // GravarXmlContingenciaNFCe writes it into the offline
                                         // reply on the next pass.
@@ -588,6 +590,7 @@ namespace CYSAREX.Componente.Fiscal.NFCe
                                     break;
                                 }
                                 contingenciaDecidida = true;
+                                if (i == tentativasMaximas) tentativasMaximas++;
                                 continue; // refaz o XML em contingência Offline (9)
                             }
 
