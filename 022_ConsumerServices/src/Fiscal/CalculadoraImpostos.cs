@@ -96,9 +96,9 @@ public class CalculadoraImpostos
                     nFeItemICMS.N23_vICMSST = d - nFeItemICMS.N17_vICMS;
                     val = nFeItemICMS.N23b_pFCPST.GetValueOrDefault() / 100m;
                     // FCP-ST subtracts the own FCP, which is set only when pFCP > 0. Otherwise
-                    // N17c_vFCP is null and the whole result becomes null, not just the ST part.
+                    // N17c_vFCP is null and counts as zero.
                     nFeItemICMS.N23d_vFCPST = (nFeItemICMS.N21_vBCST * val -
-                                               nFeItemICMS.N17c_vFCP).Truncar(2);
+                                               nFeItemICMS.N17c_vFCP.GetValueOrDefault()).Truncar(2);
                 }
             }
         }
@@ -126,7 +126,7 @@ public class CalculadoraImpostos
                 {
                     if (infoicms.SituacaoTributaria_N12.In(MelvoLix.IcmsSitTrib.Cst20, MelvoLix.IcmsSitTrib.Cst70))
                     {
-                        decimal? x = nFeItemICMS.N15_vBC.Value * (1 - (val * (1 - num)));
+                        decimal? x = nFeItemICMS.N15_vBC.Value * (1 - (val * num));
                         var B39 = x / (decimal.One - val);
                         nFeItemICMS.N28a_vICMSDeson = (B39.Value - nFeItemICMS.N15_vBC.Value).Truncar(2);
                     }
