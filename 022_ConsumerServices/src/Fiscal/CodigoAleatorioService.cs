@@ -65,9 +65,9 @@ namespace Consumer.Services.Fiscal
                 // accident.
                 semente = null;
 
-                // The first two attempts use an unseeded Random. From the third attempt on, the
-                // seed comes from the order and the clock.
-                if (tentativas >= 2)
+                // Every attempt uses an unseeded Random except the third, whose seed comes from
+                // the order and the clock.
+                if (tentativas == 2)
                 {
                     semente = GerarSemente(codigoPedido);
                 }
