@@ -177,6 +177,11 @@ namespace Consumer.Services.Fiscal.NFCe
                     response = ReenviarNFViaComponente(paramSrvCompoTS, conteudo, dadosenvio);
                 }
 
+                if (emiteNFViaComponente && response.Success && !response.Model.Sucesso)
+                {
+                    response = new SingleResponse<RetornoReenvioNFCe>(false, response.Model.Mensagem);
+                }
+
                 if (!response.Success)
                 {
                     // A failed response is turned into an exception so that it shares the catch
@@ -379,10 +384,9 @@ namespace Consumer.Services.Fiscal.NFCe
                 return respostaconfiguracao;
             }
 
-            // The lookup error is returned only when an update was attempted. A failed lookup
-            // leaves respostaatualizacao null, so this branch never fires and the resend result
-            // below is returned instead.
-            if (respostaatualizacao != null && respostaconsulta != null && !respostaconsulta.Success)
+            // A failed lookup leaves respostaatualizacao null, so the lookup error is returned
+            // here instead of the resend result.
+            if (respostaconsulta != null && !respostaconsulta.Success)
             {
                 return respostaconsulta.ToExecutionResponse();
             }
@@ -477,10 +481,9 @@ namespace Consumer.Services.Fiscal.NFCe
                         //recupera as configurações
                         var response = nfconfigservice.SelecionarConfigEstacao(codigoEstacao);
                         bool imprimirAutomaticamente = Helper.ToBoolean(Helper.ToInt16(response.Model.ImpressaoAutomaticaNFCe));
-                        // ToString() on a null directory setting throws here. The exception is
-                        // caught by the general handler and reported as a failed resend, even
-                        // though the invoice was already authorized.
-                        string diretorioXmlDestinatario = response.Model.DiretorioXmlDestinatarioNFCe.ToString();
+                        // A null directory setting is passed on as null, so an authorized
+                        // invoice is not reported as a failed resend.
+                        string? diretorioXmlDestinatario = response.Model.DiretorioXmlDestinatarioNFCe?.ToString();
 
                         //irá imprimir se a flag estiver ativada (True) ou se ela estiver nula (null), execução para versões anteriores da aplicação
                         //que não possuiam a opção de imprimir sempre.
