@@ -110,12 +110,13 @@ namespace Consumer.Services.Fiscal.NFCe
                     // Transforma o retorno em um objeto para facilitar a manipulação e obter a situação e motivo do retorno
                     var situacao = new Dictionary<string, string>();
                     // Every descendant element is flattened into one map keyed by local name, so a
-                    // repeated name keeps the value of the last element in document order. A reply
+                    // repeated name keeps the value of the first element in document order. A reply
                     // without cStat or xMotivo throws KeyNotFoundException, which the general
                     // catch reports.
                     foreach (var item in XDocument.Parse(resposta.Model).Descendants())
                     {
-                        situacao[item.Name.LocalName] = item.Value;
+                        if (!situacao.ContainsKey(item.Name.LocalName))
+                            situacao[item.Name.LocalName] = item.Value;
                     }
 
                     // Verifica a situação da nota fiscal conforme o retorno
