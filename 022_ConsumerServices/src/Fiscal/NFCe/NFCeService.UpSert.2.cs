@@ -49,7 +49,9 @@ public partial class NFCeService : ServiceContext, INotifyProgress, INotifyProgr
                     CODIGONUMERICOALEATORIO = modelo.CodigoNumericoAleatorio,
                     SERIE = modelo.Serie,
                     NUMERO = modelo.Numero,
-                    TIPOEMISSAO = modelo.TipoEmissao
+                    TIPOEMISSAO = modelo.TipoEmissao,
+                    PROTOCOLOCANCELAMENTO = modelo.ProtocoloCancelamento,
+                    JUSTIFICATIVACANCELAMENTO = modelo.JustificativaCancelamento
                 };
             }
             else
@@ -127,6 +129,8 @@ public partial class NFCeService : ServiceContext, INotifyProgress, INotifyProgr
 			Serie = dadosNF.Serie.Value,
 			Numero = dadosNF.NumNF.Value,
 			ChaveAcesso = dadosNF.Chave,
+			Valor = dadosNF.ValorTotal.GetValueOrDefault(),
+			Subtotal = dadosNF.ValorTotal.GetValueOrDefault(),
 			SituacaoNFCe = (short)situacao,
 			ProtocoloCancelamento = dadosNF.NumProtCancelamento,
 			JustificativaCancelamento = dadosNF.JustCancelamento
