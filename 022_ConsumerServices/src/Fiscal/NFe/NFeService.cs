@@ -1246,7 +1246,7 @@ namespace Consumer.Services.Fiscal.NFe
 
                 var msghist = $"Exclusão NF-e {nfe.NUMERO} Série {nfe.SERIE} Situacao {nfe.CODIGOSITUACAO} por {param.Usuario}. Just: '{param.Justificativa}'.";
 
-                codigoPedido = nfe.CODIGOPEDIDO.Value;
+                codigoPedido = nfe.CODIGOPEDIDO ?? 0;
 
                 // Desvincula as solicitações que referenciam a nota antes de excluí-la.
                 var soList = this.Db.SOLICNFINFO.Where(r => r.CODNFE == nfe.CODIGO).ToList();
@@ -1259,7 +1259,7 @@ namespace Consumer.Services.Fiscal.NFe
 
 
                 //verifica se é a ultima para excluir a referencia do pedido
-                if (this.Db.NFE.Where(r => r.CODIGOPEDIDO == nfe.CODIGOPEDIDO && r.CODIGO != nfe.CODIGO).Count() == 0)
+                if (nfe.CODIGOPEDIDO != null && this.Db.NFE.Where(r => r.CODIGOPEDIDO == nfe.CODIGOPEDIDO && r.CODIGO != nfe.CODIGO).Count() == 0)
                 {
                     var pedido = this.Db.PEDIDOS.Where(r => r.CODIGO == nfe.CODIGOPEDIDO).FirstOrDefault();
                     pedido.NOTAEMITIDA = null;
