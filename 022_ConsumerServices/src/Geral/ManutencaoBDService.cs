@@ -203,8 +203,12 @@ namespace Consumer.Services.Geral
                 }
             }
 
-            // Also reached when situacao is null or has no successful file name, since only the
-            // synced case returns earlier.
+            if (situacao == null || string.IsNullOrEmpty(situacao.ULTIMOARQUIVOSUCESSO))
+            {
+                return new SingleResponse<UploadFileViewModel>(false, ManutencaoBDServiceRes.BackupNaoSincronizado);
+            }
+
+            // Reached only when a successful file name exists and it is not yet synced.
             string nomeDiaSemana = situacao.ULTIMOSUCESSOEM.GetWeekDayName();
 
             arquivo = new UploadFileViewModel
