@@ -318,6 +318,7 @@ namespace Consumer.Services.Pedido
                 {
                     if (novoItem.QUANTIDADE > 0 && novoItem.VALORUNITARIO > 0 && promocaoPD.VALORQTDPROMOCIONAL > 0)
                     {
+                        novoItem.VALORUNITARIO = promocaoPD.VALORQTDPROMOCIONAL;
                         if (novoItem.VALORUNITARIO <= 0) novoItem.VALORUNITARIO = (decimal)0.01;
 
                         novoItem.NOMEPRODUTO += " (promo)";
