@@ -323,7 +323,7 @@ namespace Consumer.Services.Pedido
                                 // A promotion found for an earlier row is reused. It is looked up
                                 // again for non-combo rows when it targets another product detail,
                                 // or when there is none and the row is a type-7 fraction.
-                                if (!skipPromocao && item.CODIGOITEMPEDIDOTIPO != 4 && ((promocao == null && item.CODIGOITEMPEDIDOTIPO == 7) || (promocao?.PRODUTODETALHE?.CODIGO != item.CODIGOPRODUTODETALHE)))
+                                if (!skipPromocao && item.CODIGOITEMPEDIDOTIPO != 4 && ((promocao == null && item.CODIGOITEMPEDIDOTIPO == 7) || (promocao != null && promocao.PRODUTODETALHE?.CODIGO != item.CODIGOPRODUTODETALHE)))
                                 {
                                     promocao = RetornaPromocaoAtivaItemPedido(itemSendoAdd.PRODUTODETALHE, itemSendoAdd.CODIGOPEDIDOORIGEM);
                                 }
