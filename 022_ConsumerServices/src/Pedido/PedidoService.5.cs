@@ -167,6 +167,8 @@ namespace Consumer.Services.Pedido
                     // The rollback discards the soft delete, the log and any stock return
                     // together, and the rethrow lets ExcluirItemPedido decide whether to retry.
                     t.Rollback();
+                    // The context changes are undone as well, so a retry does not save them twice.
+                    ConsumerContext.UndoingChangesDbContextLevel(Db);
                     throw e;
                 }
             }
