@@ -3,6 +3,7 @@ using CALVONO.Consumer.Data;
 using CALVONO.Consumer.Data.Entities;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Data.Entity;
 using Consumer.Resources.Services;
 using Consumer.Services.Config;
@@ -77,7 +78,7 @@ namespace Consumer.Services.Pedido
                         pedido.PEDIDOGRUPOENTREGA.GRUPOENTREGA.PEDIDOGRUPOENTREGA.ForEach(pe =>
                         {
                             pe.PEDIDOS.CODIGOCOLABORADOR = codigoEntregador;
-                            var respmudancaentregadorapp = GerenciarMudancaEntregadorApp(codigoPedido, codigoEntregador);
+                            var respmudancaentregadorapp = GerenciarMudancaEntregadorApp(pe.CODIGOPEDIDO, codigoEntregador);
 
                             if (!respmudancaentregadorapp.Success)
                             {
@@ -202,10 +203,12 @@ namespace Consumer.Services.Pedido
 
             try
             {
-                //se ja existir no banco, então faz attach
+                //faz attach e marca como alterado se ja existir no banco, ou como novo
                 if (Db.Entry(modelo).State == EntityState.Detached)
                 {
+                    bool existeNoBanco = Db.DELIVERY.Any(d => d.CODIGOPEDIDO == modelo.CODIGOPEDIDO);
                     Db.DELIVERY.Attach(modelo);
+                    Db.Entry(modelo).State = existeNoBanco ? EntityState.Modified : EntityState.Added;
                 }
 
                 Db.SaveChanges();
@@ -454,7 +457,8 @@ namespace Consumer.Services.Pedido
             //verifica se o pedido faz parte de um grupo de entrega and
             //se tratando de uma entrega, se o grupo possui mais de um pedido
             if (grupoEntrega.PEDIDOGRUPOENTREGA.Count > 1 &&
-                parametros?.ConfirmarAlteracaoGrupo != null)
+                parametros?.ConfirmarAlteracaoGrupo != null &&
+                parametros.ConfirmarAlteracaoGrupo.Invoke())
             {
                 // The nested calls get parameters without ConfirmarAlteracaoGrupo. When a member
                 // switches to "S" and reaches this method again, the condition above is false, so
