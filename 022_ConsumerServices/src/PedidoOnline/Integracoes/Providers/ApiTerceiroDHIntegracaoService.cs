@@ -15,10 +15,9 @@ namespace Consumer.Services.PedidoOnline.Integracoes.Providers
     public class ApiTerceiroDHIntegracaoService : ServiceContext, IIntegracaoService<EventoModel>
     {
         /// <summary>
-        /// Static, so one readiness flag is shared by every instance of this service, whatever
-        /// provider each one holds.
+        /// Per instance, so each service reports the readiness of the provider it holds.
         /// </summary>
-        private static bool ready;
+        private bool ready;
         private DeliveryCustomApiConfig apiConfig;
         public PedidoOnlineSettings Settings { get; set; }
         public BlocoDH BlocoDH { get; set; }
@@ -116,8 +115,7 @@ namespace Consumer.Services.PedidoOnline.Integracoes.Providers
                     response = new SingleResponse<bool>(ok);
                 }
 
-                // Set only when no exception was thrown, so a failure keeps the previous shared
-                // value.
+                // Set only when no exception was thrown, so a failure keeps the previous value.
                 ready = response.Model;
 
             }
