@@ -14,10 +14,10 @@ namespace Consumer.Services.PedidoOnline.Integracoes.Providers
     public class OpenDeliveryDHIntegracaoService : ServiceContext, IIntegracaoService<EventoModel>
     {
         /// <summary>
-        /// Shared by every instance and overwritten by each configuration load, so the last call to
-        /// CarregarConfiguracaoInternal or InicializarServico decides Ready for all instances.
+        /// Held per instance and overwritten by each configuration load, so the last call to
+        /// CarregarConfiguracaoInternal or InicializarServico decides Ready for this instance.
         /// </summary>
-        private static bool ready;
+        private bool ready;
         #region Propriedades
         private OpenDeliveryConfig apiConfig { get; set; }
         public PedidoOnlineSettings Settings { get; set; }
