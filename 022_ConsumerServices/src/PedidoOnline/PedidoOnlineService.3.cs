@@ -1343,8 +1343,8 @@ namespace Consumer.Services.PedidoOnline
                                                     item.UF = ufCustomer;
                                                     item.COMPLEMENTO = complementoCustomer;
                                                     item.REFERENCIA = referenciaCustomer;
-                                                    item.LAT = Helper.ToDoubleOrNull(pedidoFromJsonDeliveryHub.DeliveryDetails.DeliveryAddress!.Coordinates!.Latitude);
-                                                    item.LON = Helper.ToDoubleOrNull(pedidoFromJsonDeliveryHub.DeliveryDetails.DeliveryAddress!.Coordinates!.Longitude);
+                                                    item.LAT = pedidoFromJsonDeliveryHub.DeliveryDetails.DeliveryAddress?.Coordinates?.Latitude.ToDoubleOrNull();
+                                                    item.LON = pedidoFromJsonDeliveryHub.DeliveryDetails.DeliveryAddress?.Coordinates?.Longitude.ToDoubleOrNull();
                                                     item.DATAUPDATE = DateTime.Now;
 
                                                     enderecoEntrega = item;
@@ -1366,8 +1366,8 @@ namespace Consumer.Services.PedidoOnline
                                                 UF = ufCustomer,
                                                 COMPLEMENTO = complementoCustomer,
                                                 REFERENCIA = referenciaCustomer,
-                                                LAT = Helper.ToDoubleOrNull(pedidoFromJsonDeliveryHub.DeliveryDetails.DeliveryAddress!.Coordinates!.Latitude),
-                                                LON = Helper.ToDoubleOrNull(pedidoFromJsonDeliveryHub.DeliveryDetails.DeliveryAddress!.Coordinates!.Longitude),
+                                                LAT = pedidoFromJsonDeliveryHub.DeliveryDetails.DeliveryAddress?.Coordinates?.Latitude.ToDoubleOrNull(),
+                                                LON = pedidoFromJsonDeliveryHub.DeliveryDetails.DeliveryAddress?.Coordinates?.Longitude.ToDoubleOrNull(),
                                                 DATAINSERT = DateTime.Now,
                                             };
 
