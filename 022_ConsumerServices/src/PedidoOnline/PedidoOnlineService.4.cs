@@ -83,8 +83,15 @@ namespace Consumer.Services.PedidoOnline
                     {
                         if (!IFood.Ready && !string.IsNullOrEmpty(responseIntegracaoIfood.ErrorMessage))
                         {
-                            response.Exception = responseIntegracaoIfood.Exception;
-                            response.ErrorMessages.AddRange(responseIntegracaoIfood.Exception.Messages());
+                            if (responseIntegracaoIfood.Exception is not null)
+                            {
+                                response.Exception = responseIntegracaoIfood.Exception;
+                                response.ErrorMessages.AddRange(responseIntegracaoIfood.Exception.Messages());
+                            }
+                            else
+                            {
+                                response.ErrorMessages.Add(responseIntegracaoIfood.ErrorMessage);
+                            }
                         }
                     }
                     else if (responseIntegracaoIfood.Exception?.Message.Length > 0)
@@ -102,8 +109,15 @@ namespace Consumer.Services.PedidoOnline
                     {
                         if (!ApiTerceiro.Ready && !string.IsNullOrEmpty(responseIntegracaoApiTerceiro.ErrorMessage))
                         {
-                            response.Exception = responseIntegracaoApiTerceiro.Exception;
-                            response.ErrorMessages.AddRange(responseIntegracaoApiTerceiro.Exception.Messages());
+                            if (responseIntegracaoApiTerceiro.Exception is not null)
+                            {
+                                response.Exception = responseIntegracaoApiTerceiro.Exception;
+                                response.ErrorMessages.AddRange(responseIntegracaoApiTerceiro.Exception.Messages());
+                            }
+                            else
+                            {
+                                response.ErrorMessages.Add(responseIntegracaoApiTerceiro.ErrorMessage);
+                            }
                         }
                     }
                     else if (responseIntegracaoApiTerceiro.Exception?.Message.Length > 0)
@@ -121,8 +135,15 @@ namespace Consumer.Services.PedidoOnline
                     {
                         if (!Didi.Ready && !string.IsNullOrEmpty(responseIntegracaoDidi.ErrorMessage))
                         {
-                            response.Exception = responseIntegracaoDidi.Exception;
-                            response.ErrorMessages.AddRange(responseIntegracaoDidi.Exception.Messages());
+                            if (responseIntegracaoDidi.Exception is not null)
+                            {
+                                response.Exception = responseIntegracaoDidi.Exception;
+                                response.ErrorMessages.AddRange(responseIntegracaoDidi.Exception.Messages());
+                            }
+                            else
+                            {
+                                response.ErrorMessages.Add(responseIntegracaoDidi.ErrorMessage);
+                            }
                         }
                     }
                     else if (responseIntegracaoDidi.Exception?.Message.Length > 0)
@@ -143,8 +164,15 @@ namespace Consumer.Services.PedidoOnline
                     {
                         if (!Keeta.Ready)
                         {
-                            response.Exception = responseIntegracaoKeeta.Exception;
-                            response.ErrorMessages.AddRange(responseIntegracaoKeeta.Exception.Messages());
+                            if (responseIntegracaoKeeta.Exception is not null)
+                            {
+                                response.Exception = responseIntegracaoKeeta.Exception;
+                                response.ErrorMessages.AddRange(responseIntegracaoKeeta.Exception.Messages());
+                            }
+                            else if (!string.IsNullOrEmpty(responseIntegracaoKeeta.ErrorMessage))
+                            {
+                                response.ErrorMessages.Add(responseIntegracaoKeeta.ErrorMessage);
+                            }
                         }
                     }
                     else if (responseIntegracaoKeeta.Exception?.Message.Length > 0)
