@@ -541,7 +541,7 @@ namespace Consumer.Services.SmartDeliveryV2
 				Db.SaveChanges();
 
 				// Autoriza a impressão dos pedidos recem-agrupados, na ordem da rota.
-				// A sequência de impressão continua de um pedido para o seguinte.
+				// Cada pedido tem sua própria sequência de impressão, iniciando em 1.
 				var sequencia = 1;
 				var pedidosAgrupadosOrdenados = grupoDb.PEDIDOGRUPOENTREGA
 					.Where(r => pedidosagrupados.Contains(r.CODIGOPEDIDO))
@@ -551,7 +551,7 @@ namespace Consumer.Services.SmartDeliveryV2
 
 				foreach (var codigoPedido in pedidosAgrupadosOrdenados)
 				{
-					sequencia = AutorizarImpressaoRepresada(codigoPedido, sequencia);
+					AutorizarImpressaoRepresada(codigoPedido, sequencia);
 				}
 
 				// Pedidos agrupados vão para a fila de envio após a autorização de impressão.
@@ -790,9 +790,9 @@ namespace Consumer.Services.SmartDeliveryV2
 				if (estagioNovo < 0 || novoStatus == "F")
 					throw new Exception($"Status \"{novoStatus}\" não permitido pelo Smart Delivery.");
 
-				// A status that is not part of the flow gives estagioAtual -1, so any valid new
-				// status counts as an advance from it.
-				if (estagioNovo <= estagioAtual)
+				// A status that is not part of the flow gives estagioAtual -1, and such an order
+				// cannot have its status changed here.
+				if (estagioAtual < 0 || estagioNovo <= estagioAtual)
 					throw new Exception($"O pedido {codigoPedido} já avançou desta etapa — não é possível retroceder o status pelo Smart Delivery.");
 
 				// Pedido do grupo vai a campo → despacha todos os não-despachados da mesma rota.
