@@ -535,10 +535,10 @@ namespace Consumer.Services.V20.CatalogoOnline
         {
           codprod ??= produtoDetalhe.CODIGOPRODUTO;
 
-          // The size is read back from the row only when the message carries the
-          // CODIGOPRODUTOTAMANHO key with a null value. If the key is absent, codPT stays null and
-          // SizeId is not sent, even on insert.
-          if (possuiCampoCodpt && codPT == null)
+          // The size is read back from the row only when the message lacks the
+          // CODIGOPRODUTOTAMANHO key. A key present with a null value keeps codPT null, so SizeId
+          // is not sent.
+          if (!possuiCampoCodpt)
           {
             codPT = produtoDetalhe.CODIGOPRODUTOTAMANHO;
           }
@@ -863,10 +863,12 @@ namespace Consumer.Services.V20.CatalogoOnline
         bool hasQtdrespostasmax = alteracoes.TryGetValue("QTDRESPOSTASMAX", out var qtdrespostasmax);
         bool hasQtditensmin     = alteracoes.TryGetValue("QTDITENSMIN", out var qtditensmin);
         bool hasQtditensmax     = alteracoes.TryGetValue("QTDITENSMAX", out var qtditensmax);
-        // This is computed from the values actually present, with a missing or null value counting
-        // as 0. For example, QTDRESPOSTASMIN 0 and QTDITENSMIN 1.5 give true. It is only sent when
+        // This is computed from the values in the message, with a null value counting as 0; a key
+        // missing from the message takes the stored value of the question. For example,
+        // QTDRESPOSTASMIN 0 and QTDITENSMIN 1.5 give true. It is only sent when
         // one of the two keys was in the message.
-        bool isRequired         = ((qtdrespostasmin != null ? Helper.ToInt16OrNull(qtdrespostasmin) : 0) > 0) || ((qtditensmin != null ?Helper.ToDecimal(qtditensmin) : 0) > 0);
+        WIZARDPERGUNTAS perguntaAtual = (hasQtdrespostasmin != hasQtditensmin) ? Options.Unit.WizardPergunta.Find(mensagem.CodigoOrigem) : null;
+        bool isRequired         = (hasQtdrespostasmin ? ((qtdrespostasmin != null ? Helper.ToInt16OrNull(qtdrespostasmin) : 0) > 0) : (perguntaAtual?.QTDRESPOSTASMIN > 0)) || (hasQtditensmin ? ((qtditensmin != null ?Helper.ToDecimal(qtditensmin) : 0) > 0) : (perguntaAtual?.QTDITENSMIN > 0));
 
         var wizards = Options.Unit.Wizard.Select(new EFSelectParam<WIZARD>
                                                  {
