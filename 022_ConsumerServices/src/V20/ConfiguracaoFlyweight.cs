@@ -85,6 +85,7 @@ namespace Consumer.Services.V20
 			configSistema = null;
 			configAppEntregador = null;
 			configBackup = null;
+			configCatalogoOnline = null;
 			configChat = null;
 			configChatBot = null;
 			configConnect = null;
