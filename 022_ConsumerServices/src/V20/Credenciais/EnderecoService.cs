@@ -27,10 +27,10 @@ namespace Consumer.Services.V20.Credenciais
             try
             {
                 // Main addresses come first, then the rest by description. Soft-deleted rows are
-                // not filtered out here.
+                // filtered out here.
                 var param = new EFSelectParam<ENDERECO>
                 {
-                    Filter = r => r.CODIGOCONTATO == codCliente,
+                    Filter = r => r.CODIGOCONTATO == codCliente && !r.DATADELETE.HasValue,
                     Order = r => r.OrderByDescending(s => s.PRINCIPAL).ThenBy(s => s.DESCRICAO)
                 };
 
