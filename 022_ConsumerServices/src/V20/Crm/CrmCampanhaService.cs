@@ -398,9 +398,9 @@ namespace Consumer.Services.V20.Crm
 				foreach (var item in Options.Unit.CrmCampanha.Select(fp))
 				{
 					var filter = new CALVONO.Common.Data.EF.Patterns.V2.Repositories.EFFilterParam<CALVONO.Consumer.Data.Entities.CRMCAMPANHACLIENTE>();
-					// Removed rows are not excluded here, so an unsent customer row that was
-					// soft-deleted still keeps the campaign open.
-					filter.Filter = r => r.CODIGOCRMCAMPANHA == item.CODIGO && r.ENVIADOEM == null;
+					// Removed rows are excluded here, so only unsent customer rows that were not
+					// soft-deleted keep the campaign open.
+					filter.Filter = r => r.CODIGOCRMCAMPANHA == item.CODIGO && r.ENVIADOEM == null && r.EXCLUIDOEM == null;
 
 					if (!Options.Unit.CrmCampanhaCliente.Exists(filter))
 					{
