@@ -27,10 +27,12 @@ namespace Consumer.Services.V20.Crm
                 var tamanhofone = telefone.Length;
 
                 // An exact length match wins. Otherwise the first longer structure in array order
-                // is used, so the order of the array matters.
+                // whose area code and local parts still fit the number is used, so the order of
+                // the array matters.
                 estrutura = estruturas.Where(r => r.Tamanho == tamanhofone).FirstOrDefault();
                 if (estrutura == null)
-                    estrutura = estruturas.Where(r => r.Tamanho > tamanhofone).FirstOrDefault();
+                    estrutura = estruturas.Where(r => r.Tamanho > tamanhofone
+                        && r.NumeroTelefoneDireita + r.NumeroTelefoneEsquerda + r.CodigoArea <= tamanhofone).FirstOrDefault();
 
                 // A number longer than every structure ends up here.
                 if (estrutura == null)
@@ -48,7 +50,7 @@ namespace Consumer.Services.V20.Crm
 
                 posfone = posfone - estrutura.NumeroTelefoneEsquerda;
 
-                // With a longer structure than the input, posfone can go negative here. Substring
+                // If posfone goes negative here, Substring
                 // then throws ArgumentOutOfRangeException, which derives from ArgumentException
                 // and is reported by the first catch with the phone appended.
                 foneobj.NumeroTelefoneEsquerda = telefone.Substring(posfone, estrutura.NumeroTelefoneEsquerda);
