@@ -229,12 +229,9 @@ namespace Consumer.Services.V20.Financas
                     var select = new EFFilterParam<CAIXAOPERACAO>();
                     select.Filter = c => c.CODIGOCONTASPAGAR == codigoContasPagar.Value && c.DATADELETE == null;
                     var count = Options.Unit.CaixaOperacao.Count(select);
-                    // This throws after the operation was already marked deleted and modified;
-                    // whether that change survives depends on how the unit of work commits.
-                    if (count > 0)
-                        throw new RuleValidationException(
-                            "Não é possível excluir esta despesa porque existem outras movimentações de caixa vinculadas a ela.");
-                    Options.Unit.ContaPagar.Remove(codigoContasPagar.Value);
+                    // The bill is kept while another live operation still points to it.
+                    if (count == 0)
+                        Options.Unit.ContaPagar.Remove(codigoContasPagar.Value);
                 }
                 return new ExecutionResponse();
             }
