@@ -35,7 +35,7 @@ namespace Consumer.Services.V20.Fiscal
                 Nome = Guid.NewGuid().ToString(),
                 OrigemMercadoria = 0,
                 Cfop = 5101,
-                SituacaoTributaria = fiscalConfig.Regime == RegimesTributarios.SimplesNacional ? "00" : "102"
+                SituacaoTributaria = fiscalConfig.Regime == RegimesTributarios.RegimeNormal ? "00" : "102"
             };
         }
 
@@ -105,7 +105,7 @@ namespace Consumer.Services.V20.Fiscal
                 dtoConfig.AliqEfetIbsUF = configProduto.ALIQEFETIBSUF;
                 dtoConfig.AliquotaIbsMun = configProduto.ALIQUOTAIBSMUN;
                 dtoConfig.PercRedAliqIbsMun = configProduto.PERCREDALIQIBSMUN;
-                dtoConfig.AliquotaIbsMun = configProduto.ALIQUOTAIBSMUN;
+                dtoConfig.AliqEfetIbsMun = configProduto.ALIQEFETIBSMUN;
                 dtoConfig.AliquotaCbs = configProduto.ALIQUOTACBS;
                 dtoConfig.PercRedAliqCbs = configProduto.PERCREDALIQCBS;
                 dtoConfig.AliqEfetCbs = configProduto.ALIQEFETCBS;
