@@ -57,12 +57,12 @@ namespace Consumer.Services.V20.Fiscal {
             long ultimocodigo = opcoes.UltimoCodigo ?? 0;
             try {
                 // Returns unarchived, station-bound invoices issued from EmissaoPartirDe on,
-                // highest code first, at most Quantidade. A caller continuing from the last code
-                // it got must account for the descending order.
+                // lowest code first, at most Quantidade. A caller continues from the last code
+                // it got.
                 var param = new EFSelectParam<NFCE>
                 {
                     Filter = r => r.CODIGOESTACAO != null && r.DATAHORAEMISSAO >= opcoes.EmissaoPartirDe && r.CONSOLIDADOEM == null && r.CODIGO > ultimocodigo,
-                    Order = r => r.OrderByDescending(s => s.CODIGO),
+                    Order = r => r.OrderBy(s => s.CODIGO),
                     Take = opcoes.Quantidade
                 };
                 IEnumerable<NFCE> notas = Options.Unit.Nfce.Select(param);
