@@ -177,16 +177,16 @@ namespace Consumer.Services.V20.Geral
         {
             try
             {
-                var nome = Dns.GetHostName();
+                var nome = FormatarNome(Dns.GetHostName());
 
                 EstacaoModel estacaoModel = null;
 
-                // This match compares the host name as given, while SelecionarOuCadastrar stores
-                // names lower-cased, so a host name with capitals may not find the row registered
-                // for it.
+                // This match compares the host name lower-cased against the lower-cased stored
+                // name, as SelecionarOuCadastrar does, so a host name with capitals finds the row
+                // registered for it.
                 var param = new EFFilterParam<ESTACAO>
                 {
-                    Filter = r => r.NOME.Equals(nome)
+                    Filter = r => r.NOME.ToLower() == nome
                 };
 
                 var estacaoEntity = Options.Unit.Estacao.FindFirst(param);
