@@ -413,7 +413,7 @@ namespace Consumer.Services.V20.Geral
                 EFSelectParam<CALVONO.Consumer.Data.Entities.FILAMENSAGEM> w = new EFSelectParam<CALVONO.Consumer.Data.Entities.FILAMENSAGEM>()
                 {
                     Order = r => r.OrderBy(s => s.INSERIDAEM),
-                    Filter = r => r.TAG == tag,
+                    Filter = r => r.TAG == tag && r.EXPIRAEM == null,
                 };
                 var rec = this.Options.Unit.FilaMensagem.FindFirst(w);
 
