@@ -170,11 +170,10 @@ namespace Consumer.Services.V20.Pedidos
                     return new SingleResponse<ClienteModel>(null);
                 }
 
-                // Keeps the last four digits as a coarse database-side filter, so a stored
-                // document with punctuation still matches. Example: "123.456.789-09" normalizes to
-                // "12345678909" and gives "8909". Inputs shorter than four digits are kept whole
-                // because of Math.Max.
-                var finalDocumento = documentoNormalizado.Substring(Math.Max(0, documentoNormalizado.Length - 4));
+                // Keeps the last digit as a coarse database-side filter, so a stored document
+                // with punctuation anywhere still matches. Example: "123.456.789-09" normalizes to
+                // "12345678909" and gives "9".
+                var finalDocumento = documentoNormalizado.Substring(Math.Max(0, documentoNormalizado.Length - 1));
                 var selParam = CriarSelParam();
                 selParam.Order = r => r.OrderBy(s => s.CODIGO);
                 selParam.Filter = r => r.TIPO == TiposContatos.ClienteFornecedor && r.DATADELETE == null
@@ -183,7 +182,7 @@ namespace Consumer.Services.V20.Pedidos
 
                 // The exact match on digits only runs in memory, after the rows come back, because
                 // SelecionarApenasNumeros cannot be translated into SQL. The coarse filter above
-                // keeps this set small. The first match by CODIGO wins when there are duplicates.
+                // narrows this set. The first match by CODIGO wins when there are duplicates.
                 var dbreg = Options.Unit.Contato.Select(selParam).FirstOrDefault(r =>
                     r.CNPJOUCPF.SelecionarApenasNumeros() == documentoNormalizado);
 
