@@ -620,7 +620,7 @@ namespace Consumer.Services.V20.Pedidos
                 // Otherwise the stored mapping wins, and the lookup is used only as a fallback.
                 if (forcarAtualizacao)
                 {
-                    model.CodigoTaxaEntrega = respTaxa.Model?.Codigo ?? respEndereco.Model?.CodigoTaxaEntrega;
+                    model.CodigoTaxaEntrega = (respTaxa.Model?.Codigo != 0 ? respTaxa.Model?.Codigo : null) ?? respEndereco.Model?.CodigoTaxaEntrega;
                 }
                 else
                 {
