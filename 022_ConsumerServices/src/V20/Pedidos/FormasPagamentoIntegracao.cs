@@ -15,9 +15,9 @@ namespace Consumer.Services.V20.Pedidos
         /// <summary>MeldaNia: pagamentos do payload do pedido.</summary>
         public static IEnumerable<(int? IdLocal, string Descricao)> ExtrairMeldaNia(string json)
         {
-            // A null or empty payload deserializes to null, and the check below turns that into an
+            // A null or empty payload yields null, and the check below turns that into an
             // empty sequence.
-            var pedido = JsonConvert.DeserializeObject<MdPedidoDto>(json);
+            var pedido = string.IsNullOrEmpty(json) ? null : JsonConvert.DeserializeObject<MdPedidoDto>(json);
             if (pedido?.MdPagamentosDto == null) return Enumerable.Empty<(int?, string)>();
 
             // ToList evaluates the result now, so the deserialized payload is not read again on
