@@ -435,7 +435,7 @@ namespace Consumer.Services.V20.Pedidos.Formatadores
                 descricao = CALVONO.Common.Helper.ToUpperAllFirstChar(pg.Description);
 
 
-                if (pg.Card.Brand != null)
+                if (pg.Card?.Brand != null)
                 {
                     descricao = PaymentUtils.GetPaymentMethodName(pg.Description, pg.Prepaid, provider) + " - " + PaymentUtils.GetPaymentBrandName(pg.Card.Brand);
                 }
