@@ -94,6 +94,11 @@ namespace Consumer.Services.V20.Pedidos
 
                 estrutura.Principal.Item.TipoItem = PedidoItemTipos.TamanhoPersonalizado;
 
+                if (estrutura.Principal.Item.Quantidade == 0)
+                {
+                    estrutura.Principal.Item.Quantidade = 1;
+                }
+
                 // The name carries the flavour count, e.g. "<name> <size> - 3 Sabores".
                 estrutura.Principal.Item.NomeProduto = string.Format("{0} {1} - {2} ", param.SaborPrincipal.NomeProdutoPersonalizado, param.SaborPrincipal.Tamanho, tamanho) + "Sabores";
 
