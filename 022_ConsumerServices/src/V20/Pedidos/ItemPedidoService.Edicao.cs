@@ -155,7 +155,7 @@ namespace Consumer.Services.V20.Pedidos
             novoItem.DATAHORACADASTRO = momento;
             novoItem.JUNCAOMESA = OpcoesSN.Sim;
             novoItem.CODIGOITEMORIGEM = item.CODIGO;
-            Options.Unit.PedidoItem.Modify(novoItem);
+            Options.Unit.PedidoItem.Add(novoItem);
 
             item.DATADELETE = momento;
             Options.Unit.PedidoItem.Modify(item);
