@@ -239,7 +239,6 @@ namespace Consumer.Services.V20.Pedidos
 
                 if (itemPedido.DataExclusao.HasValue)
                 {
-                    // Later blocks still run after this and may set flags again.
                     item.NegarTodos();
                 }
 
@@ -273,9 +272,9 @@ namespace Consumer.Services.V20.Pedidos
                     item.PermiteAumentar = false;
                     item.PermiteDiminuir = false;
                     item.PermiteDuplicar = false;
-                    // Runs last, so PermiteEditar ends true for every per-kilo item whatever the
-                    // earlier blocks set.
-                    item.PermiteEditar = true;
+                    // Runs last, so PermiteEditar ends true for every per-kilo item that is not
+                    // deleted, whatever the earlier blocks set.
+                    item.PermiteEditar = !itemPedido.DataExclusao.HasValue;
                 }
 
 
