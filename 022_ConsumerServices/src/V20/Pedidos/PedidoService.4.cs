@@ -308,7 +308,7 @@ namespace Consumer.Services.V20.Pedidos
                 {
                     validacoes.Add("Pedido possui nota fiscal emitida.");
                 }
-                else if (param.Numero.HasValue)
+                else if (param.Numero.HasValue && param.Numero.Value != pedido.NUMERO)
                 {
                     // Any number other than the stored one is reported as a change of type.
                     // Example: an order stored with NUMERO 12 and checked with Numero 0 is
