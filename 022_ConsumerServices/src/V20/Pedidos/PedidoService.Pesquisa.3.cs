@@ -281,7 +281,7 @@ namespace Consumer.Services.V20.Pedidos
                         var mesaAberta = new MesasAbertas
                         {
                             CodigoPedido = mesaComanda.CODIGO,
-                            Numero = mesaComanda.NUMERO.ToInt32(),
+                            Numero = numero,
                             ContaSolicitada = mesaComanda.CONTASOLICITADA == "S",
                             DataAbertura = mesaComanda.DATAABERTURA,
                             Nome = !string.IsNullOrWhiteSpace(mesaComanda.NOME) ? mesaComanda.NOME : mesaComanda.CONTATOS?.NOME,
