@@ -430,6 +430,8 @@ namespace Consumer.Services.V20.Pedidos
                 var srvPedido = Factory.CriarPedidoService(unitOptions);
                 var srvComumPedido = Factory.CriarComumPedidoService(unitOptions);
 
+                transactionId = unitOptions.Unit.StartTransaction();
+
                 ExecutionResponseExtensions.ThrowWhenFalse(srvPedido.DefinirStatusFechamento(codPedido, param));
 
                 if (param.AtualizarValores)
