@@ -193,7 +193,7 @@ namespace Consumer.Services.V20.Pedidos
             // AQUI AGRUPAMENTO DE COMPLEMENTOS PERGUNTA DA PIZZA
             if (VerificarEstruturaPergunta(estrutura))
             {
-                estruturaParamPreenchida = ReorganizarComplementosEstruturaPergunta(estrutura);
+                estruturaParamPreenchida = ReorganizarComplementosEstruturaPergunta(estruturaParamPreenchida);
             }
 
             // One incoming structure can expand into several. Each one is aligned, validated,
