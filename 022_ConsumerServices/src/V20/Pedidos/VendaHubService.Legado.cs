@@ -177,7 +177,7 @@ public partial class VendaHubService
             var copia = responseItemPedido.Model;
 
             // Excluir itens pedido de origem
-            svcItemPedido.Excluir(codigoItemPri, excluirParam);
+            svcItemPedido.Excluir(codigoItemPri, excluirParam).ThrowWhenFalse();
 
             AdicionarItemInternal(options, codPedidoDestino, adicionarParam, copia);
         }
