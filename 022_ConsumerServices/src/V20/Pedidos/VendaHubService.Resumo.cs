@@ -89,9 +89,9 @@ namespace Consumer.Services.V20.Pedidos
 
                 modelo.Itens = itens.Model.ToList();
 
-                // Assumes every row has Principal.Item; one item without a total forces
+                // Rows without Principal.Item are skipped; one item without a total forces
                 // recalculation.
-                var semValor = modelo.Itens.Any(r => !r.Principal.Item.ValorTotal.HasValue);
+                var semValor = modelo.Itens.Any(r => r.Principal != null && r.Principal.Item != null && !r.Principal.Item.ValorTotal.HasValue);
 
                 var pagamentos = pagSvc.SelecionarListaResumo(codPedido);
                 pagamentos.ThrowWhenFalse();
