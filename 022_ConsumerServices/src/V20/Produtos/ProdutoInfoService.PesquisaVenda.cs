@@ -363,13 +363,13 @@ namespace Consumer.Services.V20.Produtos
                 }
 
                 // Content that does not parse leaves zero and gets an empty response. Leading
-                // zeros are lost in the long, so the string below can be shorter than 13 digits.
+                // zeros are lost in the long, so the string below is padded back to 13 digits.
                 if (codigoEAN13 == 0)
                 {
                     return new SingleResponse<CodigoBarrasInfo>();
                 }
 
-                var codigoAsString = codigoEAN13.ToString();
+                var codigoAsString = codigoEAN13.ToString("D13");
 
                 CodigoBarrasInfo model = null;
 
