@@ -434,10 +434,6 @@ namespace Consumer.Services.V20.Produtos
                     Guid = new Guid(mensagem.Guid),
                     ProdutoDetalheCodigo = mensagem.CodigoOrigem
                 };
-                // The minimum price is looked up with the variant code passed as a product code.
-                decimal prec = ObterPrecoMinimoProduto(mensagem.CodigoOrigem) ?? 0;
-
-                content.PrecoMinimo = prec;
 
                 object val;
 
@@ -504,6 +500,10 @@ namespace Consumer.Services.V20.Produtos
 
                 content.ProductGuid = Guid.Parse(produto.CODIGOGUID);
                 content.ProdutoCodigo = produto.CODIGO;
+                // The minimum price is looked up with the code of the variant's product.
+                decimal prec = ObterPrecoMinimoProduto(produto.CODIGO) ?? 0;
+
+                content.PrecoMinimo = prec;
                 content.Nome = produto.NOME;
 
                 content.Descricao = produto.DESCRICAO;
