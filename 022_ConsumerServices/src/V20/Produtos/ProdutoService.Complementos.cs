@@ -465,8 +465,8 @@ namespace Consumer.Services.V20.Produtos
                 var codigos = codProdutoDetalheLista.Distinct().ToArray();
                 var lstComplementos = new List<ProdutoDetalheSelectViewModel>();
                 var param = new EFSelectParam<CALVONO.Consumer.Data.Entities.PRODUTODETALHECOMPLEMENTO>();
-                // Pause is checked on the owner variant here, not on the add-on.
-                param.Filter = r => codigos.Contains(r.CODIGOPRODUTODETALHE) && r.PRODUTODETALHE_COMPLEMENTO.DATADELETE == null && r.PRODUTODETALHE.DATAPAUSADO == null && r.PRODUTODETALHE_COMPLEMENTO.PRODUTOS.DESCONTINUADO == OpcoesSN.Nao && r.PRODUTODETALHE_COMPLEMENTO.PRODUTOS.CODIGOPRODUTOTIPO == (int)ProdutoTipos.Complemento;
+                // Pause is checked on the add-on variant here.
+                param.Filter = r => codigos.Contains(r.CODIGOPRODUTODETALHE) && r.PRODUTODETALHE_COMPLEMENTO.DATADELETE == null && r.PRODUTODETALHE_COMPLEMENTO.DATAPAUSADO == null && r.PRODUTODETALHE_COMPLEMENTO.PRODUTOS.DESCONTINUADO == OpcoesSN.Nao && r.PRODUTODETALHE_COMPLEMENTO.PRODUTOS.CODIGOPRODUTOTIPO == (int)ProdutoTipos.Complemento;
 
                 switch (plataforma)
                 {
