@@ -406,8 +406,11 @@ namespace Consumer.Services.V20.Produtos
                 // back on the next call.
                 ConfiguracaoFlyweight.ClearCatalogoOnlineConfig();
 
-                // A null count from Limpar is logged and written to the audit entry as zero.
-                var removidos = Options.CmdUnit.FilaSincronizacao.Limpar().GetValueOrDefault();
+                // A null count from Limpar means the queue could not be cleared, and the call fails.
+                var removidos = Options.CmdUnit.FilaSincronizacao.Limpar();
+
+                if (!removidos.HasValue)
+                    throw new RuleValidationException("Não foi possível limpar a fila de sincronização.");
                 Logger?.WriteInfo($"Foram removidos {removidos} registros da fila de sincronização.");
 
                 var criarLogParam = new NovoLogParam
