@@ -39,7 +39,7 @@ namespace MeldaNia.Provider.Models.Catalog
         {
             if (string.IsNullOrEmpty(hostAddress) || string.IsNullOrEmpty(containerName) || string.IsNullOrEmpty(filePath) || string.IsNullOrEmpty(fileName))
                 return null;
-            return $"https://{hostAddress.TrimEnd('/')}/{containerName.Trim('/')}/{filePath.TrimStart('/')}{fileName}";
+            return $"https://{hostAddress.TrimEnd('/')}/{containerName.Trim('/')}/{filePath.TrimStart('/')}{(filePath.EndsWith("/") ? "" : "/")}{fileName}";
         }
     }
 }
