@@ -11,7 +11,7 @@ public static class FirebirdErrorCodes
     public const int Deadlock = 335544336; // deadlock
     public const int LockConflict = 335544345; // lock conflict
     public const int UpdateConflict = 335544451; // update conflicts with concurrent update
-    public const int ConnectionLost = 335544321;
+    public const int ConnectionLost = 335544741; // connection lost to database
     public const int ConnectionTimeout = 335544721;
 
     /// <summary>
