@@ -23,6 +23,7 @@ namespace ComandaApp.Api.Middleware
         {
             var retryCount = 0;
             const int maxRetries = 3;
+            context.Request.EnableBuffering();
 
             // With maxRetries 3, the filters below allow retries only while retryCount is 0 or 1,
             // so the third failure falls through to the general catch instead of looping.
@@ -30,6 +31,7 @@ namespace ComandaApp.Api.Middleware
             {
                 try
                 {
+                    context.Request.Body.Position = 0;
                     await _next(context);
                     return; // Sucesso, sai do loop
                 }
