@@ -215,6 +215,10 @@ namespace Consumer.Db.Firebird.FireBirdv2
                 // Without this switch, restoring over an existing database file fails.
                 builder.Append(" -recreate_database overwrite ");
             }
+            else
+            {
+                builder.Append(" -create_database ");
+            }
 
             if (useService)
             {
@@ -371,9 +375,9 @@ namespace Consumer.Db.Firebird.FireBirdv2
                 }
                 else
                 {
-                    // Unlike a supplied path, the connection string's database is used as is,
-                    // without the host and port prefix or quotes.
-                    targetDbPath = conbuilder.Database;
+                    // Unlike a supplied path, the connection string's database is used without
+                    // the host and port prefix, only quoted.
+                    targetDbPath = "\"" + conbuilder.Database + "\"";
                 }
 
                 var argumentos = " -user SYSDBA -password " + conbuilder.Password + " -validate -full -no_update " + targetDbPath;
@@ -423,7 +427,7 @@ namespace Consumer.Db.Firebird.FireBirdv2
                 }
                 else
                 {
-                    pathDatabase = conbuilder.Database;
+                    pathDatabase = FormatDbPath(conbuilder.Database);
                 }
 
                 var argumentos = $" -user SYSDBA -password {conbuilder.Password} -shut full -force_shutdown {timeoutSecconds} {pathDatabase}";
