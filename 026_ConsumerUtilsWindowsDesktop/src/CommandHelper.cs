@@ -111,8 +111,11 @@ namespace Consumer.Utils.WindowsDesktop
                     var started = process.Start();
                     message.AppendLine($"Iniciado: {started}");
 
-                    process.BeginOutputReadLine();
-                    process.BeginErrorReadLine();
+                    if (psInfo.RedirectStandardOutput)
+                    {
+                        process.BeginOutputReadLine();
+                        process.BeginErrorReadLine();
+                    }
 
                     // WaitForExit alone can return before the final async lines are delivered; the
                     // waits below cover the null end markers.
@@ -120,9 +123,12 @@ namespace Consumer.Utils.WindowsDesktop
 
                     // Blocks with no timeout; a child that never closes its pipes hangs the caller
                     // here.
-                    countdownEvent.Wait(); // Ensure all events have been processed
-                    outputWaitHandle.WaitOne();
-                    errorWaitHandle.WaitOne();
+                    if (psInfo.RedirectStandardOutput)
+                    {
+                        countdownEvent.Wait(); // Ensure all events have been processed
+                        outputWaitHandle.WaitOne();
+                        errorWaitHandle.WaitOne();
+                    }
 
                     message.AppendLine($"HasExited: {process.HasExited}");
                     // ExitCode is read after WaitForExit, when the process has already exited.
@@ -156,11 +162,12 @@ namespace Consumer.Utils.WindowsDesktop
             var psInfo = new ProcessStartInfo("cmd.exe", $"/c {command}")
             {
                 CreateNoWindow = true,
-                UseShellExecute = false,
-                RedirectStandardError = true,
-                RedirectStandardOutput = true
+                UseShellExecute = runAsAdmin,
+                RedirectStandardError = !runAsAdmin,
+                RedirectStandardOutput = !runAsAdmin
             };
-            // Verb only takes effect with UseShellExecute true, and here it is false.
+            // Verb only takes effect with UseShellExecute true, so elevation turns it on and
+            // leaves the streams unredirected.
             if (runAsAdmin)
                 psInfo.Verb = "runas";
             
@@ -182,9 +189,9 @@ namespace Consumer.Utils.WindowsDesktop
             var psInfo = new ProcessStartInfo(app, command)
             {
                 CreateNoWindow = true,
-                UseShellExecute = false,
-                RedirectStandardError = true,
-                RedirectStandardOutput = true
+                UseShellExecute = options?.RunAsAdmin == true,
+                RedirectStandardError = options?.RunAsAdmin != true,
+                RedirectStandardOutput = options?.RunAsAdmin != true
             };
             if (options?.RunAsAdmin == true)
                 psInfo.Verb = "runas";
