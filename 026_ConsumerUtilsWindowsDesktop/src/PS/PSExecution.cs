@@ -71,6 +71,9 @@ namespace Consumer.Utils.WindowsDesktop.PS
 
             foreach (PSObject item in results)
             {
+                if (item == null)
+                    continue;
+
                 outputString = item.ToString();
 
                 if(report)
