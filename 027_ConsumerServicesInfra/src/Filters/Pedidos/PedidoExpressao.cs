@@ -207,7 +207,7 @@ namespace Consumer.Services.Infra.Filters.Pedidos
                     expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.STATUS == valor);
                     break;
                 case FilterOperators.Diferente:
-                    expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.STATUS != valor);
+                    expressao = expressao.And((Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.STATUS != valor));
                     break;
             }
 
