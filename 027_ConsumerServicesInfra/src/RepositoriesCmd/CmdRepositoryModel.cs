@@ -203,9 +203,8 @@ namespace Consumer.Services.Infra.RepositoriesCmd
                     {
                         dbparam = cmd.CreateParameter();
                         dbparam.ParameterName = param.Name;
-                        // Unlike the select path, a null value is passed through without DBNull
-                        // conversion.
-                        dbparam.Value = param.Value;
+                        // As in the select path, a null value is sent as DBNull.
+                        dbparam.Value = param.Value ?? DBNull.Value;
                         cmd.Parameters.Add(dbparam);
                     }
                 }
