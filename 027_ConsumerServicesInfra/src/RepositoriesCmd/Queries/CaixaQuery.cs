@@ -65,9 +65,9 @@ namespace Consumer.Services.Infra.RepositoriesCmd.Queries
             sql.AppendLine("FROM Caixa");
             sql.AppendLine("LEFT JOIN Usuarios ON Usuarios.Codigo = Caixa.CodigoUsuario");
             sql.AppendLine("LEFT JOIN Contatos ON Contatos.Codigo = Usuarios.CodigoContato");
-            // LEFT JOIN keeps sessions with no operations. This join also counts deleted
-            // operations, since DATADELETE is not checked here.
-            sql.AppendLine("LEFT JOIN CaixaOperacao ON CaixaOperacao.CodigoCaixa = Caixa.Codigo");
+            // LEFT JOIN keeps sessions with no operations. Deleted operations are excluded in the
+            // join condition so such sessions are still kept.
+            sql.AppendLine("LEFT JOIN CaixaOperacao ON CaixaOperacao.CodigoCaixa = Caixa.Codigo AND CaixaOperacao.DATADELETE IS NULL");
             // Lets every optional filter below start with AND.
             sql.AppendLine("WHERE 1=1");
 
