@@ -28,10 +28,9 @@
                 abc.AppendLine(@"with PedidoInfo as ");
                 abc.AppendLine(@"( ");
                 abc.AppendLine(@"  select ");
-                // LAG orders by CODIGO, not date, and defaults to the row's own date, so the first
-                // order contributes 0 days, e.g. orders on day 1 and day 11 average (0+10)/2 = 5,
-                // not 10.
-                abc.AppendLine(@"    datediff(day, lag(p.DATAABERTURA, 1, p.DATAABERTURA) over (order by p.CODIGO), p.DATAABERTURA) as DiasEntrePedido, ");
+                // LAG orders by date, then CODIGO, and yields null for the first order, which AVG
+                // ignores, e.g. orders on day 1 and day 11 average 10 days.
+                abc.AppendLine(@"    datediff(day, lag(p.DATAABERTURA) over (order by p.DATAABERTURA, p.CODIGO), p.DATAABERTURA) as DiasEntrePedido, ");
                 abc.AppendLine(@"    p.VALORTOTAL ");
                 abc.AppendLine(@"  from PEDIDOS p ");
                 abc.AppendLine(@"  where ");
