@@ -6,16 +6,16 @@ namespace Consumer.Services.Infra.RepositoriesCmd.Queries;
 public static class CrmCampanhaClienteQuery
 {
     /// <summary>
-    /// Despite the name it only inserts; a second call for the same pair adds another row or fails
-    /// on a unique constraint, depending on the table.
+    /// Inserts the pair, or matches the row the pair already has, so a second call adds no row.
     /// </summary>
     public static ISqlCmd CriarOuAtualizar(int codCampanha, int codCliente)
     {
         var query = new SqlCmd(@"
-insert into CRMCAMPANHACLIENTE
+update or insert into CRMCAMPANHACLIENTE
 (CODIGOCRMCAMPANHA, CODIGOCLIENTE)
 values 
-(@CodigoCampanha, @CodigoCliente)");
+(@CodigoCampanha, @CodigoCliente)
+matching (CODIGOCRMCAMPANHA, CODIGOCLIENTE)");
 
         query.Parameters.Add(new SqlCmdParam("@CodigoCampanha", codCampanha));
         query.Parameters.Add(new SqlCmdParam("@CodigoCliente", codCliente));
