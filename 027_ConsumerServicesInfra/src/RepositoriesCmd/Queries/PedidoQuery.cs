@@ -129,7 +129,7 @@ namespace Consumer.Services.Infra.RepositoriesCmd.Queries
           new NameAlias("TIPOENTREGA", "te"),
           new NameAlias("ENDERECO", "ende"),
           new NameAlias("PEDIDOGRUPOENTREGA", "pge"),
-          new NameAlias("CONTATOS", "co"),
+          new NameAlias("CONTATOS", "ent"),
           new NameAlias("ORDERINTEGRATIONLOCALLINK", "oilink"),
           new NameAlias("ORDERINTEGRATION", "oi"),
           new NameAlias("DELIVERYHUBPROVIDER", "dhp"),
