@@ -40,7 +40,7 @@ namespace Consumer.Common.RetryPattern
                     // Here the limit is checked before transience, so the last failure is wrapped
                     // in RetryMaxAttemptsException even when the exception is not transient. The
                     // async version checks in the opposite order.
-                    if (attempts == strategy.MaxRetries)
+                    if (attempts >= strategy.MaxRetries)
                     {
                         throw new RetryMaxAttemptsException($"Max retry attempts: {strategy.MaxRetries}", exc);
                     }
@@ -97,7 +97,7 @@ namespace Consumer.Common.RetryPattern
                         throw; // Rethrow
                     }
 
-                    if (attempts == strategy.MaxRetries)
+                    if (attempts >= strategy.MaxRetries)
                     {
                         throw new RetryMaxAttemptsException($"Max retry attempts: {strategy.MaxRetries}", exc);
                     }
