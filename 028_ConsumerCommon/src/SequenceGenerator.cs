@@ -42,9 +42,12 @@ namespace Consumer.Common
                     now = TruncarEmMilissegundos(DateTime.Now);
                 }
 
-                // A new millisecond starts the counter again at zero. If the clock goes back to an
-                // earlier millisecond the counter also restarts, so numbers are not guaranteed to
-                // increase in that case.
+                // If the clock goes back to an earlier millisecond (for example when daylight saving
+                // time ends), keep counting from the last moment handed out so no number repeats.
+                if (now < moment)
+                    now = momentSequence >= 99 ? moment.AddMilliseconds(1) : moment;
+
+                // A new millisecond starts the counter again at zero.
                 if (moment != now)
                 {
                     moment = now;
