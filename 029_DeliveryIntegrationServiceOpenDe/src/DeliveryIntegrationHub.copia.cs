@@ -386,7 +386,7 @@ namespace DeliveryIntegration.Service.OpenDelivery
                     return method;
                 }
 
-                method = new(methodKey, metodoConsumer.DESCRICAO);
+                method = new(methodKey ?? PaymentMethds.Other, metodoConsumer.DESCRICAO);
             }
             else
             {
@@ -923,13 +923,13 @@ namespace DeliveryIntegration.Service.OpenDelivery
             string observacao = _wizardOpcoesRepositorio.Search(o => o.CODIGO == externalCodeOpenDeliveryOption.CodigoPK && o.WIZARDPERGUNTAS.WIZARD.Any(w => w.CODIGOPRODUTODETALHE == codigoProdutoDetalhe))?.OBSERVACAOCUPOM
                 ?? OpenDeliveryOption.Name;
 
-            // When a resolved product sub-item exists, its observation is replaced by the option
-            // name. Otherwise the coupon text, prefixed with the quantity when it is above 1, is
+            // When a resolved product sub-item exists, the option name is appended to its
+            // observation. Otherwise the coupon text, prefixed with the quantity when it is above 1, is
             // put in front of the item's existing observations.
             Item wizardOpcoes = consumerItem.SubItens.LastOrDefault(x => x.LocalId.HasValue && x.ItemTypeForConsumer != ItemTypeForConsumer.Complemento && x.ItemTypeForConsumer != ItemTypeForConsumer.WizardOpcao);
             if (wizardOpcoes is not null)
             {
-                wizardOpcoes.Observations = OpenDeliveryOption.Name; //ATUALIZANDO A OBSERVAÇÃO
+                wizardOpcoes.Observations = string.IsNullOrEmpty(wizardOpcoes.Observations) ? OpenDeliveryOption.Name : string.Join(",", wizardOpcoes.Observations, OpenDeliveryOption.Name); //ATUALIZANDO A OBSERVAÇÃO
             }
             else
             {
@@ -1021,16 +1021,16 @@ namespace DeliveryIntegration.Service.OpenDelivery
             {
                 var quantidade = (int)(itemOpenDelivery.Quantity > 0 ? itemOpenDelivery.Quantity : 1);
 
-                // One local item is built per unit of quantity, and each copy still keeps the full
-                // Quantity and ItemPrice. A quantity of zero or less is treated as 1.
+                // One local item is built per unit of quantity, and each copy carries a quantity of
+                // 1 and the unit price. A quantity of zero or less is treated as 1.
                 for (int i = 1; i <= quantidade; i++)
                 {
                     Item itemConsumer = new()
                     {
                         ExternalId = itemOpenDelivery.ExternalCode,
                         Name = itemOpenDelivery.Name,
-                        Quantity = itemOpenDelivery.Quantity,
-                        ItemPrice = ((itemOpenDelivery.OriginalPrice!.Value)) * itemOpenDelivery.Quantity,
+                        Quantity = 1,
+                        ItemPrice = itemOpenDelivery.OriginalPrice!.Value,
                         Observations = itemOpenDelivery.SpecialInstructions,
                         SubItens = new List<Item>(),
                         TotalPrice = itemOpenDelivery.OriginalPrice!.Value,
@@ -1050,7 +1050,7 @@ namespace DeliveryIntegration.Service.OpenDelivery
 
                     // Lista de todos os ExternalCodes nas opções (considerando hierarquia)...
                     var externalsCodesList = itemOpenDelivery.Options?
-                        .Where(si => si.OriginalPrice!.Value > 0) // Filtro de OriginalPrice
+                        .Where(si => si.OriginalPrice!.Value >= 0) // Filtro de OriginalPrice
                         .SelectMany(si => GetAllExternalCodes(si)) // Pega todos os códigos, incluindo filhos
                         .Distinct() // Remove duplicados globais
                         .ToList();
