@@ -63,12 +63,18 @@ namespace DeliveryIntegration.Service.OpenDelivery.Services
                     throw new Exception("Não foi possível obter o token do Consumer.");
                 }
 
-                // The result is not awaited, so only a failure already recorded on the returned
-                // object is seen by the check below.
+                // The call is waited on until it completes, so any failure it ends with is seen
+                // and logged by the check below.
                 var response = _orderIntegrationApiService.SaveMerchantAsync(merchant);
+
+                if (response != null)
+                {
+                    await Task.WhenAny(response);
+                }
 
                 if (response?.Exception != null)
                 {
+                    _logger?.WriteException(response.Exception);
                     return new ExecutionResponse(false);
                 }
 
@@ -102,12 +108,18 @@ namespace DeliveryIntegration.Service.OpenDelivery.Services
                     throw new Exception("Não foi possível obter o token do Consumer.");
                 }
 
-                // As with registration, the call is not awaited and only an exception already
-                // recorded on the result changes the outcome.
+                // As with registration, the call is waited on until it completes and any exception
+                // it ends with is logged and changes the outcome.
                 var response = _orderIntegrationApiService.RemoveMerchantAsync(merchant);
+
+                if (response != null)
+                {
+                    await Task.WhenAny(response);
+                }
 
                 if (response?.Exception != null)
                 {
+                    _logger?.WriteException(response.Exception);
                     return new ExecutionResponse(false);
                 }
                 return new ExecutionResponse(true);
