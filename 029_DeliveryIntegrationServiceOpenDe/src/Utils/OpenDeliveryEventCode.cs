@@ -58,7 +58,7 @@ namespace DeliveryIntegration.Service.OpenDelivery.Utils
         public static readonly Dictionary<StatusOrderIntegration, string> OrderIntegrationToOpenDeliveryStatusMap = new Dictionary<StatusOrderIntegration, string>
         {
             { StatusOrderIntegration.PREPARACAO,             Created },
-            { StatusOrderIntegration.PagoNaEntrega,          Pending },
+            { StatusOrderIntegration.Pendente,               Pending },
             { StatusOrderIntegration.ACEITO_PARCEIRO,        Accepted },
             { StatusOrderIntegration.Recusado,               Rejected },
             { StatusOrderIntegration.EmPreparacao,           PickupOngoing },
