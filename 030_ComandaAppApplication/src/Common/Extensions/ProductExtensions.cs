@@ -117,7 +117,8 @@ public static class ProductExtensions
         var productDetailIdToProductId = productDetailsMap
             .SelectMany(p => p.Value.Product.ProductDetails
                 .Select(d => new { Id = d.Id, ProductId = p.Value.ProductId }))
-            .ToDictionary(x => x.Id, x => x.ProductId);
+            .GroupBy(x => x.Id)
+            .ToDictionary(g => g.Key, g => g.First().ProductId);
 
         // Passo 3: Processar cada questão e suas opções
         foreach (var questionId in questionsDict.Keys.ToList())
