@@ -74,7 +74,7 @@ public class PrintTests : IClassFixture<ApiFactory>, IAsyncLifetime
         Assert.All(content.Split(Environment.NewLine), line => Assert.True(line.Length <= 48, line));
 
         var narrow = await Json(await _waiter.GetAsync($"api/v1/print/text/{order}?printWidth=58"));
-        Assert.Equal(58, narrow.GetProperty("printWidth").GetInt32());
+        Assert.Equal(32, narrow.GetProperty("printWidth").GetInt32());
         Assert.Equal(48, (await Json(await _waiter.GetAsync($"api/v1/print/text/{order}?printWidth=80"))).GetProperty("printWidth").GetInt32());
     }
 

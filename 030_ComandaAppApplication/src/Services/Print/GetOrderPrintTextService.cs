@@ -70,7 +70,7 @@ public class GetOrderPrintTextService(IReadOnlyOrderRepository orderRepository, 
 
     private static int ConvertMillimetersToColumns(int widthInMm)
     {
-        if (widthInMm < 80)
+        if (widthInMm < 80 && widthInMm != 58 && widthInMm != 74)
             return widthInMm;
 
         return widthInMm switch
