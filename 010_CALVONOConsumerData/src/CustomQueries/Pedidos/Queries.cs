@@ -236,7 +236,7 @@ from
                                     END
  	                               AS Dia, 
                              COALESCE(COUNT(DISTINCT VWPEDIDOS.CODIGO),0) AS Qtd, 
-                             COALESCE(SUM(CAST((VALORTOTALITENS + TotalServico + ValorEntrega - TotalDesconto) AS DECIMAL(16, 4))),0) AS Valor
+                             COALESCE(SUM(CAST((VALORTOTALITENS + COALESCE(TotalServico,0) + ValorEntrega - COALESCE(TotalDesconto,0)) AS DECIMAL(16, 4))),0) AS Valor
                             FROM VWPEDIDOS
                             WHERE VWPEDIDOS.DATAABERTURA BETWEEN @dataInicial AND @dataFinal
                             GROUP BY DiaNumero;";
@@ -261,7 +261,7 @@ from
                             EXTRACT(HOUR FROM VWPEDIDOS.DATAABERTURA) AS HoraNumero,
                             (EXTRACT(HOUR FROM VWPEDIDOS.DATAABERTURA)||'h') AS Hora, 
                             COALESCE(COUNT(DISTINCT VWPEDIDOS.CODIGO),0) AS Qtd, 
-                            COALESCE(SUM(CAST((VALORTOTALITENS + TotalServico + ValorEntrega - TotalDesconto) AS DECIMAL(16, 4))),0) AS Valor
+                            COALESCE(SUM(CAST((VALORTOTALITENS + COALESCE(TotalServico,0) + ValorEntrega - COALESCE(TotalDesconto,0)) AS DECIMAL(16, 4))),0) AS Valor
                             FROM VWPEDIDOS
                             WHERE VWPEDIDOS.DATAABERTURA BETWEEN @dataInicial AND @dataFinal
                             GROUP BY HoraNumero;";
@@ -322,7 +322,7 @@ from
                                ELSE 'Em Aberto'
                             END AS Status,
                              COALESCE(COUNT(DISTINCT VWPEDIDOS.CODIGO),0) AS Qtd, 
-                             COALESCE(SUM(CAST((VWPEDIDOS.VALORTOTALITENS + VWPEDIDOS.TOTALSERVICO + VWPEDIDOS.VALORENTREGA - VWPEDIDOS.TOTALDESCONTO) AS DECIMAL(16, 4))),0) AS Valor
+                             COALESCE(SUM(CAST((VWPEDIDOS.VALORTOTALITENS + COALESCE(VWPEDIDOS.TOTALSERVICO,0) + VWPEDIDOS.VALORENTREGA - COALESCE(VWPEDIDOS.TOTALDESCONTO,0)) AS DECIMAL(16, 4))),0) AS Valor
                             FROM VWPEDIDOS
                             WHERE VWPEDIDOS.DATAABERTURA BETWEEN @dataInicial AND @dataFinal
                             GROUP BY Status;";
