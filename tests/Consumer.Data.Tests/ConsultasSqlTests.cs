@@ -5,7 +5,10 @@ using CALVONO.Consumer.Data.Entities;
 using System;
 using System.Data;
 using System.Linq;
+using System.Threading.Tasks;
 using Xunit;
+using ConsultasClientes = CALVONO.Consumer.Data.CustomQueries.Clientes.Queries;
+using ConsultasFinanceiro = CALVONO.Consumer.Data.CustomQueries.Financeiro.Queries;
 using ConsultasGerais = CALVONO.Consumer.Data.CustomQueries.Geral.Queries;
 using ConsultasPedidos = CALVONO.Consumer.Data.CustomQueries.Pedidos.Queries;
 using ConsultasProdutos = CALVONO.Consumer.Data.CustomQueries.Produtos.Queries;
@@ -49,6 +52,63 @@ namespace Consumer.Data.Tests
 
                 var total = consultas.GetTotalPedidos(dia, dia.AddDays(2));
                 Assert.Equal((3, 64m, 5m, 1m, 1m), (total.Qtd, total.Valor, total.ValorServico, total.ValorDesconto, total.QuantidadeMediaItensPorPedido));
+            }
+        }
+
+        [Fact]
+        public void Consultas_de_pedidos_contam_servico_e_desconto_vazios_como_zero()
+        {
+            var dia = new DateTime(2045, 5, 5);
+            using (var ctx = Contexto())
+            {
+                var pedido = Semente.Pedido(dia.AddHours(10), 0, (null, 1m, 25m));
+                pedido.VALORTOTALITENS = 25m;     // no service and no discount: both NULL
+                ctx.PEDIDOS.Add(pedido);
+                ctx.SaveChanges();
+
+                var consultas = new ConsultasPedidos(ctx);
+                Assert.Equal(25m, consultas.GetVendasDiariasPeriodo(dia, dia.AddDays(1)).Single().Valor);
+                Assert.Equal(25m, consultas.GetPedidosPorHoraDia(dia, dia.AddDays(1)).Single().Valor);
+                Assert.Equal(0, consultas.GetItensPorPedidoMedia(dia.AddDays(2), dia.AddDays(3)).MediaItensPed);   // no orders
+            }
+        }
+
+        [Fact]
+        public void Consultas_de_clientes_juntam_pedidos_diretos_e_de_entrega()
+        {
+            var hoje = DateTime.Today;
+            var cliente = Convert.ToInt32(_db.Sql("INSERT INTO CONTATOS (NOME, TIPO) VALUES ('Cliente de entrega', 'CF') RETURNING CODIGO"));
+            using (var ctx = Contexto())
+            {
+                var direto = Semente.Pedido(hoje.AddYears(-1), 4);
+                direto.CODIGOCONTATOCLIENTE = cliente;
+                var entregas = new[] { Semente.Pedido(hoje.AddDays(-9), 0), Semente.Pedido(hoje.AddDays(-5), 0) };
+                ctx.PEDIDOS.AddRange(entregas.Append(direto));
+                ctx.SaveChanges();
+                foreach (var entrega in entregas)
+                    _db.Sql("INSERT INTO DELIVERY (CODIGOPEDIDO, CODIGOCONTATO) VALUES (@p0, @p1)", entrega.CODIGO, cliente);
+
+                var consultas = new ConsultasClientes(ctx);
+                Assert.Equal(2, consultas.GetClientesTop(hoje.AddDays(-30), hoje.AddDays(1)).Single(c => c.CODIGO == cliente).QTDPEDIDOS);
+                Assert.DoesNotContain(consultas.GetClientesInativos(hoje.AddDays(-30), hoje), c => c.CODIGO == cliente);
+            }
+        }
+
+        [Fact]
+        public async Task Consultas_financeiras_leem_pagamentos_sem_pedido_e_o_DRE_de_um_dia_31()
+        {
+            var dia = new DateTime(2025, 1, 31);
+            using (var ctx = Contexto())
+            {
+                var pedido = Semente.Pedido(dia.AddHours(12), 3);
+                ctx.PEDIDOS.Add(pedido);
+                ctx.SaveChanges();
+                _db.Sql("INSERT INTO PAGAMENTOS (CODIGOPEDIDO, VALOR, DATAPAGAMENTO) VALUES (@p0, 30, @p1)", pedido.CODIGO, dia.AddHours(13));
+                _db.Sql("INSERT INTO PAGAMENTOS (VALOR, DATAPAGAMENTO) VALUES (12, @p0)", dia.AddHours(14));
+
+                var consultas = new ConsultasFinanceiro(ctx);
+                Assert.Equal(42m, consultas.GetFaturamentoDespesasDiarios(dia, dia.AddDays(1)).Single().ValorReceber);
+                Assert.NotEmpty(await consultas.GetRelatorioDREAsync(dia, dia.AddMonths(11)));
             }
         }
 
