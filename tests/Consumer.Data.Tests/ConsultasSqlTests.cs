@@ -2,9 +2,11 @@ using CALVONO.Common;
 using CALVONO.Consumer.Data.Context;
 using CALVONO.Consumer.Data.DbClient;
 using CALVONO.Consumer.Data.Entities;
+using FirebirdSql.Data.FirebirdClient;
 using System;
 using System.Data;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using Xunit;
 using ConsultasClientes = CALVONO.Consumer.Data.CustomQueries.Clientes.Queries;
@@ -190,6 +192,78 @@ namespace Consumer.Data.Tests
             Assert.Equal(("Tilapia", "Cozinha quente"), ((string)pendente["Nome"], (string)pendente["DescricaoCozinha"]));
             itens.AlterarItemImpresso(Convert.ToInt32(pendente["Codigo"]), "S");
             Assert.Empty(itens.ListarTodos(codigo, true, false).Rows);
+        }
+
+        private int NovoPedido(DateTime abertura, int numero)
+        {
+            using (var ctx = Contexto())
+            {
+                var pedido = Semente.Pedido(abertura, numero, (null, 1m, 20m));
+                ctx.PEDIDOS.Add(pedido);
+                ctx.SaveChanges();
+                return pedido.CODIGO;
+            }
+        }
+
+        private int NovoContato(string nome) =>
+            Convert.ToInt32(_db.Sql("INSERT INTO CONTATOS (NOME, FONEPRINCIPAL) VALUES (@p0, '') RETURNING CODIGO", nome));
+
+        [Fact]
+        public void Pedido_marcado_como_fiado_aparece_assim_no_historico()
+        {
+            var dia = new DateTime(2046, 6, 6);
+            var codigo = NovoPedido(dia.AddHours(12), 0);
+            var cliente = NovoContato("Cliente do fiado");
+
+            var pedidos = new clsPedidos(_db.ConnectionString);
+            Assert.True(pedidos.Pesquisar(codigo));
+            pedidos.MarcarFiado(codigo, cliente);
+
+            var historico = pedidos.PesquisarHistoricoPedidos(dia, dia.AddDays(1), null, null, null).Rows.Cast<DataRow>().Single();
+            Assert.Equal((codigo, "FF", "Cliente do fiado"), (Convert.ToInt32(historico["CODIGO"]), (string)historico["STATUS"], (string)historico["NOMECLIENTE"]));
+        }
+
+        [Fact]
+        public void Entrega_e_conta_corrente_gravam_o_que_recebem()
+        {
+            var codigo = NovoPedido(new DateTime(2047, 7, 7, 20, 0, 0), 0);
+            var entrega = new clsDelivery(_db.ConnectionString) { CodigoPedido = codigo, Nome = "Ana", Frete = 7.5m };
+            entrega.Inserir();
+            entrega.Endereco = "Rua Nova";
+            entrega.Inserir();
+            var lida = new clsDelivery(_db.ConnectionString);
+            Assert.True(lida.Pesquisar(codigo));
+            Assert.Equal(("Rua Nova", 7.5m), (lida.Endereco, lida.Frete));
+
+            var cliente = NovoContato("Cliente da conta");
+            var credito = new clsContaCorrente(_db.ConnectionString) { CodigoCliente = cliente, Observacao = "", DataHora = DateTime.Now, SaldoInicial = 0m, Credito = 40m, SaldoFinal = 40m, Importado = "N" };
+            credito.Inserir();
+            new clsContaCorrente(_db.ConnectionString).Estornar(credito.Codigo, false, "lancado errado");
+            var estorno = new clsContaCorrente(_db.ConnectionString);
+            Assert.True(estorno.PesquisarUltimo(cliente));
+            Assert.Equal((-40m, 0m, (int?)credito.Codigo), (estorno.Debito, estorno.SaldoFinal, estorno.CodigoContaEstornada));
+            Assert.Equal(0m, Convert.ToDecimal(_db.Sql("SELECT SALDOATUALCONTACORRENTE FROM CONTATOS WHERE CODIGO = @p0", cliente)));
+        }
+
+        [Fact]
+        public void Senha_pedida_enquanto_outro_caixa_escolhe_a_sua_vem_depois_dela()
+        {
+            var primeiro = NovoPedido(new DateTime(2048, 8, 8, 19, 0, 0), -1);
+            var segundo = NovoPedido(new DateTime(2048, 8, 8, 19, 1, 0), -1);
+            using (var outroCaixa = new FbConnection(_db.ConnectionString))
+            {
+                outroCaixa.Open();
+                var transacao = outroCaixa.BeginTransaction();
+                var senha = Convert.ToInt32(new FbCommand("UPDATE PedidoSenha SET NumeroAtual = COALESCE(NumeroAtual, NumeroInicial - 1) + 1 RETURNING NumeroAtual", outroCaixa, transacao).ExecuteScalar());
+
+                var pedida = Task.Run(() => new clsPedidoSenha(_db.ConnectionString).Incrementar(segundo));
+                // Waits until the second request is held by the other register's lock (or has already failed).
+                SpinWait.SpinUntil(() => pedida.IsCompleted || Convert.ToInt32(_db.Sql("SELECT COUNT(*) FROM MON$STATEMENTS WHERE MON$STATE = 1 AND MON$ATTACHMENT_ID <> CURRENT_CONNECTION AND MON$SQL_TEXT LIKE 'UPDATE PedidoSenha SET NumeroAtual=NumeroAtual%'")) > 0, 30000);
+                new FbCommand("UPDATE Pedidos SET Senha = " + senha + " WHERE Codigo = " + primeiro, outroCaixa, transacao).ExecuteNonQuery();
+                transacao.Commit();
+
+                Assert.Equal(senha + 1, pedida.Result);
+            }
         }
     }
 }
