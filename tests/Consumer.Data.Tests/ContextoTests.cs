@@ -186,6 +186,18 @@ namespace Consumer.Data.Tests
         }
 
         [Fact]
+        public void Grava_a_cfop_com_o_codigo_dado()
+        {
+            using (var ctx = Contexto())
+            {
+                ctx.CFOP.Add(new CFOP { CODIGO = 5102, DESCRICAO = "Venda de mercadoria" });
+                ctx.SaveChanges();
+            }
+            using (var ctx = Contexto())
+                Assert.Equal("5102 - Venda de mercadoria", ctx.CFOP.Single(c => c.CODIGO == 5102).CODIGODESCRICAO);
+        }
+
+        [Fact]
         public void Le_a_configuracao_e_monta_as_mesas()
         {
             using (var ctx = Contexto())
