@@ -44,7 +44,7 @@ public class ProductService : IProductService
         SalesPlatform platform,
         int? categoryId = null)
     {
-        var products = await _productRepository.GetAllProducts(SalesPlatform.MobileCommand, categoryId);
+        var products = await _productRepository.GetAllProducts(platform, categoryId);
 
         if (products.Count <= 0)
             return [];
