@@ -69,7 +69,7 @@ namespace ComandaApp.Infrastructure.Repositories.Base
             {
                 // Firebird 4/5 return a zoned timestamp, while older servers return a plain
                 // DateTime. Text that won't parse falls back to the local machine time.
-                if (result is FbZonedDateTime zoned) return zoned.DateTime;
+                if (result is FbZonedDateTime zoned) return zoned.DateTime.ToLocalTime();
                 if (result is DateTime dt) return dt;
                 return DateTime.TryParse(result.ToString(), out var parsed) ? parsed : DateTime.Now;
             }
