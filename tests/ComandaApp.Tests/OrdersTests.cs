@@ -152,6 +152,24 @@ public class OrdersTests : IClassFixture<ApiFactory>
     }
 
     [Fact]
+    public async Task A_deleted_line_does_not_count_towards_a_free_item_promotion()
+    {
+        var client = await _db.AuthorizedClientAsync();
+        var (cookie, cookieD) = _db.Product("COOKIE", 5m, _db.Category());
+        var promo = _db.Sql(@"INSERT INTO PROMOCAO (DATAINSERT, STATUS, NOME, COMANDAMOBILE, TOTEM)
+                 VALUES (CURRENT_TIMESTAMP, 'Ativa', 'LEVE 2', 1, 0) RETURNING CODIGO");
+        _db.Sql(@"INSERT INTO PROMOCAOPRODUTODETALHE (CODIGOPROMOCAO, CODIGOPRODUTODETALHE, VALORQTDPROMOCIONAL, TIPO, DATAINSERT)
+                 VALUES (@p0, @p1, 2, 'Item Grátis', CURRENT_TIMESTAMP)", promo, cookieD);
+        var order = await _db.OpenOrderAsync(client, 22, Item(cookie, cookieD, 1m));
+        _db.Sql("UPDATE ITENSPEDIDO SET DATADELETE = CURRENT_TIMESTAMP WHERE CODIGOPEDIDO = @p0", order);
+
+        var added = await client.PostAsJsonAsync("api/v1/orders/create",
+            new { orderId = order, numberTable = 22, items = new[] { Item(cookie, cookieD, 1m) } });
+        Assert.Equal(HttpStatusCode.Created, added.StatusCode);
+        Assert.Equal(5m, Dec("SELECT VALORUNITARIO FROM ITENSPEDIDO WHERE CODIGOPEDIDO = @p0 AND DATADELETE IS NULL", order));
+    }
+
+    [Fact]
     public async Task Recent_items_list_the_waiters_own_lines_newest_first()
     {
         var client = await _db.AuthorizedClientAsync();
