@@ -416,7 +416,7 @@ namespace CALVONO.Common.Extensions
 
             var fuso = fusoHelper.ObterFusoEmHoras(self, uf, cidade);
 
-            var result = new DateTimeOffset(self, new TimeSpan(-3, 0, 0));
+            var result = new DateTimeOffset(DateTime.SpecifyKind(self, DateTimeKind.Unspecified), new TimeSpan(-3, 0, 0));
 
             result = result.ToOffset(new TimeSpan(fuso, 0, 0));
 
