@@ -169,6 +169,14 @@ namespace Consumer.Base.Tests
             Assert.Equal(new DateTime(2024, 1, 10, 11, 0, 0), brasilia.FromBrasiliaTimeTo("MT"));
             Assert.Equal(new DateTime(2024, 1, 10, 10, 0, 0), brasilia.FromBrasiliaTimeTo("AC"));
         }
+
+        [Fact]
+        public void FromBrasiliaTime_IgnoresTheKindOfTheValue()
+        {
+            var brasilia = new DateTime(2024, 1, 10, 12, 0, 0, DateTimeKind.Utc);
+            Assert.Equal(new DateTime(2024, 1, 10, 15, 0, 0), brasilia.FromBrasiliaTimeToLocal(TimeZoneInfo.Utc));
+            Assert.Equal(new DateTime(2024, 1, 10, 11, 0, 0), brasilia.FromBrasiliaTimeTo("MT"));
+        }
     }
 
     public class ValueFormattingTests

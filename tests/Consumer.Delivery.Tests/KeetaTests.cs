@@ -331,6 +331,19 @@ namespace Consumer.Delivery.Tests
         }
 
         [Fact]
+        public async Task Status_event_whose_local_change_fails_is_not_acknowledged()
+        {
+            _repos.OrderIntegration.Rows.Add(new OrderIntegration { ID = 7, ORIGINALID = "o1", PROVIDERORIGIN = 11 });
+            _orderData.Result = false;
+            Server.Reply(200, "[{\"eventId\":\"e5\",\"eventType\":\"CANCELLED\",\"orderId\":\"o1\",\"createdAt\":\"2024-05-01T12:00:00Z\"}]");
+
+            var r = await Service().ReceberEventosAsync();
+
+            Assert.Empty(r.Model);
+            Assert.Single(Server.Requests);
+        }
+
+        [Fact]
         public async Task Confirmation_is_sent_signed_without_body()
         {
             _repos.OrderIntegration.Rows.Add(new OrderIntegration { ID = 7, ORIGINALID = "o1", PROVIDERORIGIN = 11 });
