@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using CALVONO.Consumer.Data.Entities;
+using Consumer.ServiceAbstractions.Services.Financas.CaixaModels;
 using Xunit;
 
 namespace Consumer.Infra.Tests
@@ -45,6 +46,11 @@ namespace Consumer.Infra.Tests
                 Assert.Equal("Troco", operacao.Observacao);
 
                 Assert.Empty(unidade.CmdUnit.CaixaCmd.ListarMovimentacaoPagamentos(-1));
+
+                // The history's totals leave out the deleted addition, as the listing does.
+                var historico = Assert.Single(unidade.CmdUnit.CaixaCmd.ListarHistorico(new CaixaHistoricoFiltroParam { CodigoUsuario = 1 }), h => h.Codigo == codCaixa);
+                Assert.Equal(0m, historico.EntradaAcrescimo);
+                Assert.Equal(5m, historico.SaidaSangria);
             }
         }
     }

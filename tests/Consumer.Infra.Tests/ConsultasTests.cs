@@ -39,6 +39,30 @@ namespace Consumer.Infra.Tests
         }
 
         [Fact]
+        public void Resumo_e_campanha_do_cliente()
+        {
+            var dia1 = new DateTime(2032, 7, 1, 12, 0, 0);
+            using (var unidade = _db.Unidade())
+            {
+                // Codes out of date order: the later order is saved first.
+                foreach (var abertura in new[] { dia1.AddDays(10), dia1 })
+                {
+                    var pedido = PedidosTests.NovoPedido(709, "T709", abertura);
+                    pedido.CODIGOCONTATOCLIENTE = 70901;
+                    unidade.Unit.Pedido.Add(pedido);
+                }
+                var resumo = Assert.Single(unidade.CmdUnit.ConsolidadoCmd.SelecionarConsolidadoPedido(70901, dia1.AddDays(-1)));
+                Assert.Equal(2, resumo.QuantidadePedido);
+                Assert.Equal(10, resumo.MediaDiasEntrePedido);
+
+                // Saving the same campaign and customer again keeps the one row.
+                unidade.CmdUnit.CrmCampanhaClienteCmd.SalvarCliente(70902, 70901);
+                unidade.CmdUnit.CrmCampanhaClienteCmd.SalvarCliente(70902, 70901);
+                Assert.Equal(1L, _db.Sql("SELECT COUNT(*) FROM CRMCAMPANHACLIENTE WHERE CODIGOCRMCAMPANHA = 70902"));
+            }
+        }
+
+        [Fact]
         public void Consultas_dos_repositorios_rodam_no_firebird()
         {
             using (var unidade = _db.Unidade())
