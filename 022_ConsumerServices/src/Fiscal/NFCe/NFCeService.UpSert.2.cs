@@ -450,11 +450,14 @@ public partial class NFCeService : ServiceContext, INotifyProgress, INotifyProgr
                 // Converte o xml que retorna no consulta e obtém o status de retorno
                 var xDoc = XDocument.Parse(statusConsulta);
                 Dictionary<string, string> respostaConsultaDic = new Dictionary<string, string>();
-                // Elements are keyed by local name, so with repeated names the last value wins. If
-                // cStat or xMotivo is missing, the lookup throws and the catch below handles it.
+                // Elements are keyed by local name; with repeated names the first value wins, so
+                // cStat and xMotivo are the note's and not those of a later event, while nProt keeps
+                // the last one. If cStat or xMotivo is missing, the lookup throws and the catch
+                // below handles it.
                 foreach (var item in xDoc.Descendants())
                 {
-                    respostaConsultaDic[item.Name.LocalName] = item.Value;
+                    if (!respostaConsultaDic.ContainsKey(item.Name.LocalName) || item.Name.LocalName == "nProt")
+                        respostaConsultaDic[item.Name.LocalName] = item.Value;
                 }
                 situacaoRetorno = CupomFiscalHelper.RetornarSituacaoNF(respostaConsultaDic["cStat"], respostaConsultaDic["xMotivo"]);
                 codigoSituacao = CupomFiscalHelper.VerificarSituacao(situacaoRetorno);
