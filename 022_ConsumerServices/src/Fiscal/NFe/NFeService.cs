@@ -1669,7 +1669,8 @@ namespace Consumer.Services.Fiscal.NFe
                 var respXmlElements = XDocument.Parse(respostaatualizacao.Model);
                 foreach (var xe in respXmlElements.Descendants())
                 {
-                    parametros[xe.Name.LocalName] = xe.Value;
+                    if (!parametros.ContainsKey(xe.Name.LocalName))
+                        parametros[xe.Name.LocalName] = xe.Value;
                 }
                 var situacao = CupomFiscalHelper.VerificarSituacao(CupomFiscalHelper.RetornarSituacaoNF(parametros["cStat"], parametros["xMotivo"]));
 
@@ -1777,7 +1778,8 @@ namespace Consumer.Services.Fiscal.NFe
                 var respXmlElements = XDocument.Parse(statusConsulta);
                 foreach (var xe in respXmlElements.Descendants())
                 {
-                    retorno[xe.Name.LocalName] = xe.Value;
+                    if (!retorno.ContainsKey(xe.Name.LocalName) || xe.Name.LocalName == "nProt")
+                        retorno[xe.Name.LocalName] = xe.Value;
                 }
 
                 var situacaoNF = CupomFiscalHelper.RetornarSituacaoNF(retorno["cStat"], retorno["xMotivo"]);
