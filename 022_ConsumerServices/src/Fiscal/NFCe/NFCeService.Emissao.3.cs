@@ -144,7 +144,7 @@ namespace Consumer.Services.Fiscal.NFCe
                         else
                         {
                             // Salva o XML de distribuição na pasta de XML do destinatário configurada para a estação
-                            string pastaXml = new ServiceFactory(this.Logger, this.DbSettings).CriarNFConfigService().SelecionarConfigEstacao(codigoEstacao).Model.DiretorioXmlDestinatarioNFCe.ToString();
+                            string pastaXml = new ServiceFactory(this.Logger, this.DbSettings).CriarNFConfigService().SelecionarConfigEstacao(codigoEstacao).Model.DiretorioXmlDestinatarioNFCe?.ToString();
 
                             NFXml nfXml = new NFXml
                             {
