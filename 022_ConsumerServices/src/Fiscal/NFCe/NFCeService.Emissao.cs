@@ -249,7 +249,7 @@ namespace Consumer.Services.Fiscal.NFCe
                         var res = serviceFactory.CriarNFConfigService().SelecionarConfigEstacao(this.codigoEstacao);
 
                         bool ImprimirNota = CALVONO.Common.Helper.ToBoolean(CALVONO.Common.Helper.ToInt16(res.Model.ImpressaoAutomaticaNFCe));
-                        string diretorioxmldestinatario = res.Model.DiretorioXmlDestinatarioNFCe.ToString();
+                        string diretorioxmldestinatario = res.Model.DiretorioXmlDestinatarioNFCe?.ToString();
                         Logger?.WriteInfo("Imprimir via componente");
                         // A null setting means "print". Only a stored value that converts to false
                         // turns automatic printing off.
