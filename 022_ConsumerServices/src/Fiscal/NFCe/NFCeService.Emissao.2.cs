@@ -154,7 +154,7 @@ namespace Consumer.Services.Fiscal.NFCe
                     if (emiteNFViaComponente)
                     {
                         var diretorioXmlDestinatarioNFCe = new ServiceFactory(Logger, DbSettings)
-                           .CriarNFConfigService().SelecionarConfigEstacao(codigoEstacao).Model.DiretorioXmlDestinatarioNFCe.ToString();
+                           .CriarNFConfigService().SelecionarConfigEstacao(codigoEstacao).Model.DiretorioXmlDestinatarioNFCe?.ToString();
 
                         var nfXml = new NFXml()
                         {
