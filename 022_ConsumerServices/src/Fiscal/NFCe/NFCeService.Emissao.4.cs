@@ -104,7 +104,7 @@ namespace Consumer.Services.Fiscal.NFCe
 
                             var nfConfigResponse = nfCongiguracaoService.SelecionarConfigEstacao(codigoEstacao);
 
-                            var dirXmlDest = nfConfigResponse.Model.DiretorioXmlDestinatarioNFCe.ToString();
+                            var dirXmlDest = nfConfigResponse.Model.DiretorioXmlDestinatarioNFCe?.ToString();
                             var nfxml = new NFXml()
                             {
                                 CodigoEstacao = this.codigoEstacao,
