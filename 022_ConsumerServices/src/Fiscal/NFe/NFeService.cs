@@ -386,7 +386,7 @@ namespace Consumer.Services.Fiscal.NFe
                             {
                                 //Buscar DiretorioXmlDestinatarioNFe pelo CODIGOESTACAO
                                 string pastaxml = factory.CriarNFConfigService()
-                                    .SelecionarConfigEstacao(codigoEstacao).Model.DiretorioXmlDestinatarioNFe.ToString();
+                                    .SelecionarConfigEstacao(codigoEstacao).Model.DiretorioXmlDestinatarioNFe?.ToString();
 
                                 var parxml = new NFXml
                                 {
@@ -979,7 +979,7 @@ namespace Consumer.Services.Fiscal.NFe
 
                     //Buscar DiretorioXmlDestinatarioNFe pelo CODIGOESTACAO
                     string pastaxml = factory.CriarNFConfigService()
-                        .SelecionarConfigEstacao(codigoEstacao).Model.DiretorioXmlDestinatarioNFe.ToString();
+                        .SelecionarConfigEstacao(codigoEstacao).Model.DiretorioXmlDestinatarioNFe?.ToString();
 
 
                     var parxml = new NFXml
@@ -1347,7 +1347,7 @@ namespace Consumer.Services.Fiscal.NFe
 
                         //Buscar DiretorioXmlDestinatarioNFe pelo CODIGOESTACAO
                         string pastaxml = factory.CriarNFConfigService()
-                            .SelecionarConfigEstacao(codigoEstacao).Model.DiretorioXmlDestinatarioNFe.ToString();
+                            .SelecionarConfigEstacao(codigoEstacao).Model.DiretorioXmlDestinatarioNFe?.ToString();
 
 
                         var param = new NFXml  
@@ -1694,7 +1694,7 @@ namespace Consumer.Services.Fiscal.NFe
 
                         //Buscar DiretorioXmlDestinatarioNFe pelo CODIGOESTACAO
                         string pastaxml = factory.CriarNFConfigService()
-                            .SelecionarConfigEstacao(codigoEstacao).Model.DiretorioXmlDestinatarioNFe.ToString();
+                            .SelecionarConfigEstacao(codigoEstacao).Model.DiretorioXmlDestinatarioNFe?.ToString();
 
 
                         var parxml = new NFXml
