@@ -470,8 +470,10 @@ namespace Consumer.Services.Pedido
                 }
                 catch (Exception ex)
                 {
-                    // Undo everything, then rethrow to the caller.
+                    // Undo everything, in the database and in the context, so that a retry does
+                    // not save this attempt's entities again, then rethrow to the caller.
                     transaction.Rollback();
+                    CALVONO.Consumer.Data.Context.ConsumerContext.UndoingChangesDbContextLevel(Db);
                     throw ex;
                 }
                 finally
