@@ -347,5 +347,19 @@ namespace Consumer.Services.Tests
                 Assert.Equal(nota.CODIGO, Convert.ToInt64(_db.Sql("SELECT CODNFE FROM SOLICNFINFO WHERE CODNFINFO = @p0", nfinfo)));
             }
         }
+
+        [Fact]
+        public void Icms_st_sem_fcp_proprio_e_desoneracao_por_dentro_com_reducao()
+        {
+            // CST 90 on 100.00 with ST (MVA 40%, 18%) and FCP-ST 2% but no own FCP: 2% of the ST base 140.00.
+            var st = CalculadoraImpostos.CalcularIcms(new InfoIcms { SituacaoTributaria_N12 = "90", AliquotaIcms_N16 = 18m, ModalidadeBaseCalculoIcmsST_N18 = 4,
+                PercentualMVAST_N19 = 40m, AliquotaIcmsST_N22 = 18m, PercentualFCPST_N23b = 2m }, 100m, "", 0);
+            Assert.Equal((140m, 7.2m, 2.8m), (st.N21_vBCST, st.N23_vICMSST, st.N23d_vFCPST));
+
+            // CST 70 relieved inside the price with a 40% base reduction: 100 x 18% x 40% / (1 - 18%).
+            var deson = CalculadoraImpostos.CalcularIcms(new InfoIcms { SituacaoTributaria_N12 = "70", AliquotaIcms_N16 = 18m, PercentualReducaoBCIcms_N14 = 40m,
+                PercentualIcmsDeson_N28a = 18m, MotivoIcmsDeson_N28 = 9 }, 100m, ConstantesICMSDeson.BasePorDentro, 0);
+            Assert.Equal(8.78m, deson.N28a_vICMSDeson);
+        }
     }
 }

@@ -110,6 +110,27 @@ namespace Consumer.Services.Tests
         }
 
         [Fact]
+        public void Promocao_de_valor_fixo_grava_o_item_pelo_valor_promocional()
+        {
+            var codUsuario = _db.Usuario("pleg5015");
+            var lanche = Produto("Lanche 5015", 18m);
+            var promocao = _db.Inserir("INSERT INTO PROMOCAO (NOME, STATUS, DESKTOP, COMANDAMOBILE, CARDAPIODIGITAL, MELDANIA, TOTEM, DATAINSERT) " +
+                "VALUES ('Fixo 5015', 'Ativa', 1, 0, 0, 0, 0, CURRENT_TIMESTAMP)");
+            for (var dia = 0; dia < 7; dia++)
+                _db.Sql("INSERT INTO PROMOCAOAGENDA (CODIGOPROMOCAO, DIASEMANA, HORAINICIO, HORAFIM, DATAINSERT) VALUES (@p0, @p1, '00:00', '23:59:59', CURRENT_TIMESTAMP)", promocao, dia);
+            _db.Sql("INSERT INTO PROMOCAOPRODUTODETALHE (CODIGOPROMOCAO, CODIGOPRODUTODETALHE, VALORQTDPROMOCIONAL, TIPO, DATAINSERT) " +
+                "VALUES (@p0, @p1, 12, 'Valor Fixo', CURRENT_TIMESTAMP)", promocao, lanche);
+            using (var fabrica = _db.Fabrica())
+            {
+                var servico = Servico(fabrica);
+                var pedido = servico.CriarNovoPedido(5015, "Mesa 5015", null, null, PedidoOrigens.Desktop, 1, null, codUsuario);
+                _db.Ok(servico.AdicionarItemPedido(new List<ITENSPEDIDO> { Item(servico, lanche, 1) }, 1, pedido.CODIGO, null, true, codUsuario));
+
+                Assert.Equal("Lanche 5015 (promo)|12.00", _db.Sql("SELECT NOMEPRODUTO || '|' || VALORUNITARIO FROM ITENSPEDIDO WHERE CODIGOPEDIDO = @p0", pedido.CODIGO));
+            }
+        }
+
+        [Fact]
         public void Itens_sem_agrupar_falta_de_estoque_item_sem_valor_e_tipo_desconhecido()
         {
             var codUsuario = _db.Usuario("pleg5020");

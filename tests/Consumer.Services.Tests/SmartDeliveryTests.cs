@@ -88,6 +88,8 @@ namespace Consumer.Services.Tests
                 Assert.Contains("não é possível retroceder", sd.AlterarStatusPedido(pedido, "I", usuario).ErrorMessage);
                 Assert.Contains("não permitido", sd.AlterarStatusPedido(pedido, "F", usuario).ErrorMessage);
                 Assert.False(sd.AlterarStatusPedido(-6110, "A", usuario).Success);
+                Assert.False(sd.AlterarStatusPedido(cancelado, "P", usuario).Success); // a cancelled order stays out of the flow
+                Assert.Equal("C", Status(cancelado));
 
                 // Dispatching a route with an order not ready asks for confirmation and dispatches nothing.
                 var despacho = sd.SaiuParaEntregaGrupo(grupo, false, usuario);
