@@ -57,11 +57,11 @@ namespace Consumer.Services.V20.Fiscal {
             long ultimocodigo = opcoes.UltimoCodigo ?? 0;
             try {
                 // Only invoices tied to a station, issued from EmissaoPartirDe on and not yet
-                // archived are returned. The codes come highest first, limited to Quantidade rows.
+                // archived are returned. The codes come lowest first, limited to Quantidade rows.
                 var param = new EFSelectParam<NFE>
                 {
                     Filter = r => r.CODIGOESTACAO != null && r.DATAHORAEMISSAO >= opcoes.EmissaoPartirDe && r.CONSOLIDADOEM == null && r.CODIGO > ultimocodigo,
-                    Order = r => r.OrderByDescending(s => s.CODIGO),
+                    Order = r => r.OrderBy(s => s.CODIGO),
                     Take = opcoes.Quantidade
                 };
                 IEnumerable<NFE> notas = Options.Unit.Nfe.Select(param);
