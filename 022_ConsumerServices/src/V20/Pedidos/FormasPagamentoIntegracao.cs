@@ -31,7 +31,7 @@ namespace Consumer.Services.V20.Pedidos
         public static IEnumerable<(int? IdLocal, string Descricao)> ExtrairDeliveryHub(string json)
         {
             DeliveryIntegration.Domain.Models.PedidoModel pedido =
-                JsonConvert.DeserializeObject<DeliveryIntegration.Domain.Models.PedidoModel>(json);
+                string.IsNullOrEmpty(json) ? null : JsonConvert.DeserializeObject<DeliveryIntegration.Domain.Models.PedidoModel>(json);
             if (pedido?.Payments?.Methods == null) return Enumerable.Empty<(int?, string)>();
 
             // Methods whose value is zero or negative are left out. For example, a value of 10 for
