@@ -57,5 +57,13 @@ namespace Consumer.Services.Tests
                 Assert.Equal(-21.7, Convert.ToDouble(Contato("LAT", principal)));
             }
         }
+
+        [Fact]
+        public void Localiza_cliente_pelo_documento_gravado_com_pontuacao()
+        {
+            var cliente = _db.Cliente("Ana Teste 1103", "111.222.333-96");
+            using (var fabrica = _db.Fabrica())
+                Assert.Equal(cliente, _db.Ok(fabrica.CriarClienteService(null).SelecionarPorDocumento("11122233396")).Model?.Codigo);
+        }
     }
 }

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using CALVONO.Common.Fiscal;
 using Consumer.ServiceAbstractions.Services.Fiscal.NFConfigModels;
+using Consumer.ServiceAbstractions.Services.Fiscal.NFeNFCeModels;
 using Consumer.Services.Fiscal;
 using Consumer.Services.Fiscal.Info;
 using Consumer.Services.Fiscal.NFCe;
@@ -360,6 +361,20 @@ namespace Consumer.Services.Tests
             var deson = CalculadoraImpostos.CalcularIcms(new InfoIcms { SituacaoTributaria_N12 = "70", AliquotaIcms_N16 = 18m, PercentualReducaoBCIcms_N14 = 40m,
                 PercentualIcmsDeson_N28a = 18m, MotivoIcmsDeson_N28 = 9 }, 100m, ConstantesICMSDeson.BasePorDentro, 0);
             Assert.Equal(8.78m, deson.N28a_vICMSDeson);
+        }
+
+        [Fact]
+        public void Notas_a_consolidar_seguem_do_ultimo_codigo_recebido()
+        {
+            var codigos = Enumerable.Range(0, 3).Select(_ => (long)_db.Inserir("INSERT INTO NFCE (PEDIDO, CODIGONUMERICOALEATORIO, SERIE, NUMERO, CODIGOESTACAO, DATAHORAEMISSAO) VALUES (0, 0, 0, 0, 1, '2041-01-01 10:00')")).ToList();
+            using (var fabrica = _db.Fabrica())
+            {
+                var servico = fabrica.CriarNFCeService(null);
+                var opcoes = new PesquisaConsolidacaoOpcoes { Quantidade = 2, EmissaoPartirDe = new DateTime(2041, 1, 1) };
+                var primeira = _db.Ok(servico.PesquisarNotasConsolidar(opcoes)).Model.Select(n => n.Codigo).ToList();
+                opcoes.UltimoCodigo = primeira.Last();
+                Assert.Equal(codigos, primeira.Concat(_db.Ok(servico.PesquisarNotasConsolidar(opcoes)).Model.Select(n => n.Codigo)));
+            }
         }
     }
 }

@@ -126,6 +126,7 @@ namespace Consumer.Services.Tests
                 var primeira = _db.Ok(servico.SelecionarPrimeira("fila-1915")).Model;
                 Assert.Equal(("entregas", "{\"pedido\":1}", 0), (primeira.Nome, primeira.Mensagem, primeira.NumeroRetirada));
                 _db.Ok(servico.Expirar(primeira.Id, "entregue"));
+                Assert.Equal("{\"pedido\":2}", _db.Ok(servico.SelecionarPrimeira("fila-1915")).Model.Mensagem); // the expired one is skipped
 
                 var fila = _db.Ok(servico.ListarFila(new ListagemFilaParam { Tag = "fila-1915" })).Model;
                 Assert.Equal(new[] { "{\"pedido\":2}", "{\"pedido\":1}" }, fila.Select(m => m.Mensagem));
