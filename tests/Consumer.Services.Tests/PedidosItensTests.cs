@@ -77,6 +77,29 @@ namespace Consumer.Services.Tests
         }
 
         [Fact]
+        public void Lista_a_mesa_juntada_com_o_proprio_numero()
+        {
+            using (var fabrica = _db.Fabrica())
+            {
+                var hub = fabrica.CriarVendaHubService();
+                var codPedido = _db.Ok(hub.Criar(Novo(PedidosTipo.Mesa, 3091))).Model;
+                _db.Sql("INSERT INTO PEDIDOMESAS (CODIGOPEDIDO, NUMERO) VALUES (@p0, 3092)", codPedido);
+                _db.Sql("UPDATE CONFIG SET NUMEROFICHAS = 3092");
+                ConfiguracaoFlyweight.GetPedidoConfig(true);
+                try
+                {
+                    var juntada = _db.Ok(hub.ListarMesas(3092)).Model.MesasAbertas.Single();
+                    Assert.Equal((codPedido, 3092), (juntada.CodigoPedido, juntada.Numero.Value));
+                }
+                finally
+                {
+                    _db.Sql("UPDATE CONFIG SET NUMEROFICHAS = NULL");
+                    ConfiguracaoFlyweight.GetPedidoConfig(true);
+                }
+            }
+        }
+
+        [Fact]
         public void Lanca_produto_com_complemento()
         {
             var lanche = Produto("Lanche 3010", 20m);
@@ -175,7 +198,7 @@ namespace Consumer.Services.Tests
                 })).Model;
                 Assert.Equal(PedidoItemTipos.TamanhoPersonalizado, estrutura.Principal.Item.TipoItem);
                 Assert.Equal("Pizza G - 2 Sabores", estrutura.Principal.Item.NomeProduto);
-                estrutura.Principal.Item.Quantidade = 1;
+                Assert.Equal(1m, estrutura.Principal.Item.Quantidade);
                 var codItem = _db.Ok(hub.AdicionarItem(codPedido, Lancamento(), estrutura)).Model.Single();
 
                 var partes = Convert.ToInt32(_db.Sql("SELECT COUNT(*) FROM ITENSPEDIDO WHERE CODIGOPAI = @p0 AND QUANTIDADE = 0.5 AND CODIGOITEMPEDIDOTIPO = @p1", codItem, (int)PedidoItemTipos.Pizza));
