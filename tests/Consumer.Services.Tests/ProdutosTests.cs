@@ -181,6 +181,7 @@ namespace Consumer.Services.Tests
                 Assert.Equal(new[] { ovo, queijo }, _db.Ok(servico.RetornaProdutosDetalheComplementoAtribuidosEmProduto(lanche, true)).Model.Select(v => v.CodigoProdutoDetalhe).OrderBy(c => c));
                 _db.Sql("UPDATE PRODUTODETALHE SET DATAPAUSADO = CURRENT_TIMESTAMP WHERE CODIGO = @p0", queijo);
                 Assert.Equal(new[] { ovo }, _db.Ok(servico.RetornaProdutosDetalheComplementoAtribuidosEmProduto(lanche, true)).Model.Select(v => v.CodigoProdutoDetalhe));
+                Assert.Equal(new[] { ovo }, _db.Ok(servico.ListarComplementosPorProdutoDetalheVenda(new[] { lanche }, PlataformaVendaProdutos.Todos)).Model.Select(v => v.CodigoProdutoDetalhe));
 
                 // From the add-on's side: the given owners become its whole set.
                 var outro = Variante("X-Salada 4033", 1, 22m);
