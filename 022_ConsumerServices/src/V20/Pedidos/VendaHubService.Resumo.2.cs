@@ -78,7 +78,7 @@ namespace Consumer.Services.V20.Pedidos
                 itensResponse.ThrowWhenFalse();
                 // Any principal item without a stored total means the sale was never fully
                 // calculated, so the client is told to recalculate.
-                var precisaCalcular = itensResponse.Model.Any(r => !r.Principal.Item.ValorTotal.HasValue);
+                var precisaCalcular = itensResponse.Model.Any(r => r.Principal != null && r.Principal.Item != null && !r.Principal.Item.ValorTotal.HasValue);
 
                 var pagamentosResponse = pagamentoService.SelecionarListaResumo(codPedido);
                 pagamentosResponse.ThrowWhenFalse();
