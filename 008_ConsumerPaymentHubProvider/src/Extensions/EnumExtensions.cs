@@ -25,8 +25,8 @@ namespace Consumer.PaymentHub.Provider.Extensions
         }
 
         /// <summary>
-        /// Matches the description exactly and with case. When no member carries it, the result is
-        /// null and the cast throws for any enum.
+        /// Matches the description exactly and with case. When no member carries it, an
+        /// ArgumentException is thrown.
         /// </summary>
         public static TEnum FromDescription<TEnum>(this string description) where TEnum : Enum, IConvertible
         {
@@ -37,7 +37,10 @@ namespace Consumer.PaymentHub.Provider.Extensions
                     Attribute = Attribute.GetCustomAttribute(f, typeof(DescriptionAttribute)) as DescriptionAttribute
                 })
                 .FirstOrDefault(x => x.Attribute?.Description == description)?.Field.GetValue(null);
-            
+
+            if (enumValue == null)
+                throw new ArgumentException($"No {typeof(TEnum).Name} member has the description '{description}'.", nameof(description));
+
             return (TEnum)enumValue;
         }
     }
