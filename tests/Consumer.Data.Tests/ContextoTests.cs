@@ -186,6 +186,18 @@ namespace Consumer.Data.Tests
         }
 
         [Fact]
+        public void Grava_a_cfop_com_o_codigo_dado()
+        {
+            using (var ctx = Contexto())
+            {
+                ctx.CFOP.Add(new CFOP { CODIGO = 5102, DESCRICAO = "Venda de mercadoria" });
+                ctx.SaveChanges();
+            }
+            using (var ctx = Contexto())
+                Assert.Equal("5102 - Venda de mercadoria", ctx.CFOP.Single(c => c.CODIGO == 5102).CODIGODESCRICAO);
+        }
+
+        [Fact]
         public void Le_a_configuracao_e_monta_as_mesas()
         {
             using (var ctx = Contexto())
@@ -202,7 +214,7 @@ namespace Consumer.Data.Tests
                 var mesas = ctx.CONFIG.ListarMesasOuComandas(ctx.PEDIDOS, ctx.MESACOMANDABLOQUEADA);
                 Assert.Equal(new[] { 1, 3, 4, 5 }, mesas.Select(m => m.Numero));
                 Assert.Equal(new int?[] { null, pedido.CODIGO, pedido.CODIGO, null }, mesas.Select(m => m.CodigoPedido));
-                Assert.True(ctx.CONFIGURACAO.TemCredenciaisIfood());      // no iFood rows: All() over nothing
+                Assert.False(ctx.CONFIGURACAO.TemCredenciaisIfood());     // no iFood rows: nothing is configured
                 ctx.CONFIGURACAO.Add(new CONFIGURACAO { PARAMETRO = ParametrosEnum.IfoodUsuario.Parametro.ToString(), VALOR = "", DESCRICAO = "Usuário iFood", TIPO = "System.String", GRUPO = "Ifood", DATAINSERT = DateTime.Now });
                 ctx.SaveChanges();
                 Assert.False(ctx.CONFIGURACAO.TemCredenciaisIfood());

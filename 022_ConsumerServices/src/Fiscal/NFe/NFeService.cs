@@ -386,7 +386,7 @@ namespace Consumer.Services.Fiscal.NFe
                             {
                                 //Buscar DiretorioXmlDestinatarioNFe pelo CODIGOESTACAO
                                 string pastaxml = factory.CriarNFConfigService()
-                                    .SelecionarConfigEstacao(codigoEstacao).Model.DiretorioXmlDestinatarioNFe.ToString();
+                                    .SelecionarConfigEstacao(codigoEstacao).Model.DiretorioXmlDestinatarioNFe?.ToString();
 
                                 var parxml = new NFXml
                                 {
@@ -979,7 +979,7 @@ namespace Consumer.Services.Fiscal.NFe
 
                     //Buscar DiretorioXmlDestinatarioNFe pelo CODIGOESTACAO
                     string pastaxml = factory.CriarNFConfigService()
-                        .SelecionarConfigEstacao(codigoEstacao).Model.DiretorioXmlDestinatarioNFe.ToString();
+                        .SelecionarConfigEstacao(codigoEstacao).Model.DiretorioXmlDestinatarioNFe?.ToString();
 
 
                     var parxml = new NFXml
@@ -1246,7 +1246,7 @@ namespace Consumer.Services.Fiscal.NFe
 
                 var msghist = $"Exclusão NF-e {nfe.NUMERO} Série {nfe.SERIE} Situacao {nfe.CODIGOSITUACAO} por {param.Usuario}. Just: '{param.Justificativa}'.";
 
-                codigoPedido = nfe.CODIGOPEDIDO.Value;
+                codigoPedido = nfe.CODIGOPEDIDO ?? 0;
 
                 // Desvincula as solicitações que referenciam a nota antes de excluí-la.
                 var soList = this.Db.SOLICNFINFO.Where(r => r.CODNFE == nfe.CODIGO).ToList();
@@ -1259,7 +1259,7 @@ namespace Consumer.Services.Fiscal.NFe
 
 
                 //verifica se é a ultima para excluir a referencia do pedido
-                if (this.Db.NFE.Where(r => r.CODIGOPEDIDO == nfe.CODIGOPEDIDO && r.CODIGO != nfe.CODIGO).Count() == 0)
+                if (nfe.CODIGOPEDIDO != null && this.Db.NFE.Where(r => r.CODIGOPEDIDO == nfe.CODIGOPEDIDO && r.CODIGO != nfe.CODIGO).Count() == 0)
                 {
                     var pedido = this.Db.PEDIDOS.Where(r => r.CODIGO == nfe.CODIGOPEDIDO).FirstOrDefault();
                     pedido.NOTAEMITIDA = null;
@@ -1347,7 +1347,7 @@ namespace Consumer.Services.Fiscal.NFe
 
                         //Buscar DiretorioXmlDestinatarioNFe pelo CODIGOESTACAO
                         string pastaxml = factory.CriarNFConfigService()
-                            .SelecionarConfigEstacao(codigoEstacao).Model.DiretorioXmlDestinatarioNFe.ToString();
+                            .SelecionarConfigEstacao(codigoEstacao).Model.DiretorioXmlDestinatarioNFe?.ToString();
 
 
                         var param = new NFXml  
@@ -1669,7 +1669,8 @@ namespace Consumer.Services.Fiscal.NFe
                 var respXmlElements = XDocument.Parse(respostaatualizacao.Model);
                 foreach (var xe in respXmlElements.Descendants())
                 {
-                    parametros[xe.Name.LocalName] = xe.Value;
+                    if (!parametros.ContainsKey(xe.Name.LocalName))
+                        parametros[xe.Name.LocalName] = xe.Value;
                 }
                 var situacao = CupomFiscalHelper.VerificarSituacao(CupomFiscalHelper.RetornarSituacaoNF(parametros["cStat"], parametros["xMotivo"]));
 
@@ -1693,7 +1694,7 @@ namespace Consumer.Services.Fiscal.NFe
 
                         //Buscar DiretorioXmlDestinatarioNFe pelo CODIGOESTACAO
                         string pastaxml = factory.CriarNFConfigService()
-                            .SelecionarConfigEstacao(codigoEstacao).Model.DiretorioXmlDestinatarioNFe.ToString();
+                            .SelecionarConfigEstacao(codigoEstacao).Model.DiretorioXmlDestinatarioNFe?.ToString();
 
 
                         var parxml = new NFXml
@@ -1777,7 +1778,8 @@ namespace Consumer.Services.Fiscal.NFe
                 var respXmlElements = XDocument.Parse(statusConsulta);
                 foreach (var xe in respXmlElements.Descendants())
                 {
-                    retorno[xe.Name.LocalName] = xe.Value;
+                    if (!retorno.ContainsKey(xe.Name.LocalName) || xe.Name.LocalName == "nProt")
+                        retorno[xe.Name.LocalName] = xe.Value;
                 }
 
                 var situacaoNF = CupomFiscalHelper.RetornarSituacaoNF(retorno["cStat"], retorno["xMotivo"]);
