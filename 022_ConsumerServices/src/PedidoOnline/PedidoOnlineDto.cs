@@ -2,7 +2,7 @@ namespace Consumer.Services.PedidoOnline
 {
     /// <summary>
     /// Pedido online da fila levado ao fluxo completo de atendimento (AtenderPedido do
-    /// PedidoOnlineService.3): os mesmos dados do PedidoOnlineViewModel, que o retorno guarda.
+    /// PedidoOnlineService.Atendimento): os mesmos dados do PedidoOnlineViewModel, que o retorno guarda.
     /// </summary>
     public class PedidoOnlineDto : PedidoOnlineViewModel
     {
