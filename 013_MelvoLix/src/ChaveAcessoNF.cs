@@ -145,7 +145,7 @@ namespace MelvoLix
             for (int i = chaveSemDigito.Length - 1; i >= 0; i--)
             {
                 // Subtracting 48 turns the character '0'..'9' into its digit value.
-                peso += (int)(chaveSemDigito[i] - 48) * multiplicador;
+                peso += (chaveSemDigito[i] - 48) * multiplicador;
                 multiplicador = multiplicador == 9 ? 2 : multiplicador + 1;
             }
 

@@ -104,7 +104,7 @@ namespace MelvoLix
 
         public bool Add(string campo, short valor, int tamanho)
         {
-            var tx2 = campo.Concatenar((int)valor, tamanho);
+            var tx2 = campo.Concatenar(valor, tamanho);
             Add(tx2);
             return true;
         }

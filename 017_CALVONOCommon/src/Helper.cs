@@ -100,7 +100,7 @@ namespace CALVONO.Common
                         return true;
                     if (s == "FALSE" || s == "N" || s == "NAO" || s == "NÃO" || s == "NO" || s == "0")
                         return false;
-                    return decimal.TryParse(s, NumberStyles.Any, CultureInfo.InvariantCulture, out var n) ? n != 0 : (bool?)null;
+                    return decimal.TryParse(s, NumberStyles.Any, CultureInfo.InvariantCulture, out var n) ? n != 0 : null;
                 case char c:
                     return ToBooleanOrNull(c.ToString());
                 default:

@@ -436,7 +436,7 @@ namespace CALVONO.Consumer.Data.Context
                 throw new ArgumentNullException("set");
 
             var codigoProdutoTipo = (int)tipo;
-            var query = codigoProduto == null ? (IQueryable<PRODUTOS>)dbSet : dbSet.Where(p => p.CODIGO != codigoProduto);
+            var query = codigoProduto == null ? dbSet : dbSet.Where(p => p.CODIGO != codigoProduto);
 
             var produtos = query
                             .FirstOrDefault(p =>

@@ -98,7 +98,7 @@ namespace MelvoLix.NFCe
         protected override void TratarRetornoSucesso(string[] valores)
         {
             Sucesso = true;
-            CodigoStatus = valores.Length > 0 && short.TryParse(valores[0], out var c) ? c : (short?)null;
+            CodigoStatus = valores.Length > 0 && short.TryParse(valores[0], out var c) ? c : null;
             MensagemStatus = valores.ElementAtOrDefault(1);
             Chave = valores.ElementAtOrDefault(2);
             NumeroProtocolo = valores.ElementAtOrDefault(3);

@@ -113,7 +113,7 @@ namespace MelvoLix.NFe
             // any date outside homologation, and then only when the presence indicator requires
             // it. Before that date in homologation, the field is left out.
             if (Conteudo.dhEmi_B09 >= NTVigencia.Inicio_2020_006_Prod || Conteudo.tpAmb_B24 != TiposAmbiente.Homologacao)
-                if (MelvoLix.Commom.NFeNFCe.RegrasValidacaoNF.VerificarNecessidadeIndicativoIntermediador((Commom.NFeNFCe.IndicadoresPresenca)Conteudo.indPres_B25b))
+                if (MelvoLix.Commom.NFeNFCe.RegrasValidacaoNF.VerificarNecessidadeIndicativoIntermediador(Conteudo.indPres_B25b))
                     Add("indIntermed_B25c", (byte)Conteudo.indIntermed_B25c);
 
             Add("procEmi_B26", Conteudo.procEmi_B26);

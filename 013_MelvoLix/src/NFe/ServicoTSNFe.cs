@@ -67,10 +67,10 @@ namespace MelvoLix.NFe
 
         protected override void TratarRetornoSucesso(string[] valores)
         {
-            CodigoStatus = short.TryParse(valores.ElementAtOrDefault(0), out var c) ? c : (short?)null;
+            CodigoStatus = short.TryParse(valores.ElementAtOrDefault(0), out var c) ? c : null;
             Mensagem = valores.ElementAtOrDefault(1);
             Chave = valores.ElementAtOrDefault(2);
-            ProtocoloAutorizacao = long.TryParse(valores.ElementAtOrDefault(3), out var p) ? p : (long?)null;
+            ProtocoloAutorizacao = long.TryParse(valores.ElementAtOrDefault(3), out var p) ? p : null;
             Sucesso = true;
         }
     }

@@ -7,7 +7,7 @@ namespace CALVONO.Common.Extensions
     {
         public static decimal Truncar(this decimal self, int casas) => FormatacaoHelper.Truncar(self, casas);
 
-        public static decimal? Truncar(this decimal? self, int casas) => self.HasValue ? FormatacaoHelper.Truncar(self.Value, casas) : (decimal?)null;
+        public static decimal? Truncar(this decimal? self, int casas) => self.HasValue ? FormatacaoHelper.Truncar(self.Value, casas) : null;
 
         public static decimal? TruncarNullable(this decimal? self, int casas) => self.Truncar(casas);
 

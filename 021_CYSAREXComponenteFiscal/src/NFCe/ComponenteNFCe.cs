@@ -200,7 +200,7 @@ namespace CYSAREX.Componente.Fiscal.NFCe
                 // Returns null when the query fails or gives an empty reply, so callers see "no
                 // answer" as different from a real status code.
                 if (!((retorno?.Success ?? false) && !string.IsNullOrEmpty(retorno.Model))) return null;
-                return short.TryParse(RetornaCodigoStatusSefaz(retorno.Model)[0], out var codigo) ? (short?)codigo : null;
+                return short.TryParse(RetornaCodigoStatusSefaz(retorno.Model)[0], out var codigo) ? codigo : null;
             }
             catch (Exception ex)
             {
