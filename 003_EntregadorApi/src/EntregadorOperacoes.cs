@@ -188,9 +188,9 @@ namespace EntregadorApi
             {
                 // Only the first three characters of the document are logged, so the full value
                 // never reaches the log.
-                var posdash = cpf.LadoEsquerdo(3);
+                var inicioCpf = cpf.LadoEsquerdo(3);
 
-                logger?.WriteInfo("Obtenção da entregador: " + posdash);
+                logger?.WriteInfo("Obtenção da entregador: " + inicioCpf);
 
                 // Keeps digits only before the value goes into the URL path. For example,
                 // "123.456.789-00" becomes "12345678900".

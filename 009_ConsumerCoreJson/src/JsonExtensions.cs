@@ -95,8 +95,8 @@ namespace Consumer.Core.Json
             // The caller's options shape the keys, but reading them back always uses the defaults,
             // which match property names case-insensitively.
             var json = obj.Serialize(options);
-            var paragraph = json.Deserialize<IDictionary<string, JsonElement>>();
-            return paragraph;
+            var dictionary = json.Deserialize<IDictionary<string, JsonElement>>();
+            return dictionary;
         }
 
         /// <summary>

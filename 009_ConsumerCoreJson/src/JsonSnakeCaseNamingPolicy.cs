@@ -51,11 +51,11 @@ namespace Consumer.Core.Json
                     else
                     {
                         var cUpper = chars[i] > 64 && chars[i] < 91;
-                        var bUpper = chars[i - 1] > 96 && chars[i - 1] < 123;
-                        var bLower = chars[i - 1] > 47 && chars[i - 1] < 58;
+                        var prevLower = chars[i - 1] > 96 && chars[i - 1] < 123;
+                        var prevDigit = chars[i - 1] > 47 && chars[i - 1] < 58;
                         // A capital followed by lowercase splits acronyms, e.g. "HTMLParser" gives
                         // "html_parser".
-                        if (cUpper && (bUpper || bLower || nextLower || nextSpace || nextLower && !prevSpace))
+                        if (cUpper && (prevLower || prevDigit || nextLower || nextSpace || nextLower && !prevSpace))
                             sb.Append(_separator);
                         else
                         {
