@@ -236,22 +236,21 @@ public class AuthKeetaService : KeetaBaseService, IAuthKeetaService, IAuthentica
                     new Exception("A Keeta respondeu com sucesso, mas sem token."));
             }
 
-            var configModel = appSettings;
-            configModel.KeetaConfig.AuthToken = tokeninfo?.AccessToken;
-            configModel.KeetaConfig.RefreshToken = tokeninfo?.RefreshToken;
+            appSettings.KeetaConfig.AuthToken = tokeninfo?.AccessToken;
+            appSettings.KeetaConfig.RefreshToken = tokeninfo?.RefreshToken;
             // Expiry is now plus the returned lifetime in seconds, e.g. 7200 gives two hours
             // ahead, stored in UTC.
-            configModel.KeetaConfig.TokenExpiresIn = ((DateTimeOffset)DateTime.Now.ToUniversalTime().AddSeconds((long)tokeninfo!.TokenExpirationTime!)).DateTime;
-            configModel.KeetaConfig.TokenCreatedAt = DateTime.Now;
+            appSettings.KeetaConfig.TokenExpiresIn = ((DateTimeOffset)DateTime.Now.ToUniversalTime().AddSeconds((long)tokeninfo!.TokenExpirationTime!)).DateTime;
+            appSettings.KeetaConfig.TokenCreatedAt = DateTime.Now;
 
             // The token is saved before success is recorded, so a failed save leaves the failure
             // state untouched.
-            _appSettingsService.SalvarConfig(this.ProviderId, configModel).ThrowWhenFalse();
+            _appSettingsService.SalvarConfig(this.ProviderId, appSettings).ThrowWhenFalse();
 
             _controleRenovacao.RegistrarSucesso();
             _logger?.WriteInfo("Token da Keeta atualizado com sucesso.");
 
-            return new SingleResponse<string>(configModel.KeetaConfig.AuthToken);
+            return new SingleResponse<string>(appSettings.KeetaConfig.AuthToken);
         }
         catch (IntegrationApiException ex) when (ex.Origem == NomeProvider)
         {
