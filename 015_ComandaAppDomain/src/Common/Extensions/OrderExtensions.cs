@@ -40,7 +40,7 @@ namespace ComandaApp.Domain.Common.Extensions
             if (string.IsNullOrWhiteSpace(documentNumber)) return DocumentTypes.None;
             // Type id 3 is treated as a foreign document whatever the digit count, but only after
             // empty input has returned None.
-            if ((int?)recipientDocumentTypeId == 3) return DocumentTypes.ForeignId;
+            if (recipientDocumentTypeId == 3) return DocumentTypes.ForeignId;
 
             // 11 digits means CPF and 14 means CNPJ; any other length yields None.
             return documentNumber.Length switch

@@ -44,7 +44,7 @@ namespace ComandaApp.Domain.Common.Mapper
                 CreatorOrderUserName = order.CreatorUser?.Contact?.Name ?? string.Empty,
                 CollaboratorName = order.Collaborator?.Name ?? string.Empty,
 
-                Items = mainItems.Select(item => item.ToItemDto((IEnumerable<OrderItem>)items, observationResults)).ToList(),
+                Items = mainItems.Select(item => item.ToItemDto(items, observationResults)).ToList(),
 
                 Summary = CreateSummary(order, totalPaid, payments),
                 EnableOrderClosure = enableOrderClosure,

@@ -52,7 +52,7 @@ namespace ComandaApp.Domain.Services.Base
                 Active = configNfce.EnableTipItem == 1,
                 TipProductId = configNfce.TipProductId,
                 ExcessTipProductCode = configNfce.ExcessTipProductId,
-                TipPercentageLimit = (decimal)configNfce.TipPercentageLimit
+                TipPercentageLimit = configNfce.TipPercentageLimit
             };
         }
     }

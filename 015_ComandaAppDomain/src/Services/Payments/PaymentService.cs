@@ -117,7 +117,7 @@ public class PaymentService : IPaymentService
         {
             if (await _paymentRepository.GetLinkedPosAsync(request.PaymentItem.PosId) != null)
             {
-                paymentEntity.PosId = (int)(short)request.PaymentItem.PosId;
+                paymentEntity.PosId = (short)request.PaymentItem.PosId;
             }
             else
             {

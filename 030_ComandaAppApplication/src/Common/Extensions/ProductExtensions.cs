@@ -101,13 +101,13 @@ public static class ProductExtensions
                 {
                     Id = wizardQuestion.Id,
                     Title = wizardQuestion.Description,
-                    MinAnswerCount = (int)wizardQuestion.MinimumAnswersQuantity,
-                    MaxAnswerCount = (int)wizardQuestion.MaximumAnswersQuantity,
+                    MinAnswerCount = wizardQuestion.MinimumAnswersQuantity,
+                    MaxAnswerCount = wizardQuestion.MaximumAnswersQuantity,
                     MinItemsCount = wizardQuestion.MinimumItemsQuantity,
                     MaxItemsCount = wizardQuestion.MaximumItemsQuantity,
                     IsRequired = wizardQuestion.MinimumAnswersQuantity > 0 ||
                                  wizardQuestion.MinimumItemsQuantity > 0,
-                    SortIndex = (int)wizardEntry.Order.GetValueOrDefault(),
+                    SortIndex = wizardEntry.Order.GetValueOrDefault(),
                     Options = new List<OptionResponse>() // Será preenchida no próximo passo
                 };
             }

@@ -16,7 +16,7 @@ public static class TableExtensions
         return new OpenTableResponse
         {
             Number = tableNumber,
-            TableNumber = (int?)order.TableNumber,
+            TableNumber = order.TableNumber,
             OrderId = order.Id,
             OpenedAt = order.OpeningDate,
             TotalAmount = order.TotalValue ?? 0,

@@ -47,7 +47,7 @@ namespace ComandaApp.Application.Services.Base
                 Active = nfceConfiguration.EnableTipItem == 1,
                 TipProductId = nfceConfiguration.TipProductId,
                 ExcessTipProductCode = nfceConfiguration.ExcessTipProductId,
-                TipPercentageLimit = (decimal) nfceConfiguration.TipPercentageLimit,
+                TipPercentageLimit = nfceConfiguration.TipPercentageLimit,
             };
         }
     }

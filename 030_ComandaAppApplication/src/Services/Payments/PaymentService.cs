@@ -159,7 +159,7 @@ public class PaymentService : IPaymentService
             // The POS id is kept only when a linked POS exists for it, and it is narrowed to
             // short. An unlinked id is cleared to null rather than rejected. A PosId of null or 0
             // skips the lookup and leaves the mapped value as is.
-            paymentEntity.PosId = linkedPos != null ? (int?)(short)posId.Value : null;
+            paymentEntity.PosId = linkedPos != null ? (short)posId.Value : null;
         }
 
         // Configurar detalhes de cartão e taxas
@@ -255,8 +255,8 @@ public class PaymentService : IPaymentService
             if (payment.CardOperatorId == null || payment.CardOperatorId == 0)
             {
                 // An operator id the caller already supplied is never overwritten. Only a match
-                // found through CardBrandMfe fills it in, narrowed to short.
-                payment.CardOperatorId = (short)cardOperator.Id;
+                // found through CardBrandMfe fills it in.
+                payment.CardOperatorId = cardOperator.Id;
             }
             var paymentMethodTerm = await _paymentRepository.GetPaymentMethodTermAsync(
                 payment.PaymentMethodId,

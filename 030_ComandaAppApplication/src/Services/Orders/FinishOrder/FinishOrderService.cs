@@ -219,7 +219,7 @@ public class FinishOrderService : IFinishOrderService
                     : (short)request.DocumentType.Value;
 
                 order.RecipientDocumentNumber = request.DocumentNumber.FormatDocument();
-                order.RecipientDocumentTypeId = (short)documentTypeId;
+                order.RecipientDocumentTypeId = documentTypeId;
 
                 await _orderRepository.UpdateOrderFiscalDocumentAsync(
                     request.OrderId,

@@ -31,7 +31,7 @@ public class GetOrdersSameTableUseCase : IGetOrdersSameTableUseCase
         // Passing orderId as the second argument lets the repository leave the requested order out
         // of its own list.
         var openOrders = await _orderRepository.GetOpenOrdersByTableNumberAsync(
-            (int)order.TableNumber.Value,
+            order.TableNumber.Value,
             orderId);
 
         return new OrderSameTableResponse

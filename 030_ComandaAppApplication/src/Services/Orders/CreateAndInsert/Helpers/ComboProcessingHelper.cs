@@ -146,7 +146,7 @@ public class ComboProcessingHelper
                 calculation.ProductDetail.ProductId,
                 comboItem.ProductDetailId,
                 productName,
-                (decimal)comboItem.Quantity,
+                comboItem.Quantity,
                 comboItem.FreeObservation,
                 user,
                 productCalculation,

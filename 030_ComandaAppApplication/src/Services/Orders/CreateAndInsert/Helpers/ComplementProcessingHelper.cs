@@ -81,7 +81,7 @@ public class ComplementProcessingHelper
                 productId,
                 complement.ProductDetailId,
                 productName,
-                (decimal)complement.Quantity,
+                complement.Quantity,
                 null, // Complementos não têm observação
                 user,
                 calculation,
