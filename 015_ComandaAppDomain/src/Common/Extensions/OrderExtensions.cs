@@ -12,7 +12,7 @@ namespace ComandaApp.Domain.Common.Extensions
         public static void ValidateItemComplements(this OrderItem mainItem, List<OrderItem> allOrderItems)
         {
             var complements = allOrderItems
-                .Where(i => i.ParentId == mainItem.Id && !i.DeleteDate.HasValue && i.OrderItemTypeId == 2)
+                .Where(i => i.ParentId == mainItem.Id && !i.DeleteDate.HasValue && i.OrderItemTypeId == (int)OrderItemTypes.Complement)
                 .ToList();
 
             foreach (var complement in complements)

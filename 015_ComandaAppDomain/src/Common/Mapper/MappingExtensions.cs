@@ -1,5 +1,6 @@
 using ComandaApp.Domain.Entities;
 using ComandaApp.Domain.Models.Responses;
+using ComandaApp.Domain.Enums;
 using System.Text;
 using System.Text.RegularExpressions;
 
@@ -63,7 +64,7 @@ namespace ComandaApp.Domain.Common.Mapper
         {
             // Complementos (subitens com tipo 2)
             var complements = allItems
-                .Where(i => i.ParentId == item.Id && i.OrderItemTypeId == 2)
+                .Where(i => i.ParentId == item.Id && i.OrderItemTypeId == (int)OrderItemTypes.Complement)
                 .Select(i => new OrderItemComplementDto
                 {
                     ProductId = i.ProductDetail.ProductId,
@@ -77,7 +78,7 @@ namespace ComandaApp.Domain.Common.Mapper
 
             // Subitens "reais" (tipo != 2)
             var childItems = allItems
-                .Where(i => i.ParentId == item.Id && i.OrderItemTypeId != 2)
+                .Where(i => i.ParentId == item.Id && i.OrderItemTypeId != (int)OrderItemTypes.Complement)
                 .Select(i => i.ToItemDto(allItems, observationResults))
                 .ToList();
 

@@ -170,7 +170,7 @@ namespace ComandaApp.Domain.Services.Loyalty
         /// </summary>
         private static bool IsOnlineIntegratedOrder(Order order)
         {
-            return order.OriginOrderId == 6 || order.OriginOrderId == 7;
+            return order.OriginOrderId == (int)Enums.OrderOrigin.MeldaNiaAppSite || order.OriginOrderId == (int)Enums.OrderOrigin.DeliveryHub;
         }
 
         /// <summary>
@@ -416,7 +416,7 @@ namespace ComandaApp.Domain.Services.Loyalty
             // Deleted items and items of type 8 never take part in points or cashback.
             return orderItems
                 .Where(item => item.DeleteDate == null
-                    && item.OrderItemTypeId != 8)
+                    && item.OrderItemTypeId != (int)OrderItemTypes.Service)
                 .ToList();
         }
 

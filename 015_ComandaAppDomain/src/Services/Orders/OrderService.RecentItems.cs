@@ -1,5 +1,6 @@
 using ComandaApp.Domain.Entities;
 using ComandaApp.Domain.Models.Responses;
+using ComandaApp.Domain.Enums;
 
 namespace ComandaApp.Domain.Services.Orders;
 
@@ -29,7 +30,7 @@ public partial class OrderService
                     Quantity = item.Quantity ?? 0,
                     Observation = item.Details ?? string.Empty,
                     Complements = orderItems
-                        .Where(c => c.ParentId == item.Id && c.OrderItemTypeId == 2)
+                        .Where(c => c.ParentId == item.Id && c.OrderItemTypeId == (int)OrderItemTypes.Complement)
                         .OrderBy(c => c.RegistrationDateTime)
                         .Select(c => new RecentComplementsResponseDto
                         {

@@ -147,7 +147,7 @@ public partial class OrderService : IOrderService
         }
 
         {
-            if (order.OriginOrderId == 1)
+            if (order.OriginOrderId == (int)Enums.OrderOrigin.Desktop)
             {
                 throw ConsumerException.BadRequest(
                     ResourceErrorMessages.ORDER_CANNOT_BE_COMPLETED_API);
@@ -216,8 +216,8 @@ public partial class OrderService : IOrderService
         return items.Any(item => !item.DeleteDate.HasValue &&
                                  item.Printed == 'N' &&
                                  item.ProductDetail?.Product != null &&
-                                 (item.ProductDetail.Product.ProductTypeId == 1 ||
-                                  item.ProductDetail.Product.ProductTypeId == 5) &&
+                                 (item.ProductDetail.Product.ProductTypeId == (int)ProductTypes.Product ||
+                                  item.ProductDetail.Product.ProductTypeId == (int)ProductTypes.ProductBySize) &&
                                  (item.ProductDetail.Product.KitchenItem == 'S' ||
                                   item.Order?.OriginOrderId == (int)Enums.OrderOrigin.MobileCommand ||
                                   item.Order?.OriginOrderId == (int)Enums.OrderOrigin.Totem));

@@ -41,7 +41,7 @@ namespace ComandaApp.Infrastructure.Repositories.Base
             var order = await _dbContext.Orders.AsNoTracking().FirstOrDefaultAsync(o => o.Id == orderId);
             // Only origin ids 3 and 8 count as partner-API orders. For an unknown order both
             // comparisons are against null, so the result is false.
-            return order?.OriginOrderId == 3 || order?.OriginOrderId == 8;
+            return order?.OriginOrderId == (int)ComandaApp.Domain.Enums.OrderOrigin.DigitalMenu || order?.OriginOrderId == (int)ComandaApp.Domain.Enums.OrderOrigin.Totem;
         }
     }
 }

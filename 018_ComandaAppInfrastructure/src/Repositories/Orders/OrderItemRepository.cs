@@ -1,6 +1,7 @@
 using ComandaApp.Domain.Entities;
 using ComandaApp.Domain.Repositories.Orders;
 using ComandaApp.Infrastructure.Persistence.Context;
+using ComandaApp.Domain.Enums;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Logging;
 
@@ -43,7 +44,7 @@ namespace ComandaApp.Infrastructure.Repositories.Orders
             // Items whose OrderItemTypeId is 8 are left out of the calculation set.
             var excludeDeleted = true;
             if (excludeDeleted)
-                query = query.Where(i => i.OrderItemTypeId != 8);
+                query = query.Where(i => i.OrderItemTypeId != (int)OrderItemTypes.Service);
 
             // The split query loads each include with its own SQL, so the item rows are not
             // repeated for every joined relation. The parent's product is loaded too, so a child
@@ -105,7 +106,7 @@ namespace ComandaApp.Infrastructure.Repositories.Orders
                     && i.Printed == 78
                     && i.ProductDetail != null
                     && i.ProductDetail.Product != null
-                    && (i.ProductDetail.Product.ProductTypeId == 1 || i.ProductDetail.Product.ProductTypeId == 5)
+                    && (i.ProductDetail.Product.ProductTypeId == (int)ProductTypes.Product || i.ProductDetail.Product.ProductTypeId == (int)ProductTypes.ProductBySize)
                     && i.ProductDetail.Product.KitchenItem == 83)
                 .AnyAsync();
         }

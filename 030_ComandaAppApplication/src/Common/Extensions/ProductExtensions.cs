@@ -195,7 +195,7 @@ public static class ProductExtensions
             return "Notes";
 
         if (productDetailsMap.TryGetValue(firstOption.ProductDetailId.Value, out var productDetail))
-            return productDetail.Product.ProductTypeId == 1 || productDetail.Product.ProductTypeId == 5
+            return productDetail.Product.ProductTypeId == (int)ProductTypes.Product || productDetail.Product.ProductTypeId == (int)ProductTypes.ProductBySize
                 ? "Products"
                 : "Complements";
 

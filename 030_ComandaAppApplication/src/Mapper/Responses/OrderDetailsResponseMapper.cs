@@ -6,6 +6,7 @@ using OrderItemResponse = ComandaApp.Contracts.Responses.Orders.Items.OrderItemR
 using PaymentMethodResponse = ComandaApp.Contracts.Responses.Orders.PaymentMethodResponse;
 using ComandaApp.Contracts.Responses.Payments;
 using ComandaApp.Domain.Entities;
+using ComandaApp.Domain.Enums;
 
 namespace ComandaApp.Application.Mapper.Responses;
 
@@ -54,7 +55,7 @@ public static class OrderDetailsResponseMapper
         // Items with OrderItemTypeId 2 become flat complements; every other child becomes a nested
         // item.
         var complements = allItems
-            .Where(i => i.ParentId == item.Id && i.OrderItemTypeId == 2)
+            .Where(i => i.ParentId == item.Id && i.OrderItemTypeId == (int)OrderItemTypes.Complement)
             .Select(i => new OrderItemComplementResponse
             {
                 ProductName = i.ProductName ?? string.Empty,
@@ -65,7 +66,7 @@ public static class OrderDetailsResponseMapper
             .ToList();
 
         var childItems = allItems
-            .Where(i => i.ParentId == item.Id && i.OrderItemTypeId != 2)
+            .Where(i => i.ParentId == item.Id && i.OrderItemTypeId != (int)OrderItemTypes.Complement)
             .Select(i => i.ToChildItemDto(allItems, observationResults))
             .ToList();
 
@@ -109,7 +110,7 @@ public static class OrderDetailsResponseMapper
         Dictionary<int, ItemObservationResponse>? observationResults = null)
     {
         var complements = allItems
-            .Where(i => i.ParentId == item.Id && i.OrderItemTypeId == 2)
+            .Where(i => i.ParentId == item.Id && i.OrderItemTypeId == (int)OrderItemTypes.Complement)
             .Select(i => new OrderItemComplementResponse
             {
                 ProductName = i.ProductName ?? string.Empty,
@@ -120,7 +121,7 @@ public static class OrderDetailsResponseMapper
             .ToList();
 
         var childItems = allItems
-            .Where(i => i.ParentId == item.Id && i.OrderItemTypeId != 2)
+            .Where(i => i.ParentId == item.Id && i.OrderItemTypeId != (int)OrderItemTypes.Complement)
             .Select(i => i.ToChildItemDto(allItems, observationResults))
             .ToList();
 

@@ -174,7 +174,7 @@ public class GetConsumptionFormsPrintTextService(
         // Itens pais ainda não impressos (PrintedConsumptionForm != 'S')
         var pendingGroups = items
             .Where(i => i.ParentId == null
-                     && i.OrderItemTypeId != 8
+                     && i.OrderItemTypeId != (int)OrderItemTypes.Service
                      && i.PrintedConsumptionForm != 'S')
             .ToList();
 
@@ -236,7 +236,7 @@ public class GetConsumptionFormsPrintTextService(
         var selectedParents = allItems
             .Where(i => request.OrderItemIds.Contains(i.Id)
                      && i.ParentId == null
-                     && i.OrderItemTypeId != 8)
+                     && i.OrderItemTypeId != (int)OrderItemTypes.Service)
             .ToList();
 
         var (forms, printedItems) = BuildFormsForItems(selectedParents, allItems, order.Id, lineWidth);
@@ -329,15 +329,15 @@ public class GetConsumptionFormsPrintTextService(
         foreach (var child in childItems)
         {
             var qtyPrefix = $"{child.Quantity} ";
-            if (child.OrderItemTypeId == 7)
+            if (child.OrderItemTypeId == (int)OrderItemTypes.FractionedProduct)
             {
                 // The count includes the child itself. For example, three live type-7 siblings
                 // each print as "1/3 ".
-                var siblingII  = allItems.Count(s => s.ParentId == child.ParentId && s.DeleteDate == null && s.OrderItemTypeId == 7);
+                var siblingII  = allItems.Count(s => s.ParentId == child.ParentId && s.DeleteDate == null && s.OrderItemTypeId == (int)OrderItemTypes.FractionedProduct);
                 qtyPrefix = $"1/{siblingII} ";
             }
 
-            else if (child.OrderItemTypeId == 2 && child.Quantity > 0)
+            else if (child.OrderItemTypeId == (int)OrderItemTypes.Complement && child.Quantity > 0)
                 qtyPrefix = "+" + qtyPrefix;
 
             // mesmo padrão: maiúsculo, sem preço unitário

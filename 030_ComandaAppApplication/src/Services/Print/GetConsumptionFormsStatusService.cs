@@ -1,6 +1,7 @@
 using ComandaApp.Contracts.Responses.Print;
 using ComandaApp.Domain.Repositories.Orders;
 using ComandaApp.Exception;
+using ComandaApp.Domain.Enums;
 
 namespace ComandaApp.Application.Services.Print;
 
@@ -21,7 +22,7 @@ public class GetConsumptionFormsStatusService(
 
         // Filtrar itens pais (sem ParentId) exceto os do tipo 8
         var parentItems = (await orderItemRepository.GetOrderItemsForConsumptionFormAsync(orderId))
-            .Where(i => i.ParentId == null && i.OrderItemTypeId != 8)
+            .Where(i => i.ParentId == null && i.OrderItemTypeId != (int)OrderItemTypes.Service)
             .ToList();
 
         var pendingCount  = parentItems.Count(i => i.PrintedConsumptionForm != 'S');

@@ -99,7 +99,7 @@ public class RewardService(
     private static bool IsOnlineIntegratedOrder(Order order)
     {
         // Orders from these two origins never earn rewards.
-        return order.OriginOrderId == 6 || order.OriginOrderId == 7;
+        return order.OriginOrderId == (int)Domain.Enums.OrderOrigin.MeldaNiaAppSite || order.OriginOrderId == (int)Domain.Enums.OrderOrigin.DeliveryHub;
     }
 
     private async Task<List<Campaign>> GetActiveCampaigns(RewardCampaignType type)
@@ -266,7 +266,7 @@ public class RewardService(
         // already credited are skipped per item by IsItemEligible instead.
         return orderItems.Where(item => 
             !item.DeleteDate.HasValue &&
-            item.OrderItemTypeId != 8 &&
+            item.OrderItemTypeId != (int)OrderItemTypes.Service &&
             !statements.Any(s => s.OrderItemId == item.Id) // Not already processed
         ).ToList();
     }

@@ -1,6 +1,7 @@
 using ComandaApp.Contracts.Requests.Orders;
 using ComandaApp.Domain.Repositories.Orders;
 using ComandaApp.Exception;
+using ComandaApp.Domain.Enums;
 
 namespace ComandaApp.Application.Services.Orders.CloneItem
 {
@@ -64,8 +65,8 @@ namespace ComandaApp.Application.Services.Orders.CloneItem
         /// </summary>
         private async Task<OrderItemRequest> ReconstructOrderItemJsonAsync(Domain.Entities.OrderItem originalItem)
         {
-            var isCustomized = originalItem.OrderItemTypeId == 6;
-            var isCombo = originalItem.OrderItemTypeId == 3;
+            var isCustomized = originalItem.OrderItemTypeId == (int)OrderItemTypes.CustomizedProductSize;
+            var isCombo = originalItem.OrderItemTypeId == (int)OrderItemTypes.Combo;
 
             if (isCustomized)
             {
@@ -104,12 +105,12 @@ namespace ComandaApp.Application.Services.Orders.CloneItem
             // becomes a plain child item.
             foreach (var child in childItems)
             {
-                if (child.OrderItemTypeId == 7)
+                if (child.OrderItemTypeId == (int)OrderItemTypes.FractionedProduct)
                 {
                     var flavor = await ReconstructFlavorAsync(child);
                     item.CustomFlavors.Add(flavor);
                 }
-                else if (child.OrderItemTypeId == 2)
+                else if (child.OrderItemTypeId == (int)OrderItemTypes.Complement)
                 {
                     var complement = await ReconstructComplementAsync(child);
                     item.Complements.Add(complement);
@@ -147,7 +148,7 @@ namespace ComandaApp.Application.Services.Orders.CloneItem
             // type 7 rows, which are only treated as flavours under a customized product.
             foreach (var child in childItems)
             {
-                if (child.OrderItemTypeId == 2)
+                if (child.OrderItemTypeId == (int)OrderItemTypes.Complement)
                 {
                     var complement = await ReconstructComplementAsync(child);
                     item.Complements.Add(complement);
@@ -173,7 +174,7 @@ namespace ComandaApp.Application.Services.Orders.CloneItem
                 ProductId = 0,
                 ProductDetailId = agrupador.ProductDetailId ?? 0,
                 Quantity = 1,
-                ProductTypeId = 4,
+                ProductTypeId = (int)ProductTypes.Combo,
                 FreeObservation = agrupador.Details,
                 Complements = new List<ComplementRequest>(),
                 ChildItems = new List<ChildItemRequest>(),
@@ -187,7 +188,7 @@ namespace ComandaApp.Application.Services.Orders.CloneItem
             {
                 // Only type 4 children are combo entries; any other child of the combo grouping
                 // item is dropped from the request.
-                if (child.OrderItemTypeId != 4)
+                if (child.OrderItemTypeId != (int)OrderItemTypes.ComboItem)
                     continue;
 
                 var comboItem = await ReconstructComboItemAsync(agrupador, child);
@@ -226,7 +227,7 @@ namespace ComandaApp.Application.Services.Orders.CloneItem
 
                 // Only type 2 sub-children are kept as complements of a combo entry; other
                 // sub-children are ignored.
-                if (subChild.OrderItemTypeId == 2)
+                if (subChild.OrderItemTypeId == (int)OrderItemTypes.Complement)
                 {
                     comboItem.Complements.Add(new ComplementCommonRequest
                     {
@@ -316,7 +317,7 @@ namespace ComandaApp.Application.Services.Orders.CloneItem
 
             foreach (var subChild in subChildren)
             {
-                if (subChild.OrderItemTypeId == 2)
+                if (subChild.OrderItemTypeId == (int)OrderItemTypes.Complement)
                 {
                     flavor.ComplementFlavors.Add(new ComplementCommonRequest
                     {

@@ -100,7 +100,7 @@ public class CreateAndInsertService : ICreateAndInsertService
                     ? user.ContactId
                     : null,
                 ServiceTaxPercentage = configuration.ServiceFee,
-                OriginOrderId = 2,
+                OriginOrderId = (int)Domain.Enums.OrderOrigin.MobileCommand,
                 Tag = "M-NV",
                 RequestedAccount = 'N',
                 RequestedPrinting = 'N',

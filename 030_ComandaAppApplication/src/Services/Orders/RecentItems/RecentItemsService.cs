@@ -2,6 +2,7 @@ using ComandaApp.Contracts.Responses.Orders.Items;
 using ComandaApp.Domain.Entities;
 using ComandaApp.Domain.Repositories.Base;
 using ComandaApp.Domain.Repositories.Orders;
+using ComandaApp.Domain.Enums;
 
 namespace ComandaApp.Application.Services.Orders.RecentItems;
 
@@ -85,7 +86,7 @@ public class RecentItemsService(ISystemRepository systemRepository, IReadOnlyOrd
             .ToList();
 
         // Separa complementos (tipo 2) de sub-itens
-        List<RecentComplementResponse> complements = [.. childItems.Where(i => i.OrderItemTypeId == 2).Select(i =>
+        List<RecentComplementResponse> complements = [.. childItems.Where(i => i.OrderItemTypeId == (int)OrderItemTypes.Complement).Select(i =>
             new RecentComplementResponse()
             {
                 ProductName = i.ProductName ?? string.Empty,
@@ -94,7 +95,7 @@ public class RecentItemsService(ISystemRepository systemRepository, IReadOnlyOrd
 
         // Sub-items recurse without a depth limit or cycle check, so a ParentId chain that loops
         // back on itself would recurse until the stack overflows.
-        List<RecentChildItemResponse> subItems = [.. childItems.Where(i => i.OrderItemTypeId != 2).Select(i =>
+        List<RecentChildItemResponse> subItems = [.. childItems.Where(i => i.OrderItemTypeId != (int)OrderItemTypes.Complement).Select(i =>
             MapRecentChildItem(i, allItems, processedItemIds))];
 
         // Marca todos os filhos como processados
@@ -126,14 +127,14 @@ public class RecentItemsService(ISystemRepository systemRepository, IReadOnlyOrd
             .ToList();
 
         // Separa complementos (tipo 2) de sub-itens
-        List<RecentComplementResponse> complements = [.. childItems.Where(i => i.OrderItemTypeId == 2).Select(i =>
+        List<RecentComplementResponse> complements = [.. childItems.Where(i => i.OrderItemTypeId == (int)OrderItemTypes.Complement).Select(i =>
             new RecentComplementResponse()
             {
                 ProductName = i.ProductName ?? string.Empty,
                 Quantity = i.Quantity ?? 0
             })];
 
-        List<RecentChildItemResponse> subItems = [.. childItems.Where(i => i.OrderItemTypeId != 2).Select(i =>
+        List<RecentChildItemResponse> subItems = [.. childItems.Where(i => i.OrderItemTypeId != (int)OrderItemTypes.Complement).Select(i =>
             MapRecentChildItem(i, allItems, processedItemIds))];
 
         // Marca todos os filhos como processados

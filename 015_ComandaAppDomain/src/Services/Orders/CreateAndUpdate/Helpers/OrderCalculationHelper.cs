@@ -1,6 +1,7 @@
 using ComandaApp.Domain.Entities;
 using ComandaApp.Domain.Repositories.Orders;
 using ComandaApp.Domain.Services.Base.Interfaces;
+using ComandaApp.Domain.Enums;
 
 namespace ComandaApp.Domain.Services.Orders.CreateAndUpdate.Helpers
 {
@@ -67,7 +68,7 @@ namespace ComandaApp.Domain.Services.Orders.CreateAndUpdate.Helpers
                 return false;
 
             // Se é um child, verifica o parent quanto a ServiceTaxExempt
-            if (item.OrderItemTypeId == 2 || item.OrderItemTypeId == 4)
+            if (item.OrderItemTypeId == (int)OrderItemTypes.Complement || item.OrderItemTypeId == (int)OrderItemTypes.ComboItem)
             {
                 var parentItem = activeItems.FirstOrDefault(i => i.Id == item.ParentId);
                 if (parentItem?.ProductDetail?.Product?.ServiceTaxExempt == 'S')

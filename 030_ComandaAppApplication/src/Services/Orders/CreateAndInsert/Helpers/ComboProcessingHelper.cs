@@ -5,6 +5,7 @@ using ComandaApp.Application.Common.Aggregates;
 using ComandaApp.Contracts.Requests.Orders;
 using ComandaApp.Domain.Entities;
 using ComandaApp.Domain.Repositories.Base;
+using ComandaApp.Domain.Enums;
 
 namespace ComandaApp.Application.Services.Orders.CreateAndInsert.Helpers;
 
@@ -61,7 +62,7 @@ public class ComboProcessingHelper
             Quantity = 0,
             UnitValue = 0,
             CostPrice = 0,
-            OrderItemTypeId = 3,
+            OrderItemTypeId = (int)OrderItemTypes.Combo,
             ItemValue = 0,
             ComplementValue = 0,
             ChildValue = 0,

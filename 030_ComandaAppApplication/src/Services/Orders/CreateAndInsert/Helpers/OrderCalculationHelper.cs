@@ -1,6 +1,7 @@
 using ComandaApp.Application.Common.Aggregates;
 using ComandaApp.Domain.Entities;
 using ComandaApp.Domain.Repositories.Orders;
+using ComandaApp.Domain.Enums;
 
 namespace ComandaApp.Application.Services.Orders.CreateAndInsert.Helpers
 {
@@ -43,7 +44,7 @@ namespace ComandaApp.Application.Services.Orders.CreateAndInsert.Helpers
                 // child of an exempt parent is left out.
                 if (item.ProductDetail.Product.ServiceTaxExempt == 'N')
                 {
-                    if (item.OrderItemTypeId == 2 || item.OrderItemTypeId == 4)
+                    if (item.OrderItemTypeId == (int)OrderItemTypes.Complement || item.OrderItemTypeId == (int)OrderItemTypes.ComboItem)
                     {
                         // Types 2 and 4 dereference Parent, so those items must be loaded with
                         // their parent product.

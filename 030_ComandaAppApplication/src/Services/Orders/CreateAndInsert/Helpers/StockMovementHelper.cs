@@ -47,7 +47,7 @@ namespace ComandaApp.Application.Services.Orders.CreateAndInsert.Helpers
                 return;
 
             // Item type 2 is labelled as a complement in the movement observation.
-            string complement = orderItem.OrderItemTypeId == 2 ? "complemento " : "";
+            string complement = orderItem.OrderItemTypeId == (int)OrderItemTypes.Complement ? "complemento " : "";
             string observation = $"Venda de {complement}{orderItem.ProductName} do pedido {orderItem.OrderId}";
 
             if (productDetail.Product?.StockControlled == 'S')

@@ -1,6 +1,7 @@
 using ComandaApp.Application.UseCases.Orders.Management.CreateAndInsert;
 using ComandaApp.Contracts.Requests.Orders;
 using ComandaApp.Exception;
+using ComandaApp.Domain.Enums;
 using FluentValidation;
 
 namespace ComandaApp.Application.UseCases.Orders.Management.CreateAndInsert;
@@ -45,7 +46,7 @@ public class ItemValidator : AbstractValidator<OrderItemRequest>
                 .WithMessage(ResourceErrorMessages.FREE_OBSERVATION_MAX_250_CHARACTERS);
         });
 
-        When(_ => _.ProductTypeId == 4, () =>
+        When(_ => _.ProductTypeId == (int)ProductTypes.Combo, () =>
         {
             RuleFor(x => x)
                 .Must(HaveComboItemsWhenIsCombo)
@@ -111,7 +112,7 @@ public class ItemValidator : AbstractValidator<OrderItemRequest>
     /// </summary>
     private static bool HaveComboItemsWhenIsCombo(OrderItemRequest item)
     {
-        if (item.ProductTypeId != 4) return true;
+        if (item.ProductTypeId != (int)ProductTypes.Combo) return true;
         return item.ComboItems != null && item.ComboItems.Count > 0;
     }
 
