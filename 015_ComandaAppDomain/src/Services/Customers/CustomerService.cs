@@ -39,7 +39,7 @@ public class CustomerService : ICustomerService
     /// Returns the existing customer without any write when phone or email already matches, so
     /// calling twice with the same data never creates a duplicate.
     /// </summary>
-    public async Task<(bool isValidRecord, Contact workOrBirthrightContact)> InsertCustomer(CreateCustomerShortRequestDto request)
+    public async Task<(bool isValidRecord, Contact customer)> InsertCustomer(CreateCustomerShortRequestDto request)
     {
         Contact? customer = await FindExistingCustomer(request);
         
@@ -66,7 +66,7 @@ public class CustomerService : ICustomerService
         // customer.Id, and the main-address check in CreateNewAddress relies on the same list.
         List<Address> addrressExisting = await _readOnlyAdrressRepository.GetAddress();
 
-        (string street, string numberx, string complement, string zipCode, string city, string state) normalizedData =
+        (string street, string number, string complement, string zipCode, string city, string state) normalizedData =
             addressCustomer.NormalizeAddressData(number);
 
         Address? existingMatchingAddress =
@@ -76,7 +76,7 @@ public class CustomerService : ICustomerService
         {
             // A matching address is updated in place, so repeated orders to the same place never
             // add a duplicate row.
-            existingMatchingAddress.UpdateExistingAddress(addressCustomer, normalizedData.numberx);
+            existingMatchingAddress.UpdateExistingAddress(addressCustomer, normalizedData.number);
         }
         else
         {

@@ -333,8 +333,8 @@ public class GetConsumptionFormsPrintTextService(
             {
                 // The count includes the child itself. For example, three live type-7 siblings
                 // each print as "1/3 ".
-                var siblingII  = allItems.Count(s => s.ParentId == child.ParentId && s.DeleteDate == null && s.OrderItemTypeId == (int)OrderItemTypes.FractionedProduct);
-                qtyPrefix = $"1/{siblingII} ";
+                var fractionCount = allItems.Count(s => s.ParentId == child.ParentId && s.DeleteDate == null && s.OrderItemTypeId == (int)OrderItemTypes.FractionedProduct);
+                qtyPrefix = $"1/{fractionCount} ";
             }
 
             else if (child.OrderItemTypeId == (int)OrderItemTypes.Complement && child.Quantity > 0)

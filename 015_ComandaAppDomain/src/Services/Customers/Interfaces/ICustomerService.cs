@@ -11,7 +11,7 @@ namespace ComandaApp.Domain.Services.Customers.Interfaces;
 /// </summary>
 public interface ICustomerService
 {
-    Task<(bool isValidRecord, Contact workOrBirthrightContact)> InsertCustomer(CreateCustomerShortRequestDto request);
+    Task<(bool isValidRecord, Contact customer)> InsertCustomer(CreateCustomerShortRequestDto request);
     Task<SearchCustomerResponseDto> UpdateCustomer(Contact customer, NormalizedAddress addressCustomer, string number);
     Task<List<SearchCustomerResponseDto>> SearchCustomer(string search);
 }
