@@ -14,8 +14,7 @@ namespace ComandaApp.Domain.Common.Extensions
         {
             // Rounds toward zero to two places, so 12.349 becomes 12.34 and -12.349 becomes
             // -12.34.
-            decimal valor = decimal.Round(value, 2, MidpointRounding.ToZero);
-            return valor;
+            return decimal.Round(value, 2, MidpointRounding.ToZero);
         }
     }
 }

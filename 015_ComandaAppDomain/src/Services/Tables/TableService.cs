@@ -84,8 +84,7 @@ namespace ComandaApp.Domain.Services.Tables
         /// <returns>Lista de inteiros com os números das mesas bloqueadas.</returns>
         public async Task<List<int>> GetBlockedTables()
         {
-            var response = await _readOnlyTableRepository.GetBlockedTableNumbersAsync();
-            return response;
+            return await _readOnlyTableRepository.GetBlockedTableNumbersAsync();
         }
 
         /// <summary>
@@ -94,8 +93,7 @@ namespace ComandaApp.Domain.Services.Tables
         /// <returns>Lista de inteiros com os números das mesas em uso.</returns>
         public async Task<List<int>> GetTablesInUse()
         {
-            var tablesInUse = await _readOnlyTableRepository.GetTablesInUseAsync();
-            return tablesInUse;
+            return await _readOnlyTableRepository.GetTablesInUseAsync();
         }
 
         /// <summary>

@@ -21,8 +21,7 @@ namespace ComandaApp.Infrastructure.Repositories.Base
         {
             // Throws when the Configs table is empty. Callers rely on a single configuration row
             // being present.
-            var config = await _dbContext.Configs.AsNoTracking().FirstAsync();
-            return config;
+            return await _dbContext.Configs.AsNoTracking().FirstAsync();
         }
 
         /// <summary>

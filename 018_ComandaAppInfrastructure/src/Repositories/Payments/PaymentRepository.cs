@@ -36,8 +36,7 @@ public class PaymentRepository : IReadOnlyPaymentRepository{
         if(totalDebic > 0){
             totalDebic *=-1;
         }
-        decimal total = totalCredits + totalDebic;
-        return total;
+        return totalCredits + totalDebic;
     }
 
     public async Task<decimal> GetTotalPaymentsByCashRegisterIdAsync(int cashRegisterId)

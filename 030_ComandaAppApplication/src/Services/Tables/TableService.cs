@@ -68,14 +68,12 @@ public class TableService(
 
     public async Task<List<int>> GetBlockedTables()
     {
-        var result = await _readOnlyTableRepository.GetBlockedTableNumbersAsync();
-        return result;
+        return await _readOnlyTableRepository.GetBlockedTableNumbersAsync();
     }
 
     public async Task<List<int>> GetTablesInUse()
     {
-        var result = await _readOnlyTableRepository.GetTablesInUseAsync();
-        return result;
+        return await _readOnlyTableRepository.GetTablesInUseAsync();
     }
 
     public async Task<(int, string)> GetConfig()

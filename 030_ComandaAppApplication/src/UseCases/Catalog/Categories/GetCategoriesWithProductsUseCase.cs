@@ -12,7 +12,6 @@ public class GetCategoriesWithProductsUseCase(IProductService productService) : 
     {
         // Uses the same CPF platform and "P" type as the plain category listing, so both views
         // cover the same set.
-        var result = await _productService.GetCategoriesWithProductsAsync(SalesPlatform.MobileCommand, "P");
-        return result;
+        return await _productService.GetCategoriesWithProductsAsync(SalesPlatform.MobileCommand, "P");
     }
 }

@@ -13,7 +13,6 @@ public class GetProductDetailsUseCase(IProductService productService) : IGetProd
 
     public async Task<ProductDetailsResponse> Execute(int productId, int productDetailId)
     {
-        var productDetails = await _productService.GetProductDetailsAsync(productId, productDetailId);
-        return productDetails;
+        return await _productService.GetProductDetailsAsync(productId, productDetailId);
     }
 }
