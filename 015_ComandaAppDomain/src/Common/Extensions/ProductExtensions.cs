@@ -208,7 +208,7 @@ namespace ComandaApp.Domain.Common.Extensions
             if (productDetailsMap.TryGetValue(firstOption.ProductDetailId.Value, out var firstProductDetail))
             {
                 var productTypeId = firstProductDetail.Product.ProductTypeId;
-                return (productTypeId == 1 || productTypeId == 5)
+                return (productTypeId == (int)ProductTypes.Product || productTypeId == (int)ProductTypes.ProductBySize)
                     ? QuestionType.Products
                     : QuestionType.Complements;
             }

@@ -121,7 +121,7 @@ namespace ComandaApp.Domain.Common.Mapper
             // Method id 21 gets " Pix Integrado" appended to the origin description, so its
             // Observation differs from the plain origin text that DeterminePaymentOrigin later
             // reports back.
-            if (request.PaymentItem.PaymentMethodId == 21)
+            if (request.PaymentItem.PaymentMethodId == PaymentMethodType.PixInter)
             {
                 observation += " Pix Integrado";
             }

@@ -72,7 +72,7 @@ public class ProductsAllService : IProductsAllService
     {
         // Only product types 1 and 5 get a detail; other types return null and are skipped by the
         // caller.
-        if (product.ProductTypeId is not (1 or 5))
+        if (product.ProductTypeId is not ((int)ProductTypes.Product or (int)ProductTypes.ProductBySize))
         {
             return null;
         }

@@ -10,6 +10,7 @@ using ComandaApp.Domain.Models.Auxiliary;
 using ComandaApp.Domain.Models.Requests;
 using ComandaApp.Domain.Models.Responses;
 using ComandaApp.Exception;
+using ComandaApp.Domain.Enums;
 
 namespace ComandaApp.Domain.Services.Payments;
 
@@ -243,8 +244,8 @@ public class PaymentService : IPaymentService
         var fiscalConfig = await _systemConfigService.GetFiscalConfigurationAsync();
         var requireCardOrPixInfo = await _configService.ExigirInfoPagtoCartaoPixAsync();
 
-        var requiresCard = paymentMethodId is 3 or 4 or 10 or 11;
-        var requiresPix = paymentMethodId == 18 || paymentMethodId == 21;
+        var requiresCard = paymentMethodId is PaymentMethodType.Credito or PaymentMethodType.Debito or PaymentMethodType.VoucherAlimentacao or PaymentMethodType.ValeRefeicao;
+        var requiresPix = paymentMethodId == PaymentMethodType.Pix || paymentMethodId == PaymentMethodType.PixInter;
         
         var requirements = new PaymentRequirementsDto();
         

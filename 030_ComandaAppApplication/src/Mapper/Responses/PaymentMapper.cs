@@ -126,7 +126,7 @@ namespace ComandaApp.Application.Mapper.Responses
 
             // The Pix suffix is added after the origin is chosen, so a Pix payment reads as
             // "<origin> Pix Integrado" in Observation.
-            if (request.PaymentItem.PaymentMethodId == 21) // Pix
+            if (request.PaymentItem.PaymentMethodId == PaymentMethodType.PixInter) // Pix
             {
                 origin += " Pix Integrado";
             }
@@ -224,12 +224,12 @@ namespace ComandaApp.Application.Mapper.Responses
         {
             // Method ids 3, 4, 10, 11 and 18 carry card operators. HasPos covers the same ids
             // except 18, so method 18 lists operators but never triggers the terminal list.
-            return paymentMethodId is 3 or 4 or 10 or 11 or 18;
+            return paymentMethodId is PaymentMethodType.Credito or PaymentMethodType.Debito or PaymentMethodType.VoucherAlimentacao or PaymentMethodType.ValeRefeicao or PaymentMethodType.Pix;
         }
 
         private static bool HasPos(int paymentMethodId)
         {
-            return paymentMethodId is 3 or 4 or 10 or 11;
+            return paymentMethodId is PaymentMethodType.Credito or PaymentMethodType.Debito or PaymentMethodType.VoucherAlimentacao or PaymentMethodType.ValeRefeicao;
         }
 
         private static List<PosResponse> MapPosToDto(List<Pos> posList)

@@ -141,8 +141,8 @@ namespace ComandaApp.Application.Services.Orders.CreateAndInsert.Helpers
 
             switch (productDetail.Product.ProductTypeId)
             {
-                case 1: return OrderItemTypes.Product;
-                case 5: return OrderItemTypes.Combo;
+                case (int)ProductTypes.Product: return OrderItemTypes.Product;
+                case (int)ProductTypes.ProductBySize: return OrderItemTypes.Combo;
                 default: return OrderItemTypes.Product;
             }
         }
