@@ -96,18 +96,18 @@ namespace ComandaApp.Infrastructure.Repositories.Orders
         /// <returns>True si hay itens pendientes de impresión en cozinha</returns>
         public async Task<bool> HasPendingKitchenPrintingAsync(int orderId)
         {
-            // An item counts only when every condition holds: not deleted, Printed equal to 78,
-            // and a product of type 1 or 5 whose KitchenItem is 83. AnyAsync stops at the first
+            // An item counts only when every condition holds: not deleted, Printed equal to 'N',
+            // and a product of type 1 or 5 whose KitchenItem is 'S'. AnyAsync stops at the first
             // match and does not load any rows.
             return await _dbContext.OrderItems
                 .AsNoTracking()
                 .Where(i => i.OrderId == orderId 
                     && i.DeleteDate == null
-                    && i.Printed == 78
+                    && i.Printed == YesNoOptions.No
                     && i.ProductDetail != null
                     && i.ProductDetail.Product != null
                     && (i.ProductDetail.Product.ProductTypeId == (int)ProductTypes.Product || i.ProductDetail.Product.ProductTypeId == (int)ProductTypes.ProductBySize)
-                    && i.ProductDetail.Product.KitchenItem == 83)
+                    && i.ProductDetail.Product.KitchenItem == YesNoOptions.Yes)
                 .AnyAsync();
         }
 
