@@ -1,5 +1,6 @@
 using ComandaApp.Domain.Entities;
 using ComandaApp.Domain.Models.Responses;
+using ComandaApp.Domain.Enums;
 using System.Text;
 using System.Text.RegularExpressions;
 
@@ -44,7 +45,7 @@ namespace ComandaApp.Domain.Common.Mapper
                 CreatorOrderUserName = order.CreatorUser?.Contact?.Name ?? string.Empty,
                 CollaboratorName = order.Collaborator?.Name ?? string.Empty,
 
-                Items = mainItems.Select(item => item.ToItemDto((IEnumerable<OrderItem>)items, observationResults)).ToList(),
+                Items = mainItems.Select(item => item.ToItemDto(items, observationResults)).ToList(),
 
                 Summary = CreateSummary(order, totalPaid, payments),
                 EnableOrderClosure = enableOrderClosure,
@@ -63,7 +64,7 @@ namespace ComandaApp.Domain.Common.Mapper
         {
             // Complementos (subitens com tipo 2)
             var complements = allItems
-                .Where(i => i.ParentId == item.Id && i.OrderItemTypeId == 2)
+                .Where(i => i.ParentId == item.Id && i.OrderItemTypeId == (int)OrderItemTypes.Complement)
                 .Select(i => new OrderItemComplementDto
                 {
                     ProductId = i.ProductDetail.ProductId,
@@ -77,7 +78,7 @@ namespace ComandaApp.Domain.Common.Mapper
 
             // Subitens "reais" (tipo != 2)
             var childItems = allItems
-                .Where(i => i.ParentId == item.Id && i.OrderItemTypeId != 2)
+                .Where(i => i.ParentId == item.Id && i.OrderItemTypeId != (int)OrderItemTypes.Complement)
                 .Select(i => i.ToItemDto(allItems, observationResults))
                 .ToList();
 
