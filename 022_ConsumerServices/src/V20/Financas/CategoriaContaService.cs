@@ -86,9 +86,9 @@ namespace Consumer.Services.V20.Financas
 
         private CATEGORIACONTAS SelecionarValidacaoInternal(int codCategoria)
         {
-            CATEGORIACONTAS cATEGORIACONTAS = Options.Unit.CategoriaConta.Find(codCategoria);
-            ServiceExtensions.ThrowIfNotFound(cATEGORIACONTAS, codCategoria);
-            return cATEGORIACONTAS;
+            CATEGORIACONTAS categoria = Options.Unit.CategoriaConta.Find(codCategoria);
+            ServiceExtensions.ThrowIfNotFound(categoria, codCategoria);
+            return categoria;
         }
 
         /// <summary>
@@ -99,10 +99,10 @@ namespace Consumer.Services.V20.Financas
         private List<string> ValidarExclusaoInternal(int codCategoria)
         {
             List<string> list = new List<string>();
-            CATEGORIACONTAS cATEGORIACONTAS = SelecionarValidacaoInternal(codCategoria);
+            CATEGORIACONTAS categoria = SelecionarValidacaoInternal(codCategoria);
             // A category that is already marked deleted is reported as one reason, and the
             // remaining checks still run.
-            IExecutionResponse executionResponse = cATEGORIACONTAS.VerificarExcluida();
+            IExecutionResponse executionResponse = categoria.VerificarExcluida();
             if (!executionResponse.Success)
             {
                 list.Add(executionResponse.ErrorMessage);
@@ -110,26 +110,26 @@ namespace Consumer.Services.V20.Financas
 
             // Only children that are not deleted count. Soft-deleted children never block deleting
             // the parent.
-            EFFilterParam<CATEGORIACONTAS> eFFilterParam = new EFFilterParam<CATEGORIACONTAS>
+            EFFilterParam<CATEGORIACONTAS> filtroFilhas = new EFFilterParam<CATEGORIACONTAS>
             {
                 Filter = r => r.CODIGOPAI == codCategoria && r.EXCLUIDAEM == null
             };
-            int num = Options.Unit.CategoriaConta.Count(eFFilterParam);
-            if (num > 0)
+            int qtdFilhas = Options.Unit.CategoriaConta.Count(filtroFilhas);
+            if (qtdFilhas > 0)
             {
-                list.Add(string.Format(CategoriaContaServiceRes.CategoriaPossuiFilhos, cATEGORIACONTAS.DESCRICAO, (object)num));
+                list.Add(string.Format(CategoriaContaServiceRes.CategoriaPossuiFilhos, categoria.DESCRICAO, (object)qtdFilhas));
             }
 
             // Payables use their own soft-delete column, DATADELETE, so those removed that way are
             // ignored.
-            EFFilterParam<CONTASPAGAR> eFFilterParam2 = new EFFilterParam<CONTASPAGAR>
+            EFFilterParam<CONTASPAGAR> filtroContas = new EFFilterParam<CONTASPAGAR>
             {
                 Filter = r => r.CODIGOCATEGORIACONTAS == codCategoria && r.DATADELETE == null
             };
-            int num2 = Options.Unit.ContaPagar.Count(eFFilterParam2);
-            if (num2 > 0)
+            int qtdContas = Options.Unit.ContaPagar.Count(filtroContas);
+            if (qtdContas > 0)
             {
-                list.Add(string.Format(CategoriaContaServiceRes.CategoriaPossuiContas, cATEGORIACONTAS.DESCRICAO, (object)num2));
+                list.Add(string.Format(CategoriaContaServiceRes.CategoriaPossuiContas, categoria.DESCRICAO, (object)qtdContas));
             }
 
             return list;
@@ -164,24 +164,24 @@ namespace Consumer.Services.V20.Financas
                     return response;
                 }
 
-                CATEGORIACONTAS cATEGORIACONTAS = SelecionarValidacaoInternal(codCategoria);
-                string descricao = cATEGORIACONTAS.DESCRICAO;
+                CATEGORIACONTAS categoria = SelecionarValidacaoInternal(codCategoria);
+                string descricao = categoria.DESCRICAO;
                 // The deletion time comes from the database server clock rather than the local
                 // machine. The same value is reused as the log Momento, so the row and the log
                 // entry always agree.
-                cATEGORIACONTAS.EXCLUIDAEM = Options.Unit.Db.ObterDataHoraServidor();
+                categoria.EXCLUIDAEM = Options.Unit.Db.ObterDataHoraServidor();
                 // The new description is cut to the first 50 characters by LadoEsquerdo, so a long
                 // name can lose the "-Excluída-dd-MM" suffix. The day and month are taken from the
                 // server timestamp set just above. The original text is kept in descricao for the
                 // log entry.
-                cATEGORIACONTAS.DESCRICAO = (cATEGORIACONTAS.DESCRICAO + "-Excluída-" + cATEGORIACONTAS.EXCLUIDAEM?.ToString("dd-MM")).LadoEsquerdo(50);
-                Options.Unit.CategoriaConta.Modify(cATEGORIACONTAS);
+                categoria.DESCRICAO = (categoria.DESCRICAO + "-Excluída-" + categoria.EXCLUIDAEM?.ToString("dd-MM")).LadoEsquerdo(50);
+                Options.Unit.CategoriaConta.Modify(categoria);
                 NovoLogParam model = new NovoLogParam
                 {
                     Origem = "Categoria de Contas",
-                    CodigoOrigem = cATEGORIACONTAS.CODIGO,
+                    CodigoOrigem = categoria.CODIGO,
                     Descricao = $"Exclusão de '{descricao}'",
-                    Momento = cATEGORIACONTAS.EXCLUIDAEM
+                    Momento = categoria.EXCLUIDAEM
                 };
                 // ThrowWhenFalse turns a failed log write into a ResponseException, which the
                 // handler below returns. The category row has already been modified by then.
@@ -229,14 +229,14 @@ namespace Consumer.Services.V20.Financas
         {
             try
             {
-                CATEGORIACONTAS cATEGORIACONTAS = Options.Unit.CategoriaConta.Find(codCategoria);
-                ServiceExtensions.ThrowIfNotFound(cATEGORIACONTAS, codCategoria);
+                CATEGORIACONTAS categoria = Options.Unit.CategoriaConta.Find(codCategoria);
+                ServiceExtensions.ThrowIfNotFound(categoria, codCategoria);
                 return new SingleResponse<CategoriaContaDto>(new CategoriaContaDto
                 {
-                    Codigo = cATEGORIACONTAS.CODIGO,
-                    Descricao = cATEGORIACONTAS.DESCRICAO,
-                    CodigoPai = cATEGORIACONTAS.CODIGOPAI,
-                    CodigoGrupoDRE = cATEGORIACONTAS.CODIGOGRUPODRE
+                    Codigo = categoria.CODIGO,
+                    Descricao = categoria.DESCRICAO,
+                    CodigoPai = categoria.CODIGOPAI,
+                    CodigoGrupoDRE = categoria.CODIGOGRUPODRE
                 });
             }
             catch (ResponseException ex)
@@ -279,12 +279,12 @@ namespace Consumer.Services.V20.Financas
         {
             try
             {
-                CATEGORIACONTAS cATEGORIACONTAS = Options.Unit.CategoriaConta.Find(codCategoria);
-                ServiceExtensions.ThrowIfNotFound(cATEGORIACONTAS, codCategoria);
-                cATEGORIACONTAS.DESCRICAO = descricao;
-                cATEGORIACONTAS.CODIGOPAI = codigoPai;
-                cATEGORIACONTAS.CODIGOGRUPODRE = codigoGrupoDRE;
-                Options.Unit.CategoriaConta.Modify(cATEGORIACONTAS);
+                CATEGORIACONTAS categoria = Options.Unit.CategoriaConta.Find(codCategoria);
+                ServiceExtensions.ThrowIfNotFound(categoria, codCategoria);
+                categoria.DESCRICAO = descricao;
+                categoria.CODIGOPAI = codigoPai;
+                categoria.CODIGOGRUPODRE = codigoGrupoDRE;
+                Options.Unit.CategoriaConta.Modify(categoria);
                 // Only children that are not deleted are passed the change.
                 EFSelectParam<CATEGORIACONTAS> eFSelectParam = new EFSelectParam<CATEGORIACONTAS>
                 {
