@@ -29,8 +29,8 @@ public class CalculadoraImpostos
             N36_pICMSEfet = infoicms.PercentualICMSEfet_N36.TruncarNullable(2),
         };
 
-        decimal val = 0m;
-        decimal num = 0m;
+        decimal fracao = 0m;
+        decimal multiplicador = 0m;
         decimal d = 0m;
 
         nFeItemICMS.N15_vBC = valorLiquido;
@@ -56,21 +56,21 @@ public class CalculadoraImpostos
             // RetornarMultiplicador turns the reduction percentage into the share kept, so the
             // base shrinks before the rate is applied; the rate blocks below read this reduced
             // N15_vBC.
-            num = nFeItemICMS.N14_pRedBC.RetornarMultiplicador();
-            nFeItemICMS.N15_vBC = (valorLiquido * num).Truncar(2);
+            multiplicador = nFeItemICMS.N14_pRedBC.RetornarMultiplicador();
+            nFeItemICMS.N15_vBC = (valorLiquido * multiplicador).Truncar(2);
         }
 
         if (infoicms.SituacaoTributaria_N12.In(MelvoLix.IcmsSitTrib.Cst00, MelvoLix.IcmsSitTrib.Cst20, MelvoLix.IcmsSitTrib.Cst90, MelvoLix.IcmsSitTrib.Csosn900))
         {
-            val = nFeItemICMS.N16_pICMS.GetValueOrDefault() / 100m;
-            nFeItemICMS.N17_vICMS = (nFeItemICMS.N15_vBC * val).Truncar(2);
+            fracao = nFeItemICMS.N16_pICMS.GetValueOrDefault() / 100m;
+            nFeItemICMS.N17_vICMS = (nFeItemICMS.N15_vBC * fracao).Truncar(2);
         }
 
         if (infoicms.SituacaoTributaria_N12.In(MelvoLix.IcmsSitTrib.Cst00, MelvoLix.IcmsSitTrib.Cst20, MelvoLix.IcmsSitTrib.Cst90) &&
             nFeItemICMS.N17b_pFCP > 0m)
         {
-            val = nFeItemICMS.N17b_pFCP.Value / 100m;
-            nFeItemICMS.N17c_vFCP = (nFeItemICMS.N15_vBC * val).Truncar(2);
+            fracao = nFeItemICMS.N17b_pFCP.Value / 100m;
+            nFeItemICMS.N17c_vFCP = (nFeItemICMS.N15_vBC * fracao).Truncar(2);
         }
 
         if (infoicms.SituacaoTributaria_N12.In(MelvoLix.IcmsSitTrib.Cst90, MelvoLix.IcmsSitTrib.Csosn900))
@@ -79,25 +79,25 @@ public class CalculadoraImpostos
             {
                 if (nFeItemICMS.N22_pICMSST > 0m)
                 {
-                    val = nFeItemICMS.N19_pMVAST.GetValueOrDefault() / 100m;
+                    fracao = nFeItemICMS.N19_pMVAST.GetValueOrDefault() / 100m;
                     // ST base = ICMS base increased by the MVA percentage and then reduced.
                     // Example: base 100, MVA 40%, reduction multiplier 1 gives vBCST 140.00. This
                     // depends on N15_vBC having already been reduced for CST 90/CSOSN 900.
-                    d = nFeItemICMS.N15_vBC.GetValueOrDefault() * (1m + val);
-                    num = nFeItemICMS.N20_pRedBCST.RetornarMultiplicador();
-                    nFeItemICMS.N21_vBCST = (d * num).Truncar(2);
+                    d = nFeItemICMS.N15_vBC.GetValueOrDefault() * (1m + fracao);
+                    multiplicador = nFeItemICMS.N20_pRedBCST.RetornarMultiplicador();
+                    nFeItemICMS.N21_vBCST = (d * multiplicador).Truncar(2);
 
-                    val = nFeItemICMS.N22_pICMSST.Value / 100m;
-                    d = (nFeItemICMS.N21_vBCST.Value * val).Truncar(2);
+                    fracao = nFeItemICMS.N22_pICMSST.Value / 100m;
+                    d = (nFeItemICMS.N21_vBCST.Value * fracao).Truncar(2);
                     // ST value is the full ST tax minus the line's own ICMS, so N17_vICMS must be
                     // computed before this block. It is left untruncated because both operands
                     // already have two decimals. If own ICMS was never set, the nullable
                     // subtraction yields null.
                     nFeItemICMS.N23_vICMSST = d - nFeItemICMS.N17_vICMS;
-                    val = nFeItemICMS.N23b_pFCPST.GetValueOrDefault() / 100m;
+                    fracao = nFeItemICMS.N23b_pFCPST.GetValueOrDefault() / 100m;
                     // FCP-ST subtracts the own FCP, which is set only when pFCP > 0. Otherwise
                     // N17c_vFCP is null and counts as zero.
-                    nFeItemICMS.N23d_vFCPST = (nFeItemICMS.N21_vBCST * val -
+                    nFeItemICMS.N23d_vFCPST = (nFeItemICMS.N21_vBCST * fracao -
                                                nFeItemICMS.N17c_vFCP.GetValueOrDefault()).Truncar(2);
                 }
             }
@@ -113,28 +113,28 @@ public class CalculadoraImpostos
                 infoicms.MotivoIcmsDeson_N28.HasValue &&
                 formaCalcIcmsDeson.ToStringOrNull() != null)
             {
-                val = infoicms.PercentualIcmsDeson_N28a.Value / 100m;
-                num = nFeItemICMS.N14_pRedBC.RetornarMultiplicador();
+                fracao = infoicms.PercentualIcmsDeson_N28a.Value / 100m;
+                multiplicador = nFeItemICMS.N14_pRedBC.RetornarMultiplicador();
 
                 if (formaCalcIcmsDeson == ConstantesICMSDeson.BaseSimples)
                 {
                     // For CST 30/40/41/50, ToStringOrNull and Value throw if N15_vBC is null. Base
                     // clearing for 40/41 happens only after this block, so it must stay after it.
-                    nFeItemICMS.N28a_vICMSDeson = (nFeItemICMS.N15_vBC.Value * val).Truncar(2);
+                    nFeItemICMS.N28a_vICMSDeson = (nFeItemICMS.N15_vBC.Value * fracao).Truncar(2);
                 }
                 else if (formaCalcIcmsDeson == ConstantesICMSDeson.BasePorDentro)
                 {
                     if (infoicms.SituacaoTributaria_N12.In(MelvoLix.IcmsSitTrib.Cst20, MelvoLix.IcmsSitTrib.Cst70))
                     {
-                        decimal? x = nFeItemICMS.N15_vBC.Value * (1 - (val * num));
-                        var B39 = x / (decimal.One - val);
+                        decimal? x = nFeItemICMS.N15_vBC.Value * (1 - (fracao * multiplicador));
+                        var B39 = x / (decimal.One - fracao);
                         nFeItemICMS.N28a_vICMSDeson = (B39.Value - nFeItemICMS.N15_vBC.Value).Truncar(2);
                     }
                     else
                     {
                         //Para CSTs que não possuem RedBC
                         nFeItemICMS.N28a_vICMSDeson =
-                            ((nFeItemICMS.N15_vBC.Value / (1 - val)) * val).Truncar(2);
+                            ((nFeItemICMS.N15_vBC.Value / (1 - fracao)) * fracao).Truncar(2);
                     }
                 }
 
@@ -162,13 +162,13 @@ public class CalculadoraImpostos
             nFeItemICMS.N27_vICMSSTRet = infoicms.ValorIcmsSTRet_N27;
             nFeItemICMS.N27a_vBCFCPSTRet = infoicms.ValorBCFCPSTRet_N27a;
             nFeItemICMS.N27d_vFCPSTRet = infoicms.valorFCPSTRet_N27d;
-            num = nFeItemICMS.N34_pRedBCEfet.RetornarMultiplicador();
+            multiplicador = nFeItemICMS.N34_pRedBCEfet.RetornarMultiplicador();
             // N15_vBC still holds the net value here; it is read for the effective base and only
             // cleared afterwards, so these two steps must stay in this order.
-            nFeItemICMS.N35_vBCEfet = (nFeItemICMS.N15_vBC.Value * num).Truncar(2);
+            nFeItemICMS.N35_vBCEfet = (nFeItemICMS.N15_vBC.Value * multiplicador).Truncar(2);
 
-            val = nFeItemICMS.N36_pICMSEfet.GetValueOrDefault() / 100m;
-            nFeItemICMS.N37_vICMSEfet = (nFeItemICMS.N35_vBCEfet.Value * val).Truncar(2);
+            fracao = nFeItemICMS.N36_pICMSEfet.GetValueOrDefault() / 100m;
+            nFeItemICMS.N37_vICMSEfet = (nFeItemICMS.N35_vBCEfet.Value * fracao).Truncar(2);
             nFeItemICMS.N15_vBC = null;
         }
 
@@ -176,10 +176,10 @@ public class CalculadoraImpostos
         {
             if (nFeItemICMS.N29_pCredSN.HasValue)
             {
-                val = nFeItemICMS.N29_pCredSN.Value / 100m;
+                fracao = nFeItemICMS.N29_pCredSN.Value / 100m;
                 // The Simples credit uses N15_vBC before CSOSN 101 clears it below. For CSOSN 900
                 // it uses the reduced base.
-                nFeItemICMS.N30_vCredICMSSN = (nFeItemICMS.N15_vBC.Value * val).Truncar(2);
+                nFeItemICMS.N30_vCredICMSSN = (nFeItemICMS.N15_vBC.Value * fracao).Truncar(2);
             }
 
             if (infoicms.SituacaoTributaria_N12.In(MelvoLix.IcmsSitTrib.Csosn101))
@@ -205,19 +205,19 @@ public class CalculadoraImpostos
     {
         // A blank situation defaults to "07". That code falls through every branch, so only the
         // CST is set and no values are filled.
-        string text = "07";
+        string cst = "07";
         if (!string.IsNullOrEmpty(info.Situacao))
         {
-            text = info.Situacao;
+            cst = info.Situacao;
         }
 
         Consumer.ServiceAbstractions.Services.Fiscal.FiscalModels.NFeItemPis nFeItemPIS = new Consumer.ServiceAbstractions.Services.Fiscal.FiscalModels.NFeItemPis
         {
-            Q06_CST = text
+            Q06_CST = cst
         };
 
         decimal d = 0m;
-        if (text.In("01", "02"))
+        if (cst.In("01", "02"))
         {
             var Q07 = valLiquido.Truncar(2);
             var Q08 = info.Aliquota.Truncar(2);
@@ -227,7 +227,7 @@ public class CalculadoraImpostos
             nFeItemPIS.Q08_pPIS = Q08;
             nFeItemPIS.Q09_vPIS = d;
         }
-        else if (text.In("03"))
+        else if (cst.In("03"))
         {
             // Per-unit mode keeps four decimals on quantity and unit rate and truncates the
             // product to two. Example: 3.5 units at 0.1234 gives 0.43.
@@ -239,7 +239,7 @@ public class CalculadoraImpostos
             nFeItemPIS.Q11_vAliqProd = Q11;
             nFeItemPIS.Q09_vPIS = d;
         }
-        else if (text.In("49", "99"))
+        else if (cst.In("49", "99"))
         {
             nFeItemPIS.TipoAliquota = info.TipoAliquota;
             // TipoAliquota "P" applies a percentage to the value; "V" applies an amount per unit
@@ -270,19 +270,19 @@ public class CalculadoraImpostos
 
     public static Consumer.ServiceAbstractions.Services.Fiscal.FiscalModels.NFeItemCofins CalcularCofinsNFeNFCe(InfoCofins info, decimal valLiquido, decimal qtd)
     {
-        string text = "07";
+        string cst = "07";
         if (!string.IsNullOrEmpty(info.Situacao))
         {
-            text = info.Situacao;
+            cst = info.Situacao;
         }
 
         Consumer.ServiceAbstractions.Services.Fiscal.FiscalModels.NFeItemCofins nFeItemCOFINS = new Consumer.ServiceAbstractions.Services.Fiscal.FiscalModels.NFeItemCofins
         {
-            S06_CST = text
+            S06_CST = cst
         };
 
         decimal d = 0m;
-        if (text.In("01", "02"))
+        if (cst.In("01", "02"))
         {
             var S07 = valLiquido.Truncar(2);
             var S08 = info.Aliquota.Truncar(2);
@@ -292,7 +292,7 @@ public class CalculadoraImpostos
             nFeItemCOFINS.S08_pCOFINS = S08;
             nFeItemCOFINS.S11_vCOFINS = d;
         }
-        else if (text.In("03"))
+        else if (cst.In("03"))
         {
             var S09 = qtd.Truncar(4);
             var S10 = info.Aliquota.Truncar(4);
@@ -302,7 +302,7 @@ public class CalculadoraImpostos
             nFeItemCOFINS.S10_vAliqProd = S10;
             nFeItemCOFINS.S11_vCOFINS = d;
         }
-        else if (text.In("49", "99"))
+        else if (cst.In("49", "99"))
         {
             nFeItemCOFINS.TipoAliquota = info.TipoAliquota;
             // Same "P"/"V" rule as PIS: any other type yields 0 with no base.
@@ -336,19 +336,19 @@ public class CalculadoraImpostos
         // decimals. For example, 1.65 becomes 0.0165, and it is multiplied directly. It also
         // accepts CST "05" and not "49".
         const int _valPercFixo = 100;
-        string text = "07";
+        string cst = "07";
         if (!string.IsNullOrEmpty(info.Situacao))
         {
-            text = info.Situacao;
+            cst = info.Situacao;
         }
 
         Consumer.ServiceAbstractions.Services.Fiscal.FiscalModels.NFeItemPis nFeItemPIS = new Consumer.ServiceAbstractions.Services.Fiscal.FiscalModels.NFeItemPis
         {
-            Q06_CST = text
+            Q06_CST = cst
         };
 
         decimal d = 0m;
-        if (text.In("01", "02", "05"))
+        if (cst.In("01", "02", "05"))
         {
             decimal Q07 = valLiquido.Truncar(2);
             decimal Q08 = (info.Aliquota / _valPercFixo).Truncar(4);
@@ -358,7 +358,7 @@ public class CalculadoraImpostos
             nFeItemPIS.Q08_pPIS = Q08;
             nFeItemPIS.Q09_vPIS = d;
         }
-        else if (text.In("03"))
+        else if (cst.In("03"))
         {
             decimal Q10 = qtd.Truncar(4);
             decimal Q11 = info.Aliquota.Truncar(4);
@@ -368,7 +368,7 @@ public class CalculadoraImpostos
             nFeItemPIS.Q11_vAliqProd = Q11;
             nFeItemPIS.Q09_vPIS = d;
         }
-        else if (text.In("99"))
+        else if (cst.In("99"))
         {
             nFeItemPIS.TipoAliquota = info.TipoAliquota;
             if (info.TipoAliquota == "P")
@@ -398,19 +398,19 @@ public class CalculadoraImpostos
     public static Consumer.ServiceAbstractions.Services.Fiscal.FiscalModels.NFeItemCofins CalcularCofinsSat(InfoCofins info, decimal valLiquido, decimal qtd)
     {
         const int _valPercFixo = 100;
-        string text = "07";
+        string cst = "07";
         if (!string.IsNullOrEmpty(info.Situacao))
         {
-            text = info.Situacao;
+            cst = info.Situacao;
         }
 
         Consumer.ServiceAbstractions.Services.Fiscal.FiscalModels.NFeItemCofins nFeItemCOFINS = new Consumer.ServiceAbstractions.Services.Fiscal.FiscalModels.NFeItemCofins
         {
-            S06_CST = text
+            S06_CST = cst
         };
 
         decimal d = 0m;
-        if (text.In("01", "02", "05"))
+        if (cst.In("01", "02", "05"))
         {
             decimal S07 = valLiquido.Truncar(2);
             // The rate is stored as a fraction, 7.6 → 0.0760, rather than as a percentage.
@@ -421,7 +421,7 @@ public class CalculadoraImpostos
             nFeItemCOFINS.S08_pCOFINS = S08;
             nFeItemCOFINS.S11_vCOFINS = d;
         }
-        else if (text == "03")
+        else if (cst == "03")
         {
             decimal S09 = qtd.Truncar(4);
             decimal S10 = info.Aliquota.Truncar(4);
@@ -431,7 +431,7 @@ public class CalculadoraImpostos
             nFeItemCOFINS.S10_vAliqProd = S10;
             nFeItemCOFINS.S11_vCOFINS = d;
         }
-        else if (text == "99")
+        else if (cst == "99")
         {
             nFeItemCOFINS.TipoAliquota = info.TipoAliquota;
             if (info.TipoAliquota == "P")
