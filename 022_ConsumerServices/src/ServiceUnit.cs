@@ -74,7 +74,7 @@ namespace Consumer.Services
             var efStrategy = new Consumer.Db.Firebird.EF.EFFbErrorDetectionStrategy();
             return new Consumer.Common.RetryPattern.DetectionStrategies.TransactionAwareDetectionStrategy(
                 efStrategy,
-                () => ((IUnitOfWork)Options.Unit).TransactionExists);
+                () => Options.Unit.TransactionExists);
         }
 
         /// <summary>

@@ -359,7 +359,7 @@ namespace Consumer.Services.Fiscal
                 // a tag DI - declaração de importação não está sendo gerada, pois isso ainda não é gestionado
                 cItem.vTotTrib_M02 = item.M02_VTOTTRIB.GetValueOrDefault();
                 cItem.vItem_VB01 = item.VB01_VITEM.GetValueOrDefault();
-                cItem.orig_N11 = (int)item.NFITEMICMS.N11_ORIG;
+                cItem.orig_N11 = item.NFITEMICMS.N11_ORIG;
 
                 cst = item.NFITEMICMS.N12_CST;
 

@@ -16,12 +16,12 @@ namespace Consumer.Services.Fiscal
             {
                 CST_UB13 = configIcms.SITUACAOTRIBUTARIAIBSCBS,
                 cClassTrib_UB14 = configIcms.CLASSIFICACAOTRIBIBSCBS,
-                pIBSUF_UB18 = (decimal)(configIcms.ALIQUOTAIBSUF ?? 0),
-                pRedAliq_UB27 = (decimal)(configIcms.PERCREDALIQIBSUF ?? 0),
-                pIBSMun_UB37 = (decimal)(configIcms.ALIQUOTAIBSMUN ?? 0),
-                pRedAliq_UB46 = (decimal)(configIcms.PERCREDALIQIBSMUN ?? 0),
-                pCBS_UB56 = (decimal)(configIcms.ALIQUOTACBS ?? 0),
-                pRedAliq_UB65 = (decimal)(configIcms.PERCREDALIQCBS ?? 0)
+                pIBSUF_UB18 = configIcms.ALIQUOTAIBSUF ?? 0,
+                pRedAliq_UB27 = configIcms.PERCREDALIQIBSUF ?? 0,
+                pIBSMun_UB37 = configIcms.ALIQUOTAIBSMUN ?? 0,
+                pRedAliq_UB46 = configIcms.PERCREDALIQIBSMUN ?? 0,
+                pCBS_UB56 = configIcms.ALIQUOTACBS ?? 0,
+                pRedAliq_UB65 = configIcms.PERCREDALIQCBS ?? 0
             };
 
             // Each effective rate depends on the rate and reduction set just above, so these must

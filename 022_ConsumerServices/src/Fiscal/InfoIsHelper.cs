@@ -13,8 +13,8 @@ namespace Consumer.Services.Fiscal
             {
                 CSTIS_UB02 = configIcms.SITUACAOTRIBUTARIAIS,
                 cClassTribIS_UB03 = configIcms.CLASSIFICACAOTRIBIS,
-                pIS_UB06 = (decimal)(configIcms.ALIQUOTAIS ?? 0),
-                pISEspec_UB07 = (decimal)(configIcms.ALIQUOTAESPECIS ?? 0),
+                pIS_UB06 = configIcms.ALIQUOTAIS ?? 0,
+                pISEspec_UB07 = configIcms.ALIQUOTAESPECIS ?? 0,
                 uTrib_UB09 = configIcms.UNIDADETRIBUTAVELIS
             };
         }

@@ -180,7 +180,7 @@ namespace Consumer.Services.Fiscal
                 xMun_C11 = config.CIDADE.TratarCaracteresEspeciais().LadoEsquerdo(60).Trim(),
                 UF_C12 = config.UF.LadoEsquerdo(2).Trim(),
                 CEP_C13 = config.CEP.Trim().SelecionarDigitosNumericos().Trim().LadoEsquerdo(8),
-                cPais_C14 = (int)Consumer.ServiceAbstractions.Services.Fiscal.ConstantesFiscal.CodigoPais,
+                cPais_C14 = Consumer.ServiceAbstractions.Services.Fiscal.ConstantesFiscal.CodigoPais,
                 xPais_C15 = Consumer.ServiceAbstractions.Services.Fiscal.ConstantesFiscal.NomePais,
                 fone_C16 = config.TELEFONE.SelecionarDigitosNumericos().LadoEsquerdo(14).Trim(),
                 IE_C17 = config.IE.SelecionarDigitosNumericos().LadoEsquerdo(14).Trim(),
@@ -354,7 +354,7 @@ namespace Consumer.Services.Fiscal
                         destinatario.E10_cMun = config.CODIGOMUNICIPIO ?? 0;
                     }
                 }
-                destinatario.E14_cPais = (int)Consumer.ServiceAbstractions.Services.Fiscal.ConstantesFiscal.CodigoPais;
+                destinatario.E14_cPais = Consumer.ServiceAbstractions.Services.Fiscal.ConstantesFiscal.CodigoPais;
                 destinatario.E15_xPais = Consumer.ServiceAbstractions.Services.Fiscal.ConstantesFiscal.NomePais;
                 // Foreign recipients get fixed city, state and municipality values, whatever
                 // address was filled above. The country is taken from the customer's main address
@@ -504,7 +504,7 @@ namespace Consumer.Services.Fiscal
             destinatario.E09_xBairro = contatos.BAIRRO.TratarCaracteresEspeciais().LadoEsquerdo(60, true);
             destinatario.E11_xMun = contatos.CIDADE.TratarCaracteresEspeciais().LadoEsquerdo(60, true);
             destinatario.E12_UF = contatos.UF;
-            destinatario.E14_cPais = (int)Consumer.ServiceAbstractions.Services.Fiscal.ConstantesFiscal.CodigoPais;
+            destinatario.E14_cPais = Consumer.ServiceAbstractions.Services.Fiscal.ConstantesFiscal.CodigoPais;
             destinatario.E15_xPais = Consumer.ServiceAbstractions.Services.Fiscal.ConstantesFiscal.NomePais;
             destinatario.E10_cMun = contatos.CODIGOMUNICIPIO;
             // The caller's IBGE code is used only when the contact has no municipality code.

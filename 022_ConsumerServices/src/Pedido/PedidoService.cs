@@ -131,8 +131,8 @@ public partial class PedidoService : ServiceContext
     {
         var pedido = Db.PEDIDOS.Where(r => r.CODIGO == codigoPedido).FirstOrDefault();
 
-        var total = (decimal?)(pedido.ITENSPEDIDO.Listar().Sum(i => (i.QUANTIDADE * i.VALORUNITARIO))).ToDecimalRound(2) +
-                    (decimal?)(pedido.ITENSPEDIDO.Listar().Sum(i => (i.QUANTIDADE * i.ValorUnitarioServico))).ToDecimalRound(2);
+        var total = pedido.ITENSPEDIDO.Listar().Sum(i => (i.QUANTIDADE * i.VALORUNITARIO)).ToDecimalRound(2) +
+                    pedido.ITENSPEDIDO.Listar().Sum(i => (i.QUANTIDADE * i.ValorUnitarioServico)).ToDecimalRound(2);
 
         return total.GetValueOrDefault();
     }

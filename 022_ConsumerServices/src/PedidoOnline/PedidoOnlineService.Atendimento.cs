@@ -1443,7 +1443,7 @@ namespace Consumer.Services.PedidoOnline
                             {
                                 response.Model!.IntegrarComoMesa = true;
 
-                                var mesa = await ((IServiceFactory)new ServiceFactory(Logger, DbSettings)).CriarVendaHubService().RetornaPedidoEmAberto(mesaIndoor);
+                                var mesa = await new ServiceFactory(Logger, DbSettings).CriarVendaHubService().RetornaPedidoEmAberto(mesaIndoor);
 
                                 mesa.ThrowWhenFalse();
 

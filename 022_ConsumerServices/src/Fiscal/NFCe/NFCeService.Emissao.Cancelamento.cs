@@ -161,7 +161,7 @@ namespace Consumer.Services.Fiscal.NFCe
                             CodigoEstacao = codigoEstacao,
                             ModeloDocumentoFiscal = ModelosDocFiscal.NFCe.ToInt16(),
                             SituacaoNF = SituacoesNFCe.Cancelada.ToInt16(),
-                            CodigoPedido = (int?)nota.PEDIDO
+                            CodigoPedido = nota.PEDIDO
                         };
 
                         var paramSalvarXmlNF = new ParamSalvarXmlNF

@@ -109,7 +109,7 @@ namespace Consumer.Services.Fiscal.NFCe
                             {
                                 CodigoEstacao = this.codigoEstacao,
                                 ModeloDocumentoFiscal = ModelosDocFiscal.NFCe.ToInt16(),
-                                SituacaoNF = ((SituacoesNFCe)SituacoesNFCe.Inutilizada).ToInt16()
+                                SituacaoNF = SituacoesNFCe.Inutilizada.ToInt16()
                             };
 
                             var pInnNF = new ParamSalvarXmlNF()

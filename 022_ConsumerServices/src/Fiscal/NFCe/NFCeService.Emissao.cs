@@ -74,7 +74,7 @@ namespace Consumer.Services.Fiscal.NFCe
 
                     chaveAcessoNota.Chave = $"{conteudo.BlocoC?.CNPJ_C02}{conteudo.nNF_B08}{conteudo.serie_B07}";
                     chaveAcessoNota.Numero = conteudo.nNF_B08;
-                    chaveAcessoNota.Serie = (int) conteudo.serie_B07;
+                    chaveAcessoNota.Serie = conteudo.serie_B07;
                 }
 
                 var notaSalva = new NFCeModeloExtendido

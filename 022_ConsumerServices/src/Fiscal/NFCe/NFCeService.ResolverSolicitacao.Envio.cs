@@ -61,7 +61,7 @@ namespace Consumer.Services.Fiscal.NFCe
                     Codigo = solic.CODIGO,
                     CodNF = solic.NFINFO.B03_CNF,
                     Serie = solic.NFINFO.B07_SERIE,
-                    CodigoPedido = (int) solic.NFINFO.CODPEDIDO.Value,
+                    CodigoPedido = solic.NFINFO.CODPEDIDO.Value,
                     CodNFInfo = solic.CODNFINFO,
                 };
                 msg = $"Solicitação: {solicenvio.Codigo}, CodNF: {solicenvio.CodNF}, Serie: {solicenvio.Serie}";

@@ -170,7 +170,7 @@ namespace Consumer.Services.Fiscal.NFe
                     Logger?.WriteInfo($"Emissão via componente sem chave de acesso no retorno. Gravando placeholder para nNF {conteudo.nNF_B08}/série {conteudo.serie_B07}.");
                     chaveAcesso.Chave = $"{conteudo.BlocoC?.CNPJ_C02}{conteudo.nNF_B08}{conteudo.serie_B07}";
                     chaveAcesso.Numero = conteudo.nNF_B08;
-                    chaveAcesso.Serie = (int)conteudo.serie_B07;
+                    chaveAcesso.Serie = conteudo.serie_B07;
                 }
 
                 if (codigoNota == null)
@@ -1374,7 +1374,7 @@ namespace Consumer.Services.Fiscal.NFe
                     
                     resultado = new SingleResponse<string>()
                     {
-                        Message = ((ExecutionResponse)respInutilizarNF).Message + ": " + respInutilizarNF.Model,
+                        Message = respInutilizarNF.Message + ": " + respInutilizarNF.Model,
                         Model = retorno[0].ToString()
                     };
                 }

@@ -70,7 +70,7 @@ namespace Consumer.Services.Meta.Templates
             if (campanha.CodigoCupom.HasValue && campanha.IndiceBotaoCupom.HasValue)
             {
                 componentes.Add(WhatsAppTemplateComponent.CreateCopyCodeButton(
-                    (int)campanha.IndiceBotaoCupom.Value,
+                    campanha.IndiceBotaoCupom.Value,
                     campanha.CodigoCupom.Value.ToString()));
             }
 

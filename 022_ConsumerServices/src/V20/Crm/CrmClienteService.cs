@@ -393,7 +393,7 @@ namespace Consumer.Services.V20.Crm
                     {
                         // For new rows, the generated key returned by Add becomes the result. For
                         // updates, the existing code is returned.
-                        codCliente = (int)Options.Unit.CrmCliente.Add(entity);
+                        codCliente = Options.Unit.CrmCliente.Add(entity);
                     }
                     else
                     {

@@ -117,7 +117,7 @@ namespace Consumer.Services.V20.Financas
             int qtdFilhas = Options.Unit.CategoriaConta.Count(filtroFilhas);
             if (qtdFilhas > 0)
             {
-                list.Add(string.Format(CategoriaContaServiceRes.CategoriaPossuiFilhos, categoria.DESCRICAO, (object)qtdFilhas));
+                list.Add(string.Format(CategoriaContaServiceRes.CategoriaPossuiFilhos, categoria.DESCRICAO, qtdFilhas));
             }
 
             // Payables use their own soft-delete column, DATADELETE, so those removed that way are
@@ -129,7 +129,7 @@ namespace Consumer.Services.V20.Financas
             int qtdContas = Options.Unit.ContaPagar.Count(filtroContas);
             if (qtdContas > 0)
             {
-                list.Add(string.Format(CategoriaContaServiceRes.CategoriaPossuiContas, categoria.DESCRICAO, (object)qtdContas));
+                list.Add(string.Format(CategoriaContaServiceRes.CategoriaPossuiContas, categoria.DESCRICAO, qtdContas));
             }
 
             return list;

@@ -104,7 +104,7 @@ namespace Consumer.Services.V20.Financas
 
                 // CODIGO is filled in by the database during SaveChanges, so it is read only after
                 // saving.
-                return new SingleResponse<int>((int)entity.CODIGO);
+                return new SingleResponse<int>(entity.CODIGO);
             }
             catch (Exception ex)
             {
@@ -188,7 +188,7 @@ namespace Consumer.Services.V20.Financas
         {
             return new OperadoraCartaoDto
             {
-                Codigo = (int)source.CODIGO,
+                Codigo = source.CODIGO,
                 Nome = source.NOME,
                 CodigoFiscal = source.CODIGOFISCAL
             };

@@ -544,7 +544,7 @@ namespace Consumer.Services.V20.Fiscal
                 var estacao = Options.Unit.Estacao.Find(item.CodigoEstacao);
                 if (estacao == null)
                 {
-                    throw new DBKeyNotFoundException((int)item.CodigoEstacao);
+                    throw new DBKeyNotFoundException(item.CodigoEstacao);
                 }
 
                 var generator = new FiscalPartialPathGenerator(Logger)

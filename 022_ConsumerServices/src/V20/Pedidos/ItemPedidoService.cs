@@ -53,7 +53,7 @@ public partial class ItemPedidoService
             AtribuirMinimo = false
         };
 
-        var valorItem = CalcularValorItemInternal((IItemPreco)grupoClonado.Item, param);
+        var valorItem = CalcularValorItemInternal(grupoClonado.Item, param);
         grupoClonado.Item.ValorItem = valorItem;
 
         // se houver complementos para calcular
@@ -76,7 +76,7 @@ public partial class ItemPedidoService
                     AtribuirMinimo = false
                 };
 
-                valorItem = CalcularValorItemInternal((IItemPreco)complemento.Content, param);
+                valorItem = CalcularValorItemInternal(complemento.Content, param);
                 complemento.Content.ValorItem = valorItem;
                 // An add-on has no add-ons or children of its own, so its total is just its item
                 // value.

@@ -142,7 +142,7 @@ namespace Consumer.Services.V20.Produtos
                 {
                     var srvPromo = SrvFactory.CriarPromocaoService(Options);
                     // Items with no origin are looked up as manual orders.
-                    var origem = (PedidoOrigens)((PedidoOrigens?)item.OrigemEnum ?? PedidoOrigens.Manual);
+                    var origem = item.OrigemEnum ?? PedidoOrigens.Manual;
                     var promoResp = srvPromo.VerificarPromocaoAtiva(item.CodigoProdutoDetalhe, origem);
                     promoResp.ThrowWhenFalse();
 

@@ -30,7 +30,7 @@ namespace Consumer.Services.V20.Produtos
             dest.SiglaTamanho = source.PRODUTOTAMANHO.SIGLA;
             // The int cast drops any fraction, so a stored 2.0 becomes 2, and it throws if the
             // value is null.
-            dest.QtdMaximaPartes = (int)source.PRODUTOTAMANHO.QTDMAXIMAPARTES;
+            dest.QtdMaximaPartes = source.PRODUTOTAMANHO.QTDMAXIMAPARTES;
 
             return dest;
         }

@@ -451,7 +451,7 @@ namespace Consumer.Services.V20.Produtos
                 string pluralMax = "item";
                 if (model.QtdRespostasMax > 1) pluralMax = "itens";
                 //
-                int escolhidos = (respostasEscolhidas != null) ? respostasEscolhidas.Count(r => (r.Quantidade == null) || (((decimal?)r.Quantidade ?? 0) > 0)) : 0;
+                int escolhidos = (respostasEscolhidas != null) ? respostasEscolhidas.Count(r => (r.Quantidade == null) || ((r.Quantidade ?? 0) > 0)) : 0;
                 //
                 int qtdTotal = (respostasEscolhidas != null) ? respostasEscolhidas.Sum(r => r.Quantidade.ToInt32OrNull() ?? 1) : 0;
                 //

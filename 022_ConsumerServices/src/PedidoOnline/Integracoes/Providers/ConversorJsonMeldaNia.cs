@@ -142,9 +142,9 @@ namespace Consumer.Services.PedidoOnline.Integracoes.Providers
                     decimal? valor = null;
                     decimal? qtd = null;
                     // Zero values become null so the cell is left blank instead of showing 0.
-                    if (item.ValorUnitario != (decimal)0)
+                    if (item.ValorUnitario != 0)
                         valor = item.ValorUnitario;
-                    if (item.Quantidade != (decimal)0)
+                    if (item.Quantidade != 0)
                         qtd = item.Quantidade;
 
                     dtItens.Rows.Add(new object[] { item.NomeProduto, qtd, valor, "P" });

@@ -24,7 +24,7 @@ namespace Consumer.Services.V20.Pedidos.Mappers
             dest.Cancelado = source.ISCANCELED;
             dest.PermiteEntrega = source.ISSHIPPABLE;
             var modelRetorno = dest.MapObject<IntegracaoInfoModel>();
-            ((ProvedorPedidoModel)modelRetorno).ProvedorOrigem = new ProvedorOrigemModel
+            modelRetorno.ProvedorOrigem = new ProvedorOrigemModel
             {
                 Codigo = source.DELIVERYHUBPROVIDER.ID,
                 Nome = source.DELIVERYHUBPROVIDER.NAME

@@ -42,7 +42,7 @@ namespace Consumer.Services.V20.Pedidos.Mappers
             dest.EntregueEm = source.DATAHORAENTREGUE;
             dest.VersaoRegistro = source.VERSAOREG.GetValueOrDefault();
             dest.VersaoSincronizada = source.VERSAOSINC.GetValueOrDefault();
-            ((ItemBase)dest).ValorTotal = source.ValorTotal;
+            dest.ValorTotal = source.ValorTotal;
             return dest;
         }
 
@@ -79,13 +79,13 @@ namespace Consumer.Services.V20.Pedidos.Mappers
             dest.ProduzidoEm = source.DATAHORAPRODUZIDO;
             dest.EntregueEm = source.DATAHORAENTREGUE;
             dest.Observacao = source.DETALHES;
-            ((ItemBase)dest).TipoItem = (PedidoItemTipos)source.CODIGOITEMPEDIDOTIPO.Value;
-            ((ItemBase)dest).OrigemEnum = (PedidoOrigens?)source.CODIGOPEDIDOORIGEM;
+            dest.TipoItem = (PedidoItemTipos)source.CODIGOITEMPEDIDOTIPO.Value;
+            dest.OrigemEnum = (PedidoOrigens?)source.CODIGOPEDIDOORIGEM;
             // ValorItem receives the item's own total while ValorTotal receives the total
             // including children.
             dest.PrecoCusto = source.PRECOCUSTO;
-            ((ItemBase)dest).ValorUnitario = source.VALORUNITARIO.GetValueOrDefault();
-            ((ItemBase)dest).ValorItem = source.ValorTotal;
+            dest.ValorUnitario = source.VALORUNITARIO.GetValueOrDefault();
+            dest.ValorItem = source.ValorTotal;
             dest.ValorComplemento = source.VALORCOMPLEMENTO;
             dest.ValorFilho = source.VALORFILHO;
             ((ItemBase)dest).ValorTotal = source.ValorTotalIncluindoFilhos;
@@ -171,7 +171,7 @@ namespace Consumer.Services.V20.Pedidos.Mappers
             MapItemValor(self, dest);
             if (self.ITEMPEDIDOWIZARDOPCAO != null)
             {
-                ((ItemValorBase)dest).CodigoOpcaoWizardSelecionada = self.ITEMPEDIDOWIZARDOPCAO.CODIGOWIZARDOPCAO;
+                dest.CodigoOpcaoWizardSelecionada = self.ITEMPEDIDOWIZARDOPCAO.CODIGOWIZARDOPCAO;
             }
             return dest;
         }
