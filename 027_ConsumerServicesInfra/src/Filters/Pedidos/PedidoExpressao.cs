@@ -40,22 +40,22 @@ namespace Consumer.Services.Infra.Filters.Pedidos
                 case FilterOperators.Igual:
                     // The lambda captures valor as a closure variable rather than a constant, so
                     // the value is read when the query runs, not when the expression is built.
-                    expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.CODIGO == valor);
+                    expressao = r => r.CODIGO == valor;
                     break;
                 case FilterOperators.Diferente:
-                    expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.CODIGO != valor);
+                    expressao = r => r.CODIGO != valor;
                     break;
                 case FilterOperators.MenorQue:
-                    expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.CODIGO < valor);
+                    expressao = r => r.CODIGO < valor;
                     break;
                 case FilterOperators.MenorOuIgualQue:
-                    expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.CODIGO <= valor);
+                    expressao = r => r.CODIGO <= valor;
                     break;
                 case FilterOperators.MaiorQue:
-                    expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.CODIGO > valor);
+                    expressao = r => r.CODIGO > valor;
                     break;
                 case FilterOperators.MaiorOuIgualQue:
-                    expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.CODIGO >= valor);
+                    expressao = r => r.CODIGO >= valor;
                     break;
             }
 
@@ -83,22 +83,22 @@ namespace Consumer.Services.Infra.Filters.Pedidos
             switch (filtro.Operator)
             {
                 case FilterOperators.Igual:
-                    expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.SENHA == valor);
+                    expressao = r => r.SENHA == valor;
                     break;
                 case FilterOperators.Diferente:
-                    expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.SENHA != valor);
+                    expressao = r => r.SENHA != valor;
                     break;
                 case FilterOperators.MenorQue:
-                    expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.SENHA < valor);
+                    expressao = r => r.SENHA < valor;
                     break;
                 case FilterOperators.MenorOuIgualQue:
-                    expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.SENHA <= valor);
+                    expressao = r => r.SENHA <= valor;
                     break;
                 case FilterOperators.MaiorQue:
-                    expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.SENHA > valor);
+                    expressao = r => r.SENHA > valor;
                     break;
                 case FilterOperators.MaiorOuIgualQue:
-                    expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.SENHA >= valor);
+                    expressao = r => r.SENHA >= valor;
                     break;
             }
 
@@ -126,22 +126,22 @@ namespace Consumer.Services.Infra.Filters.Pedidos
             switch (filtro.Operator)
             {
                 case FilterOperators.Igual:
-                    expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.CODIGOCOLABORADOR == valor);
+                    expressao = r => r.CODIGOCOLABORADOR == valor;
                     break;
                 case FilterOperators.Diferente:
-                    expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.CODIGOCOLABORADOR != valor);
+                    expressao = r => r.CODIGOCOLABORADOR != valor;
                     break;
                 case FilterOperators.MenorQue:
-                    expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.CODIGOCOLABORADOR < valor);
+                    expressao = r => r.CODIGOCOLABORADOR < valor;
                     break;
                 case FilterOperators.MenorOuIgualQue:
-                    expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.CODIGOCOLABORADOR <= valor);
+                    expressao = r => r.CODIGOCOLABORADOR <= valor;
                     break;
                 case FilterOperators.MaiorQue:
-                    expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.CODIGOCOLABORADOR > valor);
+                    expressao = r => r.CODIGOCOLABORADOR > valor;
                     break;
                 case FilterOperators.MaiorOuIgualQue:
-                    expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.CODIGOCOLABORADOR >= valor);
+                    expressao = r => r.CODIGOCOLABORADOR >= valor;
                     break;
             }
 
@@ -158,7 +158,7 @@ namespace Consumer.Services.Infra.Filters.Pedidos
         {
             // Unlike the numeric methods, this one never returns null. If the operator is neither
             // Igual nor Contem, the result is just "the order has a DELIVERY".
-            Expression<Func<PEDIDOS, bool>> expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY != null);
+            Expression<Func<PEDIDOS, bool>> expressao = r => r.DELIVERY != null;
 
             // The value is a string and can be null or empty. The filter item must be a
             // StringFilterItem, or the cast throws.
@@ -171,12 +171,12 @@ namespace Consumer.Services.Infra.Filters.Pedidos
                 case FilterOperators.Igual:
                     // In this case the expression replaces the default instead of being combined
                     // with it, so this condition is the whole result.
-                    expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.CONTATOS.NOME == valor);
+                    expressao = r => r.DELIVERY.CONTATOS.NOME == valor;
                     break;
                 case FilterOperators.Contem:
                     // Contem checks NOME for null before calling Contains, so rows without a name
                     // are excluded rather than tested.
-                    expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.CONTATOS.NOME != null && r.DELIVERY.CONTATOS.NOME.Contains(valor));
+                    expressao = r => r.DELIVERY.CONTATOS.NOME != null && r.DELIVERY.CONTATOS.NOME.Contains(valor);
                     break;
             }
 
@@ -193,7 +193,7 @@ namespace Consumer.Services.Infra.Filters.Pedidos
         {
             // Never returns null. Operators other than Igual and Diferente yield only the DELIVERY
             // != null condition.
-            Expression<Func<PEDIDOS, bool>> expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY != null);
+            Expression<Func<PEDIDOS, bool>> expressao = r => r.DELIVERY != null;
 
             // The filter item must be a StringFilterItem, or the cast throws.
             string valor = ((StringFilterItem)filtro).Value;
@@ -204,10 +204,10 @@ namespace Consumer.Services.Infra.Filters.Pedidos
             {
                 case FilterOperators.Igual:
                     // This assignment replaces the default condition rather than adding to it.
-                    expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.STATUS == valor);
+                    expressao = r => r.DELIVERY.STATUS == valor;
                     break;
                 case FilterOperators.Diferente:
-                    expressao = expressao.And((Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.STATUS != valor));
+                    expressao = expressao.And(r => r.DELIVERY.STATUS != valor);
                     break;
             }
 
@@ -224,7 +224,7 @@ namespace Consumer.Services.Infra.Filters.Pedidos
         {
             // Never returns null. Operators other than Igual and Contem yield only the DELIVERY !=
             // null condition.
-            Expression<Func<PEDIDOS, bool>> expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY != null);
+            Expression<Func<PEDIDOS, bool>> expressao = r => r.DELIVERY != null;
 
             // The filter item must be a StringFilterItem, or the cast throws.
             string valor = ((StringFilterItem)filtro).Value;
@@ -235,12 +235,12 @@ namespace Consumer.Services.Infra.Filters.Pedidos
             {
                 case FilterOperators.Igual:
                     // This assignment replaces the default condition rather than adding to it.
-                    expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.ENDERECO == valor);
+                    expressao = r => r.DELIVERY.ENDERECO == valor;
                     break;
                 case FilterOperators.Contem:
                     // The null check on ENDERECO comes first, so Contains is only applied to
                     // addresses that have a value.
-                    expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.ENDERECO != null && r.DELIVERY.ENDERECO.Contains(valor));
+                    expressao = r => r.DELIVERY.ENDERECO != null && r.DELIVERY.ENDERECO.Contains(valor);
                     break;
             }
 
@@ -257,7 +257,7 @@ namespace Consumer.Services.Infra.Filters.Pedidos
         {
             // Never returns null. Operators other than Igual and Contem yield only the DELIVERY !=
             // null condition.
-            Expression<Func<PEDIDOS, bool>> expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY != null);
+            Expression<Func<PEDIDOS, bool>> expressao = r => r.DELIVERY != null;
 
             // The filter item must be a StringFilterItem, or the cast throws.
             string valor = ((StringFilterItem)filtro).Value;
@@ -268,12 +268,12 @@ namespace Consumer.Services.Infra.Filters.Pedidos
             {
                 case FilterOperators.Igual:
                     // This assignment replaces the default condition rather than adding to it.
-                    expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.BAIRRO == valor);
+                    expressao = r => r.DELIVERY.BAIRRO == valor;
                     break;
                 case FilterOperators.Contem:
                     // The null check on BAIRRO comes first, so Contains is only applied to
                     // neighbourhoods that have a value.
-                    expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.BAIRRO != null && r.DELIVERY.BAIRRO.Contains(valor));
+                    expressao = r => r.DELIVERY.BAIRRO != null && r.DELIVERY.BAIRRO.Contains(valor);
                     break;
             }
 
@@ -301,22 +301,22 @@ namespace Consumer.Services.Infra.Filters.Pedidos
             switch (filtro.Operator)
             {
                 case FilterOperators.Igual:
-                    expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.DATAABERTURA == valor);
+                    expressao = r => r.DATAABERTURA == valor;
                     break;
                 case FilterOperators.Diferente:
-                    expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.DATAABERTURA != valor);
+                    expressao = r => r.DATAABERTURA != valor;
                     break;
                 case FilterOperators.MenorQue:
-                    expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.DATAABERTURA < valor);
+                    expressao = r => r.DATAABERTURA < valor;
                     break;
                 case FilterOperators.MenorOuIgualQue:
-                    expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.DATAABERTURA <= valor);
+                    expressao = r => r.DATAABERTURA <= valor;
                     break;
                 case FilterOperators.MaiorQue:
-                    expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.DATAABERTURA > valor);
+                    expressao = r => r.DATAABERTURA > valor;
                     break;
                 case FilterOperators.MaiorOuIgualQue:
-                    expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.DATAABERTURA >= valor);
+                    expressao = r => r.DATAABERTURA >= valor;
                     break;
             }
 
@@ -344,22 +344,22 @@ namespace Consumer.Services.Infra.Filters.Pedidos
             switch (filtro.Operator)
             {
                 case FilterOperators.Igual:
-                    expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.DATAFECHAMENTO == valor);
+                    expressao = r => r.DATAFECHAMENTO == valor;
                     break;
                 case FilterOperators.Diferente:
-                    expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.DATAFECHAMENTO != valor);
+                    expressao = r => r.DATAFECHAMENTO != valor;
                     break;
                 case FilterOperators.MenorQue:
-                    expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.DATAFECHAMENTO < valor);
+                    expressao = r => r.DATAFECHAMENTO < valor;
                     break;
                 case FilterOperators.MenorOuIgualQue:
-                    expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.DATAFECHAMENTO <= valor);
+                    expressao = r => r.DATAFECHAMENTO <= valor;
                     break;
                 case FilterOperators.MaiorQue:
-                    expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.DATAFECHAMENTO > valor);
+                    expressao = r => r.DATAFECHAMENTO > valor;
                     break;
                 case FilterOperators.MaiorOuIgualQue:
-                    expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.DATAFECHAMENTO >= valor);
+                    expressao = r => r.DATAFECHAMENTO >= valor;
                     break;
             }
 
@@ -387,22 +387,22 @@ namespace Consumer.Services.Infra.Filters.Pedidos
             switch (filtro.Operator)
             {
                 case FilterOperators.Igual:
-                    expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.DATADELETE == valor);
+                    expressao = r => r.DATADELETE == valor;
                     break;
                 case FilterOperators.Diferente:
-                    expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.DATADELETE != valor);
+                    expressao = r => r.DATADELETE != valor;
                     break;
                 case FilterOperators.MenorQue:
-                    expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.DATADELETE < valor);
+                    expressao = r => r.DATADELETE < valor;
                     break;
                 case FilterOperators.MenorOuIgualQue:
-                    expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.DATADELETE <= valor);
+                    expressao = r => r.DATADELETE <= valor;
                     break;
                 case FilterOperators.MaiorQue:
-                    expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.DATADELETE > valor);
+                    expressao = r => r.DATADELETE > valor;
                     break;
                 case FilterOperators.MaiorOuIgualQue:
-                    expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.DATADELETE >= valor);
+                    expressao = r => r.DATADELETE >= valor;
                     break;
             }
 
@@ -419,7 +419,7 @@ namespace Consumer.Services.Infra.Filters.Pedidos
         {
             // The DELIVERY != null condition is the starting point. Unlike the text methods, each
             // case here passes it to And together with the comparison instead of overwriting it.
-            Expression<Func<PEDIDOS, bool>> expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY != null);
+            Expression<Func<PEDIDOS, bool>> expressao = r => r.DELIVERY != null;
 
             // The filter item must be a DateTimeFilterItem, or the cast throws. Its Value may be
             // null.
@@ -432,22 +432,22 @@ namespace Consumer.Services.Infra.Filters.Pedidos
                 case FilterOperators.Igual:
                     // And comes from CALVONO.Common.Extensions. Its result is reassigned to
                     // expressao, which starts from the DELIVERY condition above.
-                    expressao = expressao.And((Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.PREPAROPREVISTOEM == valor));
+                    expressao = expressao.And(r => r.DELIVERY.PREPAROPREVISTOEM == valor);
                     break;
                 case FilterOperators.Diferente:
-                    expressao = expressao.And((Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.PREPAROPREVISTOEM != valor));
+                    expressao = expressao.And(r => r.DELIVERY.PREPAROPREVISTOEM != valor);
                     break;
                 case FilterOperators.MenorQue:
-                    expressao = expressao.And((Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.PREPAROPREVISTOEM < valor));
+                    expressao = expressao.And(r => r.DELIVERY.PREPAROPREVISTOEM < valor);
                     break;
                 case FilterOperators.MenorOuIgualQue:
-                    expressao = expressao.And((Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.PREPAROPREVISTOEM <= valor));
+                    expressao = expressao.And(r => r.DELIVERY.PREPAROPREVISTOEM <= valor);
                     break;
                 case FilterOperators.MaiorQue:
-                    expressao = expressao.And((Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.PREPAROPREVISTOEM > valor));
+                    expressao = expressao.And(r => r.DELIVERY.PREPAROPREVISTOEM > valor);
                     break;
                 case FilterOperators.MaiorOuIgualQue:
-                    expressao = expressao.And((Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.PREPAROPREVISTOEM >= valor));
+                    expressao = expressao.And(r => r.DELIVERY.PREPAROPREVISTOEM >= valor);
                     break;
             }
 
@@ -464,7 +464,7 @@ namespace Consumer.Services.Infra.Filters.Pedidos
         {
             // The DELIVERY != null condition is kept and combined through And with the comparison
             // on PREPAROINICIADOEM. The result is never null.
-            Expression<Func<PEDIDOS, bool>> expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY != null);
+            Expression<Func<PEDIDOS, bool>> expressao = r => r.DELIVERY != null;
 
             // The filter item must be a DateTimeFilterItem, or the cast throws. Its Value may be
             // null.
@@ -475,22 +475,22 @@ namespace Consumer.Services.Infra.Filters.Pedidos
             switch (filtro.Operator)
             {
                 case FilterOperators.Igual:
-                    expressao = expressao.And((Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.PREPAROINICIADOEM == valor));
+                    expressao = expressao.And(r => r.DELIVERY.PREPAROINICIADOEM == valor);
                     break;
                 case FilterOperators.Diferente:
-                    expressao = expressao.And((Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.PREPAROINICIADOEM != valor));
+                    expressao = expressao.And(r => r.DELIVERY.PREPAROINICIADOEM != valor);
                     break;
                 case FilterOperators.MenorQue:
-                    expressao = expressao.And((Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.PREPAROINICIADOEM < valor));
+                    expressao = expressao.And(r => r.DELIVERY.PREPAROINICIADOEM < valor);
                     break;
                 case FilterOperators.MenorOuIgualQue:
-                    expressao = expressao.And((Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.PREPAROINICIADOEM <= valor));
+                    expressao = expressao.And(r => r.DELIVERY.PREPAROINICIADOEM <= valor);
                     break;
                 case FilterOperators.MaiorQue:
-                    expressao = expressao.And((Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.PREPAROINICIADOEM > valor));
+                    expressao = expressao.And(r => r.DELIVERY.PREPAROINICIADOEM > valor);
                     break;
                 case FilterOperators.MaiorOuIgualQue:
-                    expressao = expressao.And((Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.PREPAROINICIADOEM >= valor));
+                    expressao = expressao.And(r => r.DELIVERY.PREPAROINICIADOEM >= valor);
                     break;
             }
 
@@ -507,7 +507,7 @@ namespace Consumer.Services.Infra.Filters.Pedidos
         {
             // The DELIVERY != null condition is kept and combined through And with the comparison
             // on ENTREGAPREVISTAEM. The result is never null.
-            Expression<Func<PEDIDOS, bool>> expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY != null);
+            Expression<Func<PEDIDOS, bool>> expressao = r => r.DELIVERY != null;
 
             // The filter item must be a DateTimeFilterItem, or the cast throws. Its Value may be
             // null.
@@ -518,22 +518,22 @@ namespace Consumer.Services.Infra.Filters.Pedidos
             switch (filtro.Operator)
             {
                 case FilterOperators.Igual:
-                    expressao = expressao.And((Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.ENTREGAPREVISTAEM == valor));
+                    expressao = expressao.And(r => r.DELIVERY.ENTREGAPREVISTAEM == valor);
                     break;
                 case FilterOperators.Diferente:
-                    expressao = expressao.And((Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.ENTREGAPREVISTAEM != valor));
+                    expressao = expressao.And(r => r.DELIVERY.ENTREGAPREVISTAEM != valor);
                     break;
                 case FilterOperators.MenorQue:
-                    expressao = expressao.And((Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.ENTREGAPREVISTAEM < valor));
+                    expressao = expressao.And(r => r.DELIVERY.ENTREGAPREVISTAEM < valor);
                     break;
                 case FilterOperators.MenorOuIgualQue:
-                    expressao = expressao.And((Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.ENTREGAPREVISTAEM <= valor));
+                    expressao = expressao.And(r => r.DELIVERY.ENTREGAPREVISTAEM <= valor);
                     break;
                 case FilterOperators.MaiorQue:
-                    expressao = expressao.And((Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.ENTREGAPREVISTAEM > valor));
+                    expressao = expressao.And(r => r.DELIVERY.ENTREGAPREVISTAEM > valor);
                     break;
                 case FilterOperators.MaiorOuIgualQue:
-                    expressao = expressao.And((Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.ENTREGAPREVISTAEM >= valor));
+                    expressao = expressao.And(r => r.DELIVERY.ENTREGAPREVISTAEM >= valor);
                     break;
             }
 
@@ -550,7 +550,7 @@ namespace Consumer.Services.Infra.Filters.Pedidos
         {
             // The DELIVERY != null condition is kept and combined through And with the comparison
             // on ENTREGUEEM. The result is never null.
-            Expression<Func<PEDIDOS, bool>> expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY != null);
+            Expression<Func<PEDIDOS, bool>> expressao = r => r.DELIVERY != null;
 
             // The filter item must be a DateTimeFilterItem, or the cast throws. Its Value may be
             // null.
@@ -561,22 +561,22 @@ namespace Consumer.Services.Infra.Filters.Pedidos
             switch (filtro.Operator)
             {
                 case FilterOperators.Igual:
-                    expressao = expressao.And((Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.ENTREGUEEM == valor));
+                    expressao = expressao.And(r => r.DELIVERY.ENTREGUEEM == valor);
                     break;
                 case FilterOperators.Diferente:
-                    expressao = expressao.And((Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.ENTREGUEEM != valor));
+                    expressao = expressao.And(r => r.DELIVERY.ENTREGUEEM != valor);
                     break;
                 case FilterOperators.MenorQue:
-                    expressao = expressao.And((Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.ENTREGUEEM < valor));
+                    expressao = expressao.And(r => r.DELIVERY.ENTREGUEEM < valor);
                     break;
                 case FilterOperators.MenorOuIgualQue:
-                    expressao = expressao.And((Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.ENTREGUEEM <= valor));
+                    expressao = expressao.And(r => r.DELIVERY.ENTREGUEEM <= valor);
                     break;
                 case FilterOperators.MaiorQue:
-                    expressao = expressao.And((Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.ENTREGUEEM > valor));
+                    expressao = expressao.And(r => r.DELIVERY.ENTREGUEEM > valor);
                     break;
                 case FilterOperators.MaiorOuIgualQue:
-                    expressao = expressao.And((Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.ENTREGUEEM >= valor));
+                    expressao = expressao.And(r => r.DELIVERY.ENTREGUEEM >= valor);
                     break;
             }
 
@@ -593,7 +593,7 @@ namespace Consumer.Services.Infra.Filters.Pedidos
         {
             // The DELIVERY != null condition is kept and combined through And with the comparison
             // on RETIRADAPREVISTAEM. The result is never null.
-            Expression<Func<PEDIDOS, bool>> expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY != null);
+            Expression<Func<PEDIDOS, bool>> expressao = r => r.DELIVERY != null;
 
             // The filter item must be a DateTimeFilterItem, or the cast throws. Its Value may be
             // null.
@@ -604,22 +604,22 @@ namespace Consumer.Services.Infra.Filters.Pedidos
             switch (filtro.Operator)
             {
                 case FilterOperators.Igual:
-                    expressao = expressao.And((Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.RETIRADAPREVISTAEM == valor));
+                    expressao = expressao.And(r => r.DELIVERY.RETIRADAPREVISTAEM == valor);
                     break;
                 case FilterOperators.Diferente:
-                    expressao = expressao.And((Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.RETIRADAPREVISTAEM != valor));
+                    expressao = expressao.And(r => r.DELIVERY.RETIRADAPREVISTAEM != valor);
                     break;
                 case FilterOperators.MenorQue:
-                    expressao = expressao.And((Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.RETIRADAPREVISTAEM < valor));
+                    expressao = expressao.And(r => r.DELIVERY.RETIRADAPREVISTAEM < valor);
                     break;
                 case FilterOperators.MenorOuIgualQue:
-                    expressao = expressao.And((Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.RETIRADAPREVISTAEM <= valor));
+                    expressao = expressao.And(r => r.DELIVERY.RETIRADAPREVISTAEM <= valor);
                     break;
                 case FilterOperators.MaiorQue:
-                    expressao = expressao.And((Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.RETIRADAPREVISTAEM > valor));
+                    expressao = expressao.And(r => r.DELIVERY.RETIRADAPREVISTAEM > valor);
                     break;
                 case FilterOperators.MaiorOuIgualQue:
-                    expressao = expressao.And((Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.RETIRADAPREVISTAEM >= valor));
+                    expressao = expressao.And(r => r.DELIVERY.RETIRADAPREVISTAEM >= valor);
                     break;
             }
 
@@ -636,7 +636,7 @@ namespace Consumer.Services.Infra.Filters.Pedidos
         {
             // The DELIVERY != null condition is kept and combined through And with the comparison
             // on RETIRADOEM. The result is never null.
-            Expression<Func<PEDIDOS, bool>> expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY != null);
+            Expression<Func<PEDIDOS, bool>> expressao = r => r.DELIVERY != null;
 
             // The filter item must be a DateTimeFilterItem, or the cast throws. Its Value may be
             // null.
@@ -647,22 +647,22 @@ namespace Consumer.Services.Infra.Filters.Pedidos
             switch (filtro.Operator)
             {
                 case FilterOperators.Igual:
-                    expressao = expressao.And((Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.RETIRADOEM == valor));
+                    expressao = expressao.And(r => r.DELIVERY.RETIRADOEM == valor);
                     break;
                 case FilterOperators.Diferente:
-                    expressao = expressao.And((Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.RETIRADOEM != valor));
+                    expressao = expressao.And(r => r.DELIVERY.RETIRADOEM != valor);
                     break;
                 case FilterOperators.MenorQue:
-                    expressao = expressao.And((Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.RETIRADOEM < valor));
+                    expressao = expressao.And(r => r.DELIVERY.RETIRADOEM < valor);
                     break;
                 case FilterOperators.MenorOuIgualQue:
-                    expressao = expressao.And((Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.RETIRADOEM <= valor));
+                    expressao = expressao.And(r => r.DELIVERY.RETIRADOEM <= valor);
                     break;
                 case FilterOperators.MaiorQue:
-                    expressao = expressao.And((Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.RETIRADOEM > valor));
+                    expressao = expressao.And(r => r.DELIVERY.RETIRADOEM > valor);
                     break;
                 case FilterOperators.MaiorOuIgualQue:
-                    expressao = expressao.And((Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.RETIRADOEM >= valor));
+                    expressao = expressao.And(r => r.DELIVERY.RETIRADOEM >= valor);
                     break;
             }
 
@@ -680,7 +680,7 @@ namespace Consumer.Services.Infra.Filters.Pedidos
             // The local is declared nullable but is always assigned, so the method never returns
             // null. The DELIVERY condition is combined through And with the PRONTOPARARETIRADAEM
             // comparison.
-            Expression<Func<PEDIDOS, bool>>? expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY != null);
+            Expression<Func<PEDIDOS, bool>>? expressao = r => r.DELIVERY != null;
 
             // The filter item must be a DateTimeFilterItem, or the cast throws. Its Value may be
             // null.
@@ -691,22 +691,22 @@ namespace Consumer.Services.Infra.Filters.Pedidos
             switch (filtro.Operator)
             {
                 case FilterOperators.Igual:
-                    expressao = expressao.And((Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.PRONTOPARARETIRADAEM == valor));
+                    expressao = expressao.And(r => r.DELIVERY.PRONTOPARARETIRADAEM == valor);
                     break;
                 case FilterOperators.Diferente:
-                    expressao = expressao.And((Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.PRONTOPARARETIRADAEM != valor));
+                    expressao = expressao.And(r => r.DELIVERY.PRONTOPARARETIRADAEM != valor);
                     break;
                 case FilterOperators.MenorQue:
-                    expressao = expressao.And((Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.PRONTOPARARETIRADAEM < valor));
+                    expressao = expressao.And(r => r.DELIVERY.PRONTOPARARETIRADAEM < valor);
                     break;
                 case FilterOperators.MenorOuIgualQue:
-                    expressao = expressao.And((Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.PRONTOPARARETIRADAEM <= valor));
+                    expressao = expressao.And(r => r.DELIVERY.PRONTOPARARETIRADAEM <= valor);
                     break;
                 case FilterOperators.MaiorQue:
-                    expressao = expressao.And((Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.PRONTOPARARETIRADAEM > valor));
+                    expressao = expressao.And(r => r.DELIVERY.PRONTOPARARETIRADAEM > valor);
                     break;
                 case FilterOperators.MaiorOuIgualQue:
-                    expressao = expressao.And((Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.PRONTOPARARETIRADAEM >= valor));
+                    expressao = expressao.And(r => r.DELIVERY.PRONTOPARARETIRADAEM >= valor);
                     break;
             }
 
@@ -724,7 +724,7 @@ namespace Consumer.Services.Infra.Filters.Pedidos
             // The local is declared nullable but is always assigned, so the method never returns
             // null. The DELIVERY condition is combined through And with the SAIUENTREGAEM
             // comparison.
-            Expression<Func<PEDIDOS, bool>>? expressao = (Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY != null);
+            Expression<Func<PEDIDOS, bool>>? expressao = r => r.DELIVERY != null;
 
             // The filter item must be a DateTimeFilterItem, or the cast throws. Its Value may be
             // null.
@@ -735,22 +735,22 @@ namespace Consumer.Services.Infra.Filters.Pedidos
             switch (filtro.Operator)
             {
                 case FilterOperators.Igual:
-                    expressao = expressao.And((Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.SAIUENTREGAEM == valor));
+                    expressao = expressao.And(r => r.DELIVERY.SAIUENTREGAEM == valor);
                     break;
                 case FilterOperators.Diferente:
-                    expressao = expressao.And((Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.SAIUENTREGAEM != valor));
+                    expressao = expressao.And(r => r.DELIVERY.SAIUENTREGAEM != valor);
                     break;
                 case FilterOperators.MenorQue:
-                    expressao = expressao.And((Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.SAIUENTREGAEM < valor));
+                    expressao = expressao.And(r => r.DELIVERY.SAIUENTREGAEM < valor);
                     break;
                 case FilterOperators.MenorOuIgualQue:
-                    expressao = expressao.And((Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.SAIUENTREGAEM <= valor));
+                    expressao = expressao.And(r => r.DELIVERY.SAIUENTREGAEM <= valor);
                     break;
                 case FilterOperators.MaiorQue:
-                    expressao = expressao.And((Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.SAIUENTREGAEM > valor));
+                    expressao = expressao.And(r => r.DELIVERY.SAIUENTREGAEM > valor);
                     break;
                 case FilterOperators.MaiorOuIgualQue:
-                    expressao = expressao.And((Expression<Func<PEDIDOS, bool>>)(r => r.DELIVERY.SAIUENTREGAEM >= valor));
+                    expressao = expressao.And(r => r.DELIVERY.SAIUENTREGAEM >= valor);
                     break;
             }
 
