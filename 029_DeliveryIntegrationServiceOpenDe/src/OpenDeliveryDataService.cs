@@ -117,7 +117,7 @@ namespace DeliveryIntegration.Service.OpenDelivery
             // throws, and GetOrderDetail turns that into an error response.
             var produtoDetalhe = _produtoDetalheRepositorio.Select(item.CODIGOPRODUTODETALHE.Value);
             var produto = _produtoRepositorio.Select(produtoDetalhe.CODIGOPRODUTO);
-            var unidade = _unidadeComercializacaoRepositorio.Select((int)produto.CODIGOUNIDADECOMERCIAL.Value);
+            var unidade = _unidadeComercializacaoRepositorio.Select(produto.CODIGOUNIDADECOMERCIAL.Value);
 
             // The Id is a serialized description of the local item, with its code, parent and
             // origin, and not a plain number.
@@ -152,7 +152,7 @@ namespace DeliveryIntegration.Service.OpenDelivery
         {
             var produtoDetalhe = _produtoDetalheRepositorio.Select(item.CODIGOPRODUTODETALHE.Value);
             var produto = _produtoRepositorio.Select(produtoDetalhe.CODIGOPRODUTO);
-            var unidade = _unidadeComercializacaoRepositorio.Select((int)produto.CODIGOUNIDADECOMERCIAL.Value);
+            var unidade = _unidadeComercializacaoRepositorio.Select(produto.CODIGOUNIDADECOMERCIAL.Value);
 
             ConsumerItemInfo info = new()
             {

@@ -28,7 +28,7 @@ namespace Consumer.Services.Infra.RepositoriesCmd
         {
             var cmdQuery = FbDbQuery.CreateSelecaoComandos();
             // Null select parameters mean no filters, ordering or paging on the statements query.
-            return ExecutarSelectInterno((ISelectParam)null, cmdQuery, MapToSqlStatement);
+            return ExecutarSelectInterno(null, cmdQuery, MapToSqlStatement);
         }
 
         public DateTime ObterDataHora()

@@ -40,7 +40,7 @@ namespace Consumer.WindowsDesktop.Services
                     }
                 }
 
-                return new SingleResponse<WindowsServiceInfo>((WindowsServiceInfo)null);
+                return new SingleResponse<WindowsServiceInfo>(null);
             }
             catch (Exception ex)
             {

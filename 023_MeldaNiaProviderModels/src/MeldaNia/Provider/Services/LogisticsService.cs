@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using Consumer.Providers.Application.Models;
 using System.Net.Http;
 using Consumer.Providers.Application.Services;
-using System.Text.Json;
 using Consumer.Core.Json;
 using System.Collections.Generic;
 
@@ -120,7 +119,7 @@ namespace MeldaNia.Provider.Services
             // present or the body is empty, which leaves Merchants null.
             if (!response.HasError())
                 if (response.Merchants == null && !string.IsNullOrEmpty(response.JsonResponse))
-                    response.Merchants = JsonConverter.Deserialize<IList<MerchantFeeResponse>>(response.JsonResponse, (JsonSerializerOptions)null);
+                    response.Merchants = JsonConverter.Deserialize<IList<MerchantFeeResponse>>(response.JsonResponse, null);
             return response;
         }
 
