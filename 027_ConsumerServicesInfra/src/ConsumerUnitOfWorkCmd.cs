@@ -30,7 +30,7 @@ namespace Consumer.Services.Infra
         private ICrmCampanhaClienteCmdRepository repCrmCampanhaCliente;
         private ICrmCmdRepository repCrmCmd;
         private IDbCmdRepository repDbCmd;
-        private IDHCmdRepository redDH;
+        private IDHCmdRepository repDH;
         private IEtiquetaCmdRepository repEtiqueta;
         private IFilaMensagemCmdRepository repFilaMensagem;
         private IFilaSincronizacaoCmdRepository repFilaSincronizacao;
@@ -70,11 +70,7 @@ namespace Consumer.Services.Infra
         public ICrmCampanhaClienteCmdRepository CrmCampanhaClienteCmd { get { return repCrmCampanhaCliente ?? (repCrmCampanhaCliente    = new RepositoriesCmd.CrmCampanhaClienteCmdRepository(this.Connection)); } }
         public ICrmCmdRepository     CrmCmd               { get { return repCrmCmd                     ?? (repCrmCmd               = new RepositoriesCmd.CrmCmdRepository(this.Connection)); } }
         public IDbCmdRepository      DbCmd                { get { return repDbCmd                      ?? (repDbCmd                = new RepositoriesCmd.DbCmdRepository(this.Connection)); } }
-        /// <summary>
-        /// The backing field here is named redDH rather than following the rep prefix; keep the
-        /// name in mind when searching for it.
-        /// </summary>
-        public IDHCmdRepository      DeliveryHub          { get { return redDH                         ?? (redDH                   = new RepositoriesCmd.DHCmdRepository(this.Connection)); } }
+        public IDHCmdRepository      DeliveryHub          { get { return repDH                         ?? (repDH                   = new RepositoriesCmd.DHCmdRepository(this.Connection)); } }
         public IEtiquetaCmdRepository Etiqueta            { get { return repEtiqueta                   ?? (repEtiqueta             = new RepositoriesCmd.EtiquetaCmdRepository(this.Connection)); } }
         public IFilaMensagemCmdRepository FilaMensagem    { get { return repFilaMensagem               ?? (repFilaMensagem         = new RepositoriesCmd.FilaMensagemCmdRepository(this.Connection)); } }
         public IFilaSincronizacaoCmdRepository FilaSincronizacao { get { return repFilaSincronizacao     ?? (repFilaSincronizacao    = new RepositoriesCmd.FilaSincronizacaoCmdRepository(this.Connection)); } }
