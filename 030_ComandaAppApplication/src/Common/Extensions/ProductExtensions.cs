@@ -101,13 +101,13 @@ public static class ProductExtensions
                 {
                     Id = wizardQuestion.Id,
                     Title = wizardQuestion.Description,
-                    MinAnswerCount = (int)wizardQuestion.MinimumAnswersQuantity,
-                    MaxAnswerCount = (int)wizardQuestion.MaximumAnswersQuantity,
+                    MinAnswerCount = wizardQuestion.MinimumAnswersQuantity,
+                    MaxAnswerCount = wizardQuestion.MaximumAnswersQuantity,
                     MinItemsCount = wizardQuestion.MinimumItemsQuantity,
                     MaxItemsCount = wizardQuestion.MaximumItemsQuantity,
                     IsRequired = wizardQuestion.MinimumAnswersQuantity > 0 ||
                                  wizardQuestion.MinimumItemsQuantity > 0,
-                    SortIndex = (int)wizardEntry.Order.GetValueOrDefault(),
+                    SortIndex = wizardEntry.Order.GetValueOrDefault(),
                     Options = new List<OptionResponse>() // Será preenchida no próximo passo
                 };
             }
@@ -195,7 +195,7 @@ public static class ProductExtensions
             return "Notes";
 
         if (productDetailsMap.TryGetValue(firstOption.ProductDetailId.Value, out var productDetail))
-            return productDetail.Product.ProductTypeId == 1 || productDetail.Product.ProductTypeId == 5
+            return productDetail.Product.ProductTypeId == (int)ProductTypes.Product || productDetail.Product.ProductTypeId == (int)ProductTypes.ProductBySize
                 ? "Products"
                 : "Complements";
 
