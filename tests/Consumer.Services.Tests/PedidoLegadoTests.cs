@@ -250,6 +250,22 @@ namespace Consumer.Services.Tests
         }
 
         [Fact]
+        public void Pedido_fechado_com_NFCe_autorizada_nao_esta_disponivel_para_emissao()
+        {
+            var pedido = _db.Inserir("INSERT INTO PEDIDOS (NUMERO, DATAABERTURA, DATAFECHAMENTO, NOME, QUANTIDADEPESSOAS, CODIGOPEDIDOORIGEM, CONTASOLICITADA, IMPRESSAOSOLICITADA) " +
+                "VALUES (5110, CURRENT_TIMESTAMP, CURRENT_TIMESTAMP, 'Mesa 5110', 1, 1, 'N', 'N')");
+            using (var fabrica = _db.Fabrica())
+            {
+                var servico = Servico(fabrica);
+                _db.Ok(servico.VerificarDisponibilidadeEmissao(pedido));
+                _db.Sql("INSERT INTO NFCE (PEDIDO, CODIGONUMERICOALEATORIO, SERIE, NUMERO, CODIGOESTACAO, DATAHORAEMISSAO, SITUACAONFCE) VALUES (@p0, 0, 0, 0, 1, CURRENT_TIMESTAMP, 1)", pedido);
+                var emitida = servico.VerificarDisponibilidadeEmissao(pedido);
+                Assert.False(emitida.Success);
+                Assert.Contains("NFC-e", emitida.Message);
+            }
+        }
+
+        [Fact]
         public void Taxa_fixa_desconto_percentual_balcao_sem_taxa_e_pedidos_fechados_excluidos_ou_inexistentes()
         {
             using (var fabrica = _db.Fabrica())

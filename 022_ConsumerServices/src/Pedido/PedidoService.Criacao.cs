@@ -495,7 +495,7 @@ namespace Consumer.Services.Pedido
 
                 if (validacao.Model)
                 {
-                    response = validacao.ToExecutionResponse();
+                    response = new ExecutionResponse(false, validacao.Message);
                     return response;
                 }
 
