@@ -246,6 +246,10 @@ namespace Consumer.Services.Tests
                 Assert.Equal(75m, valores.ValorRestantePagar);
                 Assert.Equal(25m, valores.ValorPorPessoa);
                 Assert.Equal(3m, _db.Ok(servico2.CalcularTaxaServicoParcial(pedido.CODIGO, 30m)).Model);
+
+                // A preview with other rates takes them, not the stored 10% and no discount.
+                var previa = _db.Ok(servico2.CalcularTaxasDescontos(pedido.CODIGO, new TaxaDesconto { PercentualTaxaServico = 20m, PercentualDesconto = 10m })).Model;
+                Assert.Equal((10m, 7m), (previa.TotalServico, previa.TotalDesconto));
             }
         }
 

@@ -222,11 +222,11 @@ namespace Consumer.Services.Pedido
                 if (pedido == null)
                     throw new RuleValidationException(string.Format(PadraoRes.NaoLocalizado, codPedido));
 
-                // The taxa argument is not used; rates always come from the stored order.
+                // The rates passed in are used; the stored ones only when none are passed.
                 var taxaDB = SelecionarTaxasDescontosInternal(codPedido);
                 var itens = TotalizarItensInternal(codPedido);
 
-                TaxaDesconto retorno = CalcularTaxasDescontosInternal(taxaDB, itens);
+                TaxaDesconto retorno = CalcularTaxasDescontosInternal(taxa ?? taxaDB, itens);
 
                 //Cálculo e Update no IVA não será feito aqui. Será feito na tela de pagamento chamando o método de CalcularTotaisPedido()
 
