@@ -350,6 +350,20 @@ namespace Consumer.Services.Tests
         }
 
         [Fact]
+        public void Destinatario_para_exibicao_sem_endereco_e_uma_falha()
+        {
+            Configuracao();
+            var pedido = _db.Inserir("INSERT INTO PEDIDOS (NUMERO, DATAABERTURA, TIPODOCUMENTODESTINATARIO, NUMERODOCUMENTODESTINATARIO) VALUES (-1, CURRENT_TIMESTAMP, 1, '529.982.247-25')");
+            using (var fabrica = _db.Fabrica())
+            using (var nf = new NFService(fabrica.Logger, fabrica.DbSettings))
+            {
+                var semEndereco = nf.SelecionarDadosDestinatarioNfce00(pedido);
+                Assert.False(semEndereco.Success);
+                Assert.Equal("Sem identificação de endereço.", semEndereco.ErrorMessage);
+            }
+        }
+
+        [Fact]
         public void Icms_st_sem_fcp_proprio_e_desoneracao_por_dentro_com_reducao()
         {
             // CST 90 on 100.00 with ST (MVA 40%, 18%) and FCP-ST 2% but no own FCP: 2% of the ST base 140.00.

@@ -600,9 +600,8 @@ namespace Consumer.Services.Fiscal
                 {
                     dest.Nome = ConstantesNF.NFeAmbienteHomologacao;
                 }
-                // Validation failures are thrown and caught below. The catch only logs the message
-                // and leaves response null, so the method then returns dest as filled up to the
-                // failure.
+                // Validation failures are thrown and caught below, which logs the message and
+                // returns it as a failure.
                 if (dest.Nome == null)
                 {
                     throw new ResponseException("Nome vazio.");
@@ -663,6 +662,7 @@ namespace Consumer.Services.Fiscal
             catch (ResponseException rex)
             {
                 this.Logger?.WriteError(rex.Message);
+                response = new SingleResponse<DadosDestinatarioViewModel>(rex);
             }
             catch (Exception tex)
             {
