@@ -246,6 +246,26 @@ namespace Consumer.Services.Tests
                 Assert.Equal(75m, valores.ValorRestantePagar);
                 Assert.Equal(25m, valores.ValorPorPessoa);
                 Assert.Equal(3m, _db.Ok(servico2.CalcularTaxaServicoParcial(pedido.CODIGO, 30m)).Model);
+
+                // A preview with other rates takes them, not the stored 10% and no discount.
+                var previa = _db.Ok(servico2.CalcularTaxasDescontos(pedido.CODIGO, new TaxaDesconto { PercentualTaxaServico = 20m, PercentualDesconto = 10m })).Model;
+                Assert.Equal((10m, 7m), (previa.TotalServico, previa.TotalDesconto));
+            }
+        }
+
+        [Fact]
+        public void Pedido_fechado_com_NFCe_autorizada_nao_esta_disponivel_para_emissao()
+        {
+            var pedido = _db.Inserir("INSERT INTO PEDIDOS (NUMERO, DATAABERTURA, DATAFECHAMENTO, NOME, QUANTIDADEPESSOAS, CODIGOPEDIDOORIGEM, CONTASOLICITADA, IMPRESSAOSOLICITADA) " +
+                "VALUES (5110, CURRENT_TIMESTAMP, CURRENT_TIMESTAMP, 'Mesa 5110', 1, 1, 'N', 'N')");
+            using (var fabrica = _db.Fabrica())
+            {
+                var servico = Servico(fabrica);
+                _db.Ok(servico.VerificarDisponibilidadeEmissao(pedido));
+                _db.Sql("INSERT INTO NFCE (PEDIDO, CODIGONUMERICOALEATORIO, SERIE, NUMERO, CODIGOESTACAO, DATAHORAEMISSAO, SITUACAONFCE) VALUES (@p0, 0, 0, 0, 1, CURRENT_TIMESTAMP, 1)", pedido);
+                var emitida = servico.VerificarDisponibilidadeEmissao(pedido);
+                Assert.False(emitida.Success);
+                Assert.Contains("NFC-e", emitida.Message);
             }
         }
 
