@@ -95,7 +95,7 @@ namespace Consumer.Services.Tests
         public void Com_senha_ligada_os_pedidos_recebem_1_e_2_e_a_conta_mostra_a_senha()
         {
             var usuario = _db.Usuario("pedB3511");
-            _db.Sql("UPDATE PEDIDOSENHA SET UTILIZAR = 'S', MODULOS = 'M', NUMEROATUAL = NULL");
+            _db.Sql("UPDATE PEDIDOSENHA SET UTILIZAR = 'S', MODULOS = 'MB', NUMEROATUAL = NULL");
             ConfiguracaoFlyweight.GetPedidoConfig(true);
             try
             {
@@ -105,6 +105,7 @@ namespace Consumer.Services.Tests
                     var segundo = Pedido(fabrica, PedidosTipo.Mesa, usuario, 3512);
                     Assert.Equal(1, Convert.ToInt32(Campo(primeiro, "SENHA")));
                     Assert.Equal(2, Convert.ToInt32(Campo(segundo, "SENHA")));
+                    Assert.Equal(3, Convert.ToInt32(Campo(Pedido(fabrica, PedidosTipo.Balcao, usuario), "SENHA"))); // "B": counter
                     var conta = _db.Ok(fabrica.CriarResumoCupomService(null).CriarResumoConta(segundo, new ResumoContaParam())).Model.Pedido;
                     Assert.Equal(("2", "2"), (conta.Senha, conta.SenhaOuNumero)); // not the table number 3512
                 }

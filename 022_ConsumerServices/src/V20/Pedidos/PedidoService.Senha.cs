@@ -247,7 +247,7 @@ namespace Consumer.Services.V20.Pedidos
 
         /// <summary>
         /// Returns false whenever codes are turned off. Otherwise the order type must have its
-        /// letter in ModulosSenha: C tab, B counter, D delivery, M table. Any other type gives
+        /// letter in ModulosSenha: C cash register, B counter, D delivery, M table. Any other type gives
         /// false.
         /// </summary>
         private bool VerificarModuloSenhaInternal(PedidosTipo tipo)
@@ -260,10 +260,10 @@ namespace Consumer.Services.V20.Pedidos
 
             switch (tipo)
             {
-                case PedidosTipo.Comanda:
+                case PedidosTipo.Caixa:
                     resposta = config.ModulosSenha.Contains("C");
                     break;
-                case PedidosTipo.BalcaoTotal:
+                case PedidosTipo.Balcao:
                     resposta = config.ModulosSenha.Contains("B");
                     break;
                 case PedidosTipo.Delivery:
