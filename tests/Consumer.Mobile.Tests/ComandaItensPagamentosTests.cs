@@ -98,7 +98,13 @@ namespace Consumer.Mobile.Tests
                 Assert.Matches("Dinheiro</td>\\s*<td>5[.,]00</td>", pagina);
                 Assert.All(pagamentos, p => Assert.Contains("codigoPagamento=" + p + "\"", pagina));
 
-                Assert.Contains("\"Success\":true", _app.Post(http, $"Comanda/Pagamento/EstornarPagamento?codigoPedido={pedido}&codigoPagamento={pagamentos[0]}").Content.ReadAsStringAsync().Result);
+                // The reversal takes the form's anti-forgery token and the payment's own order; a post without the
+                // token, or naming another order, reverses nothing.
+                var estorno = MobileHost.Formulario(pagina, "codigoPagamento=" + pagamentos[0]);
+                Assert.DoesNotContain("\"Success\":true", _app.Post(http, $"Comanda/Pagamento/EstornarPagamento?codigoPedido={pedido}&codigoPagamento={pagamentos[0]}").Content.ReadAsStringAsync().Result);
+                Assert.DoesNotContain("\"Success\":true", _app.Post(http, $"Comanda/Pagamento/EstornarPagamento?codigoPedido={pedido + 1}&codigoPagamento={pagamentos[0]}", estorno).Content.ReadAsStringAsync().Result);
+                Assert.Equal(DBNull.Value, _app.Sql("SELECT DATADELETE FROM PAGAMENTOS WHERE CODIGO = @p0", pagamentos[0]));
+                Assert.Contains("\"Success\":true", _app.Post(http, $"Comanda/Pagamento/EstornarPagamento?codigoPedido={pedido}&codigoPagamento={pagamentos[0]}", estorno).Content.ReadAsStringAsync().Result);
                 pagina = Get(http, $"Comanda/Home/Pagamento?codigoPedido={pedido}");
                 Assert.DoesNotContain("codigoPagamento=" + pagamentos[0] + "\"", pagina);
                 Assert.Contains("codigoPagamento=" + pagamentos[1] + "\"", pagina);

@@ -541,13 +541,17 @@ namespace CALVONO.Consumer.Mobile.Areas.Comanda.Controllers
         }
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult EstornarPagamento(int codigoPedido, int codigoPagamento)
         {
             var vendaHubService = AppFacade.CriarServiceFactory().CriarVendaHubService();
 
             var excluirParam = new ExclusaoPagamentoParam();
             excluirParam.CodigoUsuario = CurrentUserComanda.CodigoUsuario;
-            var response = vendaHubService.ExcluirPagamento(codigoPagamento, excluirParam);
+            var pagamentos = vendaHubService.ListarPagamentos(codigoPedido, true);
+            var response = pagamentos.Success && pagamentos.Model.Any(p => p.Codigo == codigoPagamento)
+                ? vendaHubService.ExcluirPagamento(codigoPagamento, excluirParam)
+                : new ExecutionResponse(false, "Pagamento não encontrado no pedido.");
             if (!response.Success)
             {
                 Warning(response.Message, false, 5000);
