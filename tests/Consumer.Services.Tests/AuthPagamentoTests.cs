@@ -234,7 +234,7 @@ namespace Consumer.Services.Tests
 
         private static string Pagamento(int id, string status, string referencia = "REF6530") =>
             $"{{\"id\":{id},\"referenceId\":\"{referencia}\",\"status\":\"{status}\",\"paymentMethodName\":\"Pix ConsumerPay\"," +
-            $"\"details\":{{\"authorizationCode\":\"AUT{id}\",\"pix\":{{\"pixId\":\"E2E{id}\",\"pixTransactionId\":\"TX{id}\",\"pixImageInBase64\":\"QR{id}\"}}}}}}";
+            $"\"details\":{{\"amount\":45.90,\"authorizationCode\":\"AUT{id}\",\"pix\":{{\"pixId\":\"E2E{id}\",\"pixTransactionId\":\"TX{id}\",\"pixImageInBase64\":\"QR{id}\"}}}}}}";
 
         private static SolicitacaoPagamentoDto Solicitacao(TransacaoPagamentoPix t) => new SolicitacaoPagamentoDto
         {
@@ -312,6 +312,13 @@ namespace Consumer.Services.Tests
                 var hoje = new Intervalo<DateTime>(DateTime.Today, DateTime.Today.AddDays(1));
                 Assert.Equal(new[] { codigo2 }, _db.Ok(solicitacoes.Pesquisar("consumerpay", hoje, null, "Canceled")).Model.Select(s => s.Codigo).ToArray());
                 Assert.Equal(new[] { codigo2, codigo }, _db.Ok(solicitacoes.Pesquisar("consumerpay", hoje, "Pix ConsumerPay", null)).Model.Where(s => s.CodPedido == 6530).Select(s => s.Codigo).ToArray());
+
+                // Checked as the Mobile app does, knowing only the charge id: the paid amount comes from the hub.
+                var verificacao = fabrica.CriarPixOnlineService(null);
+                verificacao.DefinicoesPagtoPix = new DefinicoesPagamentoPix { CodigoPedido = 6530, PagamentoId = "6532" };
+                hub.Reply(200, Pagamento(6532, "Confirmed"));
+                hub.Reply(200, Pagamento(6532, "Confirmed"));
+                Assert.Equal(45.90m, _db.Ok(verificacao.VerificarStatus("6532").GetAwaiter().GetResult()).Model.ValorPix);
             }
         }
 

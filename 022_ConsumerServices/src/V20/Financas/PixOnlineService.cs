@@ -184,7 +184,7 @@ namespace Consumer.Services.V20.Financas
                     Model = new TransacaoPagamentoPix
                     {
                         CodigoPedido = DefinicoesPagtoPix.CodigoPedido,
-                        ValorPix = DefinicoesPagtoPix.ValorPix,
+                        ValorPix = paymentResponse.Details.Amount,
                         PagamentoId = paymentResponse.Id.ToString(),
                         Status = paymentResponse.Status.ToString(),
                         PixTransactionId = paymentResponse.Details.Pix.PixTransactionId.ToString(),
@@ -255,7 +255,7 @@ namespace Consumer.Services.V20.Financas
                     Model = new TransacaoPagamentoPix
                     {
                         CodigoPedido = DefinicoesPagtoPix.CodigoPedido,
-                        ValorPix = DefinicoesPagtoPix.ValorPix,
+                        ValorPix = paymentResponse.Details.Amount,
                         PagamentoId = paymentResponse.Id.ToString(),
                         Status = paymentResponse.Status.ToString(),
                         PixTransactionId = paymentResponse.Details.Pix.PixTransactionId.ToString(),

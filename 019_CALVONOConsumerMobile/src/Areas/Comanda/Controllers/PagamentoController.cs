@@ -716,7 +716,7 @@ namespace CALVONO.Consumer.Mobile.Areas.Comanda.Controllers
                         CodigoPedido = codigoPedido,
                         CodigoFormaPagto = 21,
                         CodigoOperadoraCartao = 18,
-                        ValorRecebido = valorRecebido,
+                        ValorRecebido = response.Model.ValorPix,
                         TransacaoPagtoPix = response.Model,
                         NumeroAutorizacaoCartao = response.Model.PagamentoId
                     };
@@ -779,7 +779,7 @@ namespace CALVONO.Consumer.Mobile.Areas.Comanda.Controllers
                         CodigoPedido = codigoPedido,
                         CodigoFormaPagto = 21,
                         CodigoOperadoraCartao = 18,
-                        ValorRecebido = valorRecebido,
+                        ValorRecebido = cancelarResponse.Model.ValorPix,
                         TransacaoPagtoPix = cancelarResponse.Model,
                         NumeroAutorizacaoCartao = cancelarResponse.Model.PagamentoId
                     };
@@ -909,6 +909,12 @@ namespace CALVONO.Consumer.Mobile.Areas.Comanda.Controllers
                     throw new RuleValidationException(HomeControllerRes.AbrirSeuCaixa);
 
                 var codigoCaixa = verificacaoCaixaResponse.Model.Value;
+
+                // A Pix charge confirmed again (the same id) is booked only once.
+                var integrado = vendaHubService.VerificarPagamentoIntegrado(model.CodigoPedido, new PagamentoInfoModel
+                    { Valor = model.ValorRecebido, Observacao = "Mobile", NumeroAutorizacao = model.NumeroAutorizacaoCartao, NsuTransacao = model.NsuTransacao });
+                if (integrado.ThrowWhenFalse().Model)
+                    throw new RuleValidationException("Pagamento já integrado");
 
                 var solicitacaoPagamentoService = factory.CriarSolicitacaoPagamentoService();
 
