@@ -541,13 +541,17 @@ namespace CALVONO.Consumer.Mobile.Areas.Comanda.Controllers
         }
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult EstornarPagamento(int codigoPedido, int codigoPagamento)
         {
             var vendaHubService = AppFacade.CriarServiceFactory().CriarVendaHubService();
 
             var excluirParam = new ExclusaoPagamentoParam();
             excluirParam.CodigoUsuario = CurrentUserComanda.CodigoUsuario;
-            var response = vendaHubService.ExcluirPagamento(codigoPagamento, excluirParam);
+            var pagamentos = vendaHubService.ListarPagamentos(codigoPedido, true);
+            var response = pagamentos.Success && pagamentos.Model.Any(p => p.Codigo == codigoPagamento)
+                ? vendaHubService.ExcluirPagamento(codigoPagamento, excluirParam)
+                : new ExecutionResponse(false, "Pagamento não encontrado no pedido.");
             if (!response.Success)
             {
                 Warning(response.Message, false, 5000);
@@ -712,7 +716,7 @@ namespace CALVONO.Consumer.Mobile.Areas.Comanda.Controllers
                         CodigoPedido = codigoPedido,
                         CodigoFormaPagto = 21,
                         CodigoOperadoraCartao = 18,
-                        ValorRecebido = valorRecebido,
+                        ValorRecebido = response.Model.ValorPix,
                         TransacaoPagtoPix = response.Model,
                         NumeroAutorizacaoCartao = response.Model.PagamentoId
                     };
@@ -775,7 +779,7 @@ namespace CALVONO.Consumer.Mobile.Areas.Comanda.Controllers
                         CodigoPedido = codigoPedido,
                         CodigoFormaPagto = 21,
                         CodigoOperadoraCartao = 18,
-                        ValorRecebido = valorRecebido,
+                        ValorRecebido = cancelarResponse.Model.ValorPix,
                         TransacaoPagtoPix = cancelarResponse.Model,
                         NumeroAutorizacaoCartao = cancelarResponse.Model.PagamentoId
                     };
@@ -905,6 +909,12 @@ namespace CALVONO.Consumer.Mobile.Areas.Comanda.Controllers
                     throw new RuleValidationException(HomeControllerRes.AbrirSeuCaixa);
 
                 var codigoCaixa = verificacaoCaixaResponse.Model.Value;
+
+                // A Pix charge confirmed again (the same id) is booked only once.
+                var integrado = vendaHubService.VerificarPagamentoIntegrado(model.CodigoPedido, new PagamentoInfoModel
+                    { Valor = model.ValorRecebido, Observacao = "Mobile", NumeroAutorizacao = model.NumeroAutorizacaoCartao, NsuTransacao = model.NsuTransacao });
+                if (integrado.ThrowWhenFalse().Model)
+                    throw new RuleValidationException("Pagamento já integrado");
 
                 var solicitacaoPagamentoService = factory.CriarSolicitacaoPagamentoService();
 
