@@ -57,7 +57,7 @@ namespace Consumer.Services.Tests
                 Directory.CreateDirectory(_pasta);
                 _arquivos = new[] { "MeldaNiaApiSettings.config", "PaymentHubApi.config" }
                     .Select(n => Path.Combine(_pasta, n)).Select(c => (c, File.Exists(c) ? File.ReadAllText(c) : null)).ToArray();
-                File.WriteAllText(_arquivos[0].Caminho, $"{{\"AuthApiAddress\":\"{endereco}/api/v1\",\"SalesApiAddress\":\"{endereco}/sales\"}}");
+                File.WriteAllText(_arquivos[0].Caminho, $"{{\"AuthApiAddress\":\"{endereco}/api/v1\",\"SalesApiAddress\":\"{endereco}/sales\",\"PollingApiAddress\":\"{endereco}/polling\"}}");
                 File.WriteAllText(_arquivos[1].Caminho, endereco + "/api/v2");
                 Sandbox.IsSandbox = true;
             }

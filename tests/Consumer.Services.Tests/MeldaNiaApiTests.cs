@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using Consumer.ServiceAbstractions.Services.Auth.AuthModels;
 using Consumer.Services.PedidoOnline;
@@ -67,6 +68,45 @@ namespace Consumer.Services.Tests
                 finally
                 {
                     auth.Logout("fim 5570");
+                    ApiHelper.InicializarMeldaNiaApiClient(new MeldaniaApiOptions(), restart: true);
+                }
+            }
+        }
+
+        [Fact]
+        public async Task Polling_cuja_confirmacao_falha_devolve_os_pedidos_ja_guardados()
+        {
+            var novo = PedidoMd(5580, Produto("Pizza 5580", 40m), 1, 40m);
+            var auth = _db.Criador().CriarAuthService();
+            var versao = _db.Sql("SELECT VALOR FROM CONFIGURACAO WHERE PARAMETRO = 'MeldaniaVersao'");
+            using (var api = new LoopbackServer())
+            using (new AuthPagamentoTests.SandboxLocal(api.BaseAddress))
+            {
+                // The platform: a package with one new order, the order itself, the sign-in, and an ack that fails.
+                for (var i = 0; i < 6; i++)
+                    api.Reply(r => r.Path.EndsWith("/auth") ? (200, AuthPagamentoTests.Tokens(AuthPagamentoTests.Jwt("5580", 30), ""), "application/json")
+                        : r.Path == "/polling/polling" ? (200, "{\"pollingPackageId\":\"pk-5580\",\"orders\":[{\"id\":\"" + novo.CodigoGuid + "\",\"status\":0}]}", "application/json")
+                        : r.Path == "/polling/polling/ack" ? (500, "Ack 5580 fora do ar", "text/plain")
+                        : (200, JsonConvert.SerializeObject(novo), "application/json"));
+                try
+                {
+                    Plataforma(api.BaseAddress);
+                    _db.Sql("UPDATE CONFIGURACAO SET VALOR = '2' WHERE PARAMETRO = 'MeldaniaVersao'");
+                    Consumer.Services.V20.ConfiguracaoFlyweight.GetMeldaNiaConfig(force: true);
+                    auth.Logout("inicio 5580");
+                    _db.Ok(auth.SaveCredentials(new ConsumerAuthSettings { User = "caixa5580", Password = "senha5580", Code = 5580 }));
+
+                    // The order is saved before the ack; the failed response still hands it on.
+                    var falha = await Servico().MeldaNia.MeldaNiaPollingAsync();
+                    Assert.False(falha.Success);
+                    Assert.Contains(api.Requests, r => r.Path == "/polling/polling/ack");
+                    Assert.Equal(new[] { 5580L }, falha.Model.Select(p => p.CODIGOPEDIDOMELDANIA));
+                }
+                finally
+                {
+                    auth.Logout("fim 5580");
+                    _db.Sql("UPDATE CONFIGURACAO SET VALOR = @p0 WHERE PARAMETRO = 'MeldaniaVersao'", versao);
+                    Consumer.Services.V20.ConfiguracaoFlyweight.GetMeldaNiaConfig(force: true);
                     ApiHelper.InicializarMeldaNiaApiClient(new MeldaniaApiOptions(), restart: true);
                 }
             }

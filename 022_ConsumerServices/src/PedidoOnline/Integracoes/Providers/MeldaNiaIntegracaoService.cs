@@ -488,9 +488,10 @@ namespace Consumer.Services.PedidoOnline.Integracoes.Providers
 
                             // This save happens before the ack. If saving fails no ack is sent and
                             // the platform delivers the same package again; if the ack fails after
-                            // saving, the rows are kept and the re-delivery is filtered by the
-                            // duplicate check.
+                            // saving, the rows are kept, go back in the failed response's Model, and
+                            // the re-delivery is filtered by the duplicate check.
                             db.SaveChanges();
+                            retorno.Model = pedidosAdicionados;
                         }
 
                         // With no package id nothing can be confirmed, and the stored orders may
