@@ -113,6 +113,32 @@ namespace Consumer.Services.Tests
         }
 
         [Fact]
+        public async Task Pedido_ja_atendido_no_pdv_nao_e_recusado_na_plataforma()
+        {
+            var atendido = PedidoMd(5585, Produto("Pizza 5585", 40m), 1, 40m);
+            var pedido = _db.Inserir("INSERT INTO PEDIDOS (NUMERO, DATAABERTURA, NOME) VALUES (5585, CURRENT_TIMESTAMP, 'MeldaNia 5585')");
+            _db.Sql("INSERT INTO MELDANIAPEDIDO (CODIGOPEDIDOMELDANIA, GUIDPEDIDOMELDANIA, CODIGOPEDIDOCONSUMER, DATAINSERT) VALUES (5585, @p0, @p1, CURRENT_TIMESTAMP)", atendido.CodigoGuid.ToString(), pedido);
+            var auth = _db.Criador().CriarAuthService();
+            using (var api = new LoopbackServer())
+            using (new AuthPagamentoTests.SandboxLocal(api.BaseAddress))
+            {
+                for (var i = 0; i < 3; i++)
+                    api.Reply(r => r.Path.EndsWith("/auth") ? (200, AuthPagamentoTests.Tokens(AuthPagamentoTests.Jwt("5585", 30), ""), "application/json") : (200, "{}", "application/json"));
+                try
+                {
+                    auth.Logout("inicio 5585");
+                    _db.Ok(auth.SaveCredentials(new ConsumerAuthSettings { User = "caixa5585", Password = "senha5585", Code = 5585 }));
+
+                    var recusa = await Servico().MeldaNia.RecusarPedidoMeldaNia(new PedidoOnlineViewModel { Json = JsonConvert.SerializeObject(atendido) }, "Sem entregador");
+                    Assert.False(recusa.Success);
+                    Assert.Contains(pedido.ToString(), recusa.Message);
+                    Assert.DoesNotContain(api.Requests, r => r.Method == "PUT");
+                }
+                finally { auth.Logout("fim 5585"); }
+            }
+        }
+
+        [Fact]
         public async Task Cardapio_do_MeldaNia_e_lido_e_erro_da_plataforma_volta_com_a_mensagem_dela()
         {
             using (var api = new LoopbackServer())

@@ -1280,8 +1280,16 @@ namespace Consumer.Services.PedidoOnline.Integracoes.Providers
             ExecutionResponse result = null;
             MdPedidoDto pedidoFromJson = JsonConvert.DeserializeObject<MdPedidoDto>(pedidoSelecionado.Json);
 
-            // The order is refused remotely first; the local row is deleted only when the remote
-            // call succeeds. If the row is missing, `result` stays null and null is returned.
+            // An order already linked to a point-of-sale order is not refused, remotely or locally.
+            using (var db = new CALVONO.Consumer.Data.Context.ConsumerContext(Settings.Conexao))
+            {
+                var codigoPedidoConsumer = db.MELDANIAPEDIDO.Where(p => p.CODIGOPEDIDOMELDANIA == pedidoFromJson.Codigo).Select(p => p.CODIGOPEDIDOCONSUMER).FirstOrDefault();
+                if (codigoPedidoConsumer != null)
+                    return new ExecutionResponse(false, string.Format(PedidoOnlineRes.PedidoJaAtendidoImpossivelRecusar, codigoPedidoConsumer));
+            }
+
+            // Otherwise the order is refused remotely first; the local row is deleted only when the
+            // remote call succeeds. If the row is missing, `result` stays null and null is returned.
             if (await RejeitarPedidoMeldaNia(pedidoFromJson.CodigoGuid.ToString(), justificativa))
             {
                 using (var db = new CALVONO.Consumer.Data.Context.ConsumerContext(Settings.Conexao))
@@ -1290,8 +1298,8 @@ namespace Consumer.Services.PedidoOnline.Integracoes.Providers
                     MELDANIAPEDIDO meldaNiaPedido = db.MELDANIAPEDIDO.FirstOrDefault(p => p.CODIGOPEDIDOMELDANIA == codigoPedido);
                     if (meldaNiaPedido != null)
                     {
-                        // An order already linked to a point-of-sale order is not deleted locally,
-                        // even though the remote refusal has already gone through.
+                        // An order linked to a point-of-sale order after the check above is not
+                        // deleted locally, even though the remote refusal has already gone through.
                         if (meldaNiaPedido.CODIGOPEDIDOCONSUMER == null)
                         {
                             meldaNiaPedido.DATADELETE = DateTime.Now;
