@@ -390,10 +390,10 @@ namespace Consumer.Services.V20.Pedidos
                     var paramNotificacao = param.CriarMensagemNotificacao(AlteracoesPedido.Status);
                     paramNotificacao.Tipo = PedidosTipo.Delivery;
 
-                    // For changes that come from the list, the Alteracao value is replaced with
-                    // the cast shown here instead of AlteracoesPedido.Status.
+                    // For changes that come from the list, the Alteracao value is
+                    // AlteracoesPedido.StatusLista instead of AlteracoesPedido.Status.
                     if (param.OrigemLista)
-                        paramNotificacao.Alteracao = (AlteracoesPedido)SegundosMinimosAposUltimaInsercaoItem;
+                        paramNotificacao.Alteracao = AlteracoesPedido.StatusLista;
 
                     // A notification failure throws and is caught by the general handler, so the
                     // status change rolls back along with it.
