@@ -2,12 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using CALVONO.Common.Data.Command.Patterns.V2.Repositories;
+using CALVONO.Common.Data.EF.Patterns.V2.Repositories;
 using CALVONO.Consumer.Data.Entities;
 using Consumer.Abstractions.Data.Filters;
 using Consumer.Common.Filters;
 using Consumer.Common.Filters.Values;
 using Consumer.ServiceAbstractions.Commom;
 using Consumer.ServiceAbstractions.Repositories.Models;
+using Consumer.Services.Infra.Filters.PedidoItens;
 using Consumer.Services.Infra.Filters.Pedidos;
 using Xunit;
 
@@ -58,6 +60,10 @@ namespace Consumer.Infra.Tests
                 Assert.Single(unidade.Unit.PedidoItem.ListarPorPedido(codPedido, new FiltroItem(false)));
                 Assert.True(unidade.Unit.PedidoItem.VerificarItensLancados(codPedido));
                 Assert.Contains(codPedido, unidade.Unit.Pedido.ListarCodigosMobilePorTag(10, "T701"));
+
+                // The item search's filter on the order code picks the order's four items.
+                var doPedido = new PedidoItemExpressao().CriarCodigoPedido(new Int32FilterItem(PedidoItemColunas.CodigoPedido, FilterOperators.Equal, codPedido));
+                Assert.Equal(4, unidade.Unit.PedidoItem.Count(new EFFilterParam<ITENSPEDIDO> { Filter = doPedido }));
 
                 // Command repositories: the SQL of 027 with filters given by table and column.
                 Assert.Equal("T701", unidade.CmdUnit.PedidoCmd.SelecionarTag(codPedido));

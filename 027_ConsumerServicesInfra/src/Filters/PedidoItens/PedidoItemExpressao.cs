@@ -59,22 +59,22 @@ namespace Consumer.Services.Infra.Filters.PedidoItens
             switch (filtro.Operator)
             {
                 case FilterOperators.Equal:
-                    expressao = item => item.CODIGO == valor;
+                    expressao = item => item.CODIGOPEDIDO == valor;
                     break;
                 case FilterOperators.NotEqual:
-                    expressao = item => item.CODIGO != valor;
+                    expressao = item => item.CODIGOPEDIDO != valor;
                     break;
                 case FilterOperators.SmallerThan:
-                    expressao = item => item.CODIGO < valor;
+                    expressao = item => item.CODIGOPEDIDO < valor;
                     break;
                 case FilterOperators.SmallerOrEqual:
-                    expressao = item => item.CODIGO <= valor;
+                    expressao = item => item.CODIGOPEDIDO <= valor;
                     break;
                 case FilterOperators.GreaterThan:
-                    expressao = item => item.CODIGO > valor;
+                    expressao = item => item.CODIGOPEDIDO > valor;
                     break;
                 case FilterOperators.GreaterOrEqual:
-                    expressao = item => item.CODIGO >= valor;
+                    expressao = item => item.CODIGOPEDIDO >= valor;
                     break;
             }
             return expressao;
