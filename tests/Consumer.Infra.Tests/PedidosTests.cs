@@ -115,6 +115,16 @@ namespace Consumer.Infra.Tests
                 param.Status = "EA";
                 var abertos = unidade.CmdUnit.DbCmd.GetData(gerador.CreateCommand(param), gerador.Map).ToList();
                 Assert.Equal(aberto, Assert.Single(abertos).Codigo);
+
+                // With only a closing range, a deleted order stays out all the same.
+                var excluido = NovoPedido(709, "T709", abertura.AddMinutes(40));
+                excluido.DATAFECHAMENTO = excluido.DATADELETE = abertura.AddHours(1);
+                unidade.Unit.Pedido.Add(excluido);
+                param.Status = null;
+                param.Abertura = null;
+                param.Fechamento = new CALVONO.Common.Intervalo<DateTime>(abertura, abertura.AddHours(2));
+                var fechados = unidade.CmdUnit.DbCmd.GetData(gerador.CreateCommand(param), gerador.Map).ToList();
+                Assert.Equal(codFechado, Assert.Single(fechados).Codigo);
             }
         }
 

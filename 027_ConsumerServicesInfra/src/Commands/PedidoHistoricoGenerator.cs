@@ -40,13 +40,12 @@ namespace Consumer.Services.Infra.Commands
 
                 param4 = new SqlCmdParam("@DataAberturaTermino", param.Abertura.Termino);
                 listaPredicado.Add(new ColumnSqlCmdPredicate("p", "DATAABERTURA", FilterOperators.LessThanOrEqual, param4));
+            }
 
-                // Deleted orders are excluded only when an opening range is given. With only a
-                // closing range, or no range, deleted orders stay in the result.
-                if (!param.IncluirExcluidos)
-                {
-                    listaPredicado.Add(new ColumnSqlCmdPredicate("p", "DATADELETE", FilterOperators.IsNull));
-                }
+            // Deleted orders are excluded unless asked for, whatever date range is given.
+            if (!param.IncluirExcluidos)
+            {
+                listaPredicado.Add(new ColumnSqlCmdPredicate("p", "DATADELETE", FilterOperators.IsNull));
             }
 
             if (param.Fechamento != null)
