@@ -95,5 +95,18 @@ namespace Consumer.Providers.Tests
                 Assert.Null(response.AccessToken);
             }
         }
+
+        [Fact]
+        public async Task Unreachable_server_comes_back_as_error_response()
+        {
+            string address;
+            using (var server = new LoopbackServer()) address = server.BaseAddress;   // closed again: nothing answers there
+
+            var response = await AuthClient.CreateClient(new AuthSettings { AuthApiAddress = address }).Auth.AuthenticateAsync(new AuthenticateCredentialsRequest("ana", "s3cret"));
+
+            Assert.True(response.HasError());
+            Assert.NotEmpty(response.ErrorMessage);
+            Assert.Null(response.AccessToken);
+        }
     }
 }

@@ -43,12 +43,11 @@ namespace Consumer.Providers.Application.Services
             where TRequest : Request
             where TResponse : Response, new()
         {
-            HttpResponseMessage httpResponse = await SendRequestAsync(request, cancellationToken);
-
             TResponse response = new TResponse();
 
             try
             {
+                HttpResponseMessage httpResponse = await SendRequestAsync(request, cancellationToken);
                 string jsonResponse = await httpResponse.Content.ReadAsStringAsync();
                 if (httpResponse.IsSuccessStatusCode)
                 {
@@ -98,8 +97,8 @@ namespace Consumer.Providers.Application.Services
             }
             catch (Exception ex)
             {
-                // Any other local failure, such as a parse or build error, is reported as 412, so
-                // HasError() is true.
+                // Any other failure, such as a parse or build error, a network error or a timeout,
+                // is reported as 412, so HasError() is true.
                 response.AddError(HttpStatusCode.PreconditionFailed, ex);
             }
 
