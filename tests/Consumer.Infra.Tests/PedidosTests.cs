@@ -2,12 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using CALVONO.Common.Data.Command.Patterns.V2.Repositories;
+using CALVONO.Common.Data.EF.Patterns.V2.Repositories;
 using CALVONO.Consumer.Data.Entities;
 using Consumer.Abstractions.Data.Filters;
 using Consumer.Common.Filters;
 using Consumer.Common.Filters.Values;
 using Consumer.ServiceAbstractions.Commom;
 using Consumer.ServiceAbstractions.Repositories.Models;
+using Consumer.Services.Infra.Filters.PedidoItens;
 using Consumer.Services.Infra.Filters.Pedidos;
 using Xunit;
 
@@ -59,6 +61,10 @@ namespace Consumer.Infra.Tests
                 Assert.True(unidade.Unit.PedidoItem.VerificarItensLancados(codPedido));
                 Assert.Contains(codPedido, unidade.Unit.Pedido.ListarCodigosMobilePorTag(10, "T701"));
 
+                // The item search's filter on the order code picks the order's four items.
+                var doPedido = new PedidoItemExpressao().CriarCodigoPedido(new Int32FilterItem(PedidoItemColunas.CodigoPedido, FilterOperators.Equal, codPedido));
+                Assert.Equal(4, unidade.Unit.PedidoItem.Count(new EFFilterParam<ITENSPEDIDO> { Filter = doPedido }));
+
                 // Command repositories: the SQL of 027 with filters given by table and column.
                 Assert.Equal("T701", unidade.CmdUnit.PedidoCmd.SelecionarTag(codPedido));
                 var filtros = new List<IFilterItem>
@@ -109,6 +115,16 @@ namespace Consumer.Infra.Tests
                 param.Status = "EA";
                 var abertos = unidade.CmdUnit.DbCmd.GetData(gerador.CreateCommand(param), gerador.Map).ToList();
                 Assert.Equal(aberto, Assert.Single(abertos).Codigo);
+
+                // With only a closing range, a deleted order stays out all the same.
+                var excluido = NovoPedido(709, "T709", abertura.AddMinutes(40));
+                excluido.DATAFECHAMENTO = excluido.DATADELETE = abertura.AddHours(1);
+                unidade.Unit.Pedido.Add(excluido);
+                param.Status = null;
+                param.Abertura = null;
+                param.Fechamento = new CALVONO.Common.Intervalo<DateTime>(abertura, abertura.AddHours(2));
+                var fechados = unidade.CmdUnit.DbCmd.GetData(gerador.CreateCommand(param), gerador.Map).ToList();
+                Assert.Equal(codFechado, Assert.Single(fechados).Codigo);
             }
         }
 
