@@ -4,6 +4,7 @@ using System.Text.Json;
 using ComandaApp.Infrastructure.Persistence.Context;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
+using DomainPromotions = ComandaApp.Domain.Common.Extensions.PromotionExtensions;
 
 namespace ComandaApp.Tests;
 
@@ -159,6 +160,24 @@ public class CatalogTests : IClassFixture<ApiFactory>, IAsyncLifetime
         Assert.Equal(["BORDA CATUPIRY"], Names(flavor.GetProperty("complements"), "name"));
         var plain = await Get($"api/v1/catalogs/products/{marg}/flavors/{margD}");
         Assert.Empty(plain.GetProperty("complements").EnumerateArray());
+    }
+
+    [Fact]
+    public async Task Promotional_prices_and_discounts_keep_their_cents()
+    {
+        var (burger, burgerD) = _db.Product("BURGER PROMO", 40m, _db.Category("PROMOS"));
+        var promo = _db.Sql(@"INSERT INTO PROMOCAO (DATAINSERT, STATUS, NOME, COMANDAMOBILE, TOTEM)
+                 VALUES (CURRENT_TIMESTAMP, 'Ativa', 'CENTAVOS', 1, 0) RETURNING CODIGO");
+        for (var day = 0; day < 7; day++)
+            _db.Sql(@"INSERT INTO PROMOCAOAGENDA (CODIGOPROMOCAO, DIASEMANA, HORAINICIO, HORAFIM, DATAINSERT)
+                 VALUES (@p0, @p1, '00:00', '23:59:59.9999', CURRENT_TIMESTAMP)", promo, day);
+        _db.Sql(@"INSERT INTO PROMOCAOPRODUTODETALHE (CODIGOPROMOCAO, CODIGOPRODUTODETALHE, VALORQTDPROMOCIONAL, TIPO, DATAINSERT)
+                 VALUES (@p0, @p1, 12.5, 'Valor', CURRENT_TIMESTAMP)", promo, burgerD);
+
+        Assert.Equal(12.5m, (await Get($"api/v1/catalogs/products/{burger}/details/{burgerD}")).GetProperty("salePrice").GetDecimal());
+        // The domain's display pricing maps the same row: 12.5% off 40.00 is 35.00.
+        var discount = new ComandaApp.Domain.Entities.PromotionProductDetail { PromotionalValueQuantity = 12.5m, Type = "Desconto" };
+        Assert.Equal(35m, DomainPromotions.CalculatePromotionalPrice(40m, DomainPromotions.MapperPromotion(discount)));
     }
 
     [Fact]

@@ -28,7 +28,7 @@ namespace ComandaApp.Domain.Common.Extensions
                 return new PromotionValue
                 {
                     IsPromo = true,
-                    PriceOrDiscount = (int)(promotionProductDetail.PromotionalValueQuantity ?? 0),
+                    PriceOrDiscount = promotionProductDetail.PromotionalValueQuantity ?? 0,
                     PromoType = promotionProductDetail.Type ?? string.Empty
                 };
             }
@@ -44,7 +44,7 @@ namespace ComandaApp.Domain.Common.Extensions
     public class PromotionValue
     {
         public bool IsPromo { get; set; }
-        public int PriceOrDiscount { get; set; }
+        public decimal PriceOrDiscount { get; set; }
         public string PromoType { get; set; } = string.Empty;
     }
 }

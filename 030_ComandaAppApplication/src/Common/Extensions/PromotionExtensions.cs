@@ -38,12 +38,10 @@ public static class PromotionExtensions
         if (!IsPromotionValidNow(promotion, now))
             return null;
 
-        // The promotional value is cast to int, so any fractional part of a discount or fixed
-        // price is truncated.
         return new PromotionAggregate
         {
             IsPromo = true,
-            PriceOrDiscount = (int)promotionProductDetail.PromotionalValueQuantity.GetValueOrDefault(),
+            PriceOrDiscount = promotionProductDetail.PromotionalValueQuantity.GetValueOrDefault(),
             PromoType = promotionProductDetail.Type ?? string.Empty
         };
     }
