@@ -161,6 +161,7 @@ namespace Consumer.Delivery.Tests
             Assert.Contains("\"merchant\":{\"id\":\"M1\",\"name\":\"Pizzaria Teste\"}", req.Body);
             Assert.Contains("\"type\":[\"MOTORBIKE_BAG\",\"MOTORBIKE_BOX\"]", req.Body);
             Assert.Contains("\"latitude\":-25.44", req.Body);
+            Assert.Contains("\"limitTimes\":{\"pickupLimit\":60,\"deliveryLimit\":120,", req.Body); // minutes, as the ETAs
             Assert.DoesNotContain("\"reference\"", req.Body);
         }
 

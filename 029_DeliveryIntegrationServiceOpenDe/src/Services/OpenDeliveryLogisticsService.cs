@@ -408,8 +408,8 @@ namespace DeliveryIntegration.Service.OpenDelivery.Services
             };
             delivery.limitTimes = new LimitTimes
             {
-                pickupLimit = (int)DateTime.Now.AddHours(1).Ticks,
-                deliveryLimit = (int)DateTime.Now.AddHours(2).Ticks,
+                pickupLimit = (int)TimeSpan.FromHours(1).TotalMinutes,
+                deliveryLimit = (int)TimeSpan.FromHours(2).TotalMinutes,
                 orderCreatedAt = DateTime.Now
             };
             delivery.totalOrderPrice = new Price()
