@@ -49,6 +49,19 @@ namespace Consumer.Providers.Tests
         }
 
         [Fact]
+        public async Task Client_from_token_and_phone_number_id_sends_to_that_number()
+        {
+            using (var server = new LoopbackServer())
+            {
+                server.Reply(200, "{\"messages\":[{\"id\":\"wamid.2\"}]}");
+
+                await new MetaCloudApi("meta-tok", "PHONE1") { GraphApiAddress = server.BaseAddress + "/v24.0/" }.SendMessageAsync(Message(), CancellationToken.None);
+
+                Assert.Equal("/v24.0/PHONE1/messages", server.Single().Path);
+            }
+        }
+
+        [Fact]
         public async Task Send_message_failure_is_returned_not_thrown()
         {
             using (var server = new LoopbackServer())

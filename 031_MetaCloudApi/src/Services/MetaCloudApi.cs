@@ -72,10 +72,11 @@ namespace MetaCloud.Api.Services
         }
 
         /// <summary>
-        /// Constructor for template work only. Methods that use the phone number id get null and
-        /// build a path such as "/messages".
+        /// Constructor for template work only. Private, so a call with a token and one id takes the
+        /// constructor above, with that id as the phone number id; template work alone passes a
+        /// null phone number id there.
         /// </summary>
-        public MetaCloudApi(string token, string wabaId) : this(token)
+        private MetaCloudApi(string token, string wabaId) : this(token)
         {
             _wabaId = wabaId;
         }
