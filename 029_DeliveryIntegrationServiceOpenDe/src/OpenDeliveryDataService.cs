@@ -1393,20 +1393,21 @@ namespace DeliveryIntegration.Service.OpenDelivery
                 string pedidoConsumerDeliveryAddress_Rua = "";
                 string pedidoConsumerDeliveryAddress_Numero = "";
 
-                // Delivery and its address are dereferenced with no null check, so a takeout or
-                // indoor order without Delivery throws here. The outer catch logs it and throws
-                // again.
-                int? pedidoConsumerCustomerLocalId = orderDetails.Customer == null ? null : _consumerDataService.PesquisaCliente((int)provider, orderDetails.Customer!.Id, customer__documentNumber__globalConfigurations: default, orderDetails.Customer.Name, orderDetails.Delivery!.DeliveryAddress.Street, orderDetails.Delivery!.DeliveryAddress.Number);
+                // A takeout or indoor order has no Delivery, so the customer is looked up without
+                // an address and the order keeps its own type, with no delivery details.
+                int? pedidoConsumerCustomerLocalId = orderDetails.Customer == null ? null : _consumerDataService.PesquisaCliente((int)provider, orderDetails.Customer!.Id, customer__documentNumber__globalConfigurations: default, orderDetails.Customer.Name, orderDetails.Delivery?.DeliveryAddress.Street, orderDetails.Delivery?.DeliveryAddress.Number);
                 int? customerAddressID = _consumerDataService.PesquisaClienteEndereco(pedidoConsumerCustomerLocalId, customerAddress__neighborhood__globalConfigurations: "",
-                    orderDetails.Delivery!.DeliveryAddress.Street, orderDetails.Delivery!.DeliveryAddress.Number, "");
+                    orderDetails.Delivery?.DeliveryAddress.Street, orderDetails.Delivery?.DeliveryAddress.Number, "");
 
                 //TRATAMENTO PARA INTEGRAÇÃO DO TIPO AIRBORNE...
-                pedidoConsumerDeliveryAddress_Rua = orderDetails.Delivery!.DeliveryAddress.Street;
-                pedidoConsumerDeliveryAddress_Numero = orderDetails.Delivery!.DeliveryAddress.Number;
+                pedidoConsumerDeliveryAddress_Rua = orderDetails.Delivery?.DeliveryAddress.Street;
+                pedidoConsumerDeliveryAddress_Numero = orderDetails.Delivery?.DeliveryAddress.Number;
 
-                pedidoConsumer.OrderType = OrderType.Delivery;
+                pedidoConsumer.OrderType = orderDetails.Type == OrderTypes.Takeout ? OrderType.TAKEOUT : orderDetails.Type == OrderTypes.Indoor ? OrderType.INDOOR : OrderType.Delivery;
+                pedidoConsumer.Takeout = orderDetails.Takeout == null ? null : new() { Mode = orderDetails.Takeout.Mode, TakeoutDateTime = orderDetails.Takeout.TakeoutDateTime.ToDateTimeOrNull() };
+                pedidoConsumer.Indoor = orderDetails.Indoor == null ? null : new() { Mode = orderDetails.Indoor.Mode, Table = orderDetails.Indoor.Place, DeliveryDateTime = orderDetails.Indoor.IndoorDateTime.ToDateTimeOrNull() };
 
-                pedidoConsumer.DeliveryDetails = new()
+                pedidoConsumer.DeliveryDetails = orderDetails.Delivery == null ? null : new()
                 {
                     Mode = orderDetails.Type,
                     Description = "", //PREENCHIDO POR FORA

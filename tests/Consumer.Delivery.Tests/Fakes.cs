@@ -183,7 +183,7 @@ namespace Consumer.Delivery.Tests
         public CONFIG Get() => Config;
     }
 
-    /// <summary>Repository factory with the repositories the tested services use.</summary>
+    /// <summary>Repository factory with the repositories the tested services use; the others are null.</summary>
     public class TestRepositories : IDHRepositoryFactory
     {
         public OrderIntegrationRepo OrderIntegration { get; } = new OrderIntegrationRepo();
@@ -200,24 +200,35 @@ namespace Consumer.Delivery.Tests
         public IEnderecoRepositorio CreateEnderecoRepositorio() => Endereco;
         public IConfigRepositorio CreateConfigRepositorio() => Config;
 
-        public IOrderIntegrationEventsRepositorio CreateOrderIntegrationEventsRepositorio() => throw new NotSupportedException();
-        public IOrderIntegrationLocalLinkRepositorio CreateOrderIntegrationLocalLinkRepositorio() => throw new NotSupportedException();
-        public IDeliveryHubProviderRepositorio CreateDeliveryHubProviderRepositorio() => throw new NotSupportedException();
-        public IPedidoItemRepositorio CreatePedidoItemRepositorio() => throw new NotSupportedException();
-        public IPagamentoRepositorio CreatePagamentoRepositorio() => throw new NotSupportedException();
-        public IClienteIntegracaoRepositorio CreateClienteIntegracaoRepositorio() => throw new NotSupportedException();
-        public IContatoRepositorio CreateContatoRepositorio() => throw new NotSupportedException();
-        public IFormaPagamentoRepositorio CreateFormaPagamentoRepositorio() => throw new NotSupportedException();
-        public IFormaPagamentoPrazoRepositorio CreateFormaPagamentoPrazoRepositorio() => throw new NotSupportedException();
-        public IOperadoraCartaoRepositorio CreateOperadoraCartaoRepositorio() => throw new NotSupportedException();
-        public IProdutoRepositorio CreateProdutoRepositorio() => throw new NotSupportedException();
-        public IProdutoDetalheRepositorio CreateProdutoDetalheRepositorio() => throw new NotSupportedException();
-        public IUnidadeComercializacaoRepositorio CreateUnidadeComercializacaoRepositorio() => throw new NotSupportedException();
-        public IComboItemRepositorio CreateComboItemRepositorio() => throw new NotSupportedException();
-        public IComboItemOpcaoRepositorio CreateComboItemOpcaoRepositorio() => throw new NotSupportedException();
-        public IWizardRepositorio CreateWizardRepositorio() => throw new NotSupportedException();
-        public IWizardPerguntasRepositorio CreateWizardPerguntasRepositorio() => throw new NotSupportedException();
-        public IWizardOpcoesRepositorio CreateWizardOpcoesRepositorio() => throw new NotSupportedException();
+        public IOrderIntegrationEventsRepositorio CreateOrderIntegrationEventsRepositorio() => null;
+        public IOrderIntegrationLocalLinkRepositorio CreateOrderIntegrationLocalLinkRepositorio() => null;
+        public IDeliveryHubProviderRepositorio CreateDeliveryHubProviderRepositorio() => null;
+        public IPedidoItemRepositorio CreatePedidoItemRepositorio() => null;
+        public IPagamentoRepositorio CreatePagamentoRepositorio() => null;
+        public IClienteIntegracaoRepositorio CreateClienteIntegracaoRepositorio() => null;
+        public IContatoRepositorio CreateContatoRepositorio() => null;
+        public IFormaPagamentoRepositorio CreateFormaPagamentoRepositorio() => null;
+        public IFormaPagamentoPrazoRepositorio CreateFormaPagamentoPrazoRepositorio() => null;
+        public IOperadoraCartaoRepositorio CreateOperadoraCartaoRepositorio() => null;
+        public IProdutoRepositorio CreateProdutoRepositorio() => null;
+        public IProdutoDetalheRepositorio CreateProdutoDetalheRepositorio() => null;
+        public IUnidadeComercializacaoRepositorio CreateUnidadeComercializacaoRepositorio() => null;
+        public IComboItemRepositorio CreateComboItemRepositorio() => null;
+        public IComboItemOpcaoRepositorio CreateComboItemOpcaoRepositorio() => null;
+        public IWizardRepositorio CreateWizardRepositorio() => null;
+        public IWizardPerguntasRepositorio CreateWizardPerguntasRepositorio() => null;
+        public IWizardOpcoesRepositorio CreateWizardOpcoesRepositorio() => null;
+    }
+
+    /// <summary>Customer, address and payment lookups that find nothing.</summary>
+    public class NoConsumerData : IConsumerDataService
+    {
+        public int? PesquisaCliente(int providerId, string customerId, string customer__documentNumber__globalConfigurations,
+            string customerName, string street, string number) => null;
+        public int? PesquisaClienteEndereco(int? customerLocalId, string customerAddress__neighborhood__globalConfigurations,
+            string street, string number, string complement) => null;
+        public int? PesquisaMetodoPagamento(string method, string brand, bool prepaid, OrderOriginProvider provider) => null;
+        public void AdicionarQuantidadeDeItens(IList<Item> items) { }
     }
 
     public class RecordingOrderData : IOrderDataService

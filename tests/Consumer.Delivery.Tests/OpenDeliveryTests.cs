@@ -3,6 +3,7 @@ using DeliveryIntegration.Domain.Enumerators;
 using DeliveryIntegration.Domain.Models;
 using DeliveryIntegration.Domain.Models.OpenDelivery;
 using DeliveryIntegration.Service;
+using DeliveryIntegration.Service.OpenDelivery;
 using DeliveryIntegration.Service.OpenDelivery.API;
 using DeliveryIntegration.Service.OpenDelivery.Enums;
 using DeliveryIntegration.Service.OpenDelivery.Models.Request;
@@ -351,6 +352,26 @@ namespace Consumer.Delivery.Tests
 
             await Assert.ThrowsAsync<Consumer.CommonObjects.RuleValidationException>(() => Service().ReceberEventosAsync(OpenDeliveryOriginProvider.Logical));
             await Assert.ThrowsAsync<Exception>(() => Service().ReceberEventosAsync(null));
+        }
+    }
+
+    public class OpenDeliveryConversionTests
+    {
+        [Fact]
+        public void Takeout_order_without_delivery_converts_as_takeout()
+        {
+            var order = System.Text.Json.JsonSerializer.Deserialize<OrderDetail>("{\"id\":\"od1\",\"type\":\"TAKEOUT\",\"createdAt\":\"2024-05-01T12:00:00Z\"," +
+                "\"merchant\":{\"id\":\"M1\",\"name\":\"Loja\"},\"customer\":{\"id\":\"c1\",\"name\":\"Maria\"},\"items\":[],\"payments\":{\"methods\":[]}," +
+                "\"takeout\":{\"mode\":\"DEFAULT\",\"takeoutDateTime\":\"2024-05-01T12:30:00Z\"}," +
+                "\"total\":{\"itemsPrice\":{\"value\":30},\"otherFees\":{\"value\":0},\"discount\":{\"value\":0},\"orderAmount\":{\"value\":30}}}",
+                new System.Text.Json.JsonSerializerOptions { PropertyNameCaseInsensitive = true });
+
+            var pedido = new OpenDeliveryDataService(new TestLogger(), new TestRepositories(), new NoConsumerData())
+                .ConverterPedidoOpenDeliveryEmPedidoConsumer(OrderOriginProvider.Keeta, order);
+
+            Assert.Equal(OrderType.TAKEOUT, pedido.OrderType);
+            Assert.Null(pedido.DeliveryDetails);
+            Assert.Equal(new DateTime(2024, 5, 1, 12, 30, 0, DateTimeKind.Utc).ToLocalTime(), pedido.Takeout.TakeoutDateTime);
         }
     }
 
