@@ -80,12 +80,15 @@ namespace Consumer.Data.Tests
         {
             var hoje = DateTime.Today;
             var cliente = Convert.ToInt32(_db.Sql("INSERT INTO CONTATOS (NOME, TIPO) VALUES ('Cliente de entrega', 'CF') RETURNING CODIGO"));
+            var sumido = Convert.ToInt32(_db.Sql("INSERT INTO CONTATOS (NOME, TIPO) VALUES ('Cliente sumido', 'CF') RETURNING CODIGO"));
             using (var ctx = Contexto())
             {
                 var direto = Semente.Pedido(hoje.AddYears(-1), 4);
                 direto.CODIGOCONTATOCLIENTE = cliente;
+                var antigo = Semente.Pedido(hoje.AddDays(-120), 0);
+                antigo.CODIGOCONTATOCLIENTE = sumido;
                 var entregas = new[] { Semente.Pedido(hoje.AddDays(-9), 0), Semente.Pedido(hoje.AddDays(-5), 0) };
-                ctx.PEDIDOS.AddRange(entregas.Append(direto));
+                ctx.PEDIDOS.AddRange(entregas.Append(direto).Append(antigo));
                 ctx.SaveChanges();
                 foreach (var entrega in entregas)
                     _db.Sql("INSERT INTO DELIVERY (CODIGOPEDIDO, CODIGOCONTATO) VALUES (@p0, @p1)", entrega.CODIGO, cliente);
@@ -93,6 +96,8 @@ namespace Consumer.Data.Tests
                 var consultas = new ConsultasClientes(ctx);
                 Assert.Equal(2, consultas.GetClientesTop(hoje.AddDays(-30), hoje.AddDays(1)).Single(c => c.CODIGO == cliente).QTDPEDIDOS);
                 Assert.DoesNotContain(consultas.GetClientesInativos(hoje.AddDays(-30), hoje), c => c.CODIGO == cliente);
+                Assert.Contains(consultas.GetClientesInativos(hoje.AddDays(-130), hoje.AddDays(-110)), c => c.CODIGO == sumido);
+                Assert.DoesNotContain(consultas.GetClientesInativos(hoje.AddDays(-100), hoje), c => c.CODIGO == sumido);
             }
         }
 

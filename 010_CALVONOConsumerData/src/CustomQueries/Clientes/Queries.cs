@@ -105,7 +105,7 @@ ORDER BY QtdPedidos DESC;";
         public List<ClientesInativos> GetClientesInativos(DateTime dataInicial, DateTime dataFinal)
         {
             // Each row's ULTIMOPEDIDO is the latest order through either link. A row is kept when
-            // that order is more than 90 days before today.
+            // that order is more than 90 days before today and falls within the inclusive range.
             var query = @"SELECT * FROM
 (SELECT T.CODIGO, T.NOME, T.FONEPRINCIPAL, COUNT(DISTINCT T.CODIGOPEDIDO) AS QtdPedidos, MAX(T.DATAABERTURA) AS ULTIMOPEDIDO FROM
 (SELECT CONTATOS.CODIGO, CONTATOS.NOME, CONTATOS.FONEPRINCIPAL, PEDIDOS.CODIGO AS CODIGOPEDIDO, PEDIDOS.DATAABERTURA 
@@ -121,7 +121,7 @@ WHERE CONTATOS.DATADELETE IS NULL
 ) T
 GROUP BY T.CODIGO, T.NOME, T.FONEPRINCIPAL
 ) I
-WHERE DATEDIFF(DAY FROM ULTIMOPEDIDO TO CURRENT_DATE) > 90
+WHERE DATEDIFF(DAY FROM ULTIMOPEDIDO TO CURRENT_DATE) > 90 AND ULTIMOPEDIDO BETWEEN @dataInicial AND @dataFinal
 ORDER BY ULTIMOPEDIDO DESC;";
 
             var p0 = new FbParameter("@dataInicial", dataInicial);
