@@ -248,6 +248,19 @@ namespace Consumer.Data.Tests
             Assert.True(estorno.PesquisarUltimo(cliente));
             Assert.Equal((-40m, 0m, (int?)credito.Codigo), (estorno.Debito, estorno.SaldoFinal, estorno.CodigoContaEstornada));
             Assert.Equal(0m, Convert.ToDecimal(_db.Sql("SELECT SALDOATUALCONTACORRENTE FROM CONTATOS WHERE CODIGO = @p0", cliente)));
+
+            // Reversing a receipt that went through a closed register deletes the payment and takes it out of that register.
+            var operador = _db.Sql("INSERT INTO USUARIOS (LOGIN, CODIGOCONTATO) VALUES ('caixa do estorno', @p0) RETURNING CODIGO", NovoContato("Operador"));
+            var caixa = _db.Sql("INSERT INTO CAIXA (CODIGOUSUARIO, DATAABERTURA, DATAFECHAMENTO, SALDOINICIAL, SALDOFINAL) VALUES (@p0, CURRENT_TIMESTAMP, CURRENT_TIMESTAMP, 0, 100) RETURNING CODIGO", operador);
+            var pagamento = Convert.ToInt32(_db.Sql("INSERT INTO PAGAMENTOS (CODIGOFORMAPAGAMENTO, VALOR, CODIGOCAIXA, DATACREDITO) VALUES (1, 25, @p0, CURRENT_TIMESTAMP) RETURNING CODIGO", caixa));
+            var recebido = new clsContaCorrente(_db.ConnectionString) { CodigoCliente = cliente, Observacao = "", DataHora = DateTime.Now, SaldoInicial = 0m, Credito = 25m, SaldoFinal = 25m, CodigoPagamento = pagamento, Importado = "N" };
+            recebido.Inserir();
+            new clsContaCorrente(_db.ConnectionString).Estornar(recebido.Codigo, true, "recebido errado");
+            Assert.Equal(0m, Convert.ToDecimal(_db.Sql("SELECT SALDOATUALCONTACORRENTE FROM CONTATOS WHERE CODIGO = @p0", cliente)));
+            Assert.Equal(DBNull.Value, _db.Sql("SELECT CODIGOPAGAMENTO FROM CONTACORRENTE WHERE CODIGO = @p0", recebido.Codigo));
+            Assert.NotEqual(DBNull.Value, _db.Sql("SELECT DATADELETE FROM PAGAMENTOS WHERE CODIGO = @p0", pagamento));
+            Assert.Equal(25m, Convert.ToDecimal(_db.Sql("SELECT VALORSAIDA FROM CAIXAOPERACAO WHERE CODIGOCAIXA = @p0 AND TIPO = 'E'", caixa)));
+            Assert.Equal(75m, Convert.ToDecimal(_db.Sql("SELECT SALDOFINAL FROM CAIXA WHERE CODIGO = @p0", caixa)));
         }
 
         [Fact]

@@ -164,7 +164,7 @@ namespace CALVONO.Consumer.Data.DbClient
                 objCommand.Parameters.AddWithValue("@Valor", Math.Abs(valor));
                 objCommand.Parameters.AddWithValue("@Codigo", codigo);
 
-                objConn.Open();
+                if (objCommand.Transaction == null) objConn.Open();
                 objCommand.ExecuteNonQuery();
 
             }

@@ -43,7 +43,7 @@ namespace CALVONO.Consumer.Data.DbClient
                 objCommand.Parameters.AddWithValue("@Tipo", Tipo);
                 objCommand.Parameters.AddWithValue("@Observacao", Observacao);
 
-                objConn.Open();
+                if (objCommand.Transaction == null) objConn.Open();
                 this.Codigo = Convert.ToInt32(objCommand.ExecuteScalar());
 
             }

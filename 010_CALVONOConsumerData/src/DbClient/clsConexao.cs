@@ -308,6 +308,18 @@ namespace CALVONO.Consumer.Data.DbClient
             // BeginTransaction needs the connection to be open already.
             return objConn.BeginTransaction();
         }
+
+        /// <summary>
+        /// Runs this instance's commands on the other instance's connection, inside the transaction
+        /// its command holds. A method that opens its connection only while objCommand.Transaction
+        /// is null then writes within that transaction, and its Close only touches this instance's
+        /// unopened connection; the other instance commits or rolls back and closes.
+        /// </summary>
+        public void EntrarNaTransacao(clsConexao outra)
+        {
+            objCommand.Connection = outra.objConn;
+            objCommand.Transaction = outra.objCommand.Transaction;
+        }
         #endregion
     }
 }

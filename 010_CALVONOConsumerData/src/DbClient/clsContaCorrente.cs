@@ -730,9 +730,9 @@ namespace CALVONO.Consumer.Data.DbClient
                         //Excluir recebimento e registrar no caixa a saída do valor
                         int codPag = (int)cc.CodigoPagamento;
 
-                        // clsPagamentos, clsCaixa and clsCaixaOperacao are built from the
-                        // connection string, so their work runs outside this transaction; a
-                        // failure after they run rolls back only the entries on this connection.
+                        // clsPagamentos, clsCaixa and clsCaixaOperacao read on their own
+                        // connections, and join this transaction before they write, so a failure
+                        // rolls back the withdrawal, the register balance and the deletion too.
                         clsPagamentos pag = new clsPagamentos(this.Conexao);
                         clsCaixa caixa = new clsCaixa(this.Conexao);
                         clsCaixaOperacao caixaOp = null;
@@ -745,6 +745,7 @@ namespace CALVONO.Consumer.Data.DbClient
                         {
                             //Registrar estorno no caixa caso o pagamento tenha sido feito em um caixa 
                             caixaOp = new clsCaixaOperacao(this.Conexao);
+                            caixaOp.EntrarNaTransacao(this);
                             caixaOp.CodigoCaixa = caixa.Codigo;
                             caixaOp.CodigoFormaPagamento = pag.CodigoFormaPagamento;
                             caixaOp.DataOperacao = DateTime.Now;
@@ -762,12 +763,14 @@ namespace CALVONO.Consumer.Data.DbClient
                             //Atualizar caixa do operador caso ele esteja fechado
                             if (caixa.DataFechamento != null)
                             {
+                                caixa.EntrarNaTransacao(this);
                                 // A payment with no Valor subtracts zero here.
                                 caixa.SubtrairDeSaldoFinal(caixa.Codigo, pag.Valor.GetValueOrDefault());
                             }
                         }
 
                         //Excluir recebimento do cliente em qualquer cenário.
+                        pag.EntrarNaTransacao(this);
                         pag.Excluir(codPag);
                     }
                 }

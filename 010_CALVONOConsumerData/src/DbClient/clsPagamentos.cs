@@ -115,9 +115,10 @@ namespace CALVONO.Consumer.Data.DbClient
         {
             try
             {
-                // The three statements run one after another with no transaction, so a failure
-                // partway leaves the earlier unlinks applied.
-                objConn.Open();
+                // Unless the instance joined a caller's transaction, the three statements run one
+                // after another with no transaction, so a failure partway leaves the earlier
+                // unlinks applied.
+                if (objCommand.Transaction == null) objConn.Open();
                 //liberar os itens amarrados
                 objCommand.CommandText =
                     "update ItensPedido set " +
