@@ -18,6 +18,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
+using System.Net.Http;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace Consumer.Delivery.Tests
@@ -287,5 +289,18 @@ namespace Consumer.Delivery.Tests
         }
 
         public Task<SendResult> RemoveMerchantAsync(MerchantDto merchant) => SaveMerchantAsync(merchant);
+    }
+
+    /// <summary>Sends through the loopback server, but every GET fails as a dropped connection does.</summary>
+    public class DroppedGets : IWebRequestService
+    {
+        private readonly IWebRequestService _inner;
+
+        public DroppedGets(IWebRequestService inner) => _inner = inner;
+
+        public Task<SendResult> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken = default)
+            => request.Method == HttpMethod.Get
+                ? Task.FromException<SendResult>(new HttpRequestException("conexão encerrada"))
+                : _inner.SendAsync(request, cancellationToken);
     }
 }

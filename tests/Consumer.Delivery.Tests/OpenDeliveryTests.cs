@@ -211,6 +211,22 @@ namespace Consumer.Delivery.Tests
         }
 
         [Fact]
+        public async Task Creation_keeps_the_shipment_when_the_details_lookup_fails()
+        {
+            Server.Reply(201, "{\"deliveryId\":\"d1\",\"event\":\"PENDING\"}");
+            var service = new OpenDeliveryLogisticsService(Logger, Auth(), new OpenDeliveryLogisticsApi(new DroppedGets(Web)), _hub, _orderData, _repos);
+
+            var r = await service.SolicitarEntregadorAsync(OpenDeliveryOriginProvider.Logical, 5, 3,
+                new FormaPagamentoEntrega { metodo = "PIX", valor = 57, valorEntrega = 7 });
+
+            Assert.Equal("", r.UrlRastreio);
+            Assert.Equal(Prefix + "/v1/logistics/delivery", Server.Single().Path);
+            var shipping = Assert.Single(_repos.OrderShipping.Rows);
+            Assert.Equal(r.ExternalOrderId, shipping.EXTERNALID);
+            Assert.Equal("", shipping.TRACKINGURL);
+        }
+
+        [Fact]
         public async Task Cancellation_posts_the_reason_and_drops_the_shipment()
         {
             var id = Guid.NewGuid();

@@ -239,15 +239,21 @@ namespace DeliveryIntegration.Service.OpenDelivery.Services
                 // A failed details lookup does not fail the booking; the tracking link is left
                 // empty and can be filled in when the acceptance event arrives.
                 string trackingUrl = string.Empty;
-                var resultDelivery = await _openDeliveryLogisticsApi.DeliveryDetailsAsync(
-                    openDeliveryProvider,
-                    token,
-                    orderId);
-
-                var deliveryDetails = resultDelivery.Content.DeserializeToObject<DeliveryDetailsResponse>();
-                if (resultDelivery.Success && deliveryDetails != null)
+                try
                 {
-                    trackingUrl = deliveryDetails.externalTrackingURL;
+                    var resultDelivery = await _openDeliveryLogisticsApi.DeliveryDetailsAsync(
+                        openDeliveryProvider,
+                        token,
+                        orderId);
+
+                    var deliveryDetails = resultDelivery.Content.DeserializeToObject<DeliveryDetailsResponse>();
+                    if (resultDelivery.Success && deliveryDetails != null)
+                    {
+                        trackingUrl = deliveryDetails.externalTrackingURL;
+                    }
+                }
+                catch (Exception)
+                {
                 }
 
                 var orderShipping = new OrderShipping
