@@ -2,6 +2,9 @@ using System;
 using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
+using Consumer.Core.Providers.Customizations;
+using Consumer.Providers.Application.Models;
+using Consumer.Providers.Application.Services;
 using MeldaNia.Provider;
 using MeldaNia.Provider.Models.Catalog;
 using MeldaNia.Provider.Models.CatalogAdmin;
@@ -106,6 +109,51 @@ namespace Consumer.Providers.Tests
                 Assert.Equal(id, response.Id);
                 Assert.Equal("Pizza Grande", response.Name);
                 Assert.Equal(59.9m, response.SalePrice);
+            }
+        }
+
+        [Fact]
+        public async Task Catalog_get_with_json_content_sends_fields_as_query_not_json()
+        {
+            using (var server = new LoopbackServer())
+            {
+                server.Reply(200, "{\"images\":[]}");
+
+                var response = await Client(server).Catalog.GetItemsImagesByMerchantAsync(new GetMerchantItemsImagesRequest("tok-1", "m1"));
+
+                var sent = server.Single();
+                Assert.Equal("GET", sent.Method);
+                Assert.Equal("/api/v1/items/images", sent.Path);
+                Assert.Equal("?merchantid=m1", sent.Query);
+                Assert.False(response.HasError());
+            }
+        }
+
+        private sealed class PlainGetRequest : Request
+        {
+            public PlainGetRequest() { Method = RequestMethod.GET; }
+        }
+
+        private sealed class PlainService : BaseService
+        {
+            public PlainService() : base(new CustomHttpClientFactory(), new CustomNullLogger<PlainService>()) { }
+        }
+
+        [Fact]
+        public async Task Get_without_content_type_is_sent_to_its_address_as_it_is()
+        {
+            using (var server = new LoopbackServer())
+            {
+                server.Reply(200, "{}");
+
+                var response = await new PlainService().RequestAsync<PlainGetRequest, Response>(
+                    new PlainGetRequest { ResourceUrl = server.BaseAddress + "/merchants/m1?full=true" });
+
+                var sent = server.Single();
+                Assert.Equal("GET", sent.Method);
+                Assert.Equal("/merchants/m1", sent.Path);
+                Assert.Equal("?full=true", sent.Query);
+                Assert.False(response.HasError());
             }
         }
 

@@ -120,7 +120,8 @@ namespace Consumer.Providers.Application.Services
             HttpContent content = null;
 
             // All five methods are listed, so any request with a known ContentType gets a body.
-            // For GET it is turned into the query string.
+            // For GET it is turned into the query string, so a JSON GET carries its fields in
+            // query form, as QueryString does, rather than its JSON text.
             var methodsWithContentBody = new[] { RequestMethod.GET, RequestMethod.POST, RequestMethod.PUT, RequestMethod.PATCH, RequestMethod.DELETE };
 
             if (request != null && methodsWithContentBody.Contains(request.Method))
@@ -128,7 +129,7 @@ namespace Consumer.Providers.Application.Services
                 switch (request.ContentType)
                 {
                     case ContentType.Json:
-                        content = new StringContent(jsonRequest, System.Text.Encoding.UTF8, request.ContentType.ToDescription());
+                        content = new StringContent(request.Method == RequestMethod.GET ? request.GetQueryString() : jsonRequest, System.Text.Encoding.UTF8, request.ContentType.ToDescription());
                         break;
                     case ContentType.FormUrlEncoded:
                         content = new FormUrlEncodedContent(request.ToNameValueCollection());
@@ -187,9 +188,10 @@ namespace Consumer.Providers.Application.Services
             switch (requestMethod)
             {
                 case RequestMethod.GET:
-                    // For GET, content must not be null. Its text replaces any query already in
-                    // resourceUrl. For example, form fields a=1 and b=2 give ?a=1&b=2.
-                    var urlGet = new UriBuilder(resourceUrl) { Query = await content.ReadAsStringAsync() };
+                    // Without content (an unrecognized ContentType) resourceUrl is kept as it is.
+                    // Otherwise its text replaces any query already in resourceUrl. For example,
+                    // form fields a=1 and b=2 give ?a=1&b=2.
+                    var urlGet = content == null ? new UriBuilder(resourceUrl) : new UriBuilder(resourceUrl) { Query = await content.ReadAsStringAsync() };
                     return new HttpRequestMessage(HttpMethod.Get, urlGet.ToString());
                 case RequestMethod.POST:
                     return new HttpRequestMessage(HttpMethod.Post, resourceUrl) { Content = content };

@@ -12,7 +12,7 @@ public class GetCategoryRequest : Request
     public Guid Id { get; set; }
 
     /// <summary>
-    /// Unlike the list calls, this uses a JSON content type, not a query string.
+    /// Unlike the list calls, this uses a JSON content type, not ContentType.QueryString.
     /// </summary>
     public GetCategoryRequest(string accessToken, Guid merchantId, Guid id)
     {
