@@ -4,6 +4,9 @@ using System.Text.Json;
 using ComandaApp.Infrastructure.Persistence.Context;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
+using ComandaApp.Domain.Entities;
+using AppProducts = ComandaApp.Application.Common.Extensions.ProductExtensions;
+using DomainProducts = ComandaApp.Domain.Common.Extensions.ProductExtensions;
 using DomainPromotions = ComandaApp.Domain.Common.Extensions.PromotionExtensions;
 
 namespace ComandaApp.Tests;
@@ -160,6 +163,18 @@ public class CatalogTests : IClassFixture<ApiFactory>, IAsyncLifetime
         Assert.Equal(["BORDA CATUPIRY"], Names(flavor.GetProperty("complements"), "name"));
         var plain = await Get($"api/v1/catalogs/products/{marg}/flavors/{margD}");
         Assert.Empty(plain.GetProperty("complements").EnumerateArray());
+    }
+
+    [Fact]
+    public void A_size_detail_is_named_after_its_own_customized_product()
+    {
+        // One product sold in two sizes of different customized products; the response is for the second.
+        ProductDetail Detail(int id, string customized) => new() { Id = id, ProductSize = new() { CustomizedProduct = new() { Description = customized } } };
+        var product = new Product { Id = 1, Name = "CALABRESA", ProductDetails = [Detail(1, "PIZZA"), Detail(2, "ESFIHA")] };
+        var second = product.ProductDetails.Last();
+
+        Assert.Equal("ESFIHA CALABRESA", DomainProducts.CreateBaseProductResponse(product, second, null).Name);
+        Assert.Equal("ESFIHA CALABRESA", AppProducts.CreateBaseProductResponse(product, second, null).Name);
     }
 
     [Fact]

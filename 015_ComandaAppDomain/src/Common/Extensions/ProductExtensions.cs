@@ -74,9 +74,9 @@ namespace ComandaApp.Domain.Common.Extensions
 
         public static ProductDetailResponseDto CreateBaseProductResponse(this Product product, ProductDetail productDetail, PromotionValue? promotion)
         {
-            // The first detail with a customized name gives the prefix, e.g. "Grande" + "Pizza"
-            // gives "Grande Pizza".
-            var firstCustomizedName = GetFirstCustomizedProductName(product.ProductDetails);
+            // The given detail's size names its customized product as the prefix, e.g. "Pizza" +
+            // "Calabresa" gives "Pizza Calabresa".
+            var firstCustomizedName = productDetail.GetSafeCustomizedProductName();
             var fullName = firstCustomizedName != null
                 ? $"{firstCustomizedName} {product.Name}"
                 : product.Name;

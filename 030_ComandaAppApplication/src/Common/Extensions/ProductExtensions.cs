@@ -47,10 +47,10 @@ public static class ProductExtensions
         ProductDetail productDetail,
         PromotionAggregate? promotion)
     {
-        // The name gets prefixed with the first customized-product description found among all of
-        // the product's details, not necessarily the one passed in.
+        // The name gets prefixed with the customized-product description of the given detail's
+        // size.
         string fullProductName = product.Name;
-        string? firstCustomizedProduct = product.ProductDetails.GetFirstCustomizedProductName();
+        string? firstCustomizedProduct = productDetail.GetSafeCustomizedProductName();
         fullProductName = firstCustomizedProduct != null ? firstCustomizedProduct + " " + product.Name : product.Name;
 
         // The "(promo)" suffix is added only for the two promo types that
