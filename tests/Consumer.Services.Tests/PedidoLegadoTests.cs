@@ -90,6 +90,21 @@ namespace Consumer.Services.Tests
         }
 
         [Fact]
+        public void Cria_pedido_com_itens_sem_lista_de_itens_sem_estoque()
+        {
+            var suco = Produto("Suco 5002", 7m);
+            using (var fabrica = _db.Fabrica())
+            {
+                var servico = Servico(fabrica);
+                var pedido = servico.CriarNovoPedido(5002, "Mesa 5002", null, null, PedidoOrigens.Desktop, 1,
+                    new List<ITENSPEDIDO> { Item(servico, suco, 1) }, 0);
+
+                Assert.Equal(DBNull.Value, Campo(pedido.CODIGO, "DATADELETE"));
+                Assert.Equal("Suco 5002|1.0000", _db.Sql("SELECT NOMEPRODUTO || '|' || QUANTIDADE FROM ITENSPEDIDO WHERE CODIGOPEDIDO = @p0", pedido.CODIGO));
+            }
+        }
+
+        [Fact]
         public void Adiciona_itens_agrupados_e_baixa_o_estoque()
         {
             var codUsuario = _db.Usuario("pleg5010");

@@ -157,9 +157,9 @@ namespace Consumer.Services.Pedido
                         itemPedido.VALORUNITARIO = 0;
                     }
 
-                    // Requires ItensSemEstoque to be non-null whenever Items is given. The items
-                    // reported without stock are appended to it.
-                    param.ItensSemEstoque.AddRange(AdicionarItemPedido(itensPedido,
+                    // The items reported without stock are appended to ItensSemEstoque, which is
+                    // created here when the caller gave none.
+                    (param.ItensSemEstoque ??= new List<ItemSemEstoque>()).AddRange(AdicionarItemPedido(itensPedido,
                                                                     quantidadePedido,
                                                                     pedido.CODIGO,
                                                                     param.CodigoColaborador ?? 0,
