@@ -76,9 +76,9 @@ namespace ComandaApp.Domain.Common.Extensions
         {
             // The given detail's size names its customized product as the prefix, e.g. "Pizza" +
             // "Calabresa" gives "Pizza Calabresa".
-            var firstCustomizedName = productDetail.GetSafeCustomizedProductName();
-            var fullName = firstCustomizedName != null
-                ? $"{firstCustomizedName} {product.Name}"
+            var customizedName = productDetail.GetSafeCustomizedProductName();
+            var fullName = customizedName != null
+                ? $"{customizedName} {product.Name}"
                 : product.Name;
 
             // The marker is added only for the two promo types that PromotionExtensions actually

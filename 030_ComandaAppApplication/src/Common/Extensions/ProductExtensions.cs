@@ -50,8 +50,8 @@ public static class ProductExtensions
         // The name gets prefixed with the customized-product description of the given detail's
         // size.
         string fullProductName = product.Name;
-        string? firstCustomizedProduct = productDetail.GetSafeCustomizedProductName();
-        fullProductName = firstCustomizedProduct != null ? firstCustomizedProduct + " " + product.Name : product.Name;
+        string? customizedProduct = productDetail.GetSafeCustomizedProductName();
+        fullProductName = customizedProduct != null ? customizedProduct + " " + product.Name : product.Name;
 
         // The "(promo)" suffix is added only for the two promo types that
         // CalculatePromotionalPrice actually reprices.
